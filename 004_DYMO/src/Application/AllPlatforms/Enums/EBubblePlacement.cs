@@ -1,0 +1,14 @@
+namespace DYMO.Application.AllPlatforms.Enums
+{
+    /// <summary>
+    /// Placement of a help bubble relative to the element it explains.
+    /// </summary>
+    public enum EBubblePlacement
+    {
+        None,
+        BottomCentered,
+        BottomLeftAligned,
+        RightCentered,
+        AboveCentered
+    }
+}
