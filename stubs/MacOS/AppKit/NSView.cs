@@ -1,0 +1,106 @@
+// Stand-in for AppKit.NSResponder, NSView and NSViewController of the macOS SDK. A controller's View loads on first
+// access: its outlets are filled (from its storyboard scene, or as a nib does), AwakeFromNib and ViewDidLoad run;
+// showing its window calls ViewWillAppear and ViewDidAppear.
+using System;
+using System.Collections.Generic;
+using System.Xml.Linq;
+using CoreAnimation;
+using Foundation;
+
+namespace AppKit
+{
+	public class NSResponder : NSObject
+	{
+		public NSResponder () { }
+		public NSResponder (IntPtr handle) : base (handle) { }
+
+		public virtual void AwakeFromNib () { }
+	}
+
+	public class NSView : NSResponder
+	{
+		readonly List<NSView> _subviews = new List<NSView> ();
+		NSWindow _window;
+		bool _wantsLayer;
+
+		public NSView () { }
+		public NSView (IntPtr handle) : base (handle) { }
+
+		public virtual bool WantsLayer {
+			get => _wantsLayer;
+			set {
+				_wantsLayer = value;
+				if (value && Layer == null)
+					Layer = new CALayer ();
+			}
+		}
+
+		public virtual CALayer Layer { get; set; }
+
+		public virtual bool Hidden { get; set; }
+
+		public NSView Superview { get; private set; }
+
+		public NSView [] Subviews => _subviews.ToArray ();
+
+		public NSWindow Window {
+			get => _window ?? Superview?.Window;
+			internal set => _window = value;
+		}
+
+		public virtual void AddSubview (NSView view)
+		{
+			view.Superview?._subviews.Remove (view);
+			view.Superview = this;
+			_subviews.Add (view);
+		}
+
+		public virtual void RemoveFromSuperview ()
+		{
+			Superview?._subviews.Remove (this);
+			Superview = null;
+		}
+	}
+
+	public class NSViewController : NSResponder
+	{
+		NSView _view;
+
+		public NSViewController () { }
+		public NSViewController (IntPtr handle) : base (handle) { }
+
+		/// <summary>The storyboard that made this controller, and its scene element there.</summary>
+		public NSStoryboard Storyboard { get; internal set; }
+		internal XElement Scene { get; set; }
+
+		public virtual string Title { get; set; }
+
+		public virtual NSObject RepresentedObject { get; set; }
+
+		public bool ViewLoaded => _view != null;
+
+		public virtual NSView View {
+			get {
+				if (_view == null) {
+					LoadView ();
+					ViewDidLoad ();
+				}
+				return _view;
+			}
+			set => _view = value;
+		}
+
+		public virtual void LoadView ()
+		{
+			_view = new NSView ();
+			NibLoader.Connect (this, _view, Scene);
+			AwakeFromNib ();
+		}
+
+		public virtual void ViewDidLoad () { }
+		public virtual void ViewWillAppear () { }
+		public virtual void ViewDidAppear () { }
+		public virtual void ViewWillDisappear () { }
+		public virtual void ViewDidDisappear () { }
+	}
+}

@@ -1,0 +1,103 @@
+// Stand-in for AppKit.NSWindow and NSWindowController of the macOS SDK. Showing a window prints one line with its
+// title and its content controller's class; closing the last one lets the delegate end the app.
+using System;
+using Foundation;
+
+namespace AppKit
+{
+	public class NSWindow : NSResponder
+	{
+		NSViewController _contentViewController;
+		NSView _contentView;
+
+		public NSWindow () { }
+		public NSWindow (IntPtr handle) : base (handle) { }
+
+		public virtual string Title { get; set; } = "";
+
+		public bool IsVisible { get; private set; }
+
+		public NSWindowController WindowController { get; internal set; }
+
+		public NSView ContentView {
+			get => _contentView;
+			set {
+				_contentView = value;
+				if (value != null)
+					value.Window = this;
+			}
+		}
+
+		public NSViewController ContentViewController {
+			get => _contentViewController;
+			set {
+				_contentViewController = value;
+				ContentView = value?.View;
+			}
+		}
+
+		public static NSWindow GetWindowWithContentViewController (NSViewController contentViewController)
+		{
+			return new NSWindow { Title = contentViewController.Title ?? "", ContentViewController = contentViewController };
+		}
+
+		public virtual void Center () { }
+
+		public virtual void MakeKeyAndOrderFront (NSObject sender)
+		{
+			if (IsVisible) {
+				NSApplication.SharedApplication.WindowShown (this);
+				return;
+			}
+			IsVisible = true;
+			NSApplication.SharedApplication.WindowShown (this);
+			Console.WriteLine ($"Window shown: \"{Title}\" ({ContentViewController?.GetType ().Name ?? "no content controller"})");
+			ContentViewController?.ViewWillAppear ();
+			ContentViewController?.ViewDidAppear ();
+		}
+
+		public virtual void Close ()
+		{
+			if (!IsVisible)
+				return;
+			IsVisible = false;
+			ContentViewController?.ViewWillDisappear ();
+			ContentViewController?.ViewDidDisappear ();
+			NSApplication.SharedApplication.WindowClosed (this);
+		}
+	}
+
+	public class NSWindowController : NSResponder
+	{
+		NSWindow _window;
+
+		public NSWindowController () { }
+		public NSWindowController (IntPtr handle) : base (handle) { }
+
+		public NSStoryboard Storyboard { get; internal set; }
+
+		public virtual NSWindow Window {
+			get => _window;
+			set {
+				_window = value;
+				if (value != null)
+					value.WindowController = this;
+			}
+		}
+
+		public NSViewController ContentViewController {
+			get => Window?.ContentViewController;
+			set => Window.ContentViewController = value;
+		}
+
+		public virtual void ShowWindow (NSObject sender)
+		{
+			Window?.MakeKeyAndOrderFront (sender);
+		}
+
+		public virtual void Close ()
+		{
+			Window?.Close ();
+		}
+	}
+}

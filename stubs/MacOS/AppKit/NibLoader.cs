@@ -1,0 +1,47 @@
+// Part of the macOS stand-in: what loading a nib or a storyboard scene does to its owner. Every [Outlet] property
+// gets a new instance of its declared type (views join the owner's view); where a storyboard scene names an outlet's
+// element, that element's hidden flag and action connections are applied. AwakeFromNib is the caller's.
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	public static class NibLoader
+	{
+		public static void Connect (NSObject owner, NSView rootView, XElement scene)
+		{
+			for (var type = owner.GetType (); type != null && type != typeof (NSObject); type = type.BaseType) {
+				foreach (var property in type.GetProperties (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+					if (property.GetCustomAttribute<OutletAttribute> () == null || !property.CanWrite || property.GetValue (owner) != null)
+						continue;
+					var value = RegisteredTypes.Create (property.PropertyType);
+					property.SetValue (owner, value);
+					if (value is NSView view && rootView != null && view != rootView)
+						rootView.AddSubview (view);
+					if (scene != null)
+						ApplyScene (owner, scene, property.Name, value);
+				}
+			}
+		}
+
+		static void ApplyScene (NSObject owner, XElement scene, string outlet, object value)
+		{
+			var connection = scene.Descendants ("outlet").FirstOrDefault (o => (string)o.Attribute ("property") == outlet);
+			var id = (string)connection?.Attribute ("destination");
+			var element = id == null ? null : scene.Descendants ().FirstOrDefault (e => (string)e.Attribute ("id") == id);
+			if (element == null)
+				return;
+			if (value is NSView view && (string)element.Attribute ("hidden") == "YES")
+				view.Hidden = true;
+			var action = element.Element ("connections")?.Elements ("action").FirstOrDefault ();
+			if (action != null && value is NSControl control) {
+				control.Target = owner;
+				control.Action = new Selector ((string)action.Attribute ("selector"));
+			}
+		}
+	}
+}

@@ -1,0 +1,15 @@
+// Stand-in for CoreGraphics.CGColor of the macOS SDK: a colour's components, nothing is drawn.
+namespace CoreGraphics
+{
+	public class CGColor
+	{
+		public CGColor (nfloat red, nfloat green, nfloat blue, nfloat alpha)
+		{
+			Components = new [] { red, green, blue, alpha };
+		}
+
+		public nfloat [] Components { get; }
+
+		public nfloat Alpha => Components [3];
+	}
+}

@@ -1,0 +1,15 @@
+// Stand-in for ObjCRuntime.Selector of the macOS SDK: an action's name, matched against [Action] and [Export] methods.
+namespace ObjCRuntime
+{
+	public class Selector
+	{
+		public Selector (string name)
+		{
+			Name = name;
+		}
+
+		public string Name { get; }
+
+		public override string ToString () => Name;
+	}
+}
