@@ -7,14 +7,14 @@ using Foundation;
 
 namespace AppKit
 {
-	public class NSApplicationDelegate : NSObject
+	public partial class NSApplicationDelegate : NSObject
 	{
 		public virtual void DidFinishLaunching (NSNotification notification) { }
 		public virtual void WillTerminate (NSNotification notification) { }
 		public virtual bool ApplicationShouldTerminateAfterLastWindowClosed (NSApplication sender) => false;
 	}
 
-	public class NSApplication : NSResponder
+	public partial class NSApplication : NSResponder
 	{
 		static NSApplication _shared;
 		readonly List<NSWindow> _windows = new List<NSWindow> ();

@@ -4,7 +4,7 @@ using Foundation;
 
 namespace AppKit
 {
-	public class NSColor : NSObject
+	public partial class NSColor : NSObject
 	{
 		NSColor (nfloat red, nfloat green, nfloat blue, nfloat alpha)
 		{
@@ -24,7 +24,7 @@ namespace AppKit
 		public static NSColor FromCalibratedRgb (nfloat red, nfloat green, nfloat blue) => new NSColor (red, green, blue, 1);
 	}
 
-	public class NSAppearance : NSObject
+	public partial class NSAppearance : NSObject
 	{
 		public static readonly NSString NameAqua = "NSAppearanceNameAqua";
 		public static readonly NSString NameVibrantLight = "NSAppearanceNameVibrantLight";

@@ -8,7 +8,7 @@ using ObjCRuntime;
 
 namespace AppKit
 {
-	public class NSControl : NSView
+	public partial class NSControl : NSView
 	{
 		public NSControl () { }
 		public NSControl (IntPtr handle) : base (handle) { }
@@ -48,7 +48,7 @@ namespace AppKit
 		}
 	}
 
-	public class NSButton : NSControl
+	public partial class NSButton : NSControl
 	{
 		public NSButton () { }
 		public NSButton (IntPtr handle) : base (handle) { }
@@ -63,13 +63,13 @@ namespace AppKit
 		}
 	}
 
-	public class NSTextField : NSControl
+	public partial class NSTextField : NSControl
 	{
 		public NSTextField () { }
 		public NSTextField (IntPtr handle) : base (handle) { }
 	}
 
-	public class NSProgressIndicator : NSView
+	public partial class NSProgressIndicator : NSView
 	{
 		public NSProgressIndicator () { }
 		public NSProgressIndicator (IntPtr handle) : base (handle) { }

@@ -9,7 +9,7 @@ using Foundation;
 
 namespace AppKit
 {
-	public class NSStoryboard : NSObject
+	public partial class NSStoryboard : NSObject
 	{
 		readonly XDocument _document;
 

@@ -9,7 +9,7 @@ using Foundation;
 
 namespace AppKit
 {
-	public class NSResponder : NSObject
+	public partial class NSResponder : NSObject
 	{
 		public NSResponder () { }
 		public NSResponder (IntPtr handle) : base (handle) { }
@@ -17,7 +17,7 @@ namespace AppKit
 		public virtual void AwakeFromNib () { }
 	}
 
-	public class NSView : NSResponder
+	public partial class NSView : NSResponder
 	{
 		readonly List<NSView> _subviews = new List<NSView> ();
 		NSWindow _window;
@@ -62,7 +62,7 @@ namespace AppKit
 		}
 	}
 
-	public class NSViewController : NSResponder
+	public partial class NSViewController : NSResponder
 	{
 		NSView _view;
 

@@ -5,7 +5,7 @@ using Foundation;
 
 namespace AppKit
 {
-	public class NSWindow : NSResponder
+	public partial class NSWindow : NSResponder
 	{
 		NSViewController _contentViewController;
 		NSView _contentView;
@@ -67,7 +67,7 @@ namespace AppKit
 		}
 	}
 
-	public class NSWindowController : NSResponder
+	public partial class NSWindowController : NSResponder
 	{
 		NSWindow _window;
 

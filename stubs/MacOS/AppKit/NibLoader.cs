@@ -10,7 +10,7 @@ using ObjCRuntime;
 
 namespace AppKit
 {
-	public static class NibLoader
+	public static partial class NibLoader
 	{
 		public static void Connect (NSObject owner, NSView rootView, XElement scene)
 		{

@@ -1,7 +1,7 @@
 // Stand-in for CoreGraphics.CGColor of the macOS SDK: a colour's components, nothing is drawn.
 namespace CoreGraphics
 {
-	public class CGColor
+	public partial class CGColor
 	{
 		public CGColor (nfloat red, nfloat green, nfloat blue, nfloat alpha)
 		{

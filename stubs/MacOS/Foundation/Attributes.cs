@@ -4,7 +4,7 @@ using System;
 namespace Foundation
 {
 	[AttributeUsage (AttributeTargets.Class)]
-	public sealed class RegisterAttribute : Attribute
+	public sealed partial class RegisterAttribute : Attribute
 	{
 		public RegisterAttribute () { }
 		public RegisterAttribute (string name) { Name = name; }
@@ -14,7 +14,7 @@ namespace Foundation
 	}
 
 	[AttributeUsage (AttributeTargets.Property)]
-	public sealed class OutletAttribute : Attribute
+	public sealed partial class OutletAttribute : Attribute
 	{
 		public OutletAttribute () { }
 		public OutletAttribute (string name) { Name = name; }
@@ -22,7 +22,7 @@ namespace Foundation
 	}
 
 	[AttributeUsage (AttributeTargets.Method)]
-	public sealed class ActionAttribute : Attribute
+	public sealed partial class ActionAttribute : Attribute
 	{
 		public ActionAttribute () { }
 		public ActionAttribute (string selector) { Selector = selector; }
@@ -30,7 +30,7 @@ namespace Foundation
 	}
 
 	[AttributeUsage (AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Constructor)]
-	public sealed class ExportAttribute : Attribute
+	public sealed partial class ExportAttribute : Attribute
 	{
 		public ExportAttribute () { }
 		public ExportAttribute (string selector) { Selector = selector; }

@@ -5,7 +5,7 @@ using System.Threading;
 
 namespace Foundation
 {
-	public static class MainThread
+	public static partial class MainThread
 	{
 		static readonly BlockingCollection<Action> _queue = new BlockingCollection<Action> ();
 		static Thread _thread;

@@ -8,7 +8,7 @@ using System.Xml.Linq;
 
 namespace Foundation
 {
-	public class NSBundle : NSObject
+	public partial class NSBundle : NSObject
 	{
 		public static NSBundle MainBundle { get; } = new NSBundle (AppContext.BaseDirectory);
 
@@ -36,7 +36,7 @@ namespace Foundation
 		public NSObject ObjectForInfoDictionary (string key) => InfoDictionary[key];
 	}
 
-	public class NSDictionary : NSObject
+	public partial class NSDictionary : NSObject
 	{
 		readonly Dictionary<string, NSObject> _values = new Dictionary<string, NSObject> ();
 

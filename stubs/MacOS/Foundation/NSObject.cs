@@ -3,7 +3,7 @@ using System;
 
 namespace Foundation
 {
-	public class NSObject : IDisposable
+	public partial class NSObject : IDisposable
 	{
 		public NSObject ()
 		{
@@ -31,7 +31,7 @@ namespace Foundation
 		}
 	}
 
-	public class NSString : NSObject
+	public partial class NSString : NSObject
 	{
 		readonly string _value;
 
@@ -51,7 +51,7 @@ namespace Foundation
 		public override int GetHashCode () => _value?.GetHashCode () ?? 0;
 	}
 
-	public class NSNotification : NSObject
+	public partial class NSNotification : NSObject
 	{
 		public NSNotification (string name, NSObject obj = null)
 		{
@@ -64,7 +64,7 @@ namespace Foundation
 		public NSObject Object { get; }
 	}
 
-	public struct NSOperatingSystemVersion
+	public partial struct NSOperatingSystemVersion
 	{
 		public nint Major, Minor, PatchVersion;
 
@@ -76,7 +76,7 @@ namespace Foundation
 		}
 	}
 
-	public class NSProcessInfo : NSObject
+	public partial class NSProcessInfo : NSObject
 	{
 		/// <summary>The stand-in host reports this macOS version.</summary>
 		static readonly Version HostVersion = new Version (10, 15, 0);

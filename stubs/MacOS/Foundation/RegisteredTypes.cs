@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace Foundation
 {
-	public static class RegisteredTypes
+	public static partial class RegisteredTypes
 	{
 		public static Assembly MainAssembly { get; set; }
 

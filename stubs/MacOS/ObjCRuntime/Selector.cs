@@ -1,7 +1,7 @@
 // Stand-in for ObjCRuntime.Selector of the macOS SDK: an action's name, matched against [Action] and [Export] methods.
 namespace ObjCRuntime
 {
-	public class Selector
+	public partial class Selector
 	{
 		public Selector (string name)
 		{
