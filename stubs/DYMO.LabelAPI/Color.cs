@@ -1,0 +1,46 @@
+// Stands in for the label engine of the maker's SDK: colours (each channel from 0 to 1) and brushes.
+using DYMO.LabelAPI.Interfaces;
+
+namespace DYMO.LabelAPI
+{
+    public struct DYMOColor
+    {
+        public DYMOColor(float a, float r, float g, float b) { A = a; R = r; G = g; B = b; }
+        public float A { get; set; }
+        public float R { get; set; }
+        public float G { get; set; }
+        public float B { get; set; }
+        public static DYMOColor Black => new DYMOColor(1, 0, 0, 0);
+        public static DYMOColor White => new DYMOColor(1, 1, 1, 1);
+        public static DYMOColor Transparent => new DYMOColor(0, 0, 0, 0);
+        public static DYMOColor LightBlue => new DYMOColor(1, 0.678f, 0.847f, 0.902f);
+    }
+
+    public abstract class DYMOBrush : IDYMOBrush
+    {
+        public abstract IDYMOBrush Clone();
+    }
+
+    public class DYMOSolidColorBrush : DYMOBrush
+    {
+        public DYMOSolidColorBrush() { }
+        public DYMOSolidColorBrush(DYMOColor color) { Color = color; }
+        public DYMOColor Color { get; set; }
+        public override IDYMOBrush Clone() => new DYMOSolidColorBrush(Color);
+    }
+
+    public static class Brushes
+    {
+        public static IDYMOBrush Black => new DYMOSolidColorBrush(DYMOColor.Black);
+        public static IDYMOBrush White => new DYMOSolidColorBrush(DYMOColor.White);
+        public static IDYMOBrush Transparent => new DYMOSolidColorBrush(DYMOColor.Transparent);
+    }
+}
+
+namespace DYMO.LabelAPI.Interfaces
+{
+    public interface IDYMOBrush
+    {
+        IDYMOBrush Clone();
+    }
+}

@@ -1,0 +1,51 @@
+// Stands in for the label engine of the maker's SDK: the paper catalog, read from Data/papers.json.
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+using DYMO.LabelAPI.Public.Interfaces;
+
+namespace DYMO.LabelAPI
+{
+    public class PaperInfo : IPaperInfo
+    {
+        public string Name { get; set; }
+        public float Width { get; set; }
+        public float Height { get; set; }
+        public DYMOThickness Margins { get; set; }
+        public bool IsContinuous { get; set; }
+    }
+
+    public class LabelInfo : IDieCutLabelInfo, IContinuousLabelInfo
+    {
+        public string Name { get; set; }
+        public string LongName { get; set; }
+        public string SKU { get; set; }
+        public string DisplayName { get; set; }
+        public string PrinterType { get; set; }
+        public PaperInfo Paper { get; set; }
+        public IPaperInfo PaperInfo => Paper;
+        public DYMOColor BackgroundColor { get; set; } = DYMOColor.White;
+        public DYMOColor ForegroundColor { get; set; } = DYMOColor.Black;
+    }
+
+    /// <summary>The papers known to the engine, keyed by the name label XML gives in LabelName.</summary>
+    public static class PaperCatalog
+    {
+        private static List<LabelInfo> _all;
+
+        public static IReadOnlyList<ILabelInfo<IPaperInfo>> All => Load();
+
+        /// <summary>The paper of that name or SKU, or null.</summary>
+        public static ILabelInfo<IPaperInfo> Find(string nameOrSku) => Load().FirstOrDefault(l => l.Name == nameOrSku) ?? Load().FirstOrDefault(l => l.SKU == nameOrSku);
+
+        private static List<LabelInfo> Load()
+        {
+            if (_all == null)
+            {
+                using var s = typeof(PaperCatalog).Assembly.GetManifestResourceStream("DYMO.LabelAPI.Data.papers.json");
+                _all = JsonSerializer.Deserialize<List<LabelInfo>>(s);
+            }
+            return _all;
+        }
+    }
+}

@@ -1,0 +1,105 @@
+// Stands in for the label engine of the maker's SDK: formatted text (lines of spans with fonts) and data strings.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DYMO.LabelAPI.Interfaces;
+
+namespace DYMO.LabelAPI
+{
+    public class FontInfo
+    {
+        public FontInfo() { }
+        public FontInfo(string fontName, float fontSize, IDYMOBrush fontBrush) { FontName = fontName; FontSize = fontSize; FontBrush = fontBrush; }
+        public string FontName { get; set; } = "Arial";
+        public float FontSize { get; set; } = 12;
+        public bool IsBold { get; set; }
+        public bool IsItalic { get; set; }
+        public bool IsUnderline { get; set; }
+        public IDYMOBrush FontBrush { get; set; } = Brushes.Black;
+        public object Clone() => new FontInfo(FontName, FontSize, FontBrush?.Clone()) { IsBold = IsBold, IsItalic = IsItalic, IsUnderline = IsUnderline };
+    }
+
+    public class TextSpan
+    {
+        public TextSpan(string text, FontInfo fontInfo, ETextFitMode fitMode) { Text = text; FontInfo = fontInfo; FitMode = fitMode; }
+        public string Text { get; set; }
+        public FontInfo FontInfo { get; set; }
+        public ETextFitMode FitMode { get; set; }
+        public virtual TextSpan Clone() => new TextSpan(Text, FontInfo?.Clone() as FontInfo, FitMode);
+    }
+
+    /// <summary>A span whose text comes from a column of imported data.</summary>
+    public class DataMappingTextSpan : TextSpan
+    {
+        public DataMappingTextSpan(string columnName, FontInfo fontInfo, ETextFitMode fitMode) : base("", fontInfo, fitMode) { ColumnName = columnName; }
+        public string ColumnName { get; set; }
+        public override TextSpan Clone() => new DataMappingTextSpan(ColumnName, FontInfo?.Clone() as FontInfo, FitMode) { Text = Text };
+    }
+
+    /// <summary>Text of a text-like object: lines, each a list of spans.</summary>
+    public class DYMOFormattedText
+    {
+        public ETextFitMode FitMode { get; set; } = ETextFitMode.AlwaysFit;
+        public EHorizAlignment HorizontalAlignment { get; set; } = EHorizAlignment.Left;
+        public EVertAlignment VerticalAlignment { get; set; } = EVertAlignment.Middle;
+        public bool IsVertical { get; set; }
+        public List<List<TextSpan>> Lines { get; } = new List<List<TextSpan>>();
+
+        public IEnumerable<TextSpan> AllTextSpans => Lines.SelectMany(l => l);
+
+        /// <summary>The plain text, lines joined by a line feed.</summary>
+        public string Text => string.Join("\n", Lines.Select(l => string.Concat(l.Select(s => s.Text))));
+
+        /// <summary>Replaces the text with the given string, one line per line feed, all in the given font.</summary>
+        public void SetString(string text, FontInfo fontInfo)
+        {
+            Lines.Clear();
+            foreach (string line in (text ?? "").Replace("\r\n", "\n").Split('\n'))
+                Lines.Add(new List<TextSpan> { new TextSpan(line, fontInfo?.Clone() as FontInfo, FitMode) });
+        }
+
+        public void AddTextSpanToLastLine(TextSpan span)
+        {
+            if (Lines.Count == 0) Lines.Add(new List<TextSpan>());
+            Lines[Lines.Count - 1].Add(span);
+        }
+
+        public DYMOFormattedText Clone()
+        {
+            var ft = new DYMOFormattedText { FitMode = FitMode, HorizontalAlignment = HorizontalAlignment, VerticalAlignment = VerticalAlignment, IsVertical = IsVertical };
+            foreach (var line in Lines) ft.Lines.Add(line.Select(s => s.Clone()).ToList());
+            return ft;
+        }
+    }
+
+    public class DataString
+    {
+        public DataString() { }
+        public DataString(string text) { _text = text; }
+        private string _text = "";
+        public virtual string Text { get => _text; set => _text = value; }
+        public virtual object Clone() => new DataString(_text);
+        public override string ToString() => Text;
+    }
+
+    /// <summary>A data string of parts: literal strings and column mappings.</summary>
+    public class MultiDataString : DataString
+    {
+        public List<DataString> Items { get; } = new List<DataString>();
+        public override string Text { get => string.Concat(Items.Select(i => i.Text)); set { Items.Clear(); Items.Add(new DataString(value)); } }
+        public void AddMapping(string columnName) => Items.Add(new MappableDataString(columnName));
+        public override object Clone()
+        {
+            var c = new MultiDataString();
+            c.Items.AddRange(Items.Select(i => (DataString)i.Clone()));
+            return c;
+        }
+    }
+
+    public class MappableDataString : DataString
+    {
+        public MappableDataString(string columnName) { ColumnName = columnName; }
+        public string ColumnName { get; set; }
+        public override object Clone() => new MappableDataString(ColumnName) { Text = Text };
+    }
+}
