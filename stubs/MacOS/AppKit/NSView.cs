@@ -1,6 +1,6 @@
 // Stand-in for AppKit.NSResponder, NSView and NSViewController of the macOS SDK. A controller's View loads on first
-// access: its outlets are filled (from its storyboard scene, or as a nib does), AwakeFromNib and ViewDidLoad run;
-// showing its window calls ViewWillAppear and ViewDidAppear.
+// access: its outlets are filled (from its storyboard scene, or as a nib does), AwakeFromNib runs, its scene's embed
+// segues are performed, then ViewDidLoad; showing its window calls ViewWillAppear and ViewDidAppear.
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
@@ -95,6 +95,8 @@ namespace AppKit
 			_view = new NSView ();
 			NibLoader.Connect (this, _view, Scene);
 			AwakeFromNib ();
+			if (Scene != null)
+				Storyboard.EmbedSegues (this);
 		}
 
 		public virtual void ViewDidLoad () { }
