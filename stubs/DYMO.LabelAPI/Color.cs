@@ -5,15 +5,15 @@ namespace DYMO.LabelAPI
 {
     public struct DYMOColor
     {
-        public DYMOColor(float a, float r, float g, float b) { A = a; R = r; G = g; B = b; }
+        public DYMOColor(float r, float g, float b, float a) { R = r; G = g; B = b; A = a; }
         public float A { get; set; }
         public float R { get; set; }
         public float G { get; set; }
         public float B { get; set; }
-        public static DYMOColor Black => new DYMOColor(1, 0, 0, 0);
+        public static DYMOColor Black => new DYMOColor(0, 0, 0, 1);
         public static DYMOColor White => new DYMOColor(1, 1, 1, 1);
         public static DYMOColor Transparent => new DYMOColor(0, 0, 0, 0);
-        public static DYMOColor LightBlue => new DYMOColor(1, 0.678f, 0.847f, 0.902f);
+        public static DYMOColor LightBlue => new DYMOColor(0.678f, 0.847f, 0.902f, 1);
     }
 
     public abstract class DYMOBrush : IDYMOBrush

@@ -8,6 +8,8 @@ using System.Linq;
 using System.Text.Json;
 using System.Threading;
 using DYMO.LabelAPI.Interfaces;
+using DYMO.LabelAPI.Mac.Interfaces;
+using DYMO.LabelAPI.Mac.Printers;
 using DYMO.LabelAPI.Public.Interfaces;
 
 namespace DYMO.LabelAPI.Printers
@@ -32,7 +34,7 @@ namespace DYMO.LabelAPI.Printers
         public IPrinterCommunication PrinterCommunication => _communication ??= Roll == null ? new StandInPrinterCommunication(this) : new StandInRollPrinterCommunication(this);
     }
 
-    public class StandInPrinterCommunication : IPrinterCommunication, IPrinterConnected, IPrint
+    public class StandInPrinterCommunication : IPrinterCommunication, IPrinterConnected, IPrint, IMacPrinter
     {
         private static int _jobs;
         protected readonly StandInPrinter _printer;
@@ -40,6 +42,9 @@ namespace DYMO.LabelAPI.Printers
         public StandInPrinterCommunication(StandInPrinter printer) { _printer = printer; }
 
         public bool Connected => _printer.Connected;
+        public event EventHandler<bool> ConnectionChanged { add { } remove { } }
+        /// <summary>Every stand-in printer is attached by USB.</summary>
+        public MacPrinterInfo Printer { get; } = new MacPrinterInfo { connectionType = MacConnectionType.Usb };
 
         public bool Print(IEnumerable<ILabel<ILayoutManager>> labels, int copies)
         {

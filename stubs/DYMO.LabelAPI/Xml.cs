@@ -45,7 +45,7 @@ namespace DYMO.LabelAPI
             XElement c = e?.Element(name)?.Element("SolidColorBrush")?.Element("Color");
             if (c == null) return fallback;
             float A(string n) => c.Attribute(n) is XAttribute a ? ParseF(a.Value) : 0;
-            return new DYMOSolidColorBrush(new DYMOColor(A("A"), A("R"), A("G"), A("B")));
+            return new DYMOSolidColorBrush(new DYMOColor(A("R"), A("G"), A("B"), A("A")));
         }
 
         /// <summary>Writes a rectangle as DYMOPoint (X, Y) and Size (Width, Height) inside the named element.</summary>

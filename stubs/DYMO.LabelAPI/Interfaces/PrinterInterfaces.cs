@@ -1,6 +1,9 @@
 // Stands in for the label engine of the maker's SDK: what a printer is and what its communication can do.
 using System;
 using System.Collections.Generic;
+using DYMO.LabelAPI.Enums;
+using DYMO.LabelAPI.Interfaces;
+using DYMO.LabelAPI.Mac.Printers;
 using DYMO.LabelAPI.Public.Interfaces;
 
 namespace DYMO.LabelAPI.Interfaces
@@ -23,12 +26,13 @@ namespace DYMO.LabelAPI.Public.Interfaces
     public interface IPrinterConnected
     {
         bool Connected { get; }
+        event EventHandler<bool> ConnectionChanged;
     }
 
     public interface IPrint
     {
         /// <summary>Prints each label copies times; false when the printer is not connected.</summary>
-        bool Print(IEnumerable<DYMO.LabelAPI.Interfaces.ILabel<DYMO.LabelAPI.Interfaces.ILayoutManager>> labels, int copies);
+        bool Print(IEnumerable<ILabel<ILayoutManager>> labels, int copies);
     }
 
     /// <summary>A printer that reads the roll inserted in it.</summary>
@@ -41,6 +45,54 @@ namespace DYMO.LabelAPI.Public.Interfaces
         ERollValidity RollValidity { get; }
         event EventHandler RollStatusChanged;
     }
+
+    /// <summary>A printer with a battery.</summary>
+    public interface IBattery
+    {
+        /// <summary>Percent, 0 to 100.</summary>
+        int BatteryLevel { get; }
+        bool IsCharging { get; }
+        event EventHandler<int> BatteryLevelChanged;
+    }
+
+    /// <summary>A printer with two rolls (twin turbo).</summary>
+    public interface IRollSelection
+    {
+        RollSelection RollSelection { get; }
+    }
+
+    public interface IPrinterError
+    {
+        /// <summary>The printer's current error, or empty.</summary>
+        string Error { get; }
+    }
+
+    /// <summary>A network printer whose LAN settings can be configured.</summary>
+    public interface ILANConfiguration { }
+}
+
+namespace DYMO.LabelAPI.Mac.Interfaces
+{
+    public interface IMacPrinter
+    {
+        MacPrinterInfo Printer { get; }
+    }
+}
+
+namespace DYMO.LabelAPI.Mac.Printers
+{
+    public enum MacConnectionType { Usb, Bluetooth, Lan, Wifi }
+
+    /// <summary>How the Mac reaches a printer.</summary>
+    public class MacPrinterInfo
+    {
+        public MacConnectionType connectionType { get; set; }
+    }
+}
+
+namespace DYMO.LabelAPI.Enums
+{
+    public enum RollSelection { Auto, Left, Right }
 }
 
 namespace DYMO.LabelAPI
