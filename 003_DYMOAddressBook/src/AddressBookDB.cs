@@ -8,7 +8,7 @@ using DYMO.CrossPlatform.Common;
 using DYMO.CrossPlatform.Common.MVVM;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.CrossPlatform.Services.Interfaces;
-using DYMO.CrossPlatform.Services.ServiceImplementations;
+using EventService = DYMO.CrossPlatform.Services.ServiceImplementations.EventService;
 using SQLite;
 
 namespace DYMO.AddressBook
