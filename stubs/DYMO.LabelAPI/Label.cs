@@ -66,6 +66,22 @@ namespace DYMO.LabelAPI
         {
             _layoutManager = layoutManager;
             layoutManager.Label = this;
+            ((ObservableCollection<ILabelObject>)layoutManager.LabelObjects).CollectionChanged += (o, e) =>
+            {
+                foreach (ILabelObject obj in e.OldItems ?? Array.Empty<ILabelObject>())
+                {
+                    obj.ContentChanged -= OnObjectChanged;
+                    obj.Layout.OnLocationChanged -= OnObjectChanged;
+                    obj.Layout.OnSizeChanged -= OnObjectChanged;
+                }
+                foreach (ILabelObject obj in e.NewItems ?? Array.Empty<ILabelObject>())
+                {
+                    obj.ContentChanged += OnObjectChanged;
+                    obj.Layout.OnLocationChanged += OnObjectChanged;
+                    obj.Layout.OnSizeChanged += OnObjectChanged;
+                }
+                OnLabelChanged();
+            };
             _labelInfo = labelInfo;
             LabelName = labelInfo?.Name;
             if (labelInfo != null) LayoutBounds = DefaultBounds(labelInfo.PaperInfo, _orientation);
@@ -78,9 +94,12 @@ namespace DYMO.LabelAPI
         public string LabelName { get; private set; }
         public float InitialLength { get; set; }
         public string BorderStyle { get; set; } = "SolidLine";
-        public IDYMOBrush BorderColor { get; set; } = Brushes.Black;
-        public float BorderThickness { get; set; } = 1;
-        public bool ShowBorder { get; set; }
+        private IDYMOBrush _borderColor = Brushes.Black;
+        private float _borderThickness = 1;
+        private bool _showBorder;
+        public IDYMOBrush BorderColor { get => _borderColor; set { _borderColor = value; OnLabelChanged(); } }
+        public float BorderThickness { get => _borderThickness; set { _borderThickness = value; OnLabelChanged(); } }
+        public bool ShowBorder { get => _showBorder; set { _showBorder = value; OnLabelChanged(); } }
         public string LabelApplication { get; set; } = "Blank";
         /// <summary>The DataTable element of the file, as read.</summary>
         public string DataTableXml { get; set; } = "<DataTable><Columns></Columns><Rows></Rows></DataTable>";
@@ -127,7 +146,10 @@ namespace DYMO.LabelAPI
             }
         }
 
+        /// <summary>Raised by the setters above, by adding or removing objects and by a change of an object's content or layout.</summary>
         public void OnLabelChanged() => LabelChanged?.Invoke(this, EventArgs.Empty);
+
+        private void OnObjectChanged(object sender, EventArgs e) => OnLabelChanged();
 
         /// <summary>The printable area of a paper in an orientation; continuous paper starts 0.5 inch long.</summary>
         private static DYMORect DefaultBounds(IPaperInfo p, ELabelOrientation orientation)
