@@ -9,6 +9,14 @@ namespace DYMO.Application.AllPlatforms.Enums
         BottomCentered,
         BottomLeftAligned,
         RightCentered,
-        AboveCentered
+        AboveCentered,
+        Down,
+        Up,
+        Left,
+        Right,
+        Above,
+        Top,
+        Bottom,
+        LeftLowerHelf
     }
 }

@@ -7,6 +7,8 @@ using RestSharp;
 using System.Linq;
 using AddressParser;
 using DYMO.CrossPlatform.Common;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.Application.AllPlatforms.Interfaces;
 
 namespace DYMO.Application.AllPlatforms.Helpers
 {
@@ -21,7 +23,8 @@ namespace DYMO.Application.AllPlatforms.Helpers
     /// <summary>
     /// Corrects US addresses through the USPS Verify API, sending one GET request per address.
     /// </summary>
-    public class AddressFixer
+    [DYMOExport(typeof(IAddressFixer), false)]
+    public class AddressFixer : IAddressFixer
     {
         private const int MAX_ADDRESSES = 20;
         private const string USPS_API_HOST = "https://production.shippingapis.com/ShippingAPI.dll";
@@ -46,7 +49,7 @@ namespace DYMO.Application.AllPlatforms.Helpers
 
         public AddressFixer()
         {
-            _uspsClient = new RestClient(USPS_API_HOST);
+            _uspsClient = new RestClient(Environment.GetEnvironmentVariable("DYMO_USPS_API_HOST") ?? USPS_API_HOST);
         }
 
         public async Task<string> CorrectAddress(string address)

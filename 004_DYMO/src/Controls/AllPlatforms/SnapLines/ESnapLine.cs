@@ -1,7 +1,8 @@
 namespace DYMO.Controls.AllPlatforms.SnapLines
 {
     /// <summary>
-    /// First three are horizontal positions, last three vertical.
+    /// First three are horizontal positions, next three vertical; TopToTop and BottomToBottom line a frame's top
+    /// or bottom up with another frame's.
     /// </summary>
     public enum ESnapLine
     {
@@ -10,6 +11,8 @@ namespace DYMO.Controls.AllPlatforms.SnapLines
         Right,
         Top,
         CenterV,
-        Bottom
+        Bottom,
+        TopToTop,
+        BottomToBottom
     };
 }
