@@ -20,7 +20,7 @@ namespace DYMO.Application.Windows
         /// <summary>
         /// Static, so every instance shares one client application and its signed-in state.
         /// </summary>
-        private static PublicClientApplication _publicClientApp = new PublicClientApplication(CLIENT_ID);
+        private static IPublicClientApplication _publicClientApp = PublicClientApplicationBuilder.Create(CLIENT_ID).Build();
 
         public OutlookAuth()
         {
@@ -41,7 +41,7 @@ namespace DYMO.Application.Windows
             {
                 // Tries the cached account first. An interactive prompt is shown only when MSAL
                 // reports that user interaction is required.
-                authResult = await _publicClientApp.AcquireTokenSilentAsync(authScopes, null);
+                authResult = await _publicClientApp.AcquireTokenSilent(authScopes, (IAccount)null).ExecuteAsync();
             }
             catch (MsalUiRequiredException e)
             {
@@ -49,8 +49,7 @@ namespace DYMO.Application.Windows
 
                 try
                 {
-                    var uiparent = new UIParent();
-                    authResult = await _publicClientApp.AcquireTokenAsync(authScopes, uiparent);
+                    authResult = await _publicClientApp.AcquireTokenInteractive(authScopes).ExecuteAsync();
                 }
                 catch (MsalException ex)
                 {
@@ -89,7 +88,7 @@ namespace DYMO.Application.Windows
         {
             // Replacing the instance makes the next silent attempt start from a new client rather
             // than the previous one.
-            _publicClientApp = new PublicClientApplication(CLIENT_ID);
+            _publicClientApp = PublicClientApplicationBuilder.Create(CLIENT_ID).Build();
         }
     }
 }

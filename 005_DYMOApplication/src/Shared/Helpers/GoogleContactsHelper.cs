@@ -34,7 +34,7 @@ namespace DYMO.Application.Shared.Helpers
             }
         }
 
-        private const string NEW_ALL_CONTACTS_ENDPOINT = @"https://people.googleapis.com/v1/people/me/connections";
+        private static readonly string NEW_ALL_CONTACTS_ENDPOINT = Environment.GetEnvironmentVariable("DYMO_GOOGLE_PEOPLE_URL") ?? @"https://people.googleapis.com/v1/people/me/connections";
         private const string GOOG_CONTACTS_SCOPE = "https://www.googleapis.com/auth/contacts.readonly";
 
         private RestClient _googleClient;

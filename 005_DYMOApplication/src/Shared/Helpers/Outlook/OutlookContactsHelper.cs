@@ -19,7 +19,7 @@ namespace DYMO.Application.Shared.Helpers.Outlook
     [DYMOExport(typeof(IContactsHelper), false)]
     public class OutlookContactsHelper : IContactsHelper
     {
-        private const string OUTLOOK_CLIENT_URL = "https://graph.microsoft.com/v1.0";
+        private static readonly string OUTLOOK_CLIENT_URL = Environment.GetEnvironmentVariable("DYMO_OUTLOOK_GRAPH_URL") ?? "https://graph.microsoft.com/v1.0";
         private const string CONTACTS_ENDPOINT = "/me/contacts";
 
         public EContactProvider ContactProvider
