@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Threading.Tasks;
+using DYMO.CrossPlatform.Common.MVVM;
+using DYMO.CrossPlatform.Services.Wrappers;
+using DYMO.LabelAPI;
+
+namespace DYMO.DCDesktop.Interfaces
+{
+	/// <summary>
+	/// The answer of a message box.
+	/// </summary>
+	public enum DYMOMessageBoxResult
+	{
+		OK,
+		Cancel,
+		Yes,
+		No
+	}
+
+	/// <summary>
+	/// The user's settings of the desktop app, kept in a settings file in the user's folder.
+	/// </summary>
+	public interface IDesktopPreferenceService
+	{
+		/// <summary>The UI language (a culture name); the system's where none was chosen.</summary>
+		string Language { get; set; }
+
+		/// <summary>The languages the app offers.</summary>
+		List<CultureInfo> GetLanguages();
+
+		/// <summary>The version of the running app.</summary>
+		void SetAssemblyVersion(Version version);
+
+		/// <summary>The label files opened last, newest first.</summary>
+		IEnumerable<FavoriteLabelWrapper> RecentlyOpenedLabels { get; }
+
+		void AddRecentlyOpenedLabel(string path);
+
+		/// <summary>The data files imported last, newest first.</summary>
+		IEnumerable<DataFileWrapper> RecentlyOpenedDataFiles { get; }
+	}
+
+	/// <summary>
+	/// Dialogs and message boxes over the main window: a view model is shown through ShowDialogWindowEvent in the
+	/// dialog its [Storyboard] names, and the task ends when that dialog is closed.
+	/// </summary>
+	public interface IDesktopUserInteractionService
+	{
+		Task<bool> ShowDialogWindow(BaseViewModel viewModel);
+
+		Task<bool> ShowDialogWindow(BaseViewModel viewModel, DYMOSize suggestedSize);
+
+		Task<bool> ShowDialogWindow(BaseViewModel viewModel, DYMOPoint startingLocation);
+
+		/// <summary>Closes the dialog shown last.</summary>
+		void CloseActiveWindow();
+
+		Task<DYMOMessageBoxResult> ShowOKBox(string title, string message, string okText);
+
+		Task<DYMOMessageBoxResult> ShowOKCancelBox(string title, string message, string okText, string cancelText);
+
+		Task<DYMOMessageBoxResult> ShowYesNoCancelBox(string title, string message, string yesText, string noText, string cancelText);
+	}
+}

@@ -1,0 +1,214 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Input;
+using DYMO.CrossPlatform.Common;
+using DYMO.CrossPlatform.Common.MVVM;
+using DYMO.LabelAPI;
+using DYMO.LabelAPI.Interfaces;
+using DYMO.LabelAPI.Printers;
+using DYMO.LabelAPI.Public.Interfaces;
+
+namespace DYMO.DCDesktop.ViewModels
+{
+	/// <summary>
+	/// The label design page: the label being designed (a label of the catalog's default paper until another is
+	/// made or opened), its zoom, and the workspace and action bar over it.
+	/// </summary>
+	public class LabelDesignRegionViewModel : BaseViewModelWithServices
+	{
+		ICommand _printSettingsCommand;
+		float _zoomLevel = 1;
+
+		public LabelDesignRegionViewModel()
+		{
+			if (LabelService.CurrentLabel == null)
+				LabelService.CurrentLabel = CreateLabel(PaperCatalog.Default);
+			LabelService.CurrentLabelChanged += (s, e) => OnPropertyChanged(nameof(CurrentLabel));
+		}
+
+		/// <summary>A new empty label of that paper.</summary>
+		public static ILabel<ILayoutManager> CreateLabel(ILabelInfo<IPaperInfo> paper)
+		{
+			return paper.PaperInfo.IsContinuous ? LabelFactory.CreateContinuousLabel((IContinuousLabelInfo)paper) : LabelFactory.CreateDynamicLabel((IDieCutLabelInfo)paper);
+		}
+
+		public ILabel<ILayoutManager> CurrentLabel => LabelService.CurrentLabel;
+
+		public float ZoomLevel
+		{
+			get { return _zoomLevel; }
+			set { _zoomLevel = value; OnPropertyChanged(); }
+		}
+
+		public bool ShowRulers { get; set; } = true;
+
+		public WorkspaceConfigurationViewModel WorkspaceVM { get; } = new WorkspaceConfigurationViewModel();
+
+		public ActionBarViewModel ActionBarViewModel { get; } = new ActionBarViewModel();
+
+		public ICommand PrintSettingsCommand => _printSettingsCommand ?? (_printSettingsCommand = new DelegateCommand(PrintSettings));
+
+		void PrintSettings()
+		{
+		}
+	}
+
+	/// <summary>
+	/// The printer and paper chosen over the design page.
+	/// </summary>
+	public class WorkspaceConfigurationViewModel : BaseViewModelWithServices
+	{
+		public PrinterRegionViewModel PrinterRegionVM { get; } = new PrinterRegionViewModel();
+
+		public PaperRegionViewModel PaperRegionVM { get; } = new PaperRegionViewModel();
+	}
+
+	/// <summary>
+	/// The printers to choose from and the one chosen.
+	/// </summary>
+	public class PrinterRegionViewModel : BaseViewModelWithServices
+	{
+		IPrinter _currentPrinter;
+		ICommand _printerStatusCommand, _buttonOpenCloseCommand;
+
+		public PrinterRegionViewModel()
+		{
+			Printers = new EnumerableCollection<IPrinter>(PrinterList.All);
+			_currentPrinter = Printers.FirstOrDefault();
+		}
+
+		public EnumerableCollection<IPrinter> Printers { get; }
+
+		public IPrinter CurrentPrinter
+		{
+			get { return _currentPrinter; }
+			set { _currentPrinter = value; OnPropertyChanged(); }
+		}
+
+		public ICommand PrinterStatusCommand => _printerStatusCommand ?? (_printerStatusCommand = new DelegateCommand(PrinterStatus));
+
+		/// <summary>Its parameter tells whether the printer list opened or closed.</summary>
+		public ICommand ButtonOpenCloseCommand => _buttonOpenCloseCommand ?? (_buttonOpenCloseCommand = new DelegateCommand<bool>(ButtonOpenClose));
+
+		void PrinterStatus()
+		{
+		}
+
+		void ButtonOpenClose(bool isOpen)
+		{
+		}
+	}
+
+	/// <summary>
+	/// The paper (label type) chosen: that of the current label.
+	/// </summary>
+	public class PaperRegionViewModel : BaseViewModelWithServices
+	{
+		ILabelInfo<IPaperInfo> _currentLabelInfo;
+		string _searchCriteria;
+		ICommand _okCommand, _cancelCommand, _clearCommand, _setLabelCommand;
+
+		public PaperRegionViewModel()
+		{
+			_currentLabelInfo = LabelService.CurrentLabel?.LabelInfo ?? PaperCatalog.Default;
+		}
+
+		public ILabelInfo<IPaperInfo> CurrentLabelInfo
+		{
+			get { return _currentLabelInfo; }
+			set { _currentLabelInfo = value; OnPropertyChanged(); }
+		}
+
+		public string SearchCriteria
+		{
+			get { return _searchCriteria; }
+			set { _searchCriteria = value; OnPropertyChanged(); }
+		}
+
+		public ICommand OkCommand => _okCommand ?? (_okCommand = new DelegateCommand(Ok));
+
+		public ICommand CancelCommand => _cancelCommand ?? (_cancelCommand = new DelegateCommand(Cancel));
+
+		public ICommand ClearCommand => _clearCommand ?? (_clearCommand = new DelegateCommand(() => SearchCriteria = string.Empty));
+
+		public ICommand SetLabelCommand => _setLabelCommand ?? (_setLabelCommand = new DelegateCommand(SetLabel));
+
+		void Ok()
+		{
+		}
+
+		void Cancel()
+		{
+		}
+
+		void SetLabel()
+		{
+		}
+	}
+
+	/// <summary>
+	/// A kind of label object the add button offers.
+	/// </summary>
+	public interface ILabelObjectCapabilities
+	{
+		Type LabelObjectType { get; }
+
+		string DisplayName { get; }
+
+		ILabelObject DefaultLabelObject { get; }
+	}
+
+	/// <summary>
+	/// The action bar over the label: the object kinds to add, and whether aligning and arranging can run.
+	/// </summary>
+	public class ActionBarViewModel : BaseViewModelWithServices
+	{
+		public IEnumerable<ILabelObjectCapabilities> LabelObjects { get; } = new List<ILabelObjectCapabilities>();
+
+		public ILabelObjectCapabilities SelectedLabelObject { get; set; }
+
+		public bool LayoutLocked { get; set; }
+
+		public bool CanAlignObjects { get; set; }
+
+		public bool CanAlignToLabel { get; set; }
+
+		public bool CanArrange { get; set; }
+	}
+
+	/// <summary>
+	/// The zoom bar: the zoom levels offered and the current one.
+	/// </summary>
+	public class ZoomBarViewModel : BaseViewModelWithServices
+	{
+		double _currentZoom = 1;
+		ICommand _zoomInCommand, _zoomOutCommand, _zoomToFitCommand;
+
+		public List<double> ZoomValues { get; } = new List<double>();
+
+		public double CurrentZoom
+		{
+			get { return _currentZoom; }
+			set { _currentZoom = value; OnPropertyChanged(); }
+		}
+
+		public ICommand ZoomInCommand => _zoomInCommand ?? (_zoomInCommand = new DelegateCommand(ZoomIn));
+
+		public ICommand ZoomOutCommand => _zoomOutCommand ?? (_zoomOutCommand = new DelegateCommand(ZoomOut));
+
+		public ICommand ZoomToFitCommand => _zoomToFitCommand ?? (_zoomToFitCommand = new DelegateCommand(ZoomToFit));
+
+		void ZoomIn()
+		{
+		}
+
+		void ZoomOut()
+		{
+		}
+
+		void ZoomToFit()
+		{
+		}
+	}
+}
