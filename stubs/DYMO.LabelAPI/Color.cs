@@ -23,7 +23,8 @@ namespace DYMO.LabelAPI
 
     public class DYMOSolidColorBrush : DYMOBrush
     {
-        public DYMOSolidColorBrush() { }
+        /// <summary>A black brush.</summary>
+        public DYMOSolidColorBrush() : this(DYMOColor.Black) { }
         public DYMOSolidColorBrush(DYMOColor color) { Color = color; }
         public DYMOColor Color { get; set; }
         public override IDYMOBrush Clone() => new DYMOSolidColorBrush(Color);

@@ -2,8 +2,10 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Xml;
 using System.Xml.Linq;
@@ -57,7 +59,7 @@ namespace DYMO.LabelAPI
     /// Loads from and saves to label XML (DesktopLabel / DYMOLabel / a layout manager / LabelObjects); the
     /// parts it does not use (LabelApplication, DataTable) are kept as read.
     /// </summary>
-    public class DYMOLabel : ILabel<ILayoutManager>
+    public class DYMOLabel : ILabel<ILayoutManager>, INotifyPropertyChanged
     {
         private ELabelOrientation _orientation;
         private ILabelInfo<IPaperInfo> _labelInfo;
@@ -93,19 +95,21 @@ namespace DYMO.LabelAPI
         /// <summary>The paper's name as label XML gives it.</summary>
         public string LabelName { get; private set; }
         public float InitialLength { get; set; }
-        public string BorderStyle { get; set; } = "SolidLine";
         private IDYMOBrush _borderColor = Brushes.Black;
         private float _borderThickness = 1;
         private bool _showBorder;
-        public IDYMOBrush BorderColor { get => _borderColor; set { _borderColor = value; OnLabelChanged(); } }
-        public float BorderThickness { get => _borderThickness; set { _borderThickness = value; OnLabelChanged(); } }
-        public bool ShowBorder { get => _showBorder; set { _showBorder = value; OnLabelChanged(); } }
+        private EDashPattern _borderStyle;
+        public IDYMOBrush BorderColor { get => _borderColor; set { _borderColor = value; Changed(); } }
+        public float BorderThickness { get => _borderThickness; set { _borderThickness = value; Changed(); } }
+        public bool ShowBorder { get => _showBorder; set { _showBorder = value; Changed(); } }
+        public EDashPattern BorderStyle { get => _borderStyle; set { _borderStyle = value; Changed(); } }
         public string LabelApplication { get; set; } = "Blank";
         /// <summary>The DataTable element of the file, as read.</summary>
         public string DataTableXml { get; set; } = "<DataTable><Columns></Columns><Rows></Rows></DataTable>";
         public DYMORect LayoutBounds { get; set; } = new DYMORect();
 
         public event EventHandler LabelChanged;
+        public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>The paper; setting another paper keeps the objects and takes the new paper's printable area.</summary>
         public ILabelInfo<IPaperInfo> LabelInfo
@@ -116,7 +120,7 @@ namespace DYMO.LabelAPI
                 _labelInfo = value;
                 LabelName = value?.Name;
                 if (value != null) LayoutBounds = DefaultBounds(value.PaperInfo, _orientation);
-                OnLabelChanged();
+                Changed();
             }
         }
 
@@ -129,7 +133,7 @@ namespace DYMO.LabelAPI
                 if (_orientation == value) return;
                 _orientation = value;
                 if (_labelInfo != null) LayoutBounds = DefaultBounds(_labelInfo.PaperInfo, value);
-                OnLabelChanged();
+                Changed();
             }
         }
 
@@ -150,6 +154,12 @@ namespace DYMO.LabelAPI
         public void OnLabelChanged() => LabelChanged?.Invoke(this, EventArgs.Empty);
 
         private void OnObjectChanged(object sender, EventArgs e) => OnLabelChanged();
+
+        private void Changed([CallerMemberName] string propertyName = null)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+            OnLabelChanged();
+        }
 
         /// <summary>The printable area of a paper in an orientation; continuous paper starts 0.5 inch long.</summary>
         private static DYMORect DefaultBounds(IPaperInfo p, ELabelOrientation orientation)
@@ -180,7 +190,7 @@ namespace DYMO.LabelAPI
                 Description = l.Str("Description", "DYMO Label"),
                 LabelName = l.Str("LabelName"),
                 InitialLength = l.Float("InitialLength"),
-                BorderStyle = l.Str("BorderStyle", "SolidLine"),
+                BorderStyle = LabelXml.LineStyle(l.Str("BorderStyle", "SolidLine")),
                 LayoutBounds = l.Element("DYMORect") != null ? l.Rect("DYMORect") : new DYMORect(),
                 BorderColor = l.Brush("BorderColor", Brushes.Black),
                 BorderThickness = l.Float("BorderThickness", 1),
@@ -212,7 +222,7 @@ namespace DYMO.LabelAPI
                 w.Write("Orientation", Orientation);
                 w.Write("LabelName", LabelName);
                 w.Write("InitialLength", InitialLength);
-                w.Write("BorderStyle", BorderStyle);
+                w.Write("BorderStyle", LabelXml.LineStyle(BorderStyle));
                 w.WriteRect("DYMORect", LayoutBounds.Location, LayoutBounds.Size);
                 w.WriteBrush("BorderColor", BorderColor);
                 w.Write("BorderThickness", BorderThickness);
@@ -238,5 +248,8 @@ namespace DYMO.LabelAPI
         public static ILabel<ILayoutManager> CreateDynamicLabel(IDieCutLabelInfo labelInfo) => new DYMOLabel(new DynamicLayoutManager(), labelInfo);
 
         public static ILabel<ILayoutManager> CreateContinuousLabel(IContinuousLabelInfo labelInfo) => new DYMOLabel(new ContinuousLayoutManager(), labelInfo) { InitialLength = labelInfo.PaperInfo.Width };
+
+        /// <summary>A renderer drawing at the resolution's DPI × Scale pixels per inch.</summary>
+        public static ILabelRenderer CreateRenderer(IResolution resolution) => new SkiaLabelRenderer(resolution);
     }
 }

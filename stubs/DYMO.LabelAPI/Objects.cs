@@ -1,5 +1,7 @@
 // Stands in for the label engine of the maker's SDK: the objects on a label and their label XML.
 using System;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
 using System.Xml;
 using System.Xml.Linq;
 using DYMO.LabelAPI.Interfaces;
@@ -26,13 +28,14 @@ namespace DYMO.LabelAPI
     /// Base of every label object. Its XML element holds Name, Brushes, Rotation, OutlineThickness,
     /// IsOutlined, BorderStyle and Margin, then the kind's own elements, then ObjectLayout.
     /// </summary>
-    public abstract class LabelObject : ILabelObject
+    public abstract class LabelObject : ILabelObject, INotifyPropertyChanged
     {
         private string _name;
         private IDYMOBrush _background = Brushes.Transparent, _border = Brushes.Black, _stroke = Brushes.Black, _fill = Brushes.Transparent;
         private ERotation _rotation;
         private bool _showBorder;
         private float _borderThickness = 1;
+        private EDashPattern _borderStyle;
         private DYMOThickness _margin;
 
         protected LabelObject(string name) { _name = name; }
@@ -40,21 +43,22 @@ namespace DYMO.LabelAPI
         public string Name { get => _name; set => Set(ref _name, value); }
         public ObjectLayout Layout { get; } = new ObjectLayout();
         public IDYMOBrush BackgroundBrush { get => _background; set => Set(ref _background, value); }
-        public IDYMOBrush BorderBrush { get => _border; set => Set(ref _border, value); }
+        public IDYMOBrush BorderColor { get => _border; set => Set(ref _border, value); }
         public IDYMOBrush StrokeBrush { get => _stroke; set => Set(ref _stroke, value); }
         public IDYMOBrush FillBrush { get => _fill; set => Set(ref _fill, value); }
         public ERotation Rotation { get => _rotation; set => Set(ref _rotation, value); }
         public bool ShowBorder { get => _showBorder; set => Set(ref _showBorder, value); }
         public float BorderThickness { get => _borderThickness; set => Set(ref _borderThickness, value); }
         public DYMOThickness Margin { get => _margin; set => Set(ref _margin, value); }
-        /// <summary>Kept as read from the file (e.g. SolidLine).</summary>
-        public string BorderStyle { get; set; } = "SolidLine";
+        public EDashPattern BorderStyle { get => _borderStyle; set => Set(ref _borderStyle, value); }
 
         public event EventHandler<LabelObjectContentChangedEventArgs> ContentChanged;
+        public event PropertyChangedEventHandler PropertyChanged;
 
-        protected void Set<T>(ref T field, T value)
+        protected void Set<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
         {
             field = value;
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
             OnContentChanged();
         }
 
@@ -70,14 +74,14 @@ namespace DYMO.LabelAPI
             w.Write("Name", Name);
             w.WriteStartElement("Brushes");
             w.WriteBrush("BackgroundBrush", BackgroundBrush);
-            w.WriteBrush("BorderBrush", BorderBrush);
+            w.WriteBrush("BorderBrush", BorderColor);
             w.WriteBrush("StrokeBrush", StrokeBrush);
             w.WriteBrush("FillBrush", FillBrush);
             w.WriteEndElement();
             w.Write("Rotation", "Rotation" + Rotation.ToString().Substring("Rotate".Length));
             w.Write("OutlineThickness", BorderThickness);
             w.Write("IsOutlined", ShowBorder);
-            w.Write("BorderStyle", BorderStyle);
+            w.Write("BorderStyle", LabelXml.LineStyle(BorderStyle));
             w.WriteStartElement("Margin");
             w.WriteStartElement("DYMOThickness");
             w.WriteAttributeString("Left", LabelXml.F(Margin.Left));
@@ -117,7 +121,7 @@ namespace DYMO.LabelAPI
             Enum.TryParse(e.Str("Rotation", "Rotation0").Replace("Rotation", "Rotate"), out o._rotation);
             o._borderThickness = e.Float("OutlineThickness", 1);
             o._showBorder = e.Bool("IsOutlined");
-            o.BorderStyle = e.Str("BorderStyle", "SolidLine");
+            o._borderStyle = LabelXml.LineStyle(e.Str("BorderStyle", "SolidLine"));
             XElement m = e.Element("Margin")?.Element("DYMOThickness");
             float A(string n) => m?.Attribute(n) is XAttribute a ? LabelXml.ParseF(a.Value) : 0;
             o._margin = new DYMOThickness(A("Left"), A("Top"), A("Right"), A("Bottom"));

@@ -35,6 +35,9 @@ namespace DYMO.LabelAPI
 
         public static IReadOnlyList<ILabelInfo<IPaperInfo>> All => Load();
 
+        /// <summary>The paper a new label takes when none is chosen: the catalog's first, Address30251.</summary>
+        public static ILabelInfo<IPaperInfo> Default => Load()[0];
+
         /// <summary>The paper of that name or SKU, or null.</summary>
         public static ILabelInfo<IPaperInfo> Find(string nameOrSku) => Load().FirstOrDefault(l => l.Name == nameOrSku) ?? Load().FirstOrDefault(l => l.SKU == nameOrSku);
 

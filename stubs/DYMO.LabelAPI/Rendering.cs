@@ -26,13 +26,17 @@ namespace DYMO.LabelAPI
         }
 
         /// <summary>Draws the label's paper, border and objects; one inch is dpi pixels.</summary>
-        public static void Render(SKCanvas canvas, ILabel<ILayoutManager> label, float dpi, int labelIndex = 0)
+        public static void Render(SKCanvas canvas, ILabel<ILayoutManager> label, float dpi, int labelIndex = 0) => Render(canvas, label, dpi, labelIndex, true, true, true);
+
+        internal static void Render(SKCanvas canvas, ILabel<ILayoutManager> label, float dpi, int labelIndex, bool fillPaper, bool drawBorder, bool drawObjects)
         {
             DYMOSize size = label.LabelSize;
             var paper = new SKRect(0, 0, size.Width * dpi, size.Height * dpi);
-            using (var p = new SKPaint { Color = ToSK(label.LabelInfo?.BackgroundColor ?? DYMOColor.White) }) canvas.DrawRect(paper, p);
-            foreach (ILabelObject o in label.LayoutManager.LabelObjects) RenderObject(canvas, o, dpi, labelIndex);
-            if (label.ShowBorder) Stroke(canvas, paper, label.BorderColor, label.BorderThickness / 72f * dpi);
+            if (fillPaper)
+                using (var p = new SKPaint { Color = ToSK(label.LabelInfo?.BackgroundColor ?? DYMOColor.White) }) canvas.DrawRect(paper, p);
+            if (drawObjects)
+                foreach (ILabelObject o in label.LayoutManager.LabelObjects) RenderObject(canvas, o, dpi, labelIndex);
+            if (drawBorder && label.ShowBorder) Stroke(canvas, paper, label.BorderColor, label.BorderThickness / 72f * dpi);
         }
 
         public static void RenderObject(SKCanvas canvas, ILabelObject o, float dpi, int labelIndex = 0)
@@ -65,7 +69,7 @@ namespace DYMO.LabelAPI
                 case ILineObject l: DrawLine(canvas, l, inner, dpi); break;
             }
             canvas.Restore();
-            if (o.ShowBorder) Stroke(canvas, box, o.BorderBrush, o.BorderThickness / 72f * dpi);
+            if (o.ShowBorder) Stroke(canvas, box, o.BorderColor, o.BorderThickness / 72f * dpi);
         }
 
         #region text
@@ -100,7 +104,7 @@ namespace DYMO.LabelAPI
             DrawFormattedText(canvas, ft, box, dpi);
         }
 
-        private static void DrawFormattedText(SKCanvas canvas, DYMOFormattedText ft, SKRect box, float dpi)
+        internal static void DrawFormattedText(SKCanvas canvas, DYMOFormattedText ft, SKRect box, float dpi)
         {
             var lines = ft.Lines.Select(l => l.Count == 0 ? new[] { new TextSpan("", new FontInfo(), ft.FitMode) }.ToList() : l).ToList();
             float Width(TextSpan s, float k) { using var f = Font(s.FontInfo ?? new FontInfo(), dpi, k); return f.MeasureText(s.Text ?? ""); }
@@ -232,9 +236,9 @@ namespace DYMO.LabelAPI
 
         public static SKColor ToSK(DYMOColor c) => new SKColor((byte)(c.R * 255 + 0.5f), (byte)(c.G * 255 + 0.5f), (byte)(c.B * 255 + 0.5f), (byte)(c.A * 255 + 0.5f));
 
-        private static SKPaint Paint(IDYMOBrush brush) => new SKPaint { Color = ToSK((brush as DYMOSolidColorBrush)?.Color ?? DYMOColor.Transparent), IsAntialias = true, Style = SKPaintStyle.Fill };
+        internal static SKPaint Paint(IDYMOBrush brush) => new SKPaint { Color = ToSK((brush as DYMOSolidColorBrush)?.Color ?? DYMOColor.Transparent), IsAntialias = true, Style = SKPaintStyle.Fill };
 
-        private static SKPaint StrokePaint(IDYMOBrush brush, float width, EDashPattern dash)
+        internal static SKPaint StrokePaint(IDYMOBrush brush, float width, EDashPattern dash)
         {
             SKPaint p = Paint(brush);
             p.Style = SKPaintStyle.Stroke;

@@ -39,6 +39,16 @@ namespace DYMO.LabelAPI
     /// <summary>Text of a text-like object: lines, each a list of spans.</summary>
     public class DYMOFormattedText
     {
+        public DYMOFormattedText() { }
+
+        /// <summary>One span per line of the text, all in the given font, aligned as given.</summary>
+        public DYMOFormattedText(string text, FontInfo fontInfo, EHorizAlignment horizontalAlignment, EVertAlignment verticalAlignment)
+        {
+            HorizontalAlignment = horizontalAlignment;
+            VerticalAlignment = verticalAlignment;
+            SetString(text, fontInfo);
+        }
+
         public ETextFitMode FitMode { get; set; } = ETextFitMode.AlwaysFit;
         public EHorizAlignment HorizontalAlignment { get; set; } = EHorizAlignment.Left;
         public EVertAlignment VerticalAlignment { get; set; } = EVertAlignment.Middle;

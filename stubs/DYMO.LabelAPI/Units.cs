@@ -3,13 +3,13 @@ using DYMO.LabelAPI.Interfaces;
 
 namespace DYMO.LabelAPI
 {
-    /// <summary>A resolution: dots per inch and the screen's backing scale (2 on a Retina screen).</summary>
+    /// <summary>A resolution: dots per inch and a scale (the screen's backing scale, or a view's zoom).</summary>
     public class Resolution : IResolution
     {
         public Resolution() : this(96, 1) { }
-        public Resolution(uint dpi, float hdMultiplier) { DPI = dpi; HDMultiplier = hdMultiplier; }
+        public Resolution(uint dpi, float scale) { DPI = dpi; Scale = scale; }
         public uint DPI { get; }
-        public float HDMultiplier { get; }
+        public float Scale { get; set; }
     }
 
     public enum EDYMO_Region { DYMO_Region_North_America, DYMO_Region_Rest_Of_The_World }
@@ -29,7 +29,7 @@ namespace DYMO.LabelAPI.Interfaces
     public interface IResolution
     {
         uint DPI { get; }
-        float HDMultiplier { get; }
+        float Scale { get; }
     }
 
     public interface IScreenResolutionFactory

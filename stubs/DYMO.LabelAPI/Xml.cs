@@ -14,6 +14,10 @@ namespace DYMO.LabelAPI
         public static string B(bool v) => v ? "True" : "False";
         public static float ParseF(string s) => float.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture);
 
+        /// <summary>A border's line style as label XML names it (SolidLine, DashLine, DotLine, DashDotLine).</summary>
+        public static string LineStyle(EDashPattern p) => p + "Line";
+        public static EDashPattern LineStyle(string s) => System.Enum.TryParse(s.Replace("Line", ""), out EDashPattern p) ? p : EDashPattern.Solid;
+
         public static string Str(this XElement e, string name, string fallback = "") => e?.Element(name)?.Value ?? fallback;
         public static float Float(this XElement e, string name, float fallback = 0) => e?.Element(name) is XElement c ? ParseF(c.Value) : fallback;
         public static int Int(this XElement e, string name, int fallback = 0) => e?.Element(name) is XElement c ? int.Parse(c.Value, CultureInfo.InvariantCulture) : fallback;

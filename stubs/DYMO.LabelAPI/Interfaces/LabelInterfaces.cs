@@ -6,7 +6,16 @@ using DYMO.LabelAPI.Public.Interfaces;
 
 namespace DYMO.LabelAPI.Interfaces
 {
-    public interface ILabel<out T> where T : ILayoutManager
+    /// <summary>A label or object with a border (its thickness in points).</summary>
+    public interface ISupportsBorder
+    {
+        bool ShowBorder { get; set; }
+        float BorderThickness { get; set; }
+        EDashPattern BorderStyle { get; set; }
+        IDYMOBrush BorderColor { get; set; }
+    }
+
+    public interface ILabel<out T> : ISupportsBorder where T : ILayoutManager
     {
         T LayoutManager { get; }
         ILabelInfo<IPaperInfo> LabelInfo { get; }
@@ -15,9 +24,6 @@ namespace DYMO.LabelAPI.Interfaces
         ELabelOrientation Orientation { get; set; }
         /// <summary>The printable area in inches, where objects may sit.</summary>
         DYMORect LayoutBounds { get; }
-        IDYMOBrush BorderColor { get; set; }
-        float BorderThickness { get; set; }
-        bool ShowBorder { get; set; }
         event EventHandler LabelChanged;
     }
 
@@ -49,17 +55,14 @@ namespace DYMO.LabelAPI.Interfaces
         void Serialize(XmlWriter writer);
     }
 
-    public interface ILabelObject : IDYMOXMLSerializable
+    public interface ILabelObject : IDYMOXMLSerializable, ISupportsBorder
     {
         string Name { get; set; }
         ObjectLayout Layout { get; }
         IDYMOBrush BackgroundBrush { get; set; }
-        IDYMOBrush BorderBrush { get; set; }
         IDYMOBrush StrokeBrush { get; set; }
         IDYMOBrush FillBrush { get; set; }
         ERotation Rotation { get; set; }
-        bool ShowBorder { get; set; }
-        float BorderThickness { get; set; }
         DYMOThickness Margin { get; set; }
         event EventHandler<LabelObjectContentChangedEventArgs> ContentChanged;
     }
