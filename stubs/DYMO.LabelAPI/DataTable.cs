@@ -1,7 +1,8 @@
 // Stands in for the label engine of the maker's SDK: imported data (columns and rows of strings) that label fields map to.
 using System.Collections.Generic;
+using DYMO.LabelAPI.Models;
 
-namespace DYMO.LabelAPI
+namespace DYMO.LabelAPI.Models
 {
     /// <summary>A row of imported data: its values by column name, null for a column the row lacks.</summary>
     public class DataRow : Dictionary<string, string>
@@ -12,10 +13,14 @@ namespace DYMO.LabelAPI
             set => base[columnName] = value;
         }
     }
+}
 
+namespace DYMO.LabelAPI
+{
     public class DataTable
     {
         public List<string> Columns { get; } = new List<string>();
+        /// <summary>The rows (DYMO.LabelAPI.Models.DataRow).</summary>
         public List<DataRow> Rows { get; } = new List<DataRow>();
         /// <summary>True when the data comes from the address book rather than a data file.</summary>
         public bool IsFromAddressBook { get; set; }

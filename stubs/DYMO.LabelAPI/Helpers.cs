@@ -1,4 +1,4 @@
-// Stands in for the label engine of the maker's SDK: its switches for the host (Helpers) and its models of imported data (Models).
+// Stands in for the label engine of the maker's SDK: its switches for the host.
 namespace DYMO.LabelAPI.Helpers
 {
     public static class DYMOSDKHelper
