@@ -24,7 +24,7 @@ namespace DYMO.WebApi.Server.Services
 
         public static IHostBuilder CreateHostBuilder(string[] args, int port)
         {
-            var rtnBuilder = Host.CreateDefaultBuilder(args)
+            var rtnBuilder = Microsoft.Extensions.Hosting.Host.CreateDefaultBuilder(args)
                 .ConfigureServices((context, services) =>
                 {
                     services.Configure<KestrelServerOptions>(context.Configuration.GetSection("Kestrel"));
