@@ -1,10 +1,13 @@
 // Stands in for the label engine of the maker's SDK: colours (each channel from 0 to 1) and brushes.
+using System;
 using DYMO.LabelAPI.Interfaces;
 
 namespace DYMO.LabelAPI
 {
-    public struct DYMOColor
+    /// <summary>A colour; a class (null is "no colour"), equal to another of the same channels.</summary>
+    public class DYMOColor : ICloneable
     {
+        public DYMOColor() { }
         public DYMOColor(float r, float g, float b, float a) { R = r; G = g; B = b; A = a; }
         public float A { get; set; }
         public float R { get; set; }
@@ -14,6 +17,11 @@ namespace DYMO.LabelAPI
         public static DYMOColor White => new DYMOColor(1, 1, 1, 1);
         public static DYMOColor Transparent => new DYMOColor(0, 0, 0, 0);
         public static DYMOColor LightBlue => new DYMOColor(0.678f, 0.847f, 0.902f, 1);
+        public object Clone() => new DYMOColor(R, G, B, A);
+        public override bool Equals(object obj) => obj is DYMOColor c && c.R == R && c.G == G && c.B == B && c.A == A;
+        public override int GetHashCode() => HashCode.Combine(R, G, B, A);
+        public static bool operator ==(DYMOColor a, DYMOColor b) => a is null ? b is null : a.Equals(b);
+        public static bool operator !=(DYMOColor a, DYMOColor b) => !(a == b);
     }
 
     public abstract class DYMOBrush : IDYMOBrush
@@ -27,7 +35,7 @@ namespace DYMO.LabelAPI
         public DYMOSolidColorBrush() : this(DYMOColor.Black) { }
         public DYMOSolidColorBrush(DYMOColor color) { Color = color; }
         public DYMOColor Color { get; set; }
-        public override IDYMOBrush Clone() => new DYMOSolidColorBrush(Color);
+        public override IDYMOBrush Clone() => new DYMOSolidColorBrush((DYMOColor)Color?.Clone());
     }
 
     public static class Brushes

@@ -64,6 +64,8 @@ namespace DYMO.LabelAPI
 
         protected void OnContentChanged() => ContentChanged?.Invoke(this, new LabelObjectContentChangedEventArgs());
 
+        protected void RaisePropertyChanged(string propertyName) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+
         protected abstract string ElementName { get; }
         protected abstract void WriteContent(XmlWriter w);
         protected abstract void ReadContent(XElement e);
@@ -133,6 +135,12 @@ namespace DYMO.LabelAPI
         }
     }
 
+    public static class LabelObjectFactory
+    {
+        /// <summary>Reads the object element the reader is on (label XML); null for an unknown kind.</summary>
+        public static ILabelObject Create(XmlReader reader) => LabelObject.Read((XElement)XNode.ReadFrom(reader));
+    }
+
     public class TextObject : LabelObject, ITextObject
     {
         private DYMOFormattedText _formattedText = new DYMOFormattedText();
@@ -173,8 +181,10 @@ namespace DYMO.LabelAPI
         private EHorizAlignment _align = EHorizAlignment.Center;
         public BarcodeObject(string name) : base(name) { }
         protected override string ElementName => "BarcodeObject";
-        public EBarcodeType BarcodeType { get => _type; set => Set(ref _type, value); }
-        public DataString Data { get => _data; set => Set(ref _data, value); }
+        public EBarcodeType BarcodeType { get => _type; set { Set(ref _type, value); RaisePropertyChanged(nameof(BarcodeError)); } }
+        public DataString Data { get => _data; set { Set(ref _data, value); RaisePropertyChanged(nameof(BarcodeError)); } }
+        /// <summary>Whether Data can be encoded in BarcodeType.</summary>
+        public BarcodeError BarcodeError => string.IsNullOrEmpty(_data?.Text) ? BarcodeError.EMPTY_DATA : LabelRenderer.CanEncode(this) ? BarcodeError.NO_ERROR : BarcodeError.INVALID_DATA;
         public EBarcodeSize BarcodeSize { get => _size; set => Set(ref _size, value); }
         public EBarcodeTextPosition TextPosition { get => _textPosition; set => Set(ref _textPosition, value); }
         public FontInfo FontInfo { get => _font; set => Set(ref _font, value); }
@@ -207,8 +217,13 @@ namespace DYMO.LabelAPI
         private DataString _data = new DataString();
         public QRCodeObject(string name) : base(name) { }
         protected override string ElementName => "QRCodeObject";
-        public EQRCodeType QRDataType { get => _type; set => Set(ref _type, value); }
-        public DataString Data { get => _data; set => Set(ref _data, value); }
+        private DataHolder _dataHolder;
+        public EQRCodeType QRDataType { get => _type; set { Set(ref _type, value); _dataHolder = null; } }
+        public DataString Data { get => _data; set { Set(ref _data, value); _dataHolder = null; } }
+        /// <summary>The entry form of QRDataType, its fields read from Data; setting a field rewrites Data.</summary>
+        public IDataHolder DataHolder => _dataHolder ??= LabelAPI.DataHolder.For(this);
+
+        internal void SetDataFromHolder(string text) => Set(ref _data, new DataString(text), nameof(Data));
 
         protected override void WriteContent(XmlWriter w)
         {
@@ -262,6 +277,8 @@ namespace DYMO.LabelAPI
         public ShapeObject(string name) : base(name) { }
         protected override string ElementName => "ShapeObject";
         public EShapeType ShapeType { get => _shape; set => Set(ref _shape, value); }
+        /// <summary>Shapes turn with their box like every object.</summary>
+        public bool RotationEnabled => true;
         /// <summary>In points.</summary>
         public float StrokeWidth { get => _strokeWidth; set => Set(ref _strokeWidth, value); }
         public EDashPattern DashPattern { get => _dash; set => Set(ref _dash, value); }

@@ -15,7 +15,8 @@ namespace DYMO.LabelAPI
         public bool IsContinuous { get; set; }
     }
 
-    public class LabelInfo : IDieCutLabelInfo, IContinuousLabelInfo
+    /// <summary>A paper of the catalog: a DieCutLabelInfo or a ContinuousLabelInfo.</summary>
+    public abstract class LabelInfo : ILabelInfo<IPaperInfo>
     {
         public string Name { get; set; }
         public string LongName { get; set; }
@@ -26,6 +27,21 @@ namespace DYMO.LabelAPI
         public IPaperInfo PaperInfo => Paper;
         public DYMOColor BackgroundColor { get; set; } = DYMOColor.White;
         public DYMOColor ForegroundColor { get; set; } = DYMOColor.Black;
+    }
+
+    public class DieCutLabelInfo : LabelInfo, IDieCutLabelInfo { }
+
+    public class ContinuousLabelInfo : LabelInfo, IContinuousLabelInfo { }
+
+    /// <summary>A catalog entry as Data/papers.json holds it.</summary>
+    internal class PaperEntry
+    {
+        public string Name { get; set; }
+        public string LongName { get; set; }
+        public string SKU { get; set; }
+        public string DisplayName { get; set; }
+        public string PrinterType { get; set; }
+        public PaperInfo Paper { get; set; }
     }
 
     /// <summary>The papers known to the engine, keyed by the name label XML gives in LabelName.</summary>
@@ -46,7 +62,12 @@ namespace DYMO.LabelAPI
             if (_all == null)
             {
                 using var s = typeof(PaperCatalog).Assembly.GetManifestResourceStream("DYMO.LabelAPI.Data.papers.json");
-                _all = JsonSerializer.Deserialize<List<LabelInfo>>(s);
+                _all = JsonSerializer.Deserialize<List<PaperEntry>>(s).Select(e =>
+                {
+                    LabelInfo l = e.Paper.IsContinuous ? new ContinuousLabelInfo() : new DieCutLabelInfo();
+                    l.Name = e.Name; l.LongName = e.LongName; l.SKU = e.SKU; l.DisplayName = e.DisplayName; l.PrinterType = e.PrinterType; l.Paper = e.Paper;
+                    return l;
+                }).ToList();
             }
             return _all;
         }

@@ -75,13 +75,20 @@ namespace DYMO.LabelAPI.Printers
         }
     }
 
+    /// <summary>The communication of a virtual printer: one chosen for designing, with no device behind it.</summary>
+    public class DummyPrinterCommunication : IPrinterCommunication, IPrinterConnected
+    {
+        public bool Connected => false;
+        public event EventHandler<bool> ConnectionChanged { add { } remove { } }
+    }
+
     /// <summary>A printer that reports its inserted roll (a 550).</summary>
     public class StandInRollPrinterCommunication : StandInPrinterCommunication, IRollStatus
     {
         public StandInRollPrinterCommunication(StandInPrinter printer) : base(printer) { }
         public ILabelInfo<IPaperInfo> CurrentConsumable => PaperCatalog.Find(_printer.Roll);
         public int LabelsRemaining => _printer.LabelsRemaining;
-        public ERollValidity RollValidity => CurrentConsumable == null ? ERollValidity.Invalid : ERollValidity.Valid;
+        public ERollValidity RollValidity => string.IsNullOrEmpty(_printer.Roll) ? ERollValidity.Invalid : CurrentConsumable == null ? ERollValidity.Unknown : ERollValidity.Valid;
         public event EventHandler RollStatusChanged { add { } remove { } }
     }
 

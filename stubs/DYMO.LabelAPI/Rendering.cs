@@ -175,6 +175,26 @@ namespace DYMO.LabelAPI
                     if (m[x, y]) canvas.DrawRect(x0 + x * mw, y0 + y * mh, mw, mh, p);
         }
 
+        internal static bool CanEncode(IBarcodeObject b)
+        {
+            BarcodeFormat? format = Format(b.BarcodeType);
+            return format == null ? b.Data.Text.All(char.IsDigit) : Encode(b.Data.Text, format.Value) != null;
+        }
+
+        private static BarcodeFormat? Format(EBarcodeType type) => type switch
+        {
+            EBarcodeType.Code128Auto => BarcodeFormat.CODE_128,
+            EBarcodeType.Code39 => BarcodeFormat.CODE_39,
+            EBarcodeType.Codabar => BarcodeFormat.CODABAR,
+            EBarcodeType.EAN8 => BarcodeFormat.EAN_8,
+            EBarcodeType.EAN13 => BarcodeFormat.EAN_13,
+            EBarcodeType.UPCA => BarcodeFormat.UPC_A,
+            EBarcodeType.UPCE => BarcodeFormat.UPC_E,
+            EBarcodeType.ITF14 => BarcodeFormat.ITF,
+            EBarcodeType.PDF417 => BarcodeFormat.PDF_417,
+            _ => null
+        };
+
         private static void DrawBarcode(SKCanvas canvas, IBarcodeObject b, SKRect box, float dpi)
         {
             string text = b.Data?.Text ?? "";
@@ -187,19 +207,7 @@ namespace DYMO.LabelAPI
                 DrawText(canvas, text, b.FontInfo ?? new FontInfo(), EHorizAlignment.Center, EVertAlignment.Middle, tbox, dpi);
             }
             SKRect bars = b.TextPosition == EBarcodeTextPosition.Top ? new SKRect(box.Left, box.Top + textH, box.Right, box.Bottom) : new SKRect(box.Left, box.Top, box.Right, box.Bottom - textH);
-            BarcodeFormat? format = b.BarcodeType switch
-            {
-                EBarcodeType.Code128Auto => BarcodeFormat.CODE_128,
-                EBarcodeType.Code39 => BarcodeFormat.CODE_39,
-                EBarcodeType.Codabar => BarcodeFormat.CODABAR,
-                EBarcodeType.EAN8 => BarcodeFormat.EAN_8,
-                EBarcodeType.EAN13 => BarcodeFormat.EAN_13,
-                EBarcodeType.UPCA => BarcodeFormat.UPC_A,
-                EBarcodeType.UPCE => BarcodeFormat.UPC_E,
-                EBarcodeType.ITF14 => BarcodeFormat.ITF,
-                EBarcodeType.PDF417 => BarcodeFormat.PDF_417,
-                _ => null
-            };
+            BarcodeFormat? format = Format(b.BarcodeType);
             if (format != null) DrawMatrix(canvas, Encode(text, format.Value), bars, b.StrokeBrush, false);
         }
 

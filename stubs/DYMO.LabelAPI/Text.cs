@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DYMO.LabelAPI.Interfaces;
+using SkiaSharp;
 
 namespace DYMO.LabelAPI
 {
@@ -24,7 +25,17 @@ namespace DYMO.LabelAPI
         public TextSpan(string text, FontInfo fontInfo, ETextFitMode fitMode) { Text = text; FontInfo = fontInfo; FitMode = fitMode; }
         public string Text { get; set; }
         public FontInfo FontInfo { get; set; }
+        /// <summary>The span's font under the name the desktop reads it (the same as FontInfo).</summary>
+        public FontInfo FontInformation { get => FontInfo; set => FontInfo = value; }
         public ETextFitMode FitMode { get; set; }
+
+        /// <summary>A paint of the span's font (typeface, style and colour) at the given size in pixels.</summary>
+        public SKPaint GetFontPaint(float size)
+        {
+            FontInfo f = FontInfo ?? new FontInfo();
+            return new SKPaint { Typeface = LabelRenderer.Typeface(f), TextSize = size, IsAntialias = true, Color = LabelRenderer.ToSK((f.FontBrush as DYMOSolidColorBrush)?.Color ?? DYMOColor.Black) };
+        }
+
         public virtual TextSpan Clone() => new TextSpan(Text, FontInfo?.Clone() as FontInfo, FitMode);
     }
 
@@ -55,7 +66,8 @@ namespace DYMO.LabelAPI
         public bool IsVertical { get; set; }
         public List<List<TextSpan>> Lines { get; } = new List<List<TextSpan>>();
 
-        public IEnumerable<TextSpan> AllTextSpans => Lines.SelectMany(l => l);
+        /// <summary>The spans of all lines, in order (a new list).</summary>
+        public List<TextSpan> AllTextSpans => Lines.SelectMany(l => l).ToList();
 
         /// <summary>The plain text, lines joined by a line feed.</summary>
         public string Text => string.Join("\n", Lines.Select(l => string.Concat(l.Select(s => s.Text))));

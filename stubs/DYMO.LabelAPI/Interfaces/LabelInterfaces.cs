@@ -88,12 +88,14 @@ namespace DYMO.LabelAPI.Interfaces
         EBarcodeTextPosition TextPosition { get; set; }
         FontInfo FontInfo { get; set; }
         EHorizAlignment HorizontalAlignment { get; set; }
+        BarcodeError BarcodeError { get; }
     }
 
     public interface IQRCodeObject : ILabelObject
     {
         EQRCodeType QRDataType { get; set; }
         DataString Data { get; set; }
+        IDataHolder DataHolder { get; }
     }
 
     public interface IImageObject : ILabelObject
@@ -108,6 +110,7 @@ namespace DYMO.LabelAPI.Interfaces
     public interface IShapeObject : ILabelObject
     {
         EShapeType ShapeType { get; set; }
+        bool RotationEnabled { get; }
         float StrokeWidth { get; set; }
         EDashPattern DashPattern { get; set; }
     }

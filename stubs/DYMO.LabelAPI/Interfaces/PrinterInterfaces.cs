@@ -1,5 +1,6 @@
 // Stands in for the label engine of the maker's SDK: what a printer is and what its communication can do.
 using System;
+using System.ComponentModel.DataAnnotations;
 using System.Collections.Generic;
 using DYMO.LabelAPI.Enums;
 using DYMO.LabelAPI.Interfaces;
@@ -77,6 +78,12 @@ namespace DYMO.LabelAPI.Mac.Interfaces
     {
         MacPrinterInfo Printer { get; }
     }
+
+    /// <summary>The connection types under the names the printer status pages compare with.</summary>
+    public static class PrinterConnectionType
+    {
+        public const MacConnectionType PCT_USB = MacConnectionType.Usb;
+    }
 }
 
 namespace DYMO.LabelAPI.Mac.Printers
@@ -97,5 +104,21 @@ namespace DYMO.LabelAPI.Enums
 
 namespace DYMO.LabelAPI
 {
-    public enum ERollValidity { Valid, Okey, Invalid }
+    /// <summary>What a printer that reads its roll says of it; Unknown: a roll the printer does not recognise.</summary>
+    public enum ERollValidity
+    {
+        [Display(Name = "Labels detected")] Valid,
+        [Display(Name = "Labels detected")] Okey,
+        [Display(Name = "Labels not supported")] Invalid,
+        [Display(Name = "Unknown labels detected")] Unknown,
+    }
+}
+
+namespace DYMO.LabelAPI.Public.Interfaces
+{
+    /// <summary>The roll validities under the name the roll detection page compares with.</summary>
+    public static class PrinterConsumableValidity
+    {
+        public const ERollValidity Unknown = ERollValidity.Unknown;
+    }
 }
