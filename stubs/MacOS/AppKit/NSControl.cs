@@ -58,9 +58,14 @@ namespace AppKit
 		/// <summary>A click: does nothing while the button is disabled.</summary>
 		public virtual void PerformClick (NSObject sender)
 		{
-			if (Enabled)
-				OnActivated ();
+			if (!Enabled)
+				return;
+			OnClicking ();
+			OnActivated ();
 		}
+
+		/// <summary>What a click does to the button itself before it is reported (a switch flips its state).</summary>
+		partial void OnClicking ();
 	}
 
 	public partial class NSTextField : NSControl

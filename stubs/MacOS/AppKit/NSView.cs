@@ -41,7 +41,15 @@ namespace AppKit
 
 		public NSView Superview { get; private set; }
 
-		public NSView [] Subviews => _subviews.ToArray ();
+		public NSView [] Subviews {
+			get => _subviews.ToArray ();
+			set {
+				foreach (var view in Subviews)
+					view.RemoveFromSuperview ();
+				foreach (var view in value)
+					AddSubview (view);
+			}
+		}
 
 		public NSWindow Window {
 			get => _window ?? Superview?.Window;

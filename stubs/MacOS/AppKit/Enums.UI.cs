@@ -1,0 +1,87 @@
+// Stand-in for the AppKit enumerations and constant classes of the macOS SDK that the desktop app names (the values are
+// the host's where they are flags or compared).
+using System;
+using Foundation;
+
+namespace AppKit
+{
+	public enum NSCellStateValue : long { Mixed = -1, Off = 0, On = 1 }
+
+	public enum NSTextAlignment : ulong { Left = 0, Right = 1, Center = 2, Justified = 3, Natural = 4 }
+
+	public enum NSFocusRingType : ulong { Default = 0, None = 1, Exterior = 2 }
+
+	public enum NSBoxType : ulong { Primary = 0, Separator = 2, Custom = 4, NSBoxCustom = 4 }
+
+	public enum NSTitlePosition : ulong { NoTitle = 0, AboveTop = 1, AtTop = 2 }
+
+	public enum NSBorderType : ulong { NoBorder = 0, LineBorder = 1, BezelBorder = 2, GrooveBorder = 3 }
+
+	[Flags]
+	public enum NSTrackingAreaOptions : ulong
+	{
+		MouseEnteredAndExited = 0x01, MouseMoved = 0x02, ActiveInKeyWindow = 0x20, ActiveInActiveApp = 0x40, ActiveAlways = 0x80
+	}
+
+	[Flags]
+	public enum NSViewResizingMask : ulong { NotSizable = 0, WidthSizable = 2, HeightSizable = 16 }
+
+	[Flags]
+	public enum NSWindowStyle : ulong { Borderless = 0, Titled = 1, Closable = 2, Miniaturizable = 4, Resizable = 8 }
+
+	public enum NSWindowButton : ulong { CloseButton = 0, MiniaturizeButton = 1, ZoomButton = 2 }
+
+	public enum NSBackingStore : ulong { Buffered = 2 }
+
+	public enum NSWindowLevel : long { Normal = 0, Floating = 3 }
+
+	public enum NSWindowTitleVisibility : long { Visible = 0, Hidden = 1 }
+
+	public enum NSButtonType : ulong { MomentaryLightButton = 0, Switch = 3, Radio = 4, MomentaryPushIn = 7 }
+
+	public enum NSBezelStyle : ulong { Rounded = 1, RoundRect = 12, Circular = 7, ShadowlessSquare = 6 }
+
+	public enum NSCellImagePosition : ulong { NoImage = 0, ImageOnly = 1, ImageLeft = 2, ImageLeading = 7 }
+
+	public enum NSLineBreakMode : ulong { ByWordWrapping = 0, TruncatingTail = 4 }
+
+	public enum NSEventType : ulong { LeftMouseDown = 1, LeftMouseUp = 2 }
+
+	[Flags]
+	public enum NSStringDrawingOptions : long { UsesLineFragmentOrigin = 1, UsesFontLeading = 2 }
+
+	public enum NSTableViewRowSizeStyle : long { Default = -1, Custom = 0, Small = 1, Medium = 2, Large = 3 }
+
+	public enum NSUserInterfaceLayoutOrientation : long { Horizontal = 0, Vertical = 1 }
+
+	public enum NSStackViewGravity : long { Top = 1, Leading = 1, Center = 2, Bottom = 3, Trailing = 3 }
+
+	public enum NSLayoutAttribute : long { CenterX = 9, CenterY = 10 }
+
+	public enum NSRectEdge : ulong { MinXEdge = 0, MinYEdge = 1, MaxXEdge = 2, MaxYEdge = 3 }
+
+	public enum NSTextFieldBezelStyle : ulong { Square = 0, Rounded = 1 }
+
+	public enum NSBitmapImageFileType : ulong { Png = 4 }
+
+	[Flags]
+	public enum NSFontSymbolicTraits : uint { Italic = 1, Bold = 2 }
+
+	public enum NSViewLayerContentsRedrawPolicy : long { Never = 0, OnSetNeedsDisplay = 1 }
+
+	public enum NSPasteboardReadingOptions : ulong { AsData = 0, AsString = 1, AsPropertyList = 2, AsKeyedArchive = 4 }
+
+	public enum NSBezierPathElement : ulong { MoveTo = 0, LineTo = 1, CurveTo = 2, ClosePath = 3 }
+
+	/// <summary>The standard font weights, as the host gives them.</summary>
+	public static partial class NSFontWeight
+	{
+		public static nfloat Medium => (nfloat)0.23;
+		public static nfloat Bold => (nfloat)0.4;
+	}
+
+	public static partial class NSCollectionElementKind
+	{
+		public static NSString SectionHeader { get; } = new NSString ("UICollectionElementKindSectionHeader");
+	}
+}
