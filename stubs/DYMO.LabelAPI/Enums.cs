@@ -9,11 +9,21 @@ namespace DYMO.LabelAPI
     public enum ETextFitMode { None, AlwaysFit, ShrinkToFit }
     /// <summary>Written to label XML as Rotation0, Rotation90, ...</summary>
     public enum ERotation { Rotate0, Rotate90, Rotate180, Rotate270 }
-    public enum EBarcodeType { Code128Auto, Code39, Codabar, EAN8, EAN13, UPCA, UPCE, ITF14, PDF417, PostNetCustom }
-    public enum EBarcodeSize { Small, Medium, Large, ExtraLarge }
+    public enum EBarcodeType
+    {
+        [Display(Name = "Code 128")] Code128Auto, [Display(Name = "Code 39")] Code39, [Display(Name = "Codabar")] Codabar,
+        [Display(Name = "EAN-8")] EAN8, [Display(Name = "EAN-13")] EAN13, [Display(Name = "UPC-A")] UPCA, [Display(Name = "UPC-E")] UPCE,
+        [Display(Name = "ITF-14")] ITF14, [Display(Name = "PDF417")] PDF417, [Display(Name = "POSTNET")] PostNetCustom
+    }
+    public enum EBarcodeSize { [Display(Name = "Small")] Small, [Display(Name = "Medium")] Medium, [Display(Name = "Large")] Large, [Display(Name = "Extra large")] ExtraLarge }
     public enum EBarcodeTextPosition { None, Top, Bottom }
     /// <summary>What a QR code holds; QR_DATA_TYPE_BIZCARD is the business card (vCard).</summary>
-    public enum EQRCodeType { Text, WebPage, Email, Phone, SMS, VCard, QR_DATA_TYPE_BIZCARD = VCard }
+    public enum EQRCodeType
+    {
+        [Display(Name = "Text")] Text, [Display(Name = "Web page")] WebPage, [Display(Name = "E-mail")] Email,
+        [Display(Name = "Phone number")] Phone, [Display(Name = "SMS")] SMS, [Display(Name = "Business card")] VCard,
+        QR_DATA_TYPE_BIZCARD = VCard
+    }
     public enum EShapeType { Rectangle, Ellipse }
     public enum ELineType { HorizontalLine, VerticalLine }
     public enum EDashPattern { Solid, Dash, Dot, DashDot }

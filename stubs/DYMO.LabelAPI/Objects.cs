@@ -183,6 +183,9 @@ namespace DYMO.LabelAPI
         protected override string ElementName => "BarcodeObject";
         public EBarcodeType BarcodeType { get => _type; set { Set(ref _type, value); RaisePropertyChanged(nameof(BarcodeError)); } }
         public DataString Data { get => _data; set { Set(ref _data, value); RaisePropertyChanged(nameof(BarcodeError)); } }
+        private uint _resolutionHint;
+        /// <summary>The resolution (dpi) of the printer the barcode is for: its bars are drawn in whole printer dots; 0 for none.</summary>
+        public uint ResolutionHint { get => _resolutionHint; set { if (_resolutionHint != value) Set(ref _resolutionHint, value); } }
         /// <summary>Whether Data can be encoded in BarcodeType.</summary>
         public BarcodeError BarcodeError => string.IsNullOrEmpty(_data?.Text) ? BarcodeError.EMPTY_DATA : LabelRenderer.CanEncode(this) ? BarcodeError.NO_ERROR : BarcodeError.INVALID_DATA;
         public EBarcodeSize BarcodeSize { get => _size; set => Set(ref _size, value); }

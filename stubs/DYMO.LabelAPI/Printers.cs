@@ -10,6 +10,7 @@ using System.Threading;
 using DYMO.LabelAPI.Interfaces;
 using DYMO.LabelAPI.Mac.Interfaces;
 using DYMO.LabelAPI.Mac.Printers;
+using DYMO.LabelAPI.Public.Implementations;
 using DYMO.LabelAPI.Public.Interfaces;
 
 namespace DYMO.LabelAPI.Printers
@@ -33,6 +34,38 @@ namespace DYMO.LabelAPI.Printers
         private IPrinterCommunication _communication;
         public IPrinterCommunication PrinterCommunication => _communication ??= Roll == null ? new StandInPrinterCommunication(this) : new StandInRollPrinterCommunication(this);
     }
+
+    /// <summary>The communication of a virtual printer: one chosen for designing, with no device behind it.</summary>
+    public class DummyPrinterCommunication : IPrinterCommunication, IPrinterConnected
+    {
+        public bool Connected => false;
+        public event EventHandler<bool> ConnectionChanged { add { } remove { } }
+    }
+
+    /// <summary>The stand-in printers of this machine, read from Data/printers.json.</summary>
+    public static class PrinterList
+    {
+        /// <summary>The environment variable naming the folder that printed labels are written to as PNG files.</summary>
+        public const string OutputVariable = "DYMO_PRINT_OUTPUT";
+
+        private static List<StandInPrinter> _all;
+
+        public static IReadOnlyList<IPrinter> All => _all ??= Read();
+
+        /// <summary>The printer of that name, or null.</summary>
+        public static IPrinter Find(string name) => All.FirstOrDefault(p => p.Name == name);
+
+        private static List<StandInPrinter> Read()
+        {
+            using var s = typeof(PrinterList).Assembly.GetManifestResourceStream("DYMO.LabelAPI.Data.printers.json");
+            return JsonSerializer.Deserialize<List<StandInPrinter>>(s);
+        }
+    }
+}
+
+namespace DYMO.LabelAPI.Public.Implementations
+{
+    using DYMO.LabelAPI.Printers;
 
     public class StandInPrinterCommunication : IPrinterCommunication, IPrinterConnected, IPrint, IMacPrinter
     {
@@ -75,13 +108,6 @@ namespace DYMO.LabelAPI.Printers
         }
     }
 
-    /// <summary>The communication of a virtual printer: one chosen for designing, with no device behind it.</summary>
-    public class DummyPrinterCommunication : IPrinterCommunication, IPrinterConnected
-    {
-        public bool Connected => false;
-        public event EventHandler<bool> ConnectionChanged { add { } remove { } }
-    }
-
     /// <summary>A printer that reports its inserted roll (a 550).</summary>
     public class StandInRollPrinterCommunication : StandInPrinterCommunication, IRollStatus
     {
@@ -90,25 +116,5 @@ namespace DYMO.LabelAPI.Printers
         public int LabelsRemaining => _printer.LabelsRemaining;
         public ERollValidity RollValidity => string.IsNullOrEmpty(_printer.Roll) ? ERollValidity.Invalid : CurrentConsumable == null ? ERollValidity.Unknown : ERollValidity.Valid;
         public event EventHandler RollStatusChanged { add { } remove { } }
-    }
-
-    /// <summary>The stand-in printers of this machine, read from Data/printers.json.</summary>
-    public static class PrinterList
-    {
-        /// <summary>The environment variable naming the folder that printed labels are written to as PNG files.</summary>
-        public const string OutputVariable = "DYMO_PRINT_OUTPUT";
-
-        private static List<StandInPrinter> _all;
-
-        public static IReadOnlyList<IPrinter> All => _all ??= Read();
-
-        /// <summary>The printer of that name, or null.</summary>
-        public static IPrinter Find(string name) => All.FirstOrDefault(p => p.Name == name);
-
-        private static List<StandInPrinter> Read()
-        {
-            using var s = typeof(PrinterList).Assembly.GetManifestResourceStream("DYMO.LabelAPI.Data.printers.json");
-            return JsonSerializer.Deserialize<List<StandInPrinter>>(s);
-        }
     }
 }

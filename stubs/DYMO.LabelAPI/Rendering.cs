@@ -208,7 +208,14 @@ namespace DYMO.LabelAPI
             }
             SKRect bars = b.TextPosition == EBarcodeTextPosition.Top ? new SKRect(box.Left, box.Top + textH, box.Right, box.Bottom) : new SKRect(box.Left, box.Top, box.Right, box.Bottom - textH);
             BarcodeFormat? format = Format(b.BarcodeType);
-            if (format != null) DrawMatrix(canvas, Encode(text, format.Value), bars, b.StrokeBrush, false);
+            BitMatrix m = format == null ? null : Encode(text, format.Value);
+            if (m != null && b.ResolutionHint > 0 && format != BarcodeFormat.PDF_417)
+            {
+                // Bars of whole printer dots: the module width rounded down to dots of the hinted resolution.
+                float dots = (float)Math.Floor(bars.Width / dpi * b.ResolutionHint / m.Width);
+                if (dots >= 1) bars = new SKRect(bars.MidX - dots * m.Width / b.ResolutionHint * dpi / 2, bars.Top, bars.MidX + dots * m.Width / b.ResolutionHint * dpi / 2, bars.Bottom);
+            }
+            DrawMatrix(canvas, m, bars, b.StrokeBrush, false);
         }
 
         private static void DrawImage(SKCanvas canvas, IImageObject i, SKRect box)

@@ -89,6 +89,7 @@ namespace DYMO.LabelAPI.Interfaces
         FontInfo FontInfo { get; set; }
         EHorizAlignment HorizontalAlignment { get; set; }
         BarcodeError BarcodeError { get; }
+        uint ResolutionHint { get; set; }
     }
 
     public interface IQRCodeObject : ILabelObject
