@@ -20,6 +20,15 @@ namespace DYMO.CrossPlatform.Services.Interfaces
 		event EventHandler CurrentLabelChanged;
 	}
 
+	/// <summary>
+	/// The imported data that the label's fields map to.
+	/// </summary>
+	public interface IDataService
+	{
+		/// <summary>Null while no data is imported.</summary>
+		DYMO.LabelAPI.DataTable CurrentDataTable { get; set; }
+	}
+
 	public enum ETransactionState
 	{
 		Open,
