@@ -66,6 +66,16 @@ namespace DYMO.LabelAPI
 
         protected void RaisePropertyChanged(string propertyName) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 
+        /// <summary>Sets a font field, the object redrawing on any later change of the font itself.</summary>
+        protected void SetFont(ref FontInfo field, FontInfo value, [CallerMemberName] string propertyName = null)
+        {
+            if (field != null) field.PropertyChanged -= OnFontChanged;
+            if (value != null) value.PropertyChanged += OnFontChanged;
+            Set(ref field, value, propertyName);
+        }
+
+        protected void OnFontChanged(object sender, PropertyChangedEventArgs e) => OnContentChanged();
+
         protected abstract string ElementName { get; }
         protected abstract void WriteContent(XmlWriter w);
         protected abstract void ReadContent(XElement e);
@@ -179,7 +189,7 @@ namespace DYMO.LabelAPI
         private EBarcodeTextPosition _textPosition = EBarcodeTextPosition.Bottom;
         private FontInfo _font = new FontInfo();
         private EHorizAlignment _align = EHorizAlignment.Center;
-        public BarcodeObject(string name) : base(name) { }
+        public BarcodeObject(string name) : base(name) { _font.PropertyChanged += OnFontChanged; }
         protected override string ElementName => "BarcodeObject";
         public EBarcodeType BarcodeType { get => _type; set { Set(ref _type, value); RaisePropertyChanged(nameof(BarcodeError)); } }
         public DataString Data { get => _data; set { Set(ref _data, value); RaisePropertyChanged(nameof(BarcodeError)); } }
@@ -190,7 +200,7 @@ namespace DYMO.LabelAPI
         public BarcodeError BarcodeError => string.IsNullOrEmpty(_data?.Text) ? BarcodeError.EMPTY_DATA : LabelRenderer.CanEncode(this) ? BarcodeError.NO_ERROR : BarcodeError.INVALID_DATA;
         public EBarcodeSize BarcodeSize { get => _size; set => Set(ref _size, value); }
         public EBarcodeTextPosition TextPosition { get => _textPosition; set => Set(ref _textPosition, value); }
-        public FontInfo FontInfo { get => _font; set => Set(ref _font, value); }
+        public FontInfo FontInfo { get => _font; set => SetFont(ref _font, value); }
         public EHorizAlignment HorizontalAlignment { get => _align; set => Set(ref _align, value); }
 
         protected override void WriteContent(XmlWriter w)
@@ -210,7 +220,7 @@ namespace DYMO.LabelAPI
             _size = e.Enum("BarcodeSize", _size);
             _textPosition = e.Enum("TextPosition", _textPosition);
             _align = e.Enum("HorizontalAlignment", _align);
-            _font = e.Font();
+            SetFont(ref _font, e.Font());
         }
     }
 
@@ -335,10 +345,10 @@ namespace DYMO.LabelAPI
         private FontInfo _font = new FontInfo();
         private EHorizAlignment _hAlign = EHorizAlignment.Center;
         private EVertAlignment _vAlign = EVertAlignment.Middle;
-        protected SimpleTextObject(string name) : base(name) { }
+        protected SimpleTextObject(string name) : base(name) { _font.PropertyChanged += OnFontChanged; }
         public string Prefix { get => _prefix; set => Set(ref _prefix, value); }
         public string Postfix { get => _postfix; set => Set(ref _postfix, value); }
-        public FontInfo FontInfo { get => _font; set => Set(ref _font, value); }
+        public FontInfo FontInfo { get => _font; set => SetFont(ref _font, value); }
         public EHorizAlignment HorizontalAlignment { get => _hAlign; set => Set(ref _hAlign, value); }
         public EVertAlignment VerticalAlignment { get => _vAlign; set => Set(ref _vAlign, value); }
         public abstract string Text { get; }
@@ -358,7 +368,7 @@ namespace DYMO.LabelAPI
             _postfix = e.Str("Postfix");
             _hAlign = e.Enum("HorizontalAlignment", _hAlign);
             _vAlign = e.Enum("VerticalAlignment", _vAlign);
-            _font = e.Font();
+            SetFont(ref _font, e.Font());
         }
     }
 

@@ -1,22 +1,37 @@
 // Stands in for the label engine of the maker's SDK: formatted text (lines of spans with fonts) and data strings.
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using DYMO.LabelAPI.Interfaces;
 using SkiaSharp;
 
 namespace DYMO.LabelAPI
 {
-    public class FontInfo
+    /// <summary>A font; tells of a change of any of its properties (the objects holding it redraw).</summary>
+    public class FontInfo : INotifyPropertyChanged
     {
+        private string _fontName = "Arial";
+        private float _fontSize = 12;
+        private bool _isBold, _isItalic, _isUnderline;
+        private IDYMOBrush _fontBrush = Brushes.Black;
         public FontInfo() { }
-        public FontInfo(string fontName, float fontSize, IDYMOBrush fontBrush) { FontName = fontName; FontSize = fontSize; FontBrush = fontBrush; }
-        public string FontName { get; set; } = "Arial";
-        public float FontSize { get; set; } = 12;
-        public bool IsBold { get; set; }
-        public bool IsItalic { get; set; }
-        public bool IsUnderline { get; set; }
-        public IDYMOBrush FontBrush { get; set; } = Brushes.Black;
+        public FontInfo(string fontName, float fontSize, IDYMOBrush fontBrush) { _fontName = fontName; _fontSize = fontSize; _fontBrush = fontBrush; }
+        public string FontName { get => _fontName; set => Set(ref _fontName, value); }
+        public float FontSize { get => _fontSize; set => Set(ref _fontSize, value); }
+        public bool IsBold { get => _isBold; set => Set(ref _isBold, value); }
+        public bool IsItalic { get => _isItalic; set => Set(ref _isItalic, value); }
+        public bool IsUnderline { get => _isUnderline; set => Set(ref _isUnderline, value); }
+        public IDYMOBrush FontBrush { get => _fontBrush; set => Set(ref _fontBrush, value); }
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        private void Set<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
+        {
+            field = value;
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
         public object Clone() => new FontInfo(FontName, FontSize, FontBrush?.Clone()) { IsBold = IsBold, IsItalic = IsItalic, IsUnderline = IsUnderline };
     }
 
