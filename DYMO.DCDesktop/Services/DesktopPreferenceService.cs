@@ -29,6 +29,8 @@ namespace DYMO.DCDesktop.Services
 			public List<string> RecentLabels { get; set; } = new List<string>();
 
 			public List<string> RecentDataFiles { get; set; } = new List<string>();
+
+			public List<string> BothRollPrinters { get; set; } = new List<string>();
 		}
 
 		readonly Settings _settings;
@@ -66,6 +68,8 @@ namespace DYMO.DCDesktop.Services
 		}
 
 		public IEnumerable<DataFileWrapper> RecentlyOpenedDataFiles => _settings.RecentDataFiles.Select(p => new DataFileWrapper(p, File.Exists(p) ? File.GetLastWriteTime(p).ToString("g") : string.Empty)).ToList();
+
+		public IList<string> BothRollPrinters => _settings.BothRollPrinters;
 
 		static Settings Read()
 		{
