@@ -1,4 +1,7 @@
 // Stands in for the label engine of the maker's SDK: points, sizes, rectangles and margins, in inches.
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+
 namespace DYMO.LabelAPI
 {
     public struct DYMOPoint
@@ -32,12 +35,22 @@ namespace DYMO.LabelAPI
         public bool Contains(DYMORect r) => r.Left >= Left && r.Top >= Top && r.Right <= Right && r.Bottom <= Bottom;
     }
 
-    public struct DYMOThickness
+    /// <summary>Margins; a class that tells of a change of a side (the object holding it redraws).</summary>
+    public class DYMOThickness : INotifyPropertyChanged
     {
-        public DYMOThickness(float left, float top, float right, float bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
-        public float Left { get; set; }
-        public float Top { get; set; }
-        public float Right { get; set; }
-        public float Bottom { get; set; }
+        private float _left, _top, _right, _bottom;
+        public DYMOThickness() { }
+        public DYMOThickness(float left, float top, float right, float bottom) { _left = left; _top = top; _right = right; _bottom = bottom; }
+        public float Left { get => _left; set => Set(ref _left, value); }
+        public float Top { get => _top; set => Set(ref _top, value); }
+        public float Right { get => _right; set => Set(ref _right, value); }
+        public float Bottom { get => _bottom; set => Set(ref _bottom, value); }
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        private void Set(ref float field, float value, [CallerMemberName] string propertyName = null)
+        {
+            field = value;
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
     }
 }

@@ -36,9 +36,9 @@ namespace DYMO.LabelAPI
         private bool _showBorder;
         private float _borderThickness = 1;
         private EDashPattern _borderStyle;
-        private DYMOThickness _margin;
+        private DYMOThickness _margin = new DYMOThickness();
 
-        protected LabelObject(string name) { _name = name; }
+        protected LabelObject(string name) { _name = name; _margin.PropertyChanged += OnMarginChanged; }
 
         public string Name { get => _name; set => Set(ref _name, value); }
         public ObjectLayout Layout { get; } = new ObjectLayout();
@@ -49,7 +49,19 @@ namespace DYMO.LabelAPI
         public ERotation Rotation { get => _rotation; set => Set(ref _rotation, value); }
         public bool ShowBorder { get => _showBorder; set => Set(ref _showBorder, value); }
         public float BorderThickness { get => _borderThickness; set => Set(ref _borderThickness, value); }
-        public DYMOThickness Margin { get => _margin; set => Set(ref _margin, value); }
+        /// <summary>Inside the object's box, in inches; a change of a side redraws the object.</summary>
+        public DYMOThickness Margin
+        {
+            get => _margin;
+            set
+            {
+                _margin.PropertyChanged -= OnMarginChanged;
+                Set(ref _margin, value ?? new DYMOThickness());
+                _margin.PropertyChanged += OnMarginChanged;
+            }
+        }
+
+        private void OnMarginChanged(object sender, PropertyChangedEventArgs e) => OnContentChanged();
         public EDashPattern BorderStyle { get => _borderStyle; set => Set(ref _borderStyle, value); }
 
         public event EventHandler<LabelObjectContentChangedEventArgs> ContentChanged;
@@ -136,7 +148,7 @@ namespace DYMO.LabelAPI
             o._borderStyle = LabelXml.LineStyle(e.Str("BorderStyle", "SolidLine"));
             XElement m = e.Element("Margin")?.Element("DYMOThickness");
             float A(string n) => m?.Attribute(n) is XAttribute a ? LabelXml.ParseF(a.Value) : 0;
-            o._margin = new DYMOThickness(A("Left"), A("Top"), A("Right"), A("Bottom"));
+            o.Margin = new DYMOThickness(A("Left"), A("Top"), A("Right"), A("Bottom"));
             o.ReadContent(e);
             DYMORect r = e.Rect("ObjectLayout");
             o.Layout.Location = r.Location;

@@ -11,7 +11,7 @@ namespace DYMO.LabelAPI
         public string Name { get; set; }
         public float Width { get; set; }
         public float Height { get; set; }
-        public DYMOThickness Margins { get; set; }
+        public DYMOThickness Margins { get; set; } = new DYMOThickness();
         public bool IsContinuous { get; set; }
     }
 

@@ -87,6 +87,8 @@ namespace DYMO.LabelAPI
         /// <summary>The plain text, lines joined by a line feed.</summary>
         public string Text => string.Join("\n", Lines.Select(l => string.Concat(l.Select(s => s.Text))));
 
+        public override string ToString() => Text;
+
         /// <summary>Replaces the text with the given string, one line per line feed, all in the given font.</summary>
         public void SetString(string text, FontInfo fontInfo)
         {
