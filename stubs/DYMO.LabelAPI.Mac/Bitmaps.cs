@@ -1,4 +1,4 @@
-// Stands in for the Mac part of the maker's label engine: the engine's bitmaps as macOS images.
+// Stands in for the Mac part of the maker's label engine: the engine's bitmaps as macOS images, and its Mac model wrappers' namespace.
 using AppKit;
 using SkiaSharp;
 
@@ -14,4 +14,10 @@ namespace DYMO.LabelAPI.PlatformSpecific.Mac
             return NSImage.FromStream(stream);
         }
     }
+}
+
+namespace DYMO.Labels.Mac.ModelWrapper
+{
+    /// <summary>Marks the namespace of the engine's Mac model wrappers, which the code imports without calling anything in it.</summary>
+    public static class Namespace { }
 }

@@ -1,28 +1,13 @@
-// Stands in for the label engine of the maker's SDK: what it asks of the platform (screen resolution, font families),
-// its unit conversions for a resolution, and its bitmap.
+// Stands in for the label engine of the maker's SDK: the machine's font families, its unit conversions for a resolution,
+// and its bitmap; and for the maker's common library shipped with it: what it asks of the platform (DYMO.Common.Interfaces).
 using System.Collections.Generic;
 using System.Linq;
+using DYMO.Common.Interfaces;
 using DYMO.LabelAPI.Interfaces;
 using SkiaSharp;
 
 namespace DYMO.LabelAPI.PlatformSpecific
 {
-    /// <summary>The screen's resolution; the platform's layer implements it.</summary>
-    public interface IScreenDPIHelper
-    {
-        uint GetScreenDPI();
-        /// <summary>The screen's backing scale (2 on a Retina screen).</summary>
-        float GetScreenScale();
-    }
-
-    public interface IFontFamilyHelper
-    {
-        /// <summary>The machine's font families, by name.</summary>
-        IDictionary<string, string> FontFamilies { get; }
-        /// <summary>The family that text of the given culture or language (e.g. "en-US", "Japanese") is written in.</summary>
-        string GetDefaultFontFamily(string cultureName);
-    }
-
     /// <summary>The machine's font families as SkiaSharp finds them; every culture gets the machine's default family.</summary>
     public class FontFamilyHelper : IFontFamilyHelper
     {
@@ -45,5 +30,24 @@ namespace DYMO.LabelAPI.PlatformSpecific
     {
         public DYMOBitmap(SKBitmap bitmap) { Bitmap = bitmap; }
         public SKBitmap Bitmap { get; }
+    }
+}
+
+namespace DYMO.Common.Interfaces
+{
+    /// <summary>The screen's resolution; the platform's layer implements it.</summary>
+    public interface IScreenDPIHelper
+    {
+        uint GetScreenDPI();
+        /// <summary>The screen's backing scale (2 on a Retina screen).</summary>
+        float GetScreenScale();
+    }
+
+    public interface IFontFamilyHelper
+    {
+        /// <summary>The machine's font families, by name.</summary>
+        IDictionary<string, string> FontFamilies { get; }
+        /// <summary>The family that text of the given culture or language (e.g. "en-US", "Japanese") is written in.</summary>
+        string GetDefaultFontFamily(string cultureName);
     }
 }
