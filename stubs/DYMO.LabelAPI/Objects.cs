@@ -243,6 +243,9 @@ namespace DYMO.LabelAPI
         public QRCodeObject(string name) : base(name) { }
         protected override string ElementName => "QRCodeObject";
         private DataHolder _dataHolder;
+        private EBarcodeSize _size = EBarcodeSize.ExtraLarge;
+        /// <summary>How much of its box the code fills (Small half of it, ExtraLarge all).</summary>
+        public EBarcodeSize BarcodeSize { get => _size; set => Set(ref _size, value); }
         public EQRCodeType QRDataType { get => _type; set { Set(ref _type, value); _dataHolder = null; } }
         public DataString Data { get => _data; set { Set(ref _data, value); _dataHolder = null; } }
         /// <summary>The entry form of QRDataType, its fields read from Data; setting a field rewrites Data.</summary>
@@ -253,12 +256,14 @@ namespace DYMO.LabelAPI
         protected override void WriteContent(XmlWriter w)
         {
             w.Write("QRDataType", QRDataType);
+            w.Write("BarcodeSize", BarcodeSize);
             w.WriteData(Data);
         }
 
         protected override void ReadContent(XElement e)
         {
             _type = e.Enum("QRDataType", _type);
+            _size = e.Enum("BarcodeSize", _size);
             _data = e.Data();
         }
     }

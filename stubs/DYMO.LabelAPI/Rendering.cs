@@ -63,7 +63,7 @@ namespace DYMO.LabelAPI
                 case ICounterObject c: DrawText(canvas, c.TextAt(labelIndex), c.FontInfo, c.HorizontalAlignment, c.VerticalAlignment, inner, dpi); break;
                 case ISimpleTextObject s: DrawText(canvas, s.Text, s.FontInfo, s.HorizontalAlignment, s.VerticalAlignment, inner, dpi); break;
                 case IBarcodeObject b: DrawBarcode(canvas, b, inner, dpi); break;
-                case IQRCodeObject q: DrawMatrix(canvas, Encode(q.Data?.Text, BarcodeFormat.QR_CODE), inner, o.StrokeBrush, true); break;
+                case IQRCodeObject q: DrawMatrix(canvas, Encode(q.Data?.Text, BarcodeFormat.QR_CODE), Shrink(inner, QRSizes[(int)q.BarcodeSize]), o.StrokeBrush, true); break;
                 case IImageObject i: DrawImage(canvas, i, inner); break;
                 case IShapeObject sh: DrawShape(canvas, sh, inner, dpi); break;
                 case ILineObject l: DrawLine(canvas, l, inner, dpi); break;
@@ -71,6 +71,10 @@ namespace DYMO.LabelAPI
             canvas.Restore();
             if (o.ShowBorder) Stroke(canvas, box, o.BorderColor, o.BorderThickness / 72f * dpi);
         }
+
+        private static readonly float[] QRSizes = { 0.5f, 0.7f, 0.85f, 1f };
+
+        private static SKRect Shrink(SKRect r, float k) => new SKRect(r.MidX - r.Width * k / 2, r.MidY - r.Height * k / 2, r.MidX + r.Width * k / 2, r.MidY + r.Height * k / 2);
 
         #region text
         private static readonly ConcurrentDictionary<string, SKTypeface> _typefaces = new ConcurrentDictionary<string, SKTypeface>();

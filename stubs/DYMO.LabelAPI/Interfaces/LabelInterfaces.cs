@@ -95,6 +95,7 @@ namespace DYMO.LabelAPI.Interfaces
     public interface IQRCodeObject : ILabelObject
     {
         EQRCodeType QRDataType { get; set; }
+        EBarcodeSize BarcodeSize { get; set; }
         DataString Data { get; set; }
         IDataHolder DataHolder { get; }
     }
