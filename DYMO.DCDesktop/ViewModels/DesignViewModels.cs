@@ -93,6 +93,8 @@ namespace DYMO.DCDesktop.ViewModels
 
 		void PrinterStatus()
 		{
+			if (CurrentPrinter != null)
+				UserInteractionService.ShowDialogWindow(new PrinterStatusViewModel(CurrentPrinter));
 		}
 
 		void ButtonOpenClose(bool isOpen)
