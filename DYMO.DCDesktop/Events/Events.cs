@@ -48,6 +48,17 @@ namespace DYMO.CrossPlatform.Services.Events
 {
 	/// <summary>The help tip shown changed; payload: the tip, or null when none is shown.</summary>
 	public class CurrentHelpTipChangedEvent : DYMOEvent<DCDesktop.HelpTipBundle> { }
+
+	/// <summary>Another printer was chosen.</summary>
+	public class PrinterChangedEvent : DYMOEvent<PrinterChange> { }
+
+	public class PrinterChange
+	{
+		public LabelAPI.Interfaces.IPrinter Printer { get; set; }
+	}
+
+	/// <summary>A printer was connected or disconnected; payload: its communication.</summary>
+	public class PrinterConnectionChangedEvent : DYMOEvent<LabelAPI.Public.Interfaces.IPrinterCommunication> { }
 }
 
 namespace DYMO.DCDesktop

@@ -8,6 +8,14 @@ using DYMO.LabelAPI.Public.Interfaces;
 
 namespace DYMO.CrossPlatform.Services.Wrappers
 {
+	/// <summary>The group of the paper picker an entry is listed in.</summary>
+	public enum ELabelGroupType
+	{
+		Detected,
+		RecentlyUsed,
+		AllLabels
+	}
+
 	/// <summary>
 	/// One entry of the paper picker: papers of one size and kind that differ in their colours (designs) or material.
 	/// The chosen design, material and orientation decide the paper shown (DisplayedLabelInfo).
@@ -19,10 +27,11 @@ namespace DYMO.CrossPlatform.Services.Wrappers
 		MaterialWrapper _material;
 		bool _isLandscape = true;
 
-		public MultipleLabelInfoWrapper(IEnumerable<ILabelInfo<IPaperInfo>> labelInfos, bool containsCurrent)
+		public MultipleLabelInfoWrapper(IEnumerable<ILabelInfo<IPaperInfo>> labelInfos, bool containsCurrent, ELabelGroupType groupType)
 		{
 			_labelInfos = labelInfos.ToList();
 			ContainsCurrent = containsCurrent;
+			GroupType = groupType;
 			Designs = _labelInfos.GroupBy(l => (l.BackgroundColor, l.ForegroundColor)).Select(g => new ColorSchemeWrapper(g.First())).ToList();
 			Materials = new List<MaterialWrapper>();
 			_design = Designs[0];
@@ -31,6 +40,8 @@ namespace DYMO.CrossPlatform.Services.Wrappers
 		public ILabelInfo<IPaperInfo> DisplayedLabelInfo => Design.LabelInfo;
 
 		public bool ContainsMoreThanOneLabelInfo => _labelInfos.Count > 1;
+
+		public ELabelGroupType GroupType { get; }
 
 		/// <summary>True where one of its papers is that of the current label.</summary>
 		public bool ContainsCurrent { get; }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Input;
 using DYMO.CrossPlatform.Common;
 using DYMO.CrossPlatform.Common.MVVM;
+using DYMO.CrossPlatform.Services.Events;
 using DYMO.LabelAPI;
 using DYMO.LabelAPI.Interfaces;
 using DYMO.LabelAPI.Printers;
@@ -83,7 +84,12 @@ namespace DYMO.DCDesktop.ViewModels
 		public IPrinter CurrentPrinter
 		{
 			get { return _currentPrinter; }
-			set { _currentPrinter = value; OnPropertyChanged(); }
+			set
+			{
+				_currentPrinter = value;
+				OnPropertyChanged();
+				EventService.GetEvent<PrinterChangedEvent>().Publish(new PrinterChange { Printer = value }, this);
+			}
 		}
 
 		public ICommand PrinterStatusCommand => _printerStatusCommand ?? (_printerStatusCommand = new DelegateCommand(PrinterStatus));
