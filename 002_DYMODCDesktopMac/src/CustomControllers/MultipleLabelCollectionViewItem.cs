@@ -7,7 +7,6 @@ using DYMO.LabelAPI.Public.Interfaces;
 using DYMO.Application.Mac.Styles;
 using DYMO.DCDesktop.Mac.Styles;
 using DYMO.DCDesktop.Mac.CustomControls;
-using DYMO.CrossPlatform.Common.MVVM.ExtentionMethods;
 
 namespace DYMO.DCDesktop.Mac.CustomControllers
 {

@@ -1,7 +1,6 @@
 using System;
 using AppKit;
 using CoreGraphics;
-using DYMO.Application.Mac.Resources;
 using DYMO.Application.Mac.Styles;
 using DYMO.CrossPlatform.Common.MVVM.Binding;
 using DYMO.DCDesktop.Mac.DYMOEvents;

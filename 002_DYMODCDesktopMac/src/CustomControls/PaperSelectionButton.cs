@@ -155,8 +155,8 @@ namespace DYMO.DCDesktop.Mac.CustomControls
         #region Public Methods
 
         /// <summary>
-        /// The chevron direction depends on the edge the menu opens from. At MinXEdge it points up
-        /// while open, at any other edge it points down. Nothing happens until the outlets are
+        /// The chevron direction depends on where the menu opens. Below the button it points up
+        /// while open, above it points down. Nothing happens until the outlets are
         /// loaded.
         /// </summary>
         protected override void PopupVisibilityChanged(bool isOpen)
@@ -164,7 +164,7 @@ namespace DYMO.DCDesktop.Mac.CustomControls
             if (_chevronImageView == null)
                 return;
             
-            if (PopUpLocation == NSRectEdge.MinXEdge)
+            if (PopUpLocation == EPopUpLocation.Below)
                 _chevronImageView.Image = NSImage.ImageNamed(isOpen ? "chevron-up" : "chevron-down");
             else
                 _chevronImageView.Image = NSImage.ImageNamed(isOpen ? "chevron-down" : "chevron-up");

@@ -2,7 +2,6 @@ using System;
 using AppKit;
 using CoreGraphics;
 using DYMO.Application.Mac.Styles;
-using DYMO.Application.Mac.UI.CustomControls;
 using Foundation;
 
 namespace DYMO.DCDesktop.Mac.CustomControls

@@ -6,7 +6,6 @@ using AppKit;
 using DYMO.LabelAPI;
 using CoreGraphics;
 
-using DYMO.Application.Mac.Resources;
 using DYMO.Application.Mac.Styles;
 
 namespace DYMO.DCDesktop.Mac.CustomControls

@@ -8,7 +8,6 @@ namespace DYMO.DCDesktop.Mac.CustomControls
 	using DYMO.LabelAPI;
 	using DYMO.LabelAPI.Interfaces;
 	using DYMO.DCDesktop.Mac.Styles;
-	using DYMO.Application.Mac.Resources;
 	using CoreGraphics;
 	using DYMO.DCDesktop.Mac.Localization;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.CrossPlatform.Services.Interfaces;
-using Plugin.Settings;
 
 namespace DYMO.DCDesktop.Mac.Helpers
 {

@@ -1,5 +1,4 @@
 using DYMO.DCDesktop.Mac.Localization;
-using DYMO.DCDesktop.Public.Sharp.Interfaces.Enums;
 using DYMO.LabelAPI.Enums;
 using DYMO.LabelAPI.Interfaces;
 using DYMO.LabelAPI.Mac.Interfaces;

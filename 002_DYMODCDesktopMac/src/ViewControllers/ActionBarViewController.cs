@@ -17,11 +17,7 @@ using DYMO.Application.Mac.ViewControllers;
 
 using DYMO.CrossPlatform.Common.MVVM.Binding;
 using DYMO.CrossPlatform.Common.Interfaces;
-using DYMO.CrossPlatform.Common.Interfaces.CrossPlatform;
-using DYMO.CrossPlatform.Common.Interfaces.CrossPlatform.Logger;
 
-using Plugin.Settings;
-using Plugin.Settings.Abstractions;
 
 #endregion
 

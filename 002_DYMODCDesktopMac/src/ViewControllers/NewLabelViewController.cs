@@ -6,7 +6,6 @@ using DYMO.Application.Mac.ViewControllers;
 using DYMO.CrossPlatform.Common.MVVM.Binding.Implementation.Bindings;
 using DYMO.CrossPlatform.Services.Events;
 using DYMO.DCDesktop.Mac.DYMOEvents;
-using DYMO.DCDesktop.Mac.Extensions;
 using DYMO.DCDesktop.Mac.Localization;
 using DYMO.DCDesktop.Mac.Styles;
 using DYMO.DCDesktop.Mac.ViewControllers.NewLabelViewControllers;

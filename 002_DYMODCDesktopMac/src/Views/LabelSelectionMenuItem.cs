@@ -258,7 +258,12 @@ namespace DYMO.DCDesktop.Mac.Views
 			/// <summary>
 			/// Shows only a single label's detail view.
 			/// </summary>
-			DetailsOnly
+			DetailsOnly,
+
+			/// <summary>
+			/// The paper is chosen for printing.
+			/// </summary>
+			Printing
 		}
 
 		void HookEvents()

@@ -200,6 +200,8 @@ namespace AppKit
 
 		public void AddColumn (NSTableColumn tableColumn) => _columns.Add (tableColumn);
 
+		public void RemoveColumn (NSTableColumn tableColumn) => _columns.Remove (tableColumn);
+
 		/// <summary>The rows the data source reports, after the last ReloadData.</summary>
 		public nint RowCount { get; private set; }
 

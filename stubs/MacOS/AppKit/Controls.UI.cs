@@ -59,6 +59,8 @@ namespace AppKit
 
 		public virtual NSColor ContentTintColor { get; set; }
 
+		public virtual bool Transparent { get; set; }
+
 		public virtual NSAttributedString AttributedTitle {
 			get => new NSAttributedString (Title);
 			set => Title = value?.Value ?? "";
@@ -164,6 +166,7 @@ namespace AppKit
 		public virtual NSTextAlignment Alignment { get; set; }
 		public virtual bool Wraps { get; set; }
 		public virtual bool TruncatesLastVisibleLine { get; set; }
+		public virtual bool Editable { get; set; }
 	}
 
 	public partial class NSActionCell : NSCell

@@ -6,7 +6,21 @@ namespace AppKit
 {
 	public partial class NSView
 	{
-		public virtual CGRect Frame { get; set; }
+		CGRect _frame;
+
+		/// <summary>Setting the frame sets its size through SetFrameSize, as the host does, and posts
+		/// NSViewFrameDidChangeNotification when it changed.</summary>
+		public virtual CGRect Frame {
+			get => _frame;
+			set {
+				var old = _frame;
+				_frame.Location = value.Location;
+				if (value.Size != old.Size)
+					SetFrameSize (value.Size);
+				if (_frame != old)
+					Foundation.NSNotificationCenter.DefaultCenter.PostNotificationName ("NSViewFrameDidChangeNotification", this);
+			}
+		}
 
 		public virtual CGRect Bounds {
 			get => new CGRect (CGPoint.Empty, Frame.Size);

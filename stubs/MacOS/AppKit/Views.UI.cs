@@ -14,12 +14,12 @@ namespace AppKit
 		readonly List<NSTrackingArea> _trackingAreas = new List<NSTrackingArea> ();
 		readonly List<NSGestureRecognizer> _gestureRecognizers = new List<NSGestureRecognizer> ();
 
-		public NSView (CGRect frameRect) { Frame = frameRect; }
+		public NSView (CGRect frameRect) { _frame = frameRect; }
 		public NSView (NSCoder coder) { }
 
 		public virtual void SetFrameSize (CGSize newSize)
 		{
-			Frame = new CGRect (Frame.Location, newSize);
+			_frame.Size = newSize;
 		}
 
 		public virtual void SetFrameOrigin (CGPoint newOrigin)

@@ -153,6 +153,7 @@ namespace AppKit
 	public partial class NSMenuItem
 	{
 		public NSMenuItem (string title, string charCode) { Title = title; }
+		public NSMenuItem (NSCoder coder) { }
 
 		public virtual string Title { get; set; } = "";
 
@@ -164,13 +165,15 @@ namespace AppKit
 
 		public NSMenu Menu { get; internal set; }
 
-		/// <summary>The host's input side: the user chooses the item; Activated is raised and its menu closes.</summary>
+		/// <summary>The host's input side: the user chooses the item; its menu closes, Activated is raised and the
+		/// item's action is sent to its target.</summary>
 		public void PerformClick ()
 		{
 			if (!Enabled)
 				return;
 			Menu?.CancelTracking ();
 			Activated?.Invoke (this, EventArgs.Empty);
+			NSApplication.SharedApplication.SendAction (Action, Target, this);
 		}
 	}
 

@@ -131,7 +131,7 @@ namespace DYMO.DCDesktop.Mac.CustomControls.MenuItems
 
         private void SetStrings()
         {
-            _printerImageView.Image = NSImage.ImageNamed(PrinterImageHelper.ImageName(Printer, false, rounded: true));
+            _printerImageView.Image = NSImage.ImageNamed(PrinterImageHelper.ImageName(Printer, false, true));
             _printerNameTextField.StringValue = Printer.Name;
             _printerNameTextField.SetLabelStyle(NSTextFieldExtension.EStyles.HeadLine, UIColors.Transparent, UIColors.TextColor);
 

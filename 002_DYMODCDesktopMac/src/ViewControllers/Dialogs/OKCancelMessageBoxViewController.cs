@@ -13,7 +13,6 @@ using CoreGraphics;
 using DYMO.Application.Mac.Helpers;
 using DYMO.DCDesktop.Mac.CustomControls;
 using DYMO.DCDesktop.Mac.CustomControllers;
-using DYMO.CrossPlatform.Common.MVVM.ViewModel;
 using DYMO.CrossPlatform.Common.MVVM.Binding.Converters;
 using DYMO.CrossPlatform.Common.MVVM.Binding.Implementation.Bindings;
 

@@ -3,7 +3,6 @@ using System.Windows.Input;
 using DYMO.Application.Mac.ViewControllers;
 using DYMO.CrossPlatform.Common;
 using DYMO.CrossPlatform.Common.Helpers;
-using DYMO.CrossPlatform.Common.MVVM.ViewModel;
 using DYMO.DCDesktop.Mac.CustomControls;
 using DYMO.DCDesktop.Mac.Views;
 using DYMO.DCDesktop.ViewModels;

@@ -2,7 +2,6 @@ using System;
 using DYMO.Application.Mac.ViewControllers;
 using DYMO.CrossPlatform.Common;
 using DYMO.CrossPlatform.Common.MVVM.Binding.Implementation.Bindings;
-using DYMO.CrossPlatform.Services.Utility.Printer;
 using DYMO.DCDesktop.Mac.Converters;
 using DYMO.DCDesktop.Mac.CustomControls;
 using DYMO.DCDesktop.Mac.Views;
