@@ -1,7 +1,6 @@
 using System;
 using AppKit;
 using CoreGraphics;
-using DYMO.DCDesktop.Mac.Mac.CustomControls;
 using DYMO.LabelAPI;
 using Foundation;
 using SkiaSharp.Views.Mac;
