@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Data;
 using DYMO.CrossPlatform.Services.ServiceImplementations.EventService;
 
 namespace DYMO.CrossPlatform.Services.Interfaces
@@ -16,9 +15,6 @@ namespace DYMO.CrossPlatform.Services.Interfaces
 
 namespace DYMO.CrossPlatform.Services.Events
 {
-	/// <summary>The imported data changed; payload: the new table.</summary>
-	public class DataTableChangedEvent : DYMOEvent<DataTable> { }
-
 	/// <summary>The label's errors changed; payload: whether there are any.</summary>
 	public class LabelErrorsForMacChangedEvent : DYMOEvent<bool> { }
 

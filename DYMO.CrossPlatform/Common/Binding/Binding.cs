@@ -135,6 +135,14 @@ namespace DYMO.CrossPlatform.Common.MVVM.Binding.Implementation.Bindings
 	}
 
 	/// <summary>
+	/// Creates a binding whose destination takes values of type T: Binding.Create&lt;T&gt; () is Binding&lt;T&gt;.Create ().
+	/// </summary>
+	public static class Binding
+	{
+		public static Binding<T> Create<T> () => Binding<T>.Create ();
+	}
+
+	/// <summary>
 	/// Runs a command when a control asks for it (When) or an object raises a named event (OnEvent), with a fixed
 	/// or a bound parameter, if the command can run; a control that can be disabled follows CanExecute.
 	/// </summary>
@@ -228,6 +236,10 @@ namespace DYMO.CrossPlatform.Common.MVVM.Binding.Implementation.Bindings
 			binding.DestinationPropName = propName;
 			return binding;
 		}
+
+		public static Binding<T> FromSource<T, S> (this Binding<T> binding, S source, Expression<Func<S, object>> member) => binding.FromSource (source, PropertyPath.Of (member));
+
+		public static Binding<T> ToDestination<T, D> (this Binding<T> binding, D destination, Expression<Func<D, object>> member) => binding.ToDestination (destination, PropertyPath.Of (member));
 
 		public static SourceMember<T, S> FromSource<T, S> (this Binding<T> binding, S source) => new SourceMember<T, S> (binding, source);
 
