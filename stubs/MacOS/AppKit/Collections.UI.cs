@@ -18,8 +18,9 @@ namespace AppKit
 		readonly List<NSIndexPath> _selection = new List<NSIndexPath> ();
 		NSCollectionViewLayout _layout;
 
-		public NSCollectionView () { }
-		public NSCollectionView (IntPtr handle) : base (handle) { }
+		/// <summary>A collection view has a flow layout unless its nib names another.</summary>
+		public NSCollectionView () { CollectionViewLayout = new NSCollectionViewFlowLayout (); }
+		public NSCollectionView (IntPtr handle) : base (handle) { CollectionViewLayout = new NSCollectionViewFlowLayout (); }
 
 		public virtual INSCollectionViewDataSource DataSource { get; set; }
 

@@ -1,6 +1,7 @@
 // Part of the macOS stand-in: what loading a nib or a storyboard scene does to its owner. Every [Outlet] property
 // gets a new instance of its declared type (views join the owner's view); where a storyboard scene names an outlet's
-// element, that element's hidden flag and action connections are applied. AwakeFromNib is the caller's.
+// element, that element's hidden flag, action connections and collection view layout class are applied. AwakeFromNib
+// is the caller's.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -37,6 +38,9 @@ namespace AppKit
 				return;
 			if (value is NSView view && (string)element.Attribute ("hidden") == "YES")
 				view.Hidden = true;
+			var layout = (string)element.Element ("collectionViewLayout")?.Attribute ("customClass");
+			if (layout != null && value is NSCollectionView collectionView)
+				collectionView.CollectionViewLayout = (NSCollectionViewLayout)RegisteredTypes.Create (RegisteredTypes.Find (layout));
 			var action = element.Element ("connections")?.Elements ("action").FirstOrDefault ();
 			if (action != null && value is NSControl control) {
 				control.Target = owner;

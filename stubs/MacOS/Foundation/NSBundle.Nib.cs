@@ -27,7 +27,7 @@ namespace Foundation
 					view.SetValue (owner, root);
 				}
 			}
-			AppKit.NibLoader.Connect (owner, root, null);
+			AppKit.NibLoader.Connect (owner, root, AppKit.NibLoader.NibScene (nibName));
 			(owner as AppKit.NSResponder)?.AwakeFromNib ();
 			topLevelObjects = new NSArray ();
 			return true;
