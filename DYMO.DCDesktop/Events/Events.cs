@@ -49,6 +49,9 @@ namespace DYMO.CrossPlatform.Services.Events
 	/// <summary>The help tip shown changed; payload: the tip, or null when none is shown.</summary>
 	public class CurrentHelpTipChangedEvent : DYMOEvent<DCDesktop.HelpTipBundle> { }
 
+	/// <summary>The imported data changed; payload: the new table, null when the data was removed.</summary>
+	public class DataTableChangedEvent : DYMOEvent<LabelAPI.DataTable> { }
+
 	/// <summary>Another printer was chosen.</summary>
 	public class PrinterChangedEvent : DYMOEvent<PrinterChange> { }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Threading.Tasks;
+using DYMO.CrossPlatform.Common.Enums;
 using DYMO.CrossPlatform.Common.MVVM;
 using DYMO.CrossPlatform.Services.Wrappers;
 using DYMO.LabelAPI;
@@ -26,6 +27,9 @@ namespace DYMO.DCDesktop.Interfaces
 	{
 		/// <summary>The UI language (a culture name); the system's where none was chosen.</summary>
 		string Language { get; set; }
+
+		/// <summary>The units rulers, sizes and margins are shown in.</summary>
+		EMeasurementType CurrentMeasurementType { get; set; }
 
 		/// <summary>The languages the app offers.</summary>
 		List<CultureInfo> GetLanguages();

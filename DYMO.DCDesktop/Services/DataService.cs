@@ -1,4 +1,5 @@
 using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.CrossPlatform.Services.Events;
 using DYMO.CrossPlatform.Services.Interfaces;
 using DYMO.LabelAPI;
 
@@ -7,6 +8,17 @@ namespace DYMO.DCDesktop.Services
 	[DYMOServiceExport(typeof(IDataService))]
 	public class DataService : IDataService
 	{
-		public DataTable CurrentDataTable { get; set; }
+		DataTable _currentDataTable;
+
+		/// <summary>Setting it tells of the new data (DataTableChangedEvent).</summary>
+		public DataTable CurrentDataTable
+		{
+			get { return _currentDataTable; }
+			set
+			{
+				_currentDataTable = value;
+				ServiceLocator.Instance.CreateTypeFromInterface<IDYMOEventService>().GetEvent<DataTableChangedEvent>().Publish(value, this);
+			}
+		}
 	}
 }

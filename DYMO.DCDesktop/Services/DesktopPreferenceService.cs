@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text.Json;
 using DYMO.CrossPlatform.Common;
+using DYMO.CrossPlatform.Common.Enums;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.CrossPlatform.Services.Interfaces;
 using DYMO.CrossPlatform.Services.Wrappers;
@@ -25,6 +26,8 @@ namespace DYMO.DCDesktop.Services
 		public class Settings
 		{
 			public string Language { get; set; }
+
+			public EMeasurementType? MeasurementType { get; set; }
 
 			public List<string> RecentLabels { get; set; } = new List<string>();
 
@@ -47,6 +50,13 @@ namespace DYMO.DCDesktop.Services
 		{
 			get { return _settings.Language ?? CultureInfo.CurrentUICulture.Name; }
 			set { _settings.Language = value; Write(); }
+		}
+
+		/// <summary>The region's units where none were chosen.</summary>
+		public EMeasurementType CurrentMeasurementType
+		{
+			get { return _settings.MeasurementType ?? (RegionInfo.CurrentRegion.IsMetric ? EMeasurementType.Metric : EMeasurementType.Imperial); }
+			set { _settings.MeasurementType = value; Write(); }
 		}
 
 		public List<CultureInfo> GetLanguages() => ServiceLocator.Instance.CreateTypeFromInterface<ILanguageHelper>().GetLanguages();

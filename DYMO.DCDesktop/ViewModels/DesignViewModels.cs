@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using DYMO.CrossPlatform.Common;
+using DYMO.CrossPlatform.Common.Enums;
 using DYMO.CrossPlatform.Common.MVVM;
 using DYMO.CrossPlatform.Services.Events;
 using DYMO.LabelAPI;
@@ -43,6 +44,8 @@ namespace DYMO.DCDesktop.ViewModels
 		}
 
 		public bool ShowRulers { get; set; } = true;
+
+		public EMeasurementType CurrentUnits => DesktopPreferenceService.CurrentMeasurementType;
 
 		public WorkspaceConfigurationViewModel WorkspaceVM { get; } = new WorkspaceConfigurationViewModel();
 
