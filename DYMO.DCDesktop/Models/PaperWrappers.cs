@@ -13,7 +13,8 @@ namespace DYMO.CrossPlatform.Services.Wrappers
 	{
 		Detected,
 		RecentlyUsed,
-		AllLabels
+		AllLabels,
+		TubesAndRibbons
 	}
 
 	/// <summary>
