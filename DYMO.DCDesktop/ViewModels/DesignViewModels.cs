@@ -6,6 +6,7 @@ using DYMO.CrossPlatform.Common;
 using DYMO.CrossPlatform.Common.Enums;
 using DYMO.CrossPlatform.Common.MVVM;
 using DYMO.CrossPlatform.Services.Events;
+using DYMO.CrossPlatform.Services.Wrappers;
 using DYMO.LabelAPI;
 using DYMO.LabelAPI.Interfaces;
 using DYMO.LabelAPI.Printers;
@@ -44,6 +45,9 @@ namespace DYMO.DCDesktop.ViewModels
 		}
 
 		public bool ShowRulers { get; set; } = true;
+
+		/// <summary>How many labels printing makes: one, or one per imported row.</summary>
+		public string NumLabelText { get; set; } = "1";
 
 		public EMeasurementType CurrentUnits => DesktopPreferenceService.CurrentMeasurementType;
 
@@ -118,12 +122,27 @@ namespace DYMO.DCDesktop.ViewModels
 	{
 		ILabelInfo<IPaperInfo> _currentLabelInfo;
 		string _searchCriteria;
-		ICommand _okCommand, _cancelCommand, _clearCommand, _setLabelCommand;
+		ICommand _okCommand, _cancelCommand, _clearCommand, _setLabelCommand, _switchToDetectedCommand;
 
 		public PaperRegionViewModel()
 		{
 			_currentLabelInfo = LabelService.CurrentLabel?.LabelInfo ?? PaperCatalog.Default;
+			Papers = new EnumerableCollection<MultipleLabelInfoWrapper>(PaperCatalog.All.Select(p => new MultipleLabelInfoWrapper(new[] { p }, p.Name == _currentLabelInfo.Name, ELabelGroupType.AllLabels)));
+			SelectedPaperWrapper = Papers.FirstOrDefault(p => p.ContainsCurrent);
 		}
+
+		/// <summary>The papers to choose from.</summary>
+		public EnumerableCollection<MultipleLabelInfoWrapper> Papers { get; }
+
+		public MultipleLabelInfoWrapper SelectedPaperWrapper { get; set; }
+
+		/// <summary>The chosen printer's communication, which tells the paper it detects.</summary>
+		public IPrinterCommunication PrinterCommunication { get; set; }
+
+		/// <summary>Whether the picker shows the chosen paper's details.</summary>
+		public bool ViewDetails { get; set; }
+
+		public ICommand SwitchToDetectedCommand => _switchToDetectedCommand ?? (_switchToDetectedCommand = new DelegateCommand(SwitchToDetected));
 
 		public ILabelInfo<IPaperInfo> CurrentLabelInfo
 		{
@@ -154,6 +173,10 @@ namespace DYMO.DCDesktop.ViewModels
 		}
 
 		void SetLabel()
+		{
+		}
+
+		void SwitchToDetected()
 		{
 		}
 	}

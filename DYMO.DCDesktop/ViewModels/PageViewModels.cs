@@ -62,6 +62,14 @@ namespace DYMO.DCDesktop.ViewModels
 	{
 		ICommand _previewLabelCommand, _commitCommand;
 
+		/// <summary>The label applications and their templates: a blank label of the current paper.</summary>
+		public TemplateSelectionViewModel()
+		{
+			var blank = LabelDesignRegionViewModel.CreateLabel(LabelService.CurrentLabel?.LabelInfo ?? PaperCatalog.Default);
+			LabelApplications.Add(new LabelApplicationItem(MainWindowLoc.BlankLabelApplication, new List<ILabel<ILayoutManager>> { blank }) { IsEnabled = true });
+			SelectedLabelApplication = LabelApplications[0];
+		}
+
 		public IEnumerableCollection<LabelApplicationItem> LabelApplications { get; } = new EnumerableCollection<LabelApplicationItem>();
 
 		public LabelApplicationItem SelectedLabelApplication { get; set; }
