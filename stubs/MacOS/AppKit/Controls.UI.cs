@@ -61,10 +61,12 @@ namespace AppKit
 
 		public virtual bool Transparent { get; set; }
 
+		/// <summary>The title with its attributes; setting it does not go through Title, as on the host.</summary>
 		public virtual NSAttributedString AttributedTitle {
-			get => new NSAttributedString (Title);
-			set => Title = value?.Value ?? "";
+			get => _attributedTitle ?? new NSAttributedString (Title);
+			set => _attributedTitle = value;
 		}
+		NSAttributedString _attributedTitle;
 
 		/// <summary>A switch or radio button flips its state when clicked, as on the host.</summary>
 		public virtual void SetButtonType (NSButtonType aType) => _buttonType = aType;
