@@ -1,0 +1,117 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using AppKit;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.CrossPlatform.Services.Interfaces;
+using DYMO.DCDesktop.Events;
+using DYMO.DCDesktop.Mac;
+using DYMO.DCDesktop.Mac.CustomControllers;
+using DYMO.DCDesktop.Mac.CustomControls;
+using DYMO.DCDesktop.Mac.ViewControllers;
+using DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers;
+using DYMO.DCDesktop.Mac.ViewControllers.Dialogs;
+using DYMO.DCDesktop.Resources.Localization;
+using DYMO.DCDesktop.ViewModels.Dialogs;
+using DYMO.LabelAPI;
+using Foundation;
+using Xunit;
+
+namespace DCDesktop.Tests
+{
+	/// <summary>The desktop app started through its Main (and so its AppDelegate), as a user runs it, with HOME in a folder of the test's own.</summary>
+	public class DesktopStartTests
+	{
+		static Thread Start (out NSWindow window)
+		{
+			var home = Path.Combine (Path.GetTempPath (), "dcdesktop-" + Guid.NewGuid ().ToString ("N"));
+			Directory.CreateDirectory (Path.Combine (home, "Documents"));
+			Environment.SetEnvironmentVariable ("HOME", home);
+
+			var before = NSApplication.SharedApplication.KeyWindow;
+			var thread = new Thread (() => typeof (AppDelegate).Assembly.EntryPoint.Invoke (null, new object [] { new string [0] }));
+			thread.Start ();
+			var waited = 0;
+			while (((window = NSApplication.SharedApplication.KeyWindow) == before || window == null) && waited++ < 200)
+				Thread.Sleep (50);
+			Assert.NotNull (window);
+			return thread;
+		}
+
+		static T WaitFor<T> (Func<T> find) where T : class
+		{
+			T found;
+			var waited = 0;
+			while ((found = find ()) == null && waited++ < 100)
+				Thread.Sleep (50);
+			return found;
+		}
+
+		/// <summary>A click on a top bar button: the pointer enters it and the mouse button goes up over it.</summary>
+		static void Click (TopPanelButtonControl button)
+		{
+			MainThread.Invoke (() => {
+				button.MouseEntered (new NSEvent (NSEventType.LeftMouseDown, default, 1));
+				button.MouseUp (new NSEvent (NSEventType.LeftMouseUp, default, 1));
+			});
+		}
+
+		[Fact]
+		public void StartShowsTheLabelDesignPageHoldingALabelOfTheDefaultPaper ()
+		{
+			var thread = Start (out var window);
+
+			var main = Assert.IsType<MainViewController> (window.ContentViewController);
+			Assert.Same (main.ViewModel.LabelDesignVM, main.ViewModel.ActiveViewModel);
+			var swap = main.ChildViewControllers.OfType<ViewSwapController> ().Single ();
+			var page = Assert.IsType<LabelDesignViewController> (swap.CurrentViewController);
+			Assert.Equal (PaperCatalog.Default.Name, page.ViewModel.CurrentLabel.LabelInfo.Name);
+
+			// An unchanged label: the close button ends the app without asking.
+			MainThread.Invoke (() => window.PerformClose (null));
+			Assert.True (thread.Join (5000));
+		}
+
+		[Fact]
+		public void TheTopBarSwitchesThePageAndQuittingWithAChangedLabelAsksToSave ()
+		{
+			var thread = Start (out var window);
+			var main = (MainViewController)window.ContentViewController;
+			var vm = main.ViewModel;
+			var swap = main.ChildViewControllers.OfType<ViewSwapController> ().Single ();
+			TopPanelButtonControl button (string text) => main.View.Subviews.OfType<TopPanelButtonControl> ().Single (b => b.StringValue == text);
+
+			Click (button ("New"));
+			Assert.Same (vm.CreateNewLabelViewModel, vm.ActiveViewModel);
+			Assert.IsType<NewLabelViewController> (swap.CurrentViewController);
+			Click (button ("Open"));
+			Assert.IsType<OpenLabelViewController> (swap.CurrentViewController);
+			Click (button ("Import data"));
+			Assert.Same (vm.ImportDataViewModel, vm.ActiveViewModel);
+			MainThread.Invoke (() => vm.SettingsCommand.Execute (null));
+			Assert.IsType<SettingsViewController> (swap.CurrentViewController);
+			MainThread.Invoke (() => vm.SettingsWindowViewModel.CancelCommand.Execute (null));
+			Assert.IsType<LabelDesignViewController> (swap.CurrentViewController);
+
+			MainThread.Invoke (() => vm.LabelDesignVM.CurrentLabel.ShowBorder = true);
+			Assert.True (vm.IsDirty);
+
+			// Cancel keeps the app and its changes.
+			MainThread.Invoke (() => window.PerformClose (null));
+			var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as YesNoCancelMessageBoxViewController);
+			Assert.NotNull (dialog);
+			Assert.Equal (DialogLoc.SaveConfirmText, dialog.ViewModel.Message);
+			MainThread.Invoke (() => dialog.ViewModel.CancelCommand.Execute (null));
+			Assert.False (thread.Join (300));
+			Assert.True (vm.IsDirty);
+
+			// Don't save ends the app.
+			MainThread.Invoke (() => window.PerformClose (null));
+			dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as YesNoCancelMessageBoxViewController);
+			var dontSave = dialog.View.Subviews.OfType<DYMOButton> ().Single (b => b.Text == DialogLoc.DontSave);
+			MainThread.Invoke (() => dontSave.PerformClick (null));
+			Assert.True (thread.Join (5000));
+		}
+	}
+}
