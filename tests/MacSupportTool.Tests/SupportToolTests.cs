@@ -17,8 +17,10 @@ namespace MacSupportTool.Tests
 			var thread = new Thread (() => typeof (ViewController).Assembly.EntryPoint.Invoke (null, new object [] { new string [0] }));
 			thread.Start ();
 			var waited = 0;
-			while ((window = NSApplication.SharedApplication.KeyWindow) == null && waited++ < 200)
+			// The run loop starts once the window is shown and the app has finished launching.
+			while (!MainThread.IsRunning && waited++ < 200)
 				Thread.Sleep (50);
+			window = NSApplication.SharedApplication.KeyWindow;
 			Assert.NotNull (window);
 			return thread;
 		}
