@@ -135,8 +135,9 @@ namespace DYMO.DCDesktop.ViewModels
 		/// done with true has put a new label in place: that label has no unsaved changes.</summary>
 		async void ShowPage(PageViewModel page)
 		{
-			_pageDone?.TrySetCanceled();
+			var previous = _pageDone;
 			var done = _pageDone = new TaskCompletionSource<bool>();
+			previous?.TrySetCanceled();
 			page.CompletionSource = done;
 			DialogRequested?.Invoke(this, done);
 			ActiveViewModel = page;
