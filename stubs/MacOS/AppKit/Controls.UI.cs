@@ -88,6 +88,14 @@ namespace AppKit
 		public virtual NSColor BackgroundColor { get; set; }
 
 		public virtual NSBezelStyle BezelStyle { get; set; }
+
+		public virtual string Title { get; set; } = "";
+
+		public virtual NSCellStateValue State { get; set; }
+
+		public virtual void SetButtonType (NSButtonType aType) { }
+
+		public event EventHandler Activated;
 	}
 
 	public partial class NSTextField

@@ -1,6 +1,5 @@
 using System;
 using AppKit;
-using DYMO.Application.Mac.Styles.Effects;
 using DYMO.Application.Mac.ViewControllers;
 using DYMO.CrossPlatform.Common.MVVM;
 using DYMO.CrossPlatform.Common.MVVM.Binding.Implementation.Bindings;
@@ -11,7 +10,6 @@ using DYMO.DCDesktop.Mac.ViewControllers.Dialogs;
 using DYMO.DCDesktop.Resources.Localization;
 using DYMO.DCDesktop.ViewModels;
 using Foundation;
-using AppKitExtensions;
 using DYMO.Application.Mac.Styles;
 
 namespace DYMO.DCDesktop.Mac.ViewControllers.AdressBookViewControllers

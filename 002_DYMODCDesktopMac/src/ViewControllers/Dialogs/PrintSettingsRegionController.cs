@@ -1,4 +1,3 @@
-using DYMO.DCDesktop.Helpers;
 using DYMO.CrossPlatform.Common.MVVM.Binding.Converters;
 using System;
 
@@ -13,7 +12,6 @@ using DYMO.Application.Mac.Styles;
 using DYMO.Application.Mac.Helpers;
 using DYMO.DCDesktop.Mac.Converters;
 using DYMO.DCDesktop.Mac.Styles;
-using DYMO.CrossPlatform.Common.Enumarations;
 using DYMO.DCDesktop.Resources.Localization;
 using DYMO.CrossPlatform.Common.MVVM.Binding;
 using DYMO.CrossPlatform.Common.MVVM.Binding.Implementation.Bindings;

@@ -6,19 +6,13 @@ using CoreGraphics;
 
 using DYMO.DCDesktop.ViewModels;
 using DYMO.DCDesktop.Mac.Views;
-using DYMO.DCDesktop.Mac.Views.Guides;
-using DYMO.DCDesktop.Mac.Views.Rulers;
-using DYMO.DCDesktop.Mac.Views.Selection_Adorners;
 using DYMO.Application.Mac.ViewControllers;
 using DYMO.CrossPlatform.Common.MVVM.Binding;
-using DYMO.CrossPlatform.Common.MVVM.ViewModels;
-using DYMO.Application.Mac.Extensions;
 using DYMO.Application.Mac.Styles;
 using DYMO.CrossPlatform.Common.MVVM.Binding.Implementation.Bindings;
 using DYMO.DCDesktop.Resources.Localization;
 using DYMO.Application.Mac.MVVM;
 using DYMO.Application.Mac.MVVM.Binding.Converters;
-using DYMO.Application.Mac.ViewControllers.Base;
 using DYMO.DCDesktop.Mac.Styles;
 using DYMO.DCDesktop.Mac.CustomControls;
 

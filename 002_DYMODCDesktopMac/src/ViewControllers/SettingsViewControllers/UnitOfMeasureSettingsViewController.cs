@@ -9,7 +9,6 @@ using DYMO.DCDesktop.Mac.CustomControls;
 using DYMO.DCDesktop.Resources.Localization;
 using DYMO.Application.Mac.ViewControllers;
 using DYMO.CrossPlatform.Common.MVVM.Binding;
-using DYMO.CrossPlatform.Common.MVVM.ViewModels;
 using DYMO.Application.Mac.Styles;
 using DYMO.CrossPlatform.Common.MVVM.Binding.Implementation.Bindings;
 using DYMO.Application.Mac.MVVM.Binding.Converters;

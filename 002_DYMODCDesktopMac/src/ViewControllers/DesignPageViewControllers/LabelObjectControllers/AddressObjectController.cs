@@ -15,7 +15,6 @@ using DYMO.CrossPlatform.Common.MVVM.Binding.Implementation.Bindings;
 using DYMO.DCDesktop.Mac.Delegates;
 using DYMO.DCDesktop.ViewModels;
 using Foundation;
-using DYMO.DCDesktop.Mac.Extensions;
 using DYMO.Application.Mac.ViewControllers;
 using ResourceLoc = DYMO.DCDesktop.Resources.Localization;
 using DYMO.LabelAPI;

@@ -2,7 +2,6 @@ using AppKit;
 using DYMO.CrossPlatform.Common.MVVM.Binding.Converters;
 using DYMO.CrossPlatform.Common.MVVM.Binding.Implementation.Bindings;
 using DYMO.DCDesktop.Mac.CustomControls;
-using DYMO.DCDesktop.Mac.Extensions;
 using DYMO.DCDesktop.Mac.Formatters;
 using DYMO.DCDesktop.Mac.Localization;
 using DYMO.DCDesktop.Mac.Styles;
