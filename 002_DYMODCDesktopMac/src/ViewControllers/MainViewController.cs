@@ -375,6 +375,7 @@ namespace DYMO.DCDesktop.Mac.ViewControllers
 			Bindings.Add (CommandBinding.Create ().When(_shopButton).Execute(ViewModel.BuyLabelsCommand).Bind ());
 			Bindings.Add (CommandBinding.Create ().When(_importDataButton).Execute(ViewModel.ImportDataCommand).Bind ());
 			Bindings.Add (CommandBinding.Create ().When(_viewDataButton).Execute(ViewModel.ViewDataCommand).Bind ());
+			Bindings.Add (CommandBinding.Create ().When(_settingsButton).Execute(ViewModel.SettingsCommand).Bind ());
 		}
 
 		/// <summary>
