@@ -2,7 +2,7 @@ using AppKit;
 using DYMO.CrossPlatform.Common.MVVM.Binding;
 using System;
 
-namespace DYMO.Application.Mac.MVVM.Binding
+namespace DYMO.Application.Mac.MVVM.Binding.Converters
 {
     /// <summary>
     /// Picks a converter by source and target type; T must match the source type or the result is
