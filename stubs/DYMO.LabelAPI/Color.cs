@@ -38,6 +38,27 @@ namespace DYMO.LabelAPI
         public override IDYMOBrush Clone() => new DYMOSolidColorBrush((DYMOColor)Color?.Clone());
     }
 
+    /// <summary>Colours along the gradient from one colour to another (each channel, alpha too, in a straight line).</summary>
+    public static class ColorUtility
+    {
+        /// <summary>The colour at position 0 (start) to 1 (end).</summary>
+        public static DYMOColor GetGradientColor(DYMOColor start, DYMOColor end, float position)
+        {
+            float L(float a, float b) => a + (b - a) * position;
+            return new DYMOColor(L(start.R, end.R), L(start.G, end.G), L(start.B, end.B), L(start.A, end.A));
+        }
+
+        /// <summary>The position (0 to 1) on the gradient nearest to the colour; 0 when start and end are the same.</summary>
+        public static float GetGradientValue(DYMOColor start, DYMOColor end, DYMOColor color)
+        {
+            float dr = end.R - start.R, dg = end.G - start.G, db = end.B - start.B, da = end.A - start.A;
+            float length = dr * dr + dg * dg + db * db + da * da;
+            if (length == 0) return 0;
+            float t = ((color.R - start.R) * dr + (color.G - start.G) * dg + (color.B - start.B) * db + (color.A - start.A) * da) / length;
+            return Math.Min(1, Math.Max(0, t));
+        }
+    }
+
     public static class Brushes
     {
         public static IDYMOBrush Black => new DYMOSolidColorBrush(DYMOColor.Black);

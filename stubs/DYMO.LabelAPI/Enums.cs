@@ -30,6 +30,8 @@ namespace DYMO.LabelAPI
     public enum EImageScaleMode { Uniform, Fill, None }
     /// <summary>Text styles of a font; Bold, Italic and Underline are other names of FontBold, FontItalic and FontUnderline.</summary>
     public enum EFontStyle { FontBold, FontItalic, FontUnderline, Bold = FontBold, Italic = FontItalic, Underline = FontUnderline }
+    /// <summary>How a date/time object writes its date (the date/time pane lists them).</summary>
+    public enum EDateFormat { ShortDate, LongDate, MonthDayYear, DayMonthYear, YearMonthDay }
     /// <summary>Where contacts come from.</summary>
     public enum EContactMode { None, Dymo, Google, Outlook }
 
