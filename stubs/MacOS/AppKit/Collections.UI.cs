@@ -204,7 +204,7 @@ namespace AppKit
 		public void RemoveColumn (NSTableColumn tableColumn) => _columns.Remove (tableColumn);
 
 		/// <summary>The rows the data source reports, after the last ReloadData.</summary>
-		public nint RowCount { get; private set; }
+		nint RowCount { get; set; }
 
 		/// <summary>A cell view for the identifier: the class registered by that name, else a plain cell with a text field.</summary>
 		public NSView MakeView (string identifier, NSObject owner)
@@ -246,10 +246,6 @@ namespace AppKit
 			_cells [(column, row)] = view;
 			AddSubview (view);
 		}
-
-		/// <summary>The view of a cell, after ReloadData.</summary>
-		public NSView GetView (nint column, nint row, bool makeIfNecessary) =>
-			column < _columns.Count && _cells.TryGetValue ((_columns [(int)column], row), out var view) ? view : null;
 
 		public NSIndexSet SelectedRows => new NSIndexSet (_selectedRows);
 

@@ -150,11 +150,9 @@ namespace AppKit
 	{
 		public virtual bool UsesThreadedAnimation { get; set; }
 
-		public bool IsAnimating { get; private set; }
+		public virtual void StartAnimation (NSObject sender) { }
 
-		public virtual void StartAnimation (NSObject sender) => IsAnimating = true;
-
-		public virtual void StopAnimation (NSObject sender) => IsAnimating = false;
+		public virtual void StopAnimation (NSObject sender) { }
 	}
 
 	public partial class NSComboBox

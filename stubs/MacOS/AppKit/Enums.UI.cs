@@ -7,15 +7,15 @@ namespace AppKit
 {
 	public enum NSCellStateValue : long { Mixed = -1, Off = 0, On = 1 }
 
-	public enum NSTextAlignment : ulong { Left = 0, Right = 1, Center = 2, Justified = 3, Natural = 4 }
+	public enum NSTextAlignment : ulong { Left = 0, Right = 1, Center = 2, Natural = 4 }
 
-	public enum NSFocusRingType : ulong { Default = 0, None = 1, Exterior = 2 }
+	public enum NSFocusRingType : ulong { None = 1, Exterior = 2 }
 
-	public enum NSBoxType : ulong { Primary = 0, Separator = 2, Custom = 4, NSBoxCustom = 4 }
+	public enum NSBoxType : ulong { Custom = 4, NSBoxCustom = 4 }
 
-	public enum NSTitlePosition : ulong { NoTitle = 0, AboveTop = 1, AtTop = 2 }
+	public enum NSTitlePosition : ulong { NoTitle = 0 }
 
-	public enum NSBorderType : ulong { NoBorder = 0, LineBorder = 1, BezelBorder = 2, GrooveBorder = 3 }
+	public enum NSBorderType : ulong { NoBorder = 0, LineBorder = 1 }
 
 	[Flags]
 	public enum NSTrackingAreaOptions : ulong
@@ -24,7 +24,7 @@ namespace AppKit
 	}
 
 	[Flags]
-	public enum NSViewResizingMask : ulong { NotSizable = 0, WidthSizable = 2, HeightSizable = 16 }
+	public enum NSViewResizingMask : ulong { WidthSizable = 2, HeightSizable = 16 }
 
 	[Flags]
 	public enum NSWindowStyle : ulong { Borderless = 0, Titled = 1, Closable = 2, Miniaturizable = 4, Resizable = 8 }
@@ -33,43 +33,41 @@ namespace AppKit
 
 	public enum NSBackingStore : ulong { Buffered = 2 }
 
-	public enum NSWindowLevel : long { Normal = 0, Floating = 3 }
+	public enum NSWindowLevel : long { Floating = 3 }
 
-	public enum NSWindowTitleVisibility : long { Visible = 0, Hidden = 1 }
+	public enum NSWindowTitleVisibility : long { Visible = 0 }
 
-	public enum NSButtonType : ulong { MomentaryLightButton = 0, Switch = 3, Radio = 4, MomentaryPushIn = 7 }
+	public enum NSButtonType : ulong { Switch = 3, Radio = 4, MomentaryPushIn = 7 }
 
-	public enum NSBezelStyle : ulong { Rounded = 1, RoundRect = 12, Circular = 7, ShadowlessSquare = 6 }
+	public enum NSBezelStyle : ulong { RoundRect = 12, Circular = 7, ShadowlessSquare = 6 }
 
-	public enum NSCellImagePosition : ulong { NoImage = 0, ImageOnly = 1, ImageLeft = 2, ImageLeading = 7 }
+	public enum NSCellImagePosition : ulong { ImageOnly = 1, ImageLeft = 2, ImageLeading = 7 }
 
-	public enum NSLineBreakMode : ulong { ByWordWrapping = 0, TruncatingTail = 4 }
+	public enum NSLineBreakMode : ulong { TruncatingTail = 4 }
 
 	public enum NSEventType : ulong { LeftMouseDown = 1, LeftMouseUp = 2 }
 
 	[Flags]
 	public enum NSStringDrawingOptions : long { UsesLineFragmentOrigin = 1, UsesFontLeading = 2 }
 
-	public enum NSTableViewRowSizeStyle : long { Default = -1, Custom = 0, Small = 1, Medium = 2, Large = 3 }
+	public enum NSTableViewRowSizeStyle : long { Medium = 2 }
 
 	public enum NSUserInterfaceLayoutOrientation : long { Horizontal = 0, Vertical = 1 }
 
-	public enum NSStackViewGravity : long { Top = 1, Leading = 1, Center = 2, Bottom = 3, Trailing = 3 }
+	public enum NSStackViewGravity : long { Top = 1, Leading = 1 }
 
 	public enum NSLayoutAttribute : long { CenterX = 9, CenterY = 10 }
 
-	public enum NSRectEdge : ulong { MinXEdge = 0, MinYEdge = 1, MaxXEdge = 2, MaxYEdge = 3 }
-
-	public enum NSTextFieldBezelStyle : ulong { Square = 0, Rounded = 1 }
+	public enum NSTextFieldBezelStyle : ulong { Rounded = 1 }
 
 	public enum NSBitmapImageFileType : ulong { Png = 4 }
 
 	[Flags]
 	public enum NSFontSymbolicTraits : uint { Italic = 1, Bold = 2 }
 
-	public enum NSViewLayerContentsRedrawPolicy : long { Never = 0, OnSetNeedsDisplay = 1 }
+	public enum NSViewLayerContentsRedrawPolicy : long { OnSetNeedsDisplay = 1 }
 
-	public enum NSPasteboardReadingOptions : ulong { AsData = 0, AsString = 1, AsPropertyList = 2, AsKeyedArchive = 4 }
+	public enum NSPasteboardReadingOptions : ulong { AsPropertyList = 2, AsKeyedArchive = 4 }
 
 	public enum NSBezierPathElement : ulong { MoveTo = 0, LineTo = 1, CurveTo = 2, ClosePath = 3 }
 

@@ -10,12 +10,9 @@ namespace AppKit
 	{
 		public NSEvent (NSEventType type, CGPoint locationInWindow, nint clickCount)
 		{
-			Type = type;
 			LocationInWindow = locationInWindow;
 			ClickCount = clickCount;
 		}
-
-		public NSEventType Type { get; }
 
 		public CGPoint LocationInWindow { get; }
 

@@ -175,10 +175,7 @@ namespace AppKit
 		public static NSCursor PointingHandCursor { get; } = new NSCursor ();
 		public static NSCursor ClosedHandCursor { get; } = new NSCursor ();
 
-		/// <summary>The cursor the host shows now.</summary>
-		public static NSCursor CurrentCursor { get; private set; } = ArrowCursor;
-
-		public void Set () => CurrentCursor = this;
+		public void Set () { }
 	}
 
 	public partial class NSColorSpace : NSObject

@@ -11,7 +11,6 @@ namespace AppKit
 {
 	public partial class NSView
 	{
-		readonly List<NSTrackingArea> _trackingAreas = new List<NSTrackingArea> ();
 		readonly List<NSGestureRecognizer> _gestureRecognizers = new List<NSGestureRecognizer> ();
 
 		public NSView (CGRect frameRect) { _frame = frameRect; }
@@ -63,11 +62,9 @@ namespace AppKit
 
 		public virtual void UpdateTrackingAreas () { }
 
-		public NSTrackingArea [] TrackingAreas () => _trackingAreas.ToArray ();
+		public virtual void AddTrackingArea (NSTrackingArea trackingArea) { }
 
-		public virtual void AddTrackingArea (NSTrackingArea trackingArea) => _trackingAreas.Add (trackingArea);
-
-		public virtual void RemoveTrackingArea (NSTrackingArea trackingArea) => _trackingAreas.Remove (trackingArea);
+		public virtual void RemoveTrackingArea (NSTrackingArea trackingArea) { }
 
 		public NSGestureRecognizer [] GestureRecognizers => _gestureRecognizers.ToArray ();
 
@@ -240,16 +237,7 @@ namespace AppKit
 
 	public partial class NSTrackingArea : NSObject
 	{
-		public NSTrackingArea (CGRect rect, NSTrackingAreaOptions options, NSObject owner, NSDictionary userInfo)
-		{
-			Rect = rect;
-			Options = options;
-			Owner = owner;
-		}
-
-		public CGRect Rect { get; }
-		public NSTrackingAreaOptions Options { get; }
-		public NSObject Owner { get; }
+		public NSTrackingArea (CGRect rect, NSTrackingAreaOptions options, NSObject owner, NSDictionary userInfo) { }
 	}
 
 	public partial struct NSEdgeInsets

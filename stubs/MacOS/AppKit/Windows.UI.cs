@@ -111,9 +111,7 @@ namespace AppKit
 
 	public partial class NSPopover : NSResponder
 	{
-		public bool Shown { get; private set; }
-
-		public virtual void Close () => Shown = false;
+		public virtual void Close () { }
 	}
 
 	public partial class NSMenu : NSObject
@@ -121,7 +119,6 @@ namespace AppKit
 		readonly List<NSMenuItem> _items = new List<NSMenuItem> ();
 
 		public NSMenu () { }
-		public NSMenu (string aTitle) { }
 
 		public NSMenuItem [] Items => _items.ToArray ();
 
@@ -142,12 +139,10 @@ namespace AppKit
 			_items.Clear ();
 		}
 
-		/// <summary>The menu on screen: PopUpMenu opens it; choosing an item (NSMenuItem.PerformClick) or CancelTracking closes it.</summary>
-		public bool IsOpen { get; private set; }
+		/// <summary>Shows the menu; the host's input side then chooses an item (NSMenuItem.PerformClick).</summary>
+		public bool PopUpMenu (NSMenuItem item, CGPoint location, NSView view) => true;
 
-		public bool PopUpMenu (NSMenuItem item, CGPoint location, NSView view) => IsOpen = true;
-
-		public void CancelTracking () => IsOpen = false;
+		public void CancelTracking () { }
 	}
 
 	public partial class NSMenuItem

@@ -34,10 +34,6 @@ namespace Foundation
 
 		public nuint Count => (nuint)_indexes.Count;
 
-		public nuint FirstIndex => _indexes.Count == 0 ? nuint.MaxValue : _indexes.Min;
-
-		public bool Contains (nuint index) => _indexes.Contains (index);
-
 		public IEnumerator<nuint> GetEnumerator () => _indexes.GetEnumerator ();
 
 		IEnumerator IEnumerable.GetEnumerator () => GetEnumerator ();
@@ -74,13 +70,13 @@ namespace Foundation
 
 	public partial class NSUrl : NSObject
 	{
-		public NSUrl (string urlString) { AbsoluteString = urlString; }
+		readonly string _urlString;
 
-		public string AbsoluteString { get; }
+		public NSUrl (string urlString) { _urlString = urlString; }
 
-		public string Path => Uri.TryCreate (AbsoluteString, UriKind.Absolute, out var uri) && uri.IsFile ? uri.LocalPath : AbsoluteString;
+		public string Path => Uri.TryCreate (_urlString, UriKind.Absolute, out var uri) && uri.IsFile ? uri.LocalPath : _urlString;
 
-		public override string ToString () => AbsoluteString;
+		public override string ToString () => _urlString;
 	}
 
 	public partial class NSAttributedString : NSObject
