@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using AppKit;
 using DYMO.CrossPlatform.Common.ServiceLocator;
@@ -89,9 +90,11 @@ namespace DCDesktop.Tests
 			Assert.IsType<OpenLabelViewController> (swap.CurrentViewController);
 			Click (button ("Import data"));
 			Assert.Same (vm.ImportDataViewModel, vm.ActiveViewModel);
-			MainThread.Invoke (() => vm.SettingsCommand.Execute (null));
-			Assert.IsType<SettingsViewController> (swap.CurrentViewController);
-			MainThread.Invoke (() => vm.SettingsWindowViewModel.CancelCommand.Execute (null));
+			// The settings button shows no text: it is found by its outlet.
+			Click ((TopPanelButtonControl)typeof (MainViewController).GetProperty ("_settingsButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue (main));
+			var settings = Assert.IsType<SettingsViewController> (swap.CurrentViewController);
+			var cancel = settings.View.Subviews.OfType<DYMOButton> ().Single (b => b.Text == PreferencesLoc.Cancel);
+			MainThread.Invoke (() => cancel.PerformClick (null));
 			Assert.IsType<LabelDesignViewController> (swap.CurrentViewController);
 
 			MainThread.Invoke (() => vm.LabelDesignVM.CurrentLabel.ShowBorder = true);
