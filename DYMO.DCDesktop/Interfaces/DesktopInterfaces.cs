@@ -61,8 +61,8 @@ namespace DYMO.DCDesktop.Interfaces
 
 		Task<bool> ShowDialogWindow(BaseViewModel viewModel, DYMOPoint startingLocation);
 
-		/// <summary>Closes the dialog shown last.</summary>
-		void CloseActiveWindow();
+		/// <summary>Closes the dialog shown last; its ShowDialogWindow task ends with dialogResult.</summary>
+		void CloseActiveWindow(bool dialogResult = false);
 
 		Task<DYMOMessageBoxResult> ShowOKBox(string title, string message, string okText);
 

@@ -13,8 +13,8 @@ namespace DYMO.DCDesktop.Services
 {
 	/// <summary>
 	/// Shows a view model's dialog by publishing ShowDialogWindowEvent (the main window opens it) and closes the last
-	/// one shown by publishing CloseActiveDialogWindow. A dialog's task ends when it is closed: true where a message
-	/// box was answered OK or Yes.
+	/// one shown by publishing CloseActiveDialogWindow. A dialog's task ends when it is closed, with the result it was
+	/// closed with (a message box: true for OK and Yes).
 	/// </summary>
 	[DYMOServiceExport(typeof(IDesktopUserInteractionService))]
 	public class DesktopUserInteractionService : IDesktopUserInteractionService
@@ -40,7 +40,7 @@ namespace DYMO.DCDesktop.Services
 			return closed.Task;
 		}
 
-		public void CloseActiveWindow()
+		public void CloseActiveWindow(bool dialogResult = false)
 		{
 			(BaseViewModel ViewModel, TaskCompletionSource<bool> Closed) top;
 			lock (_open)
@@ -50,8 +50,7 @@ namespace DYMO.DCDesktop.Services
 				top = _open.Pop();
 			}
 			EventService.GetEvent<CloseActiveDialogWindow>().Publish(true, this);
-			var result = (top.ViewModel as BaseMessageBoxViewModel)?.Result;
-			top.Closed.TrySetResult(result == DYMOMessageBoxResult.OK || result == DYMOMessageBoxResult.Yes);
+			top.Closed.TrySetResult(dialogResult);
 		}
 
 		public async Task<DYMOMessageBoxResult> ShowOKBox(string title, string message, string okText)

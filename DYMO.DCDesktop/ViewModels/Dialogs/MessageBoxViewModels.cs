@@ -33,7 +33,7 @@ namespace DYMO.DCDesktop.ViewModels.Dialogs
 			return new DelegateCommand(() =>
 			{
 				Result = result;
-				UserInteractionService.CloseActiveWindow();
+				UserInteractionService.CloseActiveWindow(result == DYMOMessageBoxResult.OK || result == DYMOMessageBoxResult.Yes);
 			});
 		}
 	}
