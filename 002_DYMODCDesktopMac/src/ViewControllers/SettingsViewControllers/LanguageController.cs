@@ -57,7 +57,7 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.SettingsViewControllers
 		{
 			// The combo box lists each culture by its NativeName, so every language shows in its
 			// own script whatever the current UI language.
-			_cmlLanguageSelector.SetDataSource<CultureInfo>("NativeName", ViewModel.Languages);
+			_cmlLanguageSelector.SetDataSource("NativeName", ViewModel.Languages);
 			// A change in the combo box's selection writes back to SelectedLanguage through the
 			// destination event.
 			Bindings.Add(Binding<CultureInfo>.Create().FromSource(ViewModel, "SelectedLanguage").ToDestination(_cmlLanguageSelector, "SelectedItem" ).OnDestinationEvent(_cmlLanguageSelector, "SelectedItemChanged").Bind());
