@@ -18,6 +18,12 @@ namespace DYMO.CrossPlatform.Services.Interfaces
 
 		/// <summary>Raised after CurrentLabel changes to another label.</summary>
 		event EventHandler CurrentLabelChanged;
+
+		/// <summary>The objects of the current label that are selected (never null).</summary>
+		IList<ILabelObject> SelectedObjects { get; set; }
+
+		/// <summary>Raised after SelectedObjects is set.</summary>
+		event EventHandler SelectionChanged;
 	}
 
 	/// <summary>

@@ -1,0 +1,422 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.Linq;
+using System.Windows.Input;
+using DYMO.CrossPlatform.Common;
+using DYMO.CrossPlatform.Common.MVVM;
+using DYMO.DCDesktop.Resources.Localization;
+using DYMO.LabelAPI;
+using DYMO.LabelAPI.Interfaces;
+
+namespace DYMO.DCDesktop.ViewModels
+{
+	/// <summary>
+	/// A kind of label object: its interface, its name, and the object whose settings new objects of the kind take
+	/// (the one the object pane edits while no object of the kind is selected).
+	/// </summary>
+	public class LabelObjectCapabilities : ILabelObjectCapabilities
+	{
+		public LabelObjectCapabilities(Type labelObjectType, string displayName, ILabelObject defaultLabelObject)
+		{
+			LabelObjectType = labelObjectType;
+			DisplayName = displayName;
+			DefaultLabelObject = defaultLabelObject;
+		}
+
+		public Type LabelObjectType { get; }
+
+		public string DisplayName { get; }
+
+		public ILabelObject DefaultLabelObject { get; }
+
+		/// <summary>The object kinds, in the order the add button and the property tabs show them.</summary>
+		public static IList<ILabelObjectCapabilities> All { get; } = new List<ILabelObjectCapabilities>
+		{
+			new LabelObjectCapabilities(typeof(ITextObject), EditPropertiesLoc.ObjectText, new TextObject("Text") { FormattedText = new DYMOFormattedText("Text", new FontInfo(), EHorizAlignment.Center, EVertAlignment.Middle) }),
+			new LabelObjectCapabilities(typeof(IAddressObject), EditPropertiesLoc.ObjectAddress, new AddressObject("Address") { FormattedText = new DYMOFormattedText("Address", new FontInfo(), EHorizAlignment.Left, EVertAlignment.Middle) }),
+			new LabelObjectCapabilities(typeof(IImageObject), EditPropertiesLoc.ObjectImage, new ImageObject("Image")),
+			new LabelObjectCapabilities(typeof(IShapeObject), EditPropertiesLoc.ObjectShape, new ShapeObject("Shape")),
+			new LabelObjectCapabilities(typeof(ILineObject), EditPropertiesLoc.ObjectLine, new LineObject("Line")),
+			new LabelObjectCapabilities(typeof(IBarcodeObject), EditPropertiesLoc.ObjectBarcode, new BarcodeObject("Barcode") { Data = new DataString("12345678") }),
+			new LabelObjectCapabilities(typeof(IQRCodeObject), EditPropertiesLoc.ObjectQRCode, new QRCodeObject("QRCode") { Data = new DataString("https://") }),
+			new LabelObjectCapabilities(typeof(IDateTimeObject), EditPropertiesLoc.ObjectDateTime, new DateTimeObject("DateTime")),
+			new LabelObjectCapabilities(typeof(ICounterObject), EditPropertiesLoc.ObjectCounter, new CounterObject("Counter")),
+		};
+
+		/// <summary>The kind of the object (the one whose default object is of the same class).</summary>
+		public static ILabelObjectCapabilities Of(ILabelObject labelObject) => All.FirstOrDefault(c => c.DefaultLabelObject.GetType() == labelObject?.GetType());
+
+		/// <summary>A new object of the kind, with the default object's settings, of the default size, at the top left
+		/// of the label's printable area.</summary>
+		public static ILabelObject CreateObject(ILabelObjectCapabilities capabilities, ILabel<ILayoutManager> label)
+		{
+			var created = Copy(capabilities.DefaultLabelObject);
+			var bounds = label.LayoutBounds;
+			var size = capabilities.LabelObjectType == typeof(ILineObject) ? new DYMOSize(Math.Min(1f, bounds.Size.Width), 0.05f) : new DYMOSize(Math.Min(1f, bounds.Size.Width), Math.Min(0.5f, bounds.Size.Height));
+			created.Layout.Size = size;
+			created.Layout.Location = bounds.Location;
+			created.Name = UniqueName(label, created.Name);
+			return created;
+		}
+
+		/// <summary>A copy of the object through its label XML.</summary>
+		public static ILabelObject Copy(ILabelObject labelObject)
+		{
+			var xml = new System.Text.StringBuilder();
+			using (var writer = System.Xml.XmlWriter.Create(xml))
+				labelObject.Serialize(writer);
+			using (var reader = System.Xml.XmlReader.Create(new System.IO.StringReader(xml.ToString())))
+			{
+				reader.MoveToContent();
+				return LabelObjectFactory.Create(reader);
+			}
+		}
+
+		/// <summary>The name with the lowest number that no object of the label has yet.</summary>
+		public static string UniqueName(ILabel<ILayoutManager> label, string name)
+		{
+			var baseName = name.TrimEnd("0123456789".ToCharArray());
+			var i = 1;
+			while (label.LayoutManager.LabelObjects.Any(o => o.Name == baseName + i))
+				i++;
+			return baseName + i;
+		}
+	}
+
+	/// <summary>
+	/// An object pane's view model: the object it edits.
+	/// </summary>
+	public interface ILabelObjectViewModel
+	{
+		ILabelObject LabelObject { get; set; }
+	}
+
+	/// <summary>
+	/// A tab of the object properties panel: a kind of object and the view model of its pane.
+	/// </summary>
+	public class LabelObjectEditHolder : BasePropertyNotify
+	{
+		public LabelObjectEditHolder(ILabelObjectCapabilities capabilities, BasePropertyNotify labelObjectVM)
+		{
+			Capabilities = capabilities;
+			LabelObjectVM = labelObjectVM;
+		}
+
+		public ILabelObjectCapabilities Capabilities { get; }
+
+		public ILabelObject DefaultLabelObject => Capabilities.DefaultLabelObject;
+
+		public BasePropertyNotify LabelObjectVM { get; }
+	}
+
+	/// <summary>
+	/// The object properties panel: one tab per object kind and one for the label. The tab of the selected object
+	/// shows, editing that object; a tab chosen by hand edits the selected object of its kind, or else the kind's
+	/// default object (the settings of the next objects added).
+	/// </summary>
+	public class LabelObjectPropertiesViewModel : BaseViewModelWithServices
+	{
+		object _selectedLabelObject;
+		ICommand _selectCommand;
+
+		public LabelObjectPropertiesViewModel()
+		{
+			var tabs = new List<object>
+			{
+				new LabelObjectEditHolder(LabelObjectCapabilities.All[0], new TextLabelObjectViewModel()),
+				new LabelObjectEditHolder(LabelObjectCapabilities.All[1], new AddressLabelObjectViewModel()),
+				new LabelObjectEditHolder(LabelObjectCapabilities.All[2], new ImageLabelObjectViewModel()),
+				new LabelObjectEditHolder(LabelObjectCapabilities.All[3], new ShapeLabelObjectViewModel()),
+				new LabelObjectEditHolder(LabelObjectCapabilities.All[4], new LineLabelObjectViewModel()),
+				new LabelObjectEditHolder(LabelObjectCapabilities.All[5], new BarcodeLabelObjectViewModel()),
+				new LabelObjectEditHolder(LabelObjectCapabilities.All[6], new QRCodeLabelObjectViewModel()),
+				new LabelObjectEditHolder(LabelObjectCapabilities.All[7], new DateTimeLabelObjectViewModel()),
+				new LabelObjectEditHolder(LabelObjectCapabilities.All[8], new CounterLabelObjectViewModel()),
+				new EditLabelPropertiesViewModel()
+			};
+			LabelObjects = tabs;
+			foreach (var holder in tabs.OfType<LabelObjectEditHolder>())
+				((ILabelObjectViewModel)holder.LabelObjectVM).LabelObject = holder.DefaultLabelObject;
+			_selectedLabelObject = tabs[0];
+			LabelService.SelectionChanged += (s, e) => ShowSelection();
+		}
+
+		public IEnumerable<object> LabelObjects { get; }
+
+		/// <summary>The tab shown: a LabelObjectEditHolder or the EditLabelPropertiesViewModel.</summary>
+		public object SelectedLabelObject
+		{
+			get { return _selectedLabelObject; }
+			set { _selectedLabelObject = value; OnPropertyChanged(); }
+		}
+
+		/// <summary>Its parameter is the object interface of a tab, or typeof(EditLabelPropertiesViewModel).</summary>
+		public ICommand SelectCommand => _selectCommand ?? (_selectCommand = new DelegateCommand<Type>(Select));
+
+		void Select(Type type)
+		{
+			if (type == typeof(EditLabelPropertiesViewModel))
+			{
+				SelectedLabelObject = LabelObjects.OfType<EditLabelPropertiesViewModel>().First();
+				return;
+			}
+			var holder = LabelObjects.OfType<LabelObjectEditHolder>().First(h => h.Capabilities.LabelObjectType == type);
+			var selected = LabelService.SelectedObjects.FirstOrDefault(o => LabelObjectCapabilities.Of(o) == holder.Capabilities);
+			((ILabelObjectViewModel)holder.LabelObjectVM).LabelObject = selected ?? holder.DefaultLabelObject;
+			SelectedLabelObject = holder;
+		}
+
+		void ShowSelection()
+		{
+			var selected = LabelService.SelectedObjects.FirstOrDefault();
+			var capabilities = LabelObjectCapabilities.Of(selected);
+			if (capabilities == null)
+				return;
+			var holder = LabelObjects.OfType<LabelObjectEditHolder>().First(h => h.Capabilities == capabilities);
+			((ILabelObjectViewModel)holder.LabelObjectVM).LabelObject = selected;
+			SelectedLabelObject = holder;
+		}
+	}
+
+	/// <summary>
+	/// The pane of the label's own properties (its border).
+	/// </summary>
+	public class EditLabelPropertiesViewModel : BaseViewModelWithServices
+	{
+		public EditLabelPropertiesViewModel()
+		{
+			LabelService.CurrentLabelChanged += (s, e) => OnPropertyChanged(nameof(CurrentLabel));
+		}
+
+		public ILabel<ILayoutManager> CurrentLabel => LabelService.CurrentLabel;
+	}
+
+	/// <summary>
+	/// An object pane's view model: the object it edits, of the kind T, and the label it is on. The changes made
+	/// while one object is edited are one undo step, closed when another object is edited.
+	/// </summary>
+	public class BaseLabelObjectViewModel<T> : BaseViewModelWithServices, ILabelObjectViewModel where T : class, ILabelObject
+	{
+		T _labelObject;
+
+		public BaseLabelObjectViewModel()
+		{
+			LabelService.CurrentLabelChanged += (s, e) => OnPropertyChanged(nameof(CurrentLabel));
+		}
+
+		public T LabelObject
+		{
+			get { return _labelObject; }
+			set
+			{
+				if (_labelObject == value)
+					return;
+				if (CurrentLabel?.LayoutManager.LabelObjects.Contains(value) == true)
+					UndoService.CreateTransaction(true);
+				_labelObject = value;
+				OnLabelObjectChanged();
+				OnPropertyChanged();
+			}
+		}
+
+		ILabelObject ILabelObjectViewModel.LabelObject
+		{
+			get { return LabelObject; }
+			set { LabelObject = (T)value; }
+		}
+
+		public ILabel<ILayoutManager> CurrentLabel => LabelService.CurrentLabel;
+
+		protected DYMO.CrossPlatform.Services.Interfaces.IUndoService UndoService => DYMO.CrossPlatform.Common.ServiceLocator.ServiceLocator.Instance.CreateTypeFromInterface<DYMO.CrossPlatform.Services.Interfaces.IUndoService>();
+
+		protected virtual void OnLabelObjectChanged()
+		{
+		}
+
+		/// <summary>Adds a new object of this kind, with the settings of the edited one, to the label and selects it.</summary>
+		protected void AddToLabel(Action<T> setUp)
+		{
+			var label = CurrentLabel;
+			var transaction = UndoService.CreateTransaction(true);
+			var created = (T)LabelObjectCapabilities.CreateObject(new LabelObjectCapabilities(typeof(T), "", LabelObject), label);
+			setUp(created);
+			label.LayoutManager.LabelObjects.Add(created);
+			transaction.Commit();
+			LabelService.SelectedObjects = new List<ILabelObject> { created };
+		}
+	}
+
+	/// <summary>
+	/// The pane of an object with text: its font, shown and set as one for all its text, and its size.
+	/// </summary>
+	public class BaseTextLabelObjectViewModel<T> : BaseLabelObjectViewModel<T> where T : class, ILabelObject
+	{
+		FontInfo _fontInfo;
+
+		/// <summary>The sizes offered, in points.</summary>
+		public EnumerableCollection<string> FontSizes { get; } = new EnumerableCollection<string>(new[] { 6, 7, 8, 9, 10, 11, 12, 14, 16, 18, 20, 22, 24, 26, 28, 36, 48, 72 }.Select(s => s.ToString()));
+
+		/// <summary>The font of the object's text (that of its first span for formatted text); a change of it applies to
+		/// all the text.</summary>
+		public FontInfo FontInfo
+		{
+			get { return _fontInfo; }
+			set
+			{
+				if (_fontInfo != null)
+					_fontInfo.PropertyChanged -= FontInfo_PropertyChanged;
+				_fontInfo = value;
+				if (_fontInfo != null)
+					_fontInfo.PropertyChanged += FontInfo_PropertyChanged;
+				OnPropertyChanged();
+				OnPropertyChanged(nameof(SelectedFontSize));
+			}
+		}
+
+		public string SelectedFontSize
+		{
+			get { return FontInfo?.FontSize.ToString(CultureInfo.CurrentCulture); }
+			set
+			{
+				if (FontInfo != null && float.TryParse(value, NumberStyles.Float, CultureInfo.CurrentCulture, out var size) && size > 0)
+					FontInfo.FontSize = size;
+			}
+		}
+
+		public void SetFontInfoFromFirstTextSpan()
+		{
+			FontInfo = ((LabelObject as ITextObject)?.FormattedText.AllTextSpans.FirstOrDefault()?.FontInfo?.Clone() as FontInfo) ?? new FontInfo();
+		}
+
+		protected override void OnLabelObjectChanged()
+		{
+			if (LabelObject is ISimpleTextObject simple)
+				FontInfo = simple.FontInfo;
+			else if (LabelObject is ITextObject text && text.FormattedText.AllTextSpans.Count > 0)
+				SetFontInfoFromFirstTextSpan();
+			else
+				FontInfo = null;
+		}
+
+		void FontInfo_PropertyChanged(object sender, PropertyChangedEventArgs e)
+		{
+			if (e.PropertyName == nameof(DYMO.LabelAPI.FontInfo.FontSize))
+				OnPropertyChanged(nameof(SelectedFontSize));
+			if (!(LabelObject is ITextObject text))
+				return;
+			var formatted = text.FormattedText.Clone();
+			foreach (var span in formatted.AllTextSpans)
+				span.FontInfo = (FontInfo)_fontInfo.Clone();
+			text.FormattedText = formatted;
+		}
+	}
+
+	public class TextLabelObjectViewModel : BaseTextLabelObjectViewModel<ITextObject>
+	{
+	}
+
+	public class AddressLabelObjectViewModel : BaseTextLabelObjectViewModel<IAddressObject>
+	{
+	}
+
+	public class CounterLabelObjectViewModel : BaseTextLabelObjectViewModel<ICounterObject>
+	{
+	}
+
+	public class DateTimeLabelObjectViewModel : BaseTextLabelObjectViewModel<IDateTimeObject>
+	{
+	}
+
+	/// <summary>
+	/// The barcode pane: its data's length, whether and where its text shows, and the text's size.
+	/// </summary>
+	public class BarcodeLabelObjectViewModel : BaseLabelObjectViewModel<IBarcodeObject>
+	{
+		public EnumerableCollection<string> FontSizes { get; } = new EnumerableCollection<string>(new[] { 6, 7, 8, 9, 10, 11, 12, 14, 16, 18, 20, 24 }.Select(s => s.ToString()));
+
+		public string SelectedFontSize
+		{
+			get { return LabelObject?.FontInfo?.FontSize.ToString(CultureInfo.CurrentCulture); }
+			set
+			{
+				if (LabelObject?.FontInfo != null && float.TryParse(value, NumberStyles.Float, CultureInfo.CurrentCulture, out var size) && size > 0)
+					LabelObject.FontInfo.FontSize = size;
+			}
+		}
+
+		public string CharCountString => string.Format(CultureInfo.CurrentCulture, "{0} {1}", LabelObject?.Data?.Text?.Length ?? 0, EditPropertiesLoc.Characters);
+
+		/// <summary>Turning the text on puts it below the barcode.</summary>
+		public bool ShowText
+		{
+			get { return LabelObject != null && LabelObject.TextPosition != EBarcodeTextPosition.None; }
+			set { SetTextPosition(value ? (IsTextAbove ? EBarcodeTextPosition.Top : EBarcodeTextPosition.Bottom) : EBarcodeTextPosition.None); }
+		}
+
+		public bool IsTextAbove
+		{
+			get { return LabelObject?.TextPosition == EBarcodeTextPosition.Top; }
+			set { if (value) SetTextPosition(EBarcodeTextPosition.Top); }
+		}
+
+		public bool IsTextBelow
+		{
+			get { return LabelObject?.TextPosition == EBarcodeTextPosition.Bottom; }
+			set { if (value) SetTextPosition(EBarcodeTextPosition.Bottom); }
+		}
+
+		void SetTextPosition(EBarcodeTextPosition position)
+		{
+			if (LabelObject == null || LabelObject.TextPosition == position)
+				return;
+			LabelObject.TextPosition = position;
+			OnLabelObjectChanged();
+		}
+
+		protected override void OnLabelObjectChanged()
+		{
+			OnPropertyChanged(nameof(ShowText));
+			OnPropertyChanged(nameof(IsTextAbove));
+			OnPropertyChanged(nameof(IsTextBelow));
+			OnPropertyChanged(nameof(SelectedFontSize));
+			OnPropertyChanged(nameof(CharCountString));
+		}
+	}
+
+	public class QRCodeLabelObjectViewModel : BaseLabelObjectViewModel<IQRCodeObject>
+	{
+		public IEnumerable<EBarcodeSize> BarcodeSizes { get; } = (EBarcodeSize[])Enum.GetValues(typeof(EBarcodeSize));
+	}
+
+	/// <summary>
+	/// The image pane: whether the image fills its box (stretched) or keeps its proportions.
+	/// </summary>
+	public class ImageLabelObjectViewModel : BaseLabelObjectViewModel<IImageObject>
+	{
+		public bool IsFill
+		{
+			get { return LabelObject?.ScaleMode == EImageScaleMode.Fill; }
+			set { LabelObject.ScaleMode = value ? EImageScaleMode.Fill : EImageScaleMode.Uniform; OnPropertyChanged(); }
+		}
+
+		protected override void OnLabelObjectChanged() => OnPropertyChanged(nameof(IsFill));
+	}
+
+	public class ShapeLabelObjectViewModel : BaseLabelObjectViewModel<IShapeObject>
+	{
+		ICommand _addShapeCommand;
+
+		/// <summary>Adds a shape of the kind its parameter names.</summary>
+		public ICommand AddShapeCommand => _addShapeCommand ?? (_addShapeCommand = new DelegateCommand<EShapeType>(type => AddToLabel(o => o.ShapeType = type)));
+	}
+
+	public class LineLabelObjectViewModel : BaseLabelObjectViewModel<ILineObject>
+	{
+		ICommand _addLineCommand;
+
+		/// <summary>Adds a line of the kind its parameter names.</summary>
+		public ICommand AddLineCommand => _addLineCommand ?? (_addLineCommand = new DelegateCommand<ELineType>(type => AddToLabel(o => o.LineType = type)));
+	}
+}
