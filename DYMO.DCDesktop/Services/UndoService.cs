@@ -33,7 +33,7 @@ namespace DYMO.DCDesktop.Services
 
 		string CurrentXml => (LabelService.CurrentLabel as DYMOLabel)?.ToXml();
 
-		public bool CanUndo => _undo.Count > 0;
+		public bool CanUndo => _undo.Count > 0 || (_open != null && _open.State == ETransactionState.Open && _open.Changed);
 
 		public bool CanRedo => _redo.Count > 0;
 
@@ -44,7 +44,13 @@ namespace DYMO.DCDesktop.Services
 			return _open = new Transaction(this, CurrentXml);
 		}
 
-		public void Undo() => Step(_undo, _redo);
+		/// <summary>A transaction still open is committed first, so its changes are the step undone.</summary>
+		public void Undo()
+		{
+			if (_open != null && _open.State == ETransactionState.Open)
+				_open.Commit();
+			Step(_undo, _redo);
+		}
 
 		public void Redo() => Step(_redo, _undo);
 
@@ -81,6 +87,8 @@ namespace DYMO.DCDesktop.Services
 			}
 
 			public ETransactionState State { get; private set; }
+
+			public bool Changed => _before != null && _before != _owner.CurrentXml;
 
 			public void Commit()
 			{

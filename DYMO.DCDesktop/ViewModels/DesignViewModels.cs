@@ -7,6 +7,8 @@ using DYMO.CrossPlatform.Common.Enums;
 using DYMO.CrossPlatform.Common.MVVM;
 using DYMO.CrossPlatform.Services.Events;
 using DYMO.CrossPlatform.Services.Wrappers;
+using DYMO.DCDesktop.Commands;
+using DYMO.DCDesktop.Resources.Localization;
 using DYMO.LabelAPI;
 using DYMO.LabelAPI.Interfaces;
 using DYMO.LabelAPI.Printers;
@@ -28,7 +30,12 @@ namespace DYMO.DCDesktop.ViewModels
 			if (LabelService.CurrentLabel == null)
 				LabelService.CurrentLabel = CreateLabel(PaperCatalog.Default);
 			LabelService.CurrentLabelChanged += (s, e) => OnPropertyChanged(nameof(CurrentLabel));
+			EditingCommands = new LabelEditingCommands();
+			ApplicationCommands.Instance.PrintCommand.Handler = new DelegateCommand(Print);
 		}
+
+		/// <summary>Undo, redo, cut, copy, paste and delete on the label's selected objects.</summary>
+		public LabelEditingCommands EditingCommands { get; }
 
 		/// <summary>A new empty label of that paper.</summary>
 		public static ILabel<ILayoutManager> CreateLabel(ILabelInfo<IPaperInfo> paper)
@@ -57,8 +64,22 @@ namespace DYMO.DCDesktop.ViewModels
 
 		public ICommand PrintSettingsCommand => _printSettingsCommand ?? (_printSettingsCommand = new DelegateCommand(PrintSettings));
 
+		IPrinter CurrentPrinter => WorkspaceVM.PrinterRegionVM.CurrentPrinter;
+
+		/// <summary>Opens the print settings dialog for the chosen printer.</summary>
 		void PrintSettings()
 		{
+			UserInteractionService.ShowDialogWindow(new PrintRegionViewModel(CurrentPrinter));
+		}
+
+		/// <summary>Prints all the labels once on the chosen printer.</summary>
+		async void Print()
+		{
+			var settings = new PrintRegionViewModel(CurrentPrinter);
+			if (settings.PrinterError != null)
+				await UserInteractionService.ShowOKBox(PrintSettingsLoc.PrintSettings, settings.PrinterError, DialogLoc.OK);
+			else
+				await SendToPrinterViewModel.Print(CurrentPrinter, CurrentLabel, settings.LabelsToPrint, 1, false);
 		}
 	}
 
@@ -198,9 +219,25 @@ namespace DYMO.DCDesktop.ViewModels
 	/// </summary>
 	public class ActionBarViewModel : BaseViewModelWithServices
 	{
-		public IEnumerable<ILabelObjectCapabilities> LabelObjects { get; } = new List<ILabelObjectCapabilities>();
+		public IEnumerable<ILabelObjectCapabilities> LabelObjects { get; } = LabelObjectCapabilities.All;
 
-		public ILabelObjectCapabilities SelectedLabelObject { get; set; }
+		/// <summary>The kind chosen from the add button: an object of it, with its default settings, is added to the
+		/// label (one undo step) and selected.</summary>
+		public ILabelObjectCapabilities SelectedLabelObject
+		{
+			get { return null; }
+			set
+			{
+				if (value == null || LayoutLocked)
+					return;
+				var label = LabelService.CurrentLabel;
+				var transaction = DYMO.CrossPlatform.Common.ServiceLocator.ServiceLocator.Instance.CreateTypeFromInterface<DYMO.CrossPlatform.Services.Interfaces.IUndoService>().CreateTransaction(true);
+				var created = LabelObjectCapabilities.CreateObject(value, label);
+				label.LayoutManager.LabelObjects.Add(created);
+				transaction.Commit();
+				LabelService.SelectedObjects = new List<ILabelObject> { created };
+			}
+		}
 
 		public bool LayoutLocked { get; set; }
 

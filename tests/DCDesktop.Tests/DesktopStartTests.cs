@@ -6,6 +6,7 @@ using System.Threading;
 using AppKit;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.CrossPlatform.Services.Interfaces;
+using DYMO.DCDesktop.Commands;
 using DYMO.DCDesktop.Events;
 using DYMO.DCDesktop.Mac;
 using DYMO.DCDesktop.Mac.CustomControllers;
@@ -16,6 +17,7 @@ using DYMO.DCDesktop.Mac.ViewControllers.Dialogs;
 using DYMO.DCDesktop.Resources.Localization;
 using DYMO.DCDesktop.ViewModels.Dialogs;
 using DYMO.LabelAPI;
+using DYMO.LabelAPI.Interfaces;
 using Foundation;
 using Xunit;
 
@@ -114,6 +116,31 @@ namespace DCDesktop.Tests
 			dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as YesNoCancelMessageBoxViewController);
 			var dontSave = dialog.View.Subviews.OfType<DYMOButton> ().Single (b => b.Text == DialogLoc.DontSave);
 			MainThread.Invoke (() => dontSave.PerformClick (null));
+			Assert.True (thread.Join (5000));
+		}
+			[Fact]
+		public void AnObjectChosenFromTheAddButtonIsAddedToTheLabelAndUndoTakesItBack ()
+		{
+			var thread = Start (out var window);
+			var main = (MainViewController)window.ContentViewController;
+			var page = (LabelDesignViewController)main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController;
+			var actionBar = page.ChildViewControllers.OfType<ActionBarViewController> ().Single ();
+			var addButton = (AddButton)typeof (ActionBarViewController).GetProperty ("_addButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue (actionBar);
+			var label = page.ViewModel.CurrentLabel;
+
+			// The user chooses "Text" in the add button's menu.
+			var item = addButton.PopUpMenu.Items.Single (i => i.Title == EditPropertiesLoc.ObjectText);
+			MainThread.Invoke (() => NSApplication.SharedApplication.SendAction (item.Action, item.Target, item));
+			var added = Assert.IsAssignableFrom<ITextObject> (Assert.Single (label.LayoutManager.LabelObjects));
+			Assert.Equal ("Text", added.FormattedText.Text);
+			Assert.True (main.ViewModel.IsDirty);
+
+			MainThread.Invoke (() => ApplicationCommands.Instance.UndoCommand.Execute (null));
+			Assert.Empty (page.ViewModel.CurrentLabel.LayoutManager.LabelObjects);
+
+			MainThread.Invoke (() => window.PerformClose (null));
+			var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as YesNoCancelMessageBoxViewController);
+			MainThread.Invoke (() => dialog.View.Subviews.OfType<DYMOButton> ().Single (b => b.Text == DialogLoc.DontSave).PerformClick (null));
 			Assert.True (thread.Join (5000));
 		}
 	}
