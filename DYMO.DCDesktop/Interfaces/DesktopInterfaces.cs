@@ -47,6 +47,9 @@ namespace DYMO.DCDesktop.Interfaces
 
 		/// <summary>The names of the two-roll printers set to print from both rolls.</summary>
 		IList<string> BothRollPrinters { get; }
+
+		/// <summary>The printer chosen over the design page, that printing uses.</summary>
+		DYMO.LabelAPI.Interfaces.IPrinter CurrentPrinter { get; set; }
 	}
 
 	/// <summary>

@@ -81,6 +81,8 @@ namespace DYMO.DCDesktop.Services
 
 		public IList<string> BothRollPrinters => _settings.BothRollPrinters;
 
+		public DYMO.LabelAPI.Interfaces.IPrinter CurrentPrinter { get; set; }
+
 		static Settings Read()
 		{
 			try

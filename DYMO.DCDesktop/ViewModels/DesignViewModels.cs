@@ -64,22 +64,20 @@ namespace DYMO.DCDesktop.ViewModels
 
 		public ICommand PrintSettingsCommand => _printSettingsCommand ?? (_printSettingsCommand = new DelegateCommand(PrintSettings));
 
-		IPrinter CurrentPrinter => WorkspaceVM.PrinterRegionVM.CurrentPrinter;
-
 		/// <summary>Opens the print settings dialog for the chosen printer.</summary>
 		void PrintSettings()
 		{
-			UserInteractionService.ShowDialogWindow(new PrintRegionViewModel(CurrentPrinter));
+			UserInteractionService.ShowDialogWindow(new PrintRegionViewModel());
 		}
 
 		/// <summary>Prints all the labels once on the chosen printer.</summary>
 		async void Print()
 		{
-			var settings = new PrintRegionViewModel(CurrentPrinter);
+			var settings = new PrintRegionViewModel();
 			if (settings.PrinterError != null)
 				await UserInteractionService.ShowOKBox(PrintSettingsLoc.PrintSettings, settings.PrinterError, DialogLoc.OK);
 			else
-				await SendToPrinterViewModel.Print(CurrentPrinter, CurrentLabel, settings.LabelsToPrint, 1, false);
+				await SendToPrinterViewModel.Print(DesktopPreferenceService.CurrentPrinter, CurrentLabel, settings.LabelsToPrint, 1, false);
 		}
 	}
 
@@ -104,7 +102,7 @@ namespace DYMO.DCDesktop.ViewModels
 		public PrinterRegionViewModel()
 		{
 			Printers = new EnumerableCollection<IPrinter>(PrinterList.All);
-			_currentPrinter = Printers.FirstOrDefault();
+			_currentPrinter = DesktopPreferenceService.CurrentPrinter = Printers.FirstOrDefault();
 		}
 
 		public EnumerableCollection<IPrinter> Printers { get; }
@@ -114,7 +112,7 @@ namespace DYMO.DCDesktop.ViewModels
 			get { return _currentPrinter; }
 			set
 			{
-				_currentPrinter = value;
+				_currentPrinter = DesktopPreferenceService.CurrentPrinter = value;
 				OnPropertyChanged();
 				EventService.GetEvent<PrinterChangedEvent>().Publish(new PrinterChange { Printer = value }, this);
 			}

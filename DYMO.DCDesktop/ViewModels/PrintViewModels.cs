@@ -27,10 +27,9 @@ namespace DYMO.DCDesktop.ViewModels
 		string _printRangeText = "";
 		ICommand _printCommand, _closeCommand, _printRangeSelectedCommand;
 
-		public PrintRegionViewModel(IPrinter printer, int currentLabelIndex = 0)
+		public PrintRegionViewModel()
 		{
-			_printer = printer;
-			CurrentLabelIndex = currentLabelIndex;
+			_printer = DesktopPreferenceService.CurrentPrinter;
 		}
 
 		public ILabel<ILayoutManager> CurrentLabel => LabelService.CurrentLabel;
@@ -38,7 +37,8 @@ namespace DYMO.DCDesktop.ViewModels
 		/// <summary>How many labels there are to print: one per imported row, or the one label.</summary>
 		public int LabelCount => Math.Max(1, ServiceLocator.Instance.CreateTypeFromInterface<IDataService>().CurrentDataTable?.Rows.Count ?? 0);
 
-		public int CurrentLabelIndex { get; }
+		/// <summary>The label shown on the design page (of those the imported data makes).</summary>
+		public int CurrentLabelIndex { get; set; }
 
 		public bool IsSingleLabel => LabelCount == 1;
 
