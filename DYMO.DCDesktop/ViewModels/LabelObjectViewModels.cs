@@ -1,11 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Input;
+using DYMO.AddressBook;
 using DYMO.CrossPlatform.Common;
+using DYMO.CrossPlatform.Common.Interfaces;
 using DYMO.CrossPlatform.Common.MVVM;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.CrossPlatform.Services.Wrappers;
 using DYMO.DCDesktop.Resources.Localization;
 using DYMO.LabelAPI;
 using DYMO.LabelAPI.Interfaces;
@@ -317,8 +323,130 @@ namespace DYMO.DCDesktop.ViewModels
 	{
 	}
 
+	/// <summary>
+	/// The address pane: the address book's lists, the entries of the list chosen (filtered by the search text), and
+	/// the entries selected, the first of which is the address object's text. Fixing addresses and managing contacts
+	/// are the address book's and can't run from here yet.
+	/// </summary>
 	public class AddressLabelObjectViewModel : BaseTextLabelObjectViewModel<IAddressObject>
 	{
+		IList<AddressList> _addressLists;
+		AddressList _selectedAddressList;
+		string _searchText;
+		bool _selectAll;
+		ICommand _fixAddressCommand, _openManageContactCommand;
+
+		public AddressLabelObjectViewModel()
+		{
+			SelectedEntries.CollectionChanged += (s, e) => ShowFirstSelectedEntry();
+		}
+
+		/// <summary>Read from the address book on first use; ListsHaveChanged tells when they are in.</summary>
+		public IList<AddressList> AddressLists
+		{
+			get
+			{
+				if (_addressLists == null)
+				{
+					_addressLists = new List<AddressList>();
+					AddressBookDB.Instance.GetLists().ContinueWith(t => OnMainThread(() =>
+					{
+						_addressLists = t.Result;
+						ListsHaveChanged?.Invoke(this, EventArgs.Empty);
+					}), TaskContinuationOptions.OnlyOnRanToCompletion);
+				}
+				return _addressLists;
+			}
+		}
+
+		public AddressList SelectedAddressList
+		{
+			get { return _selectedAddressList; }
+			set
+			{
+				_selectedAddressList = value;
+				OnPropertyChanged();
+				AddressEntries = null;
+				SelectedEntries.Clear();
+				if (value != null)
+					AddressBookDB.Instance.GetEntriesForList(value).ContinueWith(t => OnMainThread(() =>
+					{
+						AddressEntries = t.Result;
+						CollectionsHaveChanged?.Invoke(this, EventArgs.Empty);
+					}), TaskContinuationOptions.OnlyOnRanToCompletion);
+				CollectionsHaveChanged?.Invoke(this, EventArgs.Empty);
+			}
+		}
+
+		/// <summary>The entries of the list chosen; null until they are read.</summary>
+		public List<AddressListEntry> AddressEntries { get; private set; }
+
+		public IEnumerable<AddressListEntry> FilteredEntries => (AddressEntries ?? new List<AddressListEntry>()).Where(e => string.IsNullOrEmpty(SearchText) || (e.RawData ?? "").IndexOf(SearchText, StringComparison.CurrentCultureIgnoreCase) >= 0);
+
+		public ObservableCollection<AddressListEntry> SelectedEntries { get; } = new ObservableCollection<AddressListEntry>();
+
+		public string SearchText
+		{
+			get { return _searchText; }
+			set
+			{
+				_searchText = value;
+				OnPropertyChanged();
+				CollectionsHaveChanged?.Invoke(this, EventArgs.Empty);
+			}
+		}
+
+		/// <summary>Selects all the entries shown, or none.</summary>
+		public bool SelectAll
+		{
+			get { return _selectAll; }
+			set
+			{
+				_selectAll = value;
+				SelectedEntries.Clear();
+				if (value)
+					foreach (var entry in FilteredEntries)
+						SelectedEntries.Add(entry);
+				OnPropertyChanged();
+				CollectionsHaveChanged?.Invoke(this, EventArgs.Empty);
+			}
+		}
+
+		/// <summary>Whether the address object's text comes from imported data.</summary>
+		public bool IsMappedAddressObjectSelected => LabelObject?.FormattedText.AllTextSpans.OfType<DataMappingTextSpan>().Any() == true;
+
+		public bool IsFixing => false;
+
+		public bool? HasFixError => null;
+
+		public bool IsFixAddressEnabled => false;
+
+		public ICommand FixAddressCommand => _fixAddressCommand ?? (_fixAddressCommand = new DelegateCommand(() => { }, () => false));
+
+		public ICommand OpenManageContactCommand => _openManageContactCommand ?? (_openManageContactCommand = new DelegateCommand(() => { }, () => false));
+
+		public event EventHandler ListsHaveChanged;
+
+		public event EventHandler CollectionsHaveChanged;
+
+		protected override void OnLabelObjectChanged()
+		{
+			base.OnLabelObjectChanged();
+			OnPropertyChanged(nameof(IsMappedAddressObjectSelected));
+		}
+
+		/// <summary>The first selected entry's address becomes the object's text, in the object's font.</summary>
+		void ShowFirstSelectedEntry()
+		{
+			var entry = SelectedEntries.FirstOrDefault();
+			if (entry == null || LabelObject == null)
+				return;
+			var formatted = LabelObject.FormattedText.Clone();
+			formatted.SetString(entry.RawData ?? entry.Address, FontInfo);
+			LabelObject.FormattedText = formatted;
+		}
+
+		static void OnMainThread(Action action) => ServiceLocator.Instance.CreateTypeFromInterface<IThreadHelper>().InvokeOnMainThread(action);
 	}
 
 	public class CounterLabelObjectViewModel : BaseTextLabelObjectViewModel<ICounterObject>
@@ -391,10 +519,98 @@ namespace DYMO.DCDesktop.ViewModels
 	}
 
 	/// <summary>
-	/// The image pane: whether the image fills its box (stretched) or keeps its proportions.
+	/// A gallery of the image pane: its images, and the one chosen, which becomes the image object's picture.
+	/// </summary>
+	public class ImageGalleryViewModel : BasePropertyNotify
+	{
+		readonly Action<BaseFavoriteWrapper> _chosen;
+		IEnumerable<BaseFavoriteWrapper> _allClipArt = new List<BaseFavoriteWrapper>();
+		BaseFavoriteWrapper _selectedImage;
+
+		public ImageGalleryViewModel(Action<BaseFavoriteWrapper> chosen)
+		{
+			_chosen = chosen;
+		}
+
+		public IEnumerable<BaseFavoriteWrapper> AllClipArt
+		{
+			get { return _allClipArt; }
+			set { _allClipArt = value; OnPropertyChanged(); }
+		}
+
+		public BaseFavoriteWrapper SelectedImage
+		{
+			get { return _selectedImage; }
+			set
+			{
+				_selectedImage = value;
+				OnPropertyChanged();
+				if (value != null)
+					_chosen(value);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The image pane: an image file browsed for or chosen from the clip art, favourite and recent galleries becomes
+	/// the object's picture (and the newest of the recent ones); whether the image fills its box (stretched) or keeps
+	/// its proportions.
 	/// </summary>
 	public class ImageLabelObjectViewModel : BaseLabelObjectViewModel<IImageObject>
 	{
+		ICommand _browseForImageCommand;
+
+		public ImageLabelObjectViewModel()
+		{
+			ClipartVM = new ImageGalleryViewModel(UseImage);
+			FavVM = new ImageGalleryViewModel(UseImage);
+			RecentVM = new ImageGalleryViewModel(UseImage);
+		}
+
+		public string ClipartLoc => EditPropertiesLoc.Clipart;
+
+		public string FavoritesLoc => EditPropertiesLoc.Favorites;
+
+		public string RecentLoc => EditPropertiesLoc.Recent;
+
+		/// <summary>The app's clip art (none is shipped with this build).</summary>
+		public ImageGalleryViewModel ClipartVM { get; }
+
+		public ImageGalleryViewModel FavVM { get; }
+
+		public ImageGalleryViewModel RecentVM { get; }
+
+		public ICommand BrowseForImageCommand => _browseForImageCommand ?? (_browseForImageCommand = new DelegateCommand(BrowseForImage));
+
+		async void BrowseForImage()
+		{
+			var path = await ServiceLocator.Instance.CreateTypeFromInterface<DYMO.CrossPlatform.Services.Interfaces.IUserInteractionHelper>().BrowseForOpenFile(".png", EditPropertiesLoc.ImageFileFilter);
+			if (!string.IsNullOrEmpty(path))
+				UseImage(new FavoriteImageWrapper(path));
+		}
+
+		void UseImage(BaseFavoriteWrapper image)
+		{
+			var wrapper = (image as RecentImageWrapper)?.UnderlyingWrapper ?? image;
+			byte[] data;
+			if (wrapper is FavoriteClipArtWrapper)
+				using (var stream = GetType().Assembly.GetManifestResourceStream(wrapper.Item))
+				using (var bytes = new System.IO.MemoryStream())
+				{
+					stream.CopyTo(bytes);
+					data = bytes.ToArray();
+				}
+			else
+				data = System.IO.File.ReadAllBytes(wrapper.Item);
+			if (LabelObject != null)
+				LabelObject.ImageData = data;
+			if (RecentVM.AllClipArt.Any(r => r.Item == wrapper.Item))
+				return;
+			wrapper.PropertyChanged += (s, e) => FavVM.AllClipArt = RecentVM.AllClipArt.Concat(ClipartVM.AllClipArt).Where(w => w.IsFavorite)
+				.Select(w => (w as RecentImageWrapper)?.UnderlyingWrapper ?? w).Distinct().ToList();
+			RecentVM.AllClipArt = new BaseFavoriteWrapper[] { new RecentImageWrapper(wrapper) }.Concat(RecentVM.AllClipArt).ToList();
+		}
+
 		public bool IsFill
 		{
 			get { return LabelObject?.ScaleMode == EImageScaleMode.Fill; }
