@@ -143,5 +143,47 @@ namespace DCDesktop.Tests
 			MainThread.Invoke (() => dialog.View.Subviews.OfType<DYMOButton> ().Single (b => b.Text == DialogLoc.DontSave).PerformClick (null));
 			Assert.True (thread.Join (5000));
 		}
+			[Fact]
+		public void CopyAndPasteAddACopyUnderANewNameAndDeleteRemovesTheSelection ()
+		{
+			var thread = Start (out var window);
+			var main = (MainViewController)window.ContentViewController;
+			var vm = main.ViewModel.LabelDesignVM;
+			var commands = ApplicationCommands.Instance;
+			MainThread.Invoke (() => vm.ActionBarViewModel.SelectedLabelObject = vm.ActionBarViewModel.LabelObjects.Single (c => c.LabelObjectType == typeof (IBarcodeObject)));
+			var objects = vm.CurrentLabel.LayoutManager.LabelObjects;
+
+			MainThread.Invoke (() => { commands.CopyCommand.Execute (null); commands.PasteCommand.Execute (null); });
+			Assert.Equal (new [] { "Barcode1", "Barcode2" }, objects.Select (o => o.Name));
+			Assert.Equal ("12345678", ((IBarcodeObject)objects [1]).Data.Text);
+
+			// The pasted copy is selected: delete removes it alone.
+			MainThread.Invoke (() => commands.DeleteCommand.Execute (null));
+			Assert.Equal ("Barcode1", Assert.Single (objects).Name);
+			Assert.False (commands.DeleteCommand.CanExecute (null));
+
+			MainThread.Invoke (() => window.PerformClose (null));
+			var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as YesNoCancelMessageBoxViewController);
+			MainThread.Invoke (() => dialog.View.Subviews.OfType<DYMOButton> ().Single (b => b.Text == DialogLoc.DontSave).PerformClick (null));
+			Assert.True (thread.Join (5000));
+		}
+
+		[Fact]
+		public void ThePrintButtonPrintsTheLabelOnTheChosenPrinter ()
+		{
+			var output = Path.Combine (Path.GetTempPath (), "dcdesktop-print-" + Guid.NewGuid ().ToString ("N"));
+			Environment.SetEnvironmentVariable (DYMO.LabelAPI.Printers.PrinterList.OutputVariable, output);
+			var thread = Start (out var window);
+			var main = (MainViewController)window.ContentViewController;
+			var page = (LabelDesignViewController)main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController;
+			var printButton = (PrintButton)typeof (LabelDesignViewController).GetProperty ("_printButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue (page);
+
+			MainThread.Invoke (() => printButton.DirectPrintButton.PerformClick (null));
+			Assert.NotNull (WaitFor (() => Directory.Exists (output) ? Directory.GetFiles (output, "*.png").FirstOrDefault () : null));
+			Assert.Single (Directory.GetFiles (output, "*.png"));
+
+			MainThread.Invoke (() => window.PerformClose (null));
+			Assert.True (thread.Join (5000));
+		}
 	}
 }
