@@ -34,7 +34,8 @@ namespace DYMO.DCDesktop.Mac.CustomControls
 
         private void LocalInitialize()
         {
-            SetDataSource(GenerateQRTypeView, ((EQRCodeType[])Enum.GetValues(typeof(EQRCodeType))).ToList());
+            // Distinct: QR_DATA_TYPE_BIZCARD is another name of VCard.
+            SetDataSource(GenerateQRTypeView, ((EQRCodeType[])Enum.GetValues(typeof(EQRCodeType))).Distinct().ToList());
         }
 
         private NSView GenerateQRTypeView(EQRCodeType qrType)

@@ -5,7 +5,7 @@ namespace DYMO.DCDesktop.Mac.Styles
 {
 	/// <summary>
 	/// The text styles of the interface. SetLabelStyle makes a field a read-only label of the style (a DYMOTextBox
-	/// stays an editable box); SetStyle sets only the style's font and colour.
+	/// stays an editable box); SetStyle sets the style's font and colour; a DYMOTextBox is layer-backed either way.
 	/// </summary>
 	public static class NSTextFieldExtension
 	{
@@ -43,12 +43,17 @@ namespace DYMO.DCDesktop.Mac.Styles
 			textField.BackgroundColor = backgroundColor;
 			textField.Font = Font(style);
 			textField.TextColor = textColor;
+			if (isTextBox)
+				textField.WantsLayer = true;
 		}
 
 		public static void SetStyle(this NSTextField textField, EStyles style)
 		{
 			textField.Font = Font(style);
 			textField.TextColor = TextColor(style);
+			// A text box is layer-backed: its callers round its corners on the layer.
+			if (style == EStyles.DYMOTextBox)
+				textField.WantsLayer = true;
 		}
 
 		static NSFont Font(EStyles style)
