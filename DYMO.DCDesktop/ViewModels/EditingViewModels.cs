@@ -13,16 +13,14 @@ using DYMO.LabelAPI.Interfaces;
 namespace DYMO.DCDesktop.ViewModels
 {
 	/// <summary>
-	/// The editing commands of the design page on the current label's selected objects: undo, redo, cut, copy,
-	/// paste, delete, and selecting objects by name.
+	/// The editing commands of the design page on the current label's selected objects: cut, copy, paste, delete
+	/// (each one undo step), and selecting objects by name. (Undo and redo are the main window's.)
 	/// </summary>
 	public class LabelEditingCommands : BaseViewModelWithServices
 	{
 		public LabelEditingCommands()
 		{
 			var commands = ApplicationCommands.Instance;
-			commands.UndoCommand.Handler = new DelegateCommand(() => UndoService.Undo(), () => UndoService.CanUndo);
-			commands.RedoCommand.Handler = new DelegateCommand(() => UndoService.Redo(), () => UndoService.CanRedo);
 			commands.CopyCommand.Handler = new DelegateCommand(Copy, HasSelection);
 			commands.CutCommand.Handler = new DelegateCommand(() => { Copy(); Delete(); }, HasSelection);
 			commands.DeleteCommand.Handler = new DelegateCommand(Delete, HasSelection);
