@@ -362,12 +362,17 @@ namespace DYMO.LabelAPI
         private FontInfo _font = new FontInfo();
         private EHorizAlignment _hAlign = EHorizAlignment.Center;
         private EVertAlignment _vAlign = EVertAlignment.Middle;
+        private ETextFitMode _fitMode;
+        private bool _isVertical;
         protected SimpleTextObject(string name) : base(name) { _font.PropertyChanged += OnFontChanged; }
         public string Prefix { get => _prefix; set => Set(ref _prefix, value); }
         public string Postfix { get => _postfix; set => Set(ref _postfix, value); }
         public FontInfo FontInfo { get => _font; set => SetFont(ref _font, value); }
         public EHorizAlignment HorizontalAlignment { get => _hAlign; set => Set(ref _hAlign, value); }
         public EVertAlignment VerticalAlignment { get => _vAlign; set => Set(ref _vAlign, value); }
+        public ETextFitMode FitMode { get => _fitMode; set => Set(ref _fitMode, value); }
+        /// <summary>Characters stacked one under another.</summary>
+        public bool IsVertical { get => _isVertical; set => Set(ref _isVertical, value); }
         public abstract string Text { get; }
 
         protected void WriteText(XmlWriter w)
@@ -376,6 +381,8 @@ namespace DYMO.LabelAPI
             w.Write("Postfix", Postfix);
             w.Write("HorizontalAlignment", HorizontalAlignment);
             w.Write("VerticalAlignment", VerticalAlignment);
+            w.Write("FitMode", FitMode);
+            w.Write("IsVertical", IsVertical);
             w.WriteFont(FontInfo);
         }
 
@@ -385,6 +392,8 @@ namespace DYMO.LabelAPI
             _postfix = e.Str("Postfix");
             _hAlign = e.Enum("HorizontalAlignment", _hAlign);
             _vAlign = e.Enum("VerticalAlignment", _vAlign);
+            _fitMode = e.Enum("FitMode", _fitMode);
+            _isVertical = e.Bool("IsVertical");
             SetFont(ref _font, e.Font());
         }
     }

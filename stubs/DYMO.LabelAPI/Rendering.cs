@@ -60,8 +60,8 @@ namespace DYMO.LabelAPI
             switch (o)
             {
                 case ITextObject t: DrawFormattedText(canvas, t.FormattedText, inner, dpi); break;
-                case ICounterObject c: DrawText(canvas, c.TextAt(labelIndex), c.FontInfo, c.HorizontalAlignment, c.VerticalAlignment, inner, dpi); break;
-                case ISimpleTextObject s: DrawText(canvas, s.Text, s.FontInfo, s.HorizontalAlignment, s.VerticalAlignment, inner, dpi); break;
+                case ICounterObject c: DrawText(canvas, c.TextAt(labelIndex), c.FontInfo, c.HorizontalAlignment, c.VerticalAlignment, inner, dpi, c.FitMode, c.IsVertical); break;
+                case ISimpleTextObject s: DrawText(canvas, s.Text, s.FontInfo, s.HorizontalAlignment, s.VerticalAlignment, inner, dpi, s.FitMode, s.IsVertical); break;
                 case IBarcodeObject b: DrawBarcode(canvas, b, inner, dpi); break;
                 case IQRCodeObject q: DrawMatrix(canvas, Encode(q.Data?.Text, BarcodeFormat.QR_CODE), Shrink(inner, QRSizes[(int)q.BarcodeSize]), o.StrokeBrush, true); break;
                 case IImageObject i: DrawImage(canvas, i, inner); break;
@@ -101,9 +101,9 @@ namespace DYMO.LabelAPI
 
         private static SKFont Font(FontInfo f, float dpi, float scale) => new SKFont(Typeface(f), f.FontSize / 72f * dpi * scale) { Subpixel = true, Edging = SKFontEdging.Antialias };
 
-        private static void DrawText(SKCanvas canvas, string text, FontInfo font, EHorizAlignment h, EVertAlignment v, SKRect box, float dpi)
+        private static void DrawText(SKCanvas canvas, string text, FontInfo font, EHorizAlignment h, EVertAlignment v, SKRect box, float dpi, ETextFitMode fitMode = ETextFitMode.None, bool vertical = false)
         {
-            var ft = new DYMOFormattedText { FitMode = ETextFitMode.None, HorizontalAlignment = h, VerticalAlignment = v };
+            var ft = new DYMOFormattedText { FitMode = fitMode, HorizontalAlignment = h, VerticalAlignment = v, IsVertical = vertical };
             ft.SetString(text, font);
             DrawFormattedText(canvas, ft, box, dpi);
         }
@@ -111,6 +111,10 @@ namespace DYMO.LabelAPI
         internal static void DrawFormattedText(SKCanvas canvas, DYMOFormattedText ft, SKRect box, float dpi)
         {
             var lines = ft.Lines.Select(l => l.Count == 0 ? new[] { new TextSpan("", new FontInfo(), ft.FitMode) }.ToList() : l).ToList();
+            if (ft.IsVertical)
+                // Vertical text: every character on a line of its own, in its span's font.
+                lines = lines.SelectMany(l => l.SelectMany(s => (s.Text ?? "").Select(ch => new TextSpan(ch.ToString(), s.FontInfo, s.FitMode)))
+                    .Select(s => new System.Collections.Generic.List<TextSpan> { s }).DefaultIfEmpty(l)).ToList();
             float Width(TextSpan s, float k) { using var f = Font(s.FontInfo ?? new FontInfo(), dpi, k); return f.MeasureText(s.Text ?? ""); }
             float Height(System.Collections.Generic.List<TextSpan> l, float k) => l.Max(s => { using var f = Font(s.FontInfo ?? new FontInfo(), dpi, k); return f.Spacing; });
             float natW = lines.Select(l => l.Sum(s => Width(s, 1))).DefaultIfEmpty(0).Max();

@@ -132,6 +132,8 @@ namespace DYMO.LabelAPI.Interfaces
         FontInfo FontInfo { get; set; }
         EHorizAlignment HorizontalAlignment { get; set; }
         EVertAlignment VerticalAlignment { get; set; }
+        ETextFitMode FitMode { get; set; }
+        bool IsVertical { get; set; }
         /// <summary>The text as it prints now.</summary>
         string Text { get; }
     }
