@@ -46,9 +46,11 @@ namespace DYMO.DCDesktop.Services
 
 		public static string SettingsFile => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Library", "Preferences", "DYMOConnect.settings.json");
 
+		/// <summary>Where none was chosen: the system's language (or its base language) if the app offers it, else
+		/// English, the app's own.</summary>
 		public string Language
 		{
-			get { return _settings.Language ?? CultureInfo.CurrentUICulture.Name; }
+			get { return _settings.Language ?? new[] { CultureInfo.CurrentUICulture.Name, CultureInfo.CurrentUICulture.TwoLetterISOLanguageName }.FirstOrDefault(n => GetLanguages().Any(c => c.Name == n)) ?? "en"; }
 			set { _settings.Language = value; Write(); }
 		}
 
