@@ -51,6 +51,18 @@ namespace DCDesktop.Tests
 			return found;
 		}
 
+		/// <summary>Quits through the close button, answering Don't save if the label changed (the label service
+		/// keeps the label of an app started before in the same test process).</summary>
+		static void Quit (Thread thread, NSWindow window)
+		{
+			MainThread.Invoke (() => window.PerformClose (null));
+			if (!thread.Join (500)) {
+				var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as YesNoCancelMessageBoxViewController);
+				MainThread.Invoke (() => dialog.View.Subviews.OfType<DYMOButton> ().Single (b => b.Text == DialogLoc.DontSave).PerformClick (null));
+			}
+			Assert.True (thread.Join (5000));
+		}
+
 		/// <summary>A click on a top bar button: the pointer enters it and the mouse button goes up over it.</summary>
 		static void Click (TopPanelButtonControl button)
 		{
@@ -127,21 +139,20 @@ namespace DCDesktop.Tests
 			var actionBar = page.ChildViewControllers.OfType<ActionBarViewController> ().Single ();
 			var addButton = (AddButton)typeof (ActionBarViewController).GetProperty ("_addButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue (actionBar);
 			var label = page.ViewModel.CurrentLabel;
+			var before = label.LayoutManager.LabelObjects.Count;
 
 			// The user chooses "Text" in the add button's menu.
 			var item = addButton.PopUpMenu.Items.Single (i => i.Title == EditPropertiesLoc.ObjectText);
 			MainThread.Invoke (() => NSApplication.SharedApplication.SendAction (item.Action, item.Target, item));
-			var added = Assert.IsAssignableFrom<ITextObject> (Assert.Single (label.LayoutManager.LabelObjects));
+			Assert.Equal (before + 1, label.LayoutManager.LabelObjects.Count);
+			var added = Assert.IsAssignableFrom<ITextObject> (label.LayoutManager.LabelObjects.Last ());
 			Assert.Equal ("Text", added.FormattedText.Text);
 			Assert.True (main.ViewModel.IsDirty);
 
 			MainThread.Invoke (() => ApplicationCommands.Instance.UndoCommand.Execute (null));
-			Assert.Empty (page.ViewModel.CurrentLabel.LayoutManager.LabelObjects);
+			Assert.Equal (before, page.ViewModel.CurrentLabel.LayoutManager.LabelObjects.Count);
 
-			MainThread.Invoke (() => window.PerformClose (null));
-			var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as YesNoCancelMessageBoxViewController);
-			MainThread.Invoke (() => dialog.View.Subviews.OfType<DYMOButton> ().Single (b => b.Text == DialogLoc.DontSave).PerformClick (null));
-			Assert.True (thread.Join (5000));
+			Quit (thread, window);
 		}
 			[Fact]
 		public void CopyAndPasteAddACopyUnderANewNameAndDeleteRemovesTheSelection ()
@@ -152,20 +163,23 @@ namespace DCDesktop.Tests
 			var commands = ApplicationCommands.Instance;
 			MainThread.Invoke (() => vm.ActionBarViewModel.SelectedLabelObject = vm.ActionBarViewModel.LabelObjects.Single (c => c.LabelObjectType == typeof (IBarcodeObject)));
 			var objects = vm.CurrentLabel.LayoutManager.LabelObjects;
+			var copied = objects.Last ();
+			var before = objects.Count;
 
 			MainThread.Invoke (() => { commands.CopyCommand.Execute (null); commands.PasteCommand.Execute (null); });
-			Assert.Equal (new [] { "Barcode1", "Barcode2" }, objects.Select (o => o.Name));
-			Assert.Equal ("12345678", ((IBarcodeObject)objects [1]).Data.Text);
+			Assert.Equal (before + 1, objects.Count);
+			var pasted = (IBarcodeObject)objects.Last ();
+			Assert.NotEqual (copied.Name, pasted.Name);
+			Assert.StartsWith ("Barcode", pasted.Name);
+			Assert.Equal ("12345678", pasted.Data.Text);
 
 			// The pasted copy is selected: delete removes it alone.
 			MainThread.Invoke (() => commands.DeleteCommand.Execute (null));
-			Assert.Equal ("Barcode1", Assert.Single (objects).Name);
+			Assert.Equal (before, objects.Count);
+			Assert.Same (copied, objects.Last ());
 			Assert.False (commands.DeleteCommand.CanExecute (null));
 
-			MainThread.Invoke (() => window.PerformClose (null));
-			var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as YesNoCancelMessageBoxViewController);
-			MainThread.Invoke (() => dialog.View.Subviews.OfType<DYMOButton> ().Single (b => b.Text == DialogLoc.DontSave).PerformClick (null));
-			Assert.True (thread.Join (5000));
+			Quit (thread, window);
 		}
 
 		[Fact]
@@ -182,8 +196,7 @@ namespace DCDesktop.Tests
 			Assert.NotNull (WaitFor (() => Directory.Exists (output) ? Directory.GetFiles (output, "*.png").FirstOrDefault () : null));
 			Assert.Single (Directory.GetFiles (output, "*.png"));
 
-			MainThread.Invoke (() => window.PerformClose (null));
-			Assert.True (thread.Join (5000));
+			Quit (thread, window);
 		}
 	}
 }
