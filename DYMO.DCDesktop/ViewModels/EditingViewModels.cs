@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using DYMO.CrossPlatform.Common.Attributes;
+using DYMO.CrossPlatform.Common.Helpers;
 using DYMO.CrossPlatform.Common.MVVM;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.CrossPlatform.Services.Events;
@@ -24,7 +25,9 @@ namespace DYMO.DCDesktop.ViewModels
 			commands.CopyCommand.Handler = new DelegateCommand(Copy, HasSelection);
 			commands.CutCommand.Handler = new DelegateCommand(() => { Copy(); Delete(); }, HasSelection);
 			commands.DeleteCommand.Handler = new DelegateCommand(Delete, HasSelection);
-			commands.PasteCommand.Handler = new DelegateCommand(Paste, () => Clipboard?.GetClipboardContentType() == EClipboardContentType.LabelObject);
+			commands.PasteCommand.Handler = new DelegateCommand(Paste, () => (Clipboard?.GetClipboardContentType() ?? EClipboardContentType.None) != EClipboardContentType.None);
+			// The cut, copy and delete commands can run while objects are selected.
+			LabelService.SelectionChanged += (s, e) => DYMOCommandManager.Instance.InvalidateRequerySuggested();
 			EventService.GetEvent<SelectLabelObjectsEvent>().Subscribe(names =>
 				LabelService.SelectedObjects = LabelService.CurrentLabel.LayoutManager.LabelObjects.Where(o => names.Contains(o.Name)).ToList());
 		}
@@ -46,12 +49,20 @@ namespace DYMO.DCDesktop.ViewModels
 			LabelService.SelectedObjects = new List<ILabelObject>();
 		}
 
-		/// <summary>Adds the objects on the clipboard to the label, each under a name no object of the label has, and
-		/// selects them.</summary>
+		/// <summary>Adds the objects on the clipboard (or an image object of the image on it) to the label, each under a
+		/// name no object of the label has, and selects them.</summary>
 		void Paste()
 		{
 			var label = LabelService.CurrentLabel;
-			var pasted = Clipboard.GetClipboardContentAsLabelObjects()?.Where(o => o != null).ToList();
+			List<ILabelObject> pasted;
+			if (Clipboard.GetClipboardContentType() == EClipboardContentType.Image)
+			{
+				var image = (IImageObject)LabelObjectCapabilities.CreateObject(LabelObjectCapabilities.All.First(c => c.LabelObjectType == typeof(IImageObject)), label);
+				image.ImageData = System.Convert.FromBase64String(Clipboard.GetClipboardContentAsBase64Image());
+				pasted = new List<ILabelObject> { image };
+			}
+			else
+				pasted = Clipboard.GetClipboardContentAsLabelObjects()?.Where(o => o != null).ToList();
 			if (pasted == null || pasted.Count == 0)
 				return;
 			var transaction = UndoService.CreateTransaction(true);

@@ -174,12 +174,18 @@ namespace DYMO.DCDesktop.ViewModels
 			SelectedLabelObject = holder;
 		}
 
+		/// <summary>The tab of the object selected first edits it; with none selected, the tab shown edits its kind's
+		/// default object again.</summary>
 		void ShowSelection()
 		{
 			var selected = LabelService.SelectedObjects.FirstOrDefault();
 			var capabilities = LabelObjectCapabilities.Of(selected);
 			if (capabilities == null)
+			{
+				if (SelectedLabelObject is LabelObjectEditHolder shown)
+					((ILabelObjectViewModel)shown.LabelObjectVM).LabelObject = shown.DefaultLabelObject;
 				return;
+			}
 			var holder = LabelObjects.OfType<LabelObjectEditHolder>().First(h => h.Capabilities == capabilities);
 			((ILabelObjectViewModel)holder.LabelObjectVM).LabelObject = selected;
 			SelectedLabelObject = holder;
