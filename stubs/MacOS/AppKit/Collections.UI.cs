@@ -1,6 +1,6 @@
 // Stand-in for the AppKit collection and table views of the macOS SDK that the desktop app's UI uses. ReloadData asks
 // the data source for its sections and items (a table: its rows and, through the delegate, each cell's view) and keeps
-// them; selection is kept. The host's input side (UserSelect) selects as a click does and tells the delegate.
+// them; a new data source's items load when first asked for; selection is kept. The host's input side (UserSelect) selects as a click does and tells the delegate.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,7 +22,17 @@ namespace AppKit
 		public NSCollectionView () { CollectionViewLayout = new NSCollectionViewFlowLayout (); }
 		public NSCollectionView (IntPtr handle) : base (handle) { CollectionViewLayout = new NSCollectionViewFlowLayout (); }
 
-		public virtual INSCollectionViewDataSource DataSource { get; set; }
+		INSCollectionViewDataSource _dataSource;
+		bool _loaded;
+
+		/// <summary>As on the host, a new data source's items are loaded when they are first needed (or by ReloadData).</summary>
+		public virtual INSCollectionViewDataSource DataSource {
+			get => _dataSource;
+			set {
+				_dataSource = value;
+				_loaded = false;
+			}
+		}
 
 		public virtual INSCollectionViewDelegate Delegate { get; set; }
 
@@ -65,6 +75,7 @@ namespace AppKit
 			var source = Source;
 			if (source == null)
 				return;
+			_loaded = true;
 			CollectionViewLayout?.PrepareLayout ();
 			for (nint section = 0; section < source.GetNumberOfSections (this); section++) {
 				var header = source.GetView (this, NSCollectionElementKind.SectionHeader, NSIndexPath.Create (section, 0));
@@ -82,7 +93,12 @@ namespace AppKit
 			}
 		}
 
-		public NSCollectionViewItem GetItem (NSIndexPath indexPath) => _items.TryGetValue (indexPath, out var item) ? item : null;
+		public NSCollectionViewItem GetItem (NSIndexPath indexPath)
+		{
+			if (!_loaded)
+				ReloadData ();
+			return _items.TryGetValue (indexPath, out var item) ? item : null;
+		}
 
 		public NSCollectionViewItem ItemAtIndex (nint index) => GetItem (NSIndexPath.Create (0, index));
 
