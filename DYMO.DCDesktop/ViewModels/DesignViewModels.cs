@@ -27,8 +27,8 @@ namespace DYMO.DCDesktop.ViewModels
 
 		public LabelDesignRegionViewModel()
 		{
-			if (LabelService.CurrentLabel == null)
-				LabelService.CurrentLabel = CreateLabel(PaperCatalog.Default);
+			// The design page opens on a new label, also where the label service outlives an earlier page.
+			LabelService.CurrentLabel = CreateLabel(PaperCatalog.Default);
 			LabelService.CurrentLabelChanged += (s, e) => OnPropertyChanged(nameof(CurrentLabel));
 			EditingCommands = new LabelEditingCommands();
 			ApplicationCommands.Instance.PrintCommand.Handler = new DelegateCommand(Print);

@@ -198,5 +198,30 @@ namespace DCDesktop.Tests
 
 			Quit (thread, window);
 		}
+
+		[Fact]
+		public void ThePrintSettingsPrintTheCopiesChosen ()
+		{
+			var output = Path.Combine (Path.GetTempPath (), "dcdesktop-print-" + Guid.NewGuid ().ToString ("N"));
+			Environment.SetEnvironmentVariable (DYMO.LabelAPI.Printers.PrinterList.OutputVariable, output);
+			var thread = Start (out var window);
+			var main = (MainViewController)window.ContentViewController;
+			var page = (LabelDesignViewController)main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController;
+			var printButton = (PrintButton)typeof (LabelDesignViewController).GetProperty ("_printButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue (page);
+			object Outlet (object owner, string name) => owner.GetType ().GetProperty (name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue (owner);
+
+			MainThread.Invoke (() => printButton.PrintSettingsButton.PerformClick (null));
+			var settings = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as PrintSettingsRegionController);
+			Assert.NotNull (settings);
+			// One more copy, then Print.
+			var copies = (IntegerUpDown)Outlet (settings, "_copiesStepper");
+			var increment = (NSButton)typeof (BaseNumericUpDown<int>).GetField ("_incrementButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue (copies);
+			MainThread.Invoke (() => increment.PerformClick (null));
+			Assert.Equal (2, settings.ViewModel.NumCopies);
+			MainThread.Invoke (() => ((DYMOButton)Outlet (settings, "_printButton")).PerformClick (null));
+			Assert.NotNull (WaitFor (() => Directory.Exists (output) && Directory.GetFiles (output, "*.png").Length == 2 ? output : null));
+
+			Quit (thread, window);
+		}
 	}
 }
