@@ -246,8 +246,8 @@ namespace DYMO.LabelAPI
         private EBarcodeSize _size = EBarcodeSize.ExtraLarge;
         /// <summary>How much of its box the code fills (Small half of it, ExtraLarge all).</summary>
         public EBarcodeSize BarcodeSize { get => _size; set => Set(ref _size, value); }
-        public EQRCodeType QRDataType { get => _type; set { Set(ref _type, value); _dataHolder = null; } }
-        public DataString Data { get => _data; set { Set(ref _data, value); _dataHolder = null; } }
+        public EQRCodeType QRDataType { get => _type; set { _dataHolder = null; Set(ref _type, value); } }
+        public DataString Data { get => _data; set { _dataHolder = null; Set(ref _data, value); } }
         /// <summary>The entry form of QRDataType, its fields read from Data; setting a field rewrites Data.</summary>
         public IDataHolder DataHolder => _dataHolder ??= LabelAPI.DataHolder.For(this);
 
