@@ -3,6 +3,7 @@
 // EndEditing in NSTextField.Input.cs, PerformClick) raises Changed, EditingEnded and Activated.
 using System;
 using System.Globalization;
+using System.Linq;
 using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
@@ -78,8 +79,13 @@ namespace AppKit
 		{
 			if (_buttonType == NSButtonType.Switch)
 				State = State == NSCellStateValue.On ? NSCellStateValue.Off : NSCellStateValue.On;
-			else if (_buttonType == NSButtonType.Radio)
+			else if (_buttonType == NSButtonType.Radio) {
 				State = NSCellStateValue.On;
+				// As on the host, the radio buttons of one superview with one action are a group: the others go off.
+				foreach (var other in Superview?.Subviews.OfType<NSButton> () ?? Enumerable.Empty<NSButton> ())
+					if (other != this && other._buttonType == NSButtonType.Radio && other.Action?.Name == Action?.Name)
+						other.State = NSCellStateValue.Off;
+			}
 		}
 	}
 

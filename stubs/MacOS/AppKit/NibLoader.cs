@@ -1,6 +1,6 @@
 // Part of the macOS stand-in: what loading a nib or a storyboard scene does to its owner. Every [Outlet] property
 // gets a new instance of its declared type (views join the owner's view); where a storyboard scene names an outlet's
-// element, that element's hidden flag, action connections and collection view layout class are applied. AwakeFromNib
+// element, that element's hidden flag, action connections, radio button cell and collection view layout class are applied. AwakeFromNib
 // is the caller's.
 using System;
 using System.Linq;
@@ -41,6 +41,8 @@ namespace AppKit
 			var layout = (string)element.Element ("collectionViewLayout")?.Attribute ("customClass");
 			if (layout != null && value is NSCollectionView collectionView)
 				collectionView.CollectionViewLayout = (NSCollectionViewLayout)RegisteredTypes.Create (RegisteredTypes.Find (layout));
+			if (value is NSButton button && (string)element.Element ("buttonCell")?.Attribute ("type") == "radio")
+				button.SetButtonType (NSButtonType.Radio);
 			var action = element.Element ("connections")?.Elements ("action").FirstOrDefault ();
 			if (action != null && value is NSControl control) {
 				control.Target = owner;
