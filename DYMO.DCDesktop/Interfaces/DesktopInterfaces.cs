@@ -50,6 +50,27 @@ namespace DYMO.DCDesktop.Interfaces
 
 		/// <summary>The printer chosen over the design page, that printing uses.</summary>
 		DYMO.LabelAPI.Interfaces.IPrinter CurrentPrinter { get; set; }
+
+		/// <summary>The default print settings, set on the settings page.</summary>
+		int NumCopies { get; set; }
+
+		bool Mirror { get; set; }
+
+		bool Collate { get; set; }
+
+		DYMO.DCDesktop.Misc.EDesktopPrintQuality PrintQuality { get; set; }
+
+		bool ShowRulers { get; set; }
+
+		bool ShowGuides { get; set; }
+
+		bool LayoutLocked { get; set; }
+
+		/// <summary>The screen resolution labels are shown at, in pixels per inch.</summary>
+		float ScreenDPI { get; set; }
+
+		/// <summary>Puts back the defaults of every setting.</summary>
+		void RestoreFactorySettings();
 	}
 
 	/// <summary>

@@ -10,6 +10,7 @@ using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.CrossPlatform.Services.Interfaces;
 using DYMO.CrossPlatform.Services.Wrappers;
 using DYMO.DCDesktop.Interfaces;
+using DYMO.DCDesktop.Misc;
 
 namespace DYMO.DCDesktop.Services
 {
@@ -34,9 +35,25 @@ namespace DYMO.DCDesktop.Services
 			public List<string> RecentDataFiles { get; set; } = new List<string>();
 
 			public List<string> BothRollPrinters { get; set; } = new List<string>();
+
+			public int? NumCopies { get; set; }
+
+			public bool? Mirror { get; set; }
+
+			public bool? Collate { get; set; }
+
+			public EDesktopPrintQuality? PrintQuality { get; set; }
+
+			public bool? ShowRulers { get; set; }
+
+			public bool? ShowGuides { get; set; }
+
+			public bool? LayoutLocked { get; set; }
+
+			public float? ScreenDPI { get; set; }
 		}
 
-		readonly Settings _settings;
+		Settings _settings;
 		Version _assemblyVersion;
 
 		public DesktopPreferenceService()
@@ -84,6 +101,62 @@ namespace DYMO.DCDesktop.Services
 		public IList<string> BothRollPrinters => _settings.BothRollPrinters;
 
 		public DYMO.LabelAPI.Interfaces.IPrinter CurrentPrinter { get; set; }
+
+		public int NumCopies
+		{
+			get { return _settings.NumCopies ?? 1; }
+			set { _settings.NumCopies = value; Write(); }
+		}
+
+		public bool Mirror
+		{
+			get { return _settings.Mirror ?? false; }
+			set { _settings.Mirror = value; Write(); }
+		}
+
+		public bool Collate
+		{
+			get { return _settings.Collate ?? false; }
+			set { _settings.Collate = value; Write(); }
+		}
+
+		public EDesktopPrintQuality PrintQuality
+		{
+			get { return _settings.PrintQuality ?? EDesktopPrintQuality.GRAYSCALE; }
+			set { _settings.PrintQuality = value; Write(); }
+		}
+
+		public bool ShowRulers
+		{
+			get { return _settings.ShowRulers ?? true; }
+			set { _settings.ShowRulers = value; Write(); }
+		}
+
+		public bool ShowGuides
+		{
+			get { return _settings.ShowGuides ?? true; }
+			set { _settings.ShowGuides = value; Write(); }
+		}
+
+		public bool LayoutLocked
+		{
+			get { return _settings.LayoutLocked ?? false; }
+			set { _settings.LayoutLocked = value; Write(); }
+		}
+
+		/// <summary>The screen's where none was chosen.</summary>
+		public float ScreenDPI
+		{
+			get { return _settings.ScreenDPI ?? ServiceLocator.Instance.CreateTypeFromInterface<DYMO.Common.Interfaces.IScreenDPIHelper>().GetScreenDPI(); }
+			set { _settings.ScreenDPI = value; Write(); }
+		}
+
+		/// <summary>Puts back the defaults of every setting; the lists of recent files stay.</summary>
+		public void RestoreFactorySettings()
+		{
+			_settings = new Settings { RecentLabels = _settings.RecentLabels, RecentDataFiles = _settings.RecentDataFiles, BothRollPrinters = _settings.BothRollPrinters };
+			Write();
+		}
 
 		static Settings Read()
 		{
