@@ -1,0 +1,169 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using AppKit;
+using DYMO.DCDesktop.Mac;
+using DYMO.DCDesktop.Mac.CustomControllers;
+using DYMO.DCDesktop.Mac.CustomControls;
+using DYMO.DCDesktop.Mac.ViewControllers;
+using DYMO.DCDesktop.Mac.ViewControllers.Dialogs;
+using DYMO.DCDesktop.Mac.Storyboards.Dialogs;
+using DYMO.DCDesktop.Mac.ViewControllers.NewLabelViewControllers;
+using DYMO.DCDesktop.Resources.Localization;
+using DYMO.LabelAPI;
+using DYMO.LabelAPI.Interfaces;
+using DYMO.LabelAPI.Public.Interfaces;
+using Foundation;
+using Xunit;
+
+namespace DCDesktop.Tests
+{
+	/// <summary>The open page (browse, recent, preview) and the new label page, clicked as a user does in the app
+	/// started through its Main.</summary>
+	public class OpenAndNewLabelTests
+	{
+		static string Temp (string name) => Path.Combine (Path.GetTempPath (), "dcdesktop-" + Guid.NewGuid ().ToString ("N") + name);
+
+		static T Outlet<T> (object owner, string name) => (T)owner.GetType ().GetProperty (name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue (owner);
+
+		static T WaitFor<T> (Func<T> find) where T : class
+		{
+			T found;
+			var waited = 0;
+			while ((found = find ()) == null && waited++ < 100)
+				Thread.Sleep (50);
+			return found;
+		}
+
+		static MainViewController Start (out Thread thread, out NSWindow window)
+		{
+			var home = Temp ("");
+			Directory.CreateDirectory (Path.Combine (home, "Documents"));
+			Environment.SetEnvironmentVariable ("HOME", home);
+			var before = NSApplication.SharedApplication.KeyWindow;
+			thread = new Thread (() => typeof (AppDelegate).Assembly.EntryPoint.Invoke (null, new object [] { new string [0] }));
+			thread.Start ();
+			NSWindow shown = null;
+			WaitFor (() => (shown = NSApplication.SharedApplication.KeyWindow) == before ? null : shown);
+			window = shown;
+			return Assert.IsType<MainViewController> (window.ContentViewController);
+		}
+
+		static void Quit (Thread thread, NSWindow window)
+		{
+			MainThread.Invoke (() => window.PerformClose (null));
+			if (!thread.Join (500)) {
+				var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as YesNoCancelMessageBoxViewController);
+				MainThread.Invoke (() => dialog.View.Subviews.OfType<DYMOButton> ().Single (b => b.Text == DialogLoc.DontSave).PerformClick (null));
+			}
+			Assert.True (thread.Join (5000));
+		}
+
+		static T ShowPage<T> (MainViewController main, string button) where T : NSViewController
+		{
+			var top = main.View.Subviews.OfType<TopPanelButtonControl> ().Single (b => b.StringValue == button);
+			MainThread.Invoke (() => {
+				top.MouseEntered (new NSEvent (NSEventType.LeftMouseDown, default, 1));
+				top.MouseUp (new NSEvent (NSEventType.LeftMouseUp, default, 1));
+			});
+			return Assert.IsType<T> (main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController);
+		}
+
+		/// <summary>A label file saved by the engine: a continuous label with one text.</summary>
+		static string SavedLabel ()
+		{
+			var label = LabelFactory.CreateContinuousLabel ((IContinuousLabelInfo)PaperCatalog.Find ("Continuous30270"));
+			var text = new TextObject ("Text");
+			text.FormattedText.SetString ("Opened", new FontInfo ("Arial", 12, Brushes.Black));
+			label.LayoutManager.LabelObjects.Add (text);
+			var path = Temp (".dymo");
+			((DYMOLabel)label).Save (path);
+			return path;
+		}
+
+		/// <summary>Browse opens the file the open panel answers into the design page and adds it to the recent
+		/// files; the recent list then opens it again.</summary>
+		[Fact]
+		public void BrowseOpensTheChosenFileAsTheDesignPagesLabelAndTheRecentListOpensItAgain ()
+		{
+			var path = SavedLabel ();
+			Environment.SetEnvironmentVariable ("DYMO_OPEN_PANEL_PATH", path);
+			var main = Start (out var thread, out var window);
+			var vm = main.ViewModel;
+
+			var open = ShowPage<OpenLabelViewController> (main, "Open");
+			MainThread.Invoke (() => Outlet<DYMOListButton> (open, "_browseButton").PerformClick (null));
+			Assert.NotNull (WaitFor (() => vm.ActiveViewModel == vm.LabelDesignVM ? vm : null));
+			Assert.Equal ("Continuous30270", vm.LabelDesignVM.CurrentLabel.LabelInfo.Name);
+			Assert.Equal ("Opened", ((ITextObject)vm.LabelDesignVM.CurrentLabel.LayoutManager.LabelObjects.Single ()).FormattedText.Text);
+			Assert.Equal (Path.GetFileNameWithoutExtension (path), vm.CurrentLabelTitle);
+			Assert.False (vm.IsDirty);
+
+			var first = vm.LabelDesignVM.CurrentLabel;
+			open = ShowPage<OpenLabelViewController> (main, "Open");
+			MainThread.Invoke (() => Outlet<DYMOListButton> (open, "_recentsButton").PerformClick (null));
+			var list = Outlet<NSCollectionView> (open, "_labelCollectionView");
+			MainThread.Invoke (() => list.UserSelect (NSIndexPath.Create (0, 0)));
+			Assert.Equal (path, open.ViewModel.SelectedLabel.Item);
+			MainThread.Invoke (() => Outlet<DYMOButton> (open, "_openButton").PerformClick (null));
+			Assert.Same (vm.LabelDesignVM, vm.ActiveViewModel);
+			Assert.NotSame (first, vm.LabelDesignVM.CurrentLabel);
+			Assert.Equal ("Continuous30270", vm.LabelDesignVM.CurrentLabel.LabelInfo.Name);
+
+			Quit (thread, window);
+		}
+
+		/// <summary>The zoom button of a recent file shows that file's label in the preview dialog.</summary>
+		[Fact]
+		public void ThePreviewOfARecentFileShowsItsLabel ()
+		{
+			var path = SavedLabel ();
+			Environment.SetEnvironmentVariable ("DYMO_OPEN_PANEL_PATH", path);
+			var main = Start (out var thread, out var window);
+			var open = ShowPage<OpenLabelViewController> (main, "Open");
+			MainThread.Invoke (() => Outlet<DYMOListButton> (open, "_browseButton").PerformClick (null));
+			Assert.NotNull (WaitFor (() => main.ViewModel.ActiveViewModel == main.ViewModel.LabelDesignVM ? main : null));
+			open = ShowPage<OpenLabelViewController> (main, "Open");
+			MainThread.Invoke (() => Outlet<DYMOListButton> (open, "_recentsButton").PerformClick (null));
+			var item = (FavoriteLabelCollectionViewItem)Outlet<NSCollectionView> (open, "_labelCollectionView").ItemAtIndex (0);
+			Assert.Equal (path, item.FavoriteLabelWrapper.Item);
+
+			MainThread.Invoke (() => Outlet<NSButton> (item, "_zoomButton").PerformClick (null));
+			var preview = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as LabelPreviewController);
+			Assert.NotNull (preview);
+			Assert.Equal ("Opened", ((ITextObject)preview.ViewModel.Label.LayoutManager.LabelObjects.Single ()).FormattedText.Text);
+			// Apps started earlier in this process may show a preview too: each is closed.
+			for (var i = 0; i < 10 && (preview = NSApplication.SharedApplication.KeyWindow?.ContentViewController as LabelPreviewController) != null; i++)
+				MainThread.Invoke (() => preview.ViewModel.CloseCommand.Execute (null));
+
+			Quit (thread, window);
+		}
+
+		/// <summary>A paper chosen on the new label page and a double click on the template put a new empty label
+		/// of that paper on the design page.</summary>
+		[Fact]
+		public void ATemplateCommittedWithTheChosenPaperMakesANewLabelOfThatPaper ()
+		{
+			var main = Start (out var thread, out var window);
+			var vm = main.ViewModel;
+			var page = ShowPage<NewLabelViewController> (main, "New");
+			var paperButton = Outlet<PaperSelectionButton> (page.ChildViewControllers.OfType<PaperRegionViewController> ().Single (), "_paperSelectionButton");
+			var tape = PaperCatalog.Find ("12MMX7M BLK/WHI BL1");
+			MainThread.Invoke (() => paperButton.CurrentLabelInfo = tape);
+			Assert.Same (tape, vm.CreateNewLabelViewModel.PaperRegionVM.CurrentLabelInfo);
+
+			var templates = page.ChildViewControllers.OfType<TemplateSelectionViewController> ().Single ();
+			var template = (LabelCollectionViewItem)Outlet<NSCollectionView> (templates, "_templatesCollectionView").ItemAtIndex (0);
+			var doubleClick = Outlet<NSView> (template, "_labelItemBox").GestureRecognizers.OfType<NSClickGestureRecognizer> ().Single ();
+			MainThread.Invoke (() => doubleClick.Click (2));
+			Assert.Same (vm.LabelDesignVM, vm.ActiveViewModel);
+			Assert.Equal (tape.Name, vm.LabelDesignVM.CurrentLabel.LabelInfo.Name);
+			Assert.Empty (vm.LabelDesignVM.CurrentLabel.LayoutManager.LabelObjects);
+			Assert.Equal (MainWindowLoc.UntitledLabel, vm.CurrentLabelTitle);
+
+			Quit (thread, window);
+		}
+	}
+}
