@@ -115,6 +115,29 @@ namespace DCDesktop.Tests
 			Quit (thread, window);
 		}
 
+		/// <summary>A file that is no label is reported; the open page stays and the label is kept.</summary>
+		[Fact]
+		public void AFileThatIsNoLabelIsReportedAndTheLabelIsKept ()
+		{
+			var path = Temp (".dymo");
+			File.WriteAllText (path, "no label");
+			Environment.SetEnvironmentVariable ("DYMO_OPEN_PANEL_PATH", path);
+			var main = Start (out var thread, out var window);
+			var vm = main.ViewModel;
+			var label = vm.LabelDesignVM.CurrentLabel;
+
+			var open = ShowPage<OpenLabelViewController> (main, "Open");
+			MainThread.Invoke (() => Outlet<DYMOListButton> (open, "_browseButton").PerformClick (null));
+			var box = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as OKMessageBoxViewController);
+			Assert.NotNull (box);
+			Assert.Equal (string.Format (DialogLoc.InvalidFileText, path), box.ViewModel.Message);
+			MainThread.Invoke (() => box.ViewModel.OKCommand.Execute (null));
+			Assert.Same (vm.OpenFileViewModel, vm.ActiveViewModel);
+			Assert.Same (label, vm.LabelDesignVM.CurrentLabel);
+
+			Quit (thread, window);
+		}
+
 		/// <summary>The zoom button of a recent file shows that file's label in the preview dialog.</summary>
 		[Fact]
 		public void ThePreviewOfARecentFileShowsItsLabel ()
