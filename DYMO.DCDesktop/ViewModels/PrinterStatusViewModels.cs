@@ -20,6 +20,8 @@ namespace DYMO.DCDesktop.ViewModels
 		{
 			Printer = printer;
 			UserGuideWrapper = new PrinterUserGuideWrapper(printer.DisplayName, null);
+			if (printer.PrinterCommunication is IRollStatus rollStatus)
+				PrinterVM = new RollDetectionStatusViewModel(rollStatus);
 		}
 
 		public IPrinter Printer { get; }
@@ -60,7 +62,15 @@ namespace DYMO.DCDesktop.ViewModels
 
 	/// <summary>The status pane of a printer that reports its roll.</summary>
 	[Storyboard("PrinterStatus", "RollDetectionStatus")]
-	public class RollDetectionStatusViewModel : BaseViewModelWithServices { }
+	public class RollDetectionStatusViewModel : BaseViewModelWithServices
+	{
+		public RollDetectionStatusViewModel(IRollStatus rollStatus)
+		{
+			RollStatus = rollStatus;
+		}
+
+		public IRollStatus RollStatus { get; }
+	}
 
 	/// <summary>The status pane of a mobile labeler: its cutter and Bluetooth settings.</summary>
 	[Storyboard("PrinterStatus", "MLStatus")]
