@@ -4,6 +4,8 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using AppKit;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.DCDesktop.Interfaces;
 using DYMO.DCDesktop.Mac;
 using DYMO.DCDesktop.Mac.CustomControllers;
 using DYMO.DCDesktop.Mac.CustomControls;
@@ -79,6 +81,23 @@ namespace DCDesktop.Tests
 			Assert.Equal ("#30251 | 1-1/8 in x 3-1/2 in (28 mm x 89 mm)", ((NSTextField)Outlet (roll, "_skuTextField")).StringValue);
 			Assert.Equal ("Address", ((NSTextField)Outlet (roll, "_longNameTextField")).StringValue);
 			MainThread.Invoke (() => ((NSButton)Outlet (status, "_xButton")).PerformClick (null));
+
+			Quit (thread, window);
+		}
+
+		[Fact]
+		public void TheAddNetworkPrinterDialogSearchesTheNetworkAndCancelCloses ()
+		{
+			var thread = Start (out var window);
+
+			MainThread.Invoke (() => ServiceLocator.Instance.CreateTypeFromInterface<IDesktopUserInteractionService> ().ShowDialogWindow (new AddNetworkPrinterViewModel ()));
+			var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as AddNetworkPrinterController);
+			Assert.NotNull (dialog);
+			// This machine has no printer on the network: the dialog says so and Next has nothing to install.
+			Assert.False (((NSTextField)Outlet (dialog, "_scanningTextField")).Hidden);
+			Assert.False (dialog.ViewModel.NextCommand.CanExecute (null));
+			MainThread.Invoke (() => ((DYMOButton)Outlet (dialog, "_cancelButton")).PerformClick (null));
+			Assert.NotNull (WaitFor (() => NSApplication.SharedApplication.KeyWindow == window ? window : null));
 
 			Quit (thread, window);
 		}
