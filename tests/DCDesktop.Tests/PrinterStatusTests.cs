@@ -13,7 +13,9 @@ using DYMO.DCDesktop.Mac.CustomControls.MenuItems;
 using DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers;
 using DYMO.DCDesktop.Mac.ViewControllers.Dialogs;
 using DYMO.DCDesktop.Mac.ViewControllers.Dialogs.PrinterStatus;
+using DYMO.DCDesktop.Mac.Storyboards.Dialogs;
 using DYMO.DCDesktop.ViewModels;
+using DYMO.LabelAPI.Public.Interfaces;
 using Foundation;
 using Xunit;
 
@@ -98,6 +100,23 @@ namespace DCDesktop.Tests
 			Assert.False (dialog.ViewModel.NextCommand.CanExecute (null));
 			MainThread.Invoke (() => ((DYMOButton)Outlet (dialog, "_cancelButton")).PerformClick (null));
 			Assert.NotNull (WaitFor (() => NSApplication.SharedApplication.KeyWindow == window ? window : null));
+
+			Quit (thread, window);
+		}
+	
+		[Fact]
+		public void TheLabelDetectedDialogShowsThePaperInThePrinter ()
+		{
+			var thread = Start (out var window);
+			var rollStatus = (IRollStatus)DYMO.LabelAPI.Printers.PrinterList.Find ("DYMO LabelWriter 550").PrinterCommunication;
+
+			MainThread.Invoke (() => ServiceLocator.Instance.CreateTypeFromInterface<IDesktopUserInteractionService> ().ShowDialogWindow (new LabelDetectedViewModel (rollStatus.CurrentConsumable, (IPrinterCommunication)rollStatus)));
+			var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as LabelDetectedController);
+			Assert.NotNull (dialog);
+			Assert.Equal ("Address", ((NSTextField)Outlet (dialog, "_nameTextField")).StringValue);
+			Assert.Equal ("30251", ((NSTextField)Outlet (dialog, "_detailsTextField")).StringValue);
+			Assert.Same (rollStatus, ((RollStatusControl)Outlet (dialog, "_rollStatusControl")).RollStatus);
+			MainThread.Invoke (() => dialog.ViewModel.UserInteractionService.CloseActiveWindow ());
 
 			Quit (thread, window);
 		}
