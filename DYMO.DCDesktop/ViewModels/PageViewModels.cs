@@ -37,55 +37,6 @@ namespace DYMO.DCDesktop.ViewModels
 	}
 
 	/// <summary>
-	/// The import page: recent data files, a file to browse for, Google or Outlook contacts.
-	/// </summary>
-	public class ImportDataViewModel : PageViewModel
-	{
-		ICommand _importCommand;
-
-		public ImportDataViewModel()
-		{
-			Items = new List<MasterItem>
-			{
-				new MasterItem(ImportDataLoc.RecentFiles, DesktopPreferenceService.RecentlyOpenedDataFiles),
-				new MasterItem(ImportDataLoc.Browse, null) { Command = new DelegateCommand(Browse) },
-				new MasterItem(ImportDataLoc.GoogleContacts, null) { Command = new DelegateCommand<object>(ImportContacts), CommandParameter = EContactProvider.Google },
-				new MasterItem(ImportDataLoc.OutlookContacts, null) { Command = new DelegateCommand<object>(ImportContacts), CommandParameter = EContactProvider.Outlook }
-			};
-		}
-
-		public IList<MasterItem> Items { get; }
-
-		public MasterItem SelectedMasterItem { get; set; }
-
-		public DataFileWrapper SelectedDataWrapper { get; set; }
-
-		public ICommand ImportCommand => _importCommand ?? (_importCommand = new DelegateCommand(Import));
-
-		void Browse()
-		{
-		}
-
-		void ImportContacts(object provider)
-		{
-		}
-
-		void Import()
-		{
-		}
-	}
-
-	/// <summary>
-	/// The page that shows the imported data.
-	/// </summary>
-	public class ViewDataViewModel : PageViewModel
-	{
-		public DataTable DataTable { get; set; }
-
-		public ICommand CloseCommand => CancelCommand;
-	}
-
-	/// <summary>
 	/// The settings page: its categories, the one shown, save and cancel. Each showing reads the settings from the
 	/// preference service, so the changes of a page left without Save are dropped.
 	/// </summary>

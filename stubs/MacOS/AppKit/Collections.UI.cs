@@ -225,7 +225,7 @@ namespace AppKit
 		/// <summary>A cell view for the identifier: the class registered by that name, else a plain cell with a text field.</summary>
 		public NSView MakeView (string identifier, NSObject owner)
 		{
-			var type = identifier == null ? null : RegisteredTypes.Find (identifier);
+			var type = identifier == null ? null : RegisteredTypes.Find (CellClasses.TryGetValue (identifier, out var cellClass) ? cellClass : identifier);
 			var view = type != null && typeof (NSView).IsAssignableFrom (type) ? (NSView)RegisteredTypes.Create (type) : new NSTableCellView ();
 			NibLoader.Connect (view, view, null);
 			view.AwakeFromNib ();
@@ -269,29 +269,32 @@ namespace AppKit
 
 		public void SelectRow (nint row, bool byExtendingSelection) => SelectRows (new NSIndexSet (row), byExtendingSelection);
 
+		/// <summary>Off by default, as on the host: one row at a time, and SelectAll selects nothing.</summary>
+		public virtual bool AllowsMultipleSelection { get; set; }
+
 		public void SelectRows (NSIndexSet indexes, bool byExtendingSelection)
 		{
-			if (!byExtendingSelection)
-				_selectedRows.Clear ();
-			_selectedRows.UnionWith (indexes);
-			SelectionDidChange ();
+			var rows = new SortedSet<nuint> (AllowsMultipleSelection ? indexes : indexes.Take (1));
+			if (byExtendingSelection && AllowsMultipleSelection)
+				rows.UnionWith (_selectedRows);
+			SelectionDidChange (rows);
 		}
 
 		public void SelectAll (NSObject sender)
 		{
-			for (nint row = 0; row < RowCount; row++)
-				_selectedRows.Add ((nuint)row);
-			SelectionDidChange ();
+			if (AllowsMultipleSelection)
+				SelectionDidChange (new SortedSet<nuint> (Enumerable.Range (0, (int)RowCount).Select (r => (nuint)r)));
 		}
 
-		public void DeselectAll (NSObject sender)
+		public void DeselectAll (NSObject sender) => SelectionDidChange (new SortedSet<nuint> ());
+
+		/// <summary>As on the host, the delegate hears of a selection only where it changes.</summary>
+		void SelectionDidChange (SortedSet<nuint> rows)
 		{
+			if (rows.SetEquals (_selectedRows))
+				return;
 			_selectedRows.Clear ();
-			SelectionDidChange ();
-		}
-
-		void SelectionDidChange ()
-		{
+			_selectedRows.UnionWith (rows);
 			if (Delegate != null)
 				Call<object> (Delegate, "tableViewSelectionDidChange:", new NSNotification ("NSTableViewSelectionDidChangeNotification", this));
 		}

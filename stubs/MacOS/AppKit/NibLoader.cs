@@ -1,6 +1,6 @@
 // Part of the macOS stand-in: what loading a nib or a storyboard scene does to its owner. Every [Outlet] property
 // gets a new instance of its declared type (views join the owner's view); where a storyboard scene names an outlet's
-// element, that element's hidden flag, action connections, radio button cell and collection view layout class are applied. AwakeFromNib
+// element, that element's hidden flag, action connections, radio button cell, collection view layout class and table cell view classes are applied. AwakeFromNib
 // is the caller's.
 using System;
 using System.Linq;
@@ -43,6 +43,9 @@ namespace AppKit
 				collectionView.CollectionViewLayout = (NSCollectionViewLayout)RegisteredTypes.Create (RegisteredTypes.Find (layout));
 			if (value is NSButton button && (string)element.Element ("buttonCell")?.Attribute ("type") == "radio")
 				button.SetButtonType (NSButtonType.Radio);
+			if (value is NSTableView table)
+				foreach (var cell in element.Descendants ("tableCellView").Where (c => c.Attribute ("customClass") != null))
+					table.CellClasses [(string)cell.Attribute ("identifier")] = (string)cell.Attribute ("customClass");
 			var action = element.Element ("connections")?.Elements ("action").FirstOrDefault ();
 			if (action != null && value is NSControl control) {
 				control.Target = owner;

@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using AppKit;
+using DYMO.DCDesktop.Mac;
+using DYMO.DCDesktop.Mac.CustomControllers;
+using DYMO.DCDesktop.Mac.CustomControls;
+using DYMO.DCDesktop.Mac.ViewControllers;
+using DYMO.DCDesktop.Mac.ViewControllers.Dialogs;
+using DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers;
+using DYMO.DCDesktop.Mac.ViewControllers.ImportDataViewControllers;
+using DYMO.DCDesktop.Resources.Localization;
+using Foundation;
+using Xunit;
+
+namespace DCDesktop.Tests
+{
+	/// <summary>Importing a data file, clicked as a user does in the app started through its Main.</summary>
+	public class ImportDataTests
+	{
+		static T Outlet<T> (object owner, string name) => (T)owner.GetType ().GetProperty (name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue (owner);
+
+		static T WaitFor<T> (Func<T> find) where T : class
+		{
+			T found;
+			var waited = 0;
+			while ((found = find ()) == null && waited++ < 100)
+				Thread.Sleep (50);
+			return found;
+		}
+
+		static IEnumerable<NSViewController> Descendants (NSViewController controller) =>
+			controller.ChildViewControllers.SelectMany (c => new [] { c }.Concat (Descendants (c)));
+
+		/// <summary>Browse reads the CSV the open panel answers; the data selection shows its rows (the first row
+		/// names the columns); importing all of them makes one label per row, which the label counter steps
+		/// through, and the view data page shows them.</summary>
+		[Fact]
+		public void ImportingACsvFileMakesOneLabelPerChosenRow ()
+		{
+			var home = Path.Combine (Path.GetTempPath (), "dcdesktop-" + Guid.NewGuid ().ToString ("N"));
+			Directory.CreateDirectory (Path.Combine (home, "Documents"));
+			Environment.SetEnvironmentVariable ("HOME", home);
+			var csv = Path.Combine (home, "names.csv");
+			File.WriteAllText (csv, "Name,City\r\nAnn,\"Paris, France\"\r\nBob,Rome\r\n\"Cy \"\"C\"\"\",Oslo\r\n");
+			Environment.SetEnvironmentVariable ("DYMO_OPEN_PANEL_PATH", csv);
+			var before = NSApplication.SharedApplication.KeyWindow;
+			var thread = new Thread (() => typeof (AppDelegate).Assembly.EntryPoint.Invoke (null, new object [] { new string [0] }));
+			thread.Start ();
+			NSWindow window = null;
+			WaitFor (() => (window = NSApplication.SharedApplication.KeyWindow) == before ? null : window);
+			var main = Assert.IsType<MainViewController> (window.ContentViewController);
+			var vm = main.ViewModel;
+			void click (string text) => MainThread.Invoke (() => {
+				var top = main.View.Subviews.OfType<TopPanelButtonControl> ().Single (b => b.StringValue == text);
+				top.MouseEntered (new NSEvent (NSEventType.LeftMouseDown, default, 1));
+				top.MouseUp (new NSEvent (NSEventType.LeftMouseUp, default, 1));
+			});
+
+			click ("Import data");
+			var import = Assert.IsType<ImportDataViewController> (main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController);
+			MainThread.Invoke (() => Outlet<DYMOListButton> (import, "_browseFileButton").PerformClick (null));
+			var selection = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as DataSelectionViewController);
+			Assert.NotNull (selection);
+			Assert.Equal (new [] { "Name", "City" }, selection.ViewModel.DataTable.Columns);
+			Assert.Equal ("Paris, France", selection.ViewModel.DataTable.Rows [0] ["City"]);
+			Assert.Equal ("Cy \"C\"", selection.ViewModel.DataTable.Rows [2] ["Name"]);
+			var table = Outlet<NSTableView> (selection, "_tableView");
+			Assert.Equal (new [] { "Radio", "Name", "City" }, table.TableColumns ().Select (c => c.Identifier));
+
+			MainThread.Invoke (() => Outlet<DYMOCheckBox> (selection, "_selectAllCheckBox").GestureRecognizers.OfType<NSClickGestureRecognizer> ().Single ().Click (1));
+			MainThread.Invoke (() => Outlet<DYMOButton> (selection, "_importButton").PerformClick (null));
+			Assert.NotNull (WaitFor (() => vm.ActiveViewModel == vm.LabelDesignVM ? vm : null));
+
+			var counter = Descendants (main).OfType<LabelCounterViewController> ().Last ();
+			var next = Outlet<NSButton> (counter, "_nextLabelButton");
+			Assert.True (next.Enabled);
+			MainThread.Invoke (() => next.PerformClick (null));
+			MainThread.Invoke (() => next.PerformClick (null));
+			Assert.Equal ("3 / 3", Outlet<NSTextField> (counter, "_counterLabelTextField").StringValue);
+
+			Assert.False (Outlet<TopPanelButtonControl> (main, "_viewDataButton").Hidden);
+			click ("View data");
+			var view = Assert.IsType<ViewDataViewController> (main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController);
+			Assert.Equal (new [] { "Bob", "Rome" }, view.ViewModel.DataTable.Rows [1].Values);
+
+			MainThread.Invoke (() => window.PerformClose (null));
+			if (!thread.Join (500)) {
+				var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as YesNoCancelMessageBoxViewController);
+				MainThread.Invoke (() => dialog.View.Subviews.OfType<DYMOButton> ().Single (b => b.Text == DialogLoc.DontSave).PerformClick (null));
+			}
+			Assert.True (thread.Join (5000));
+		}
+	}
+}
