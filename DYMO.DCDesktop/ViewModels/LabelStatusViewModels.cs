@@ -3,6 +3,7 @@ using System.Windows.Input;
 using DYMO.CrossPlatform.Common.Helpers;
 using DYMO.CrossPlatform.Common.MVVM;
 using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.CrossPlatform.Services.Events;
 using DYMO.CrossPlatform.Services.Interfaces;
 using DYMO.LabelAPI;
 using DYMO.LabelAPI.Interfaces;
@@ -40,6 +41,16 @@ namespace DYMO.DCDesktop.ViewModels
 		IDataService DataService => ServiceLocator.Instance.CreateTypeFromInterface<IDataService>();
 
 		int LabelCount => System.Math.Max(1, DataService.CurrentDataTable?.Rows.Count ?? 0);
+
+		public LabelCounterViewModel()
+		{
+			// New data starts again at its first label.
+			EventService.GetEvent<DataTableChangedEvent>().Subscribe(_ =>
+			{
+				_labelIndex = 0;
+				OnPropertyChanged(nameof(LabelCountString));
+			});
+		}
 
 		public string LabelCountString => $"{_labelIndex + 1} / {LabelCount}";
 

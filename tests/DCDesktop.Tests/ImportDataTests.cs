@@ -79,6 +79,7 @@ namespace DCDesktop.Tests
 
 			var counter = Descendants (main).OfType<LabelCounterViewController> ().Last ();
 			var next = Outlet<NSButton> (counter, "_nextLabelButton");
+			Assert.Equal ("1 / 3", Outlet<NSTextField> (counter, "_counterLabelTextField").StringValue);
 			Assert.True (next.Enabled);
 			MainThread.Invoke (() => next.PerformClick (null));
 			MainThread.Invoke (() => next.PerformClick (null));
