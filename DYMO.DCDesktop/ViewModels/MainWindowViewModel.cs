@@ -190,8 +190,18 @@ namespace DYMO.DCDesktop.ViewModels
 		{
 		}
 
-		void CheckForUpdates(bool atStart)
+		async void CheckForUpdates(bool atStart)
 		{
+			try
+			{
+				var updates = await UpdateChecker.GetAvailableUpdates();
+				if (updates.Count > 0)
+					UpdateChecker.OnMainThread(() => UserInteractionService.ShowDialogWindow(new AvailableUpdatesViewModel(updates)));
+			}
+			catch (Exception e)
+			{
+				DYMOLog.Info("The update check failed: " + e.Message);
+			}
 		}
 
 		/// <summary>The last step before the app closes.</summary>
