@@ -20,58 +20,13 @@ using DYMO.LabelAPI;
 using DYMO.LabelAPI.Interfaces;
 using Foundation;
 using Xunit;
+using static DCDesktop.Tests.DesktopApp;
 
 namespace DCDesktop.Tests
 {
 	/// <summary>The desktop app started through its Main (and so its AppDelegate), as a user runs it, with HOME in a folder of the test's own.</summary>
 	public class DesktopStartTests
 	{
-		static Thread Start (out NSWindow window)
-		{
-			var home = Path.Combine (Path.GetTempPath (), "dcdesktop-" + Guid.NewGuid ().ToString ("N"));
-			Directory.CreateDirectory (Path.Combine (home, "Documents"));
-			Environment.SetEnvironmentVariable ("HOME", home);
-
-			var before = NSApplication.SharedApplication.KeyWindow;
-			var thread = new Thread (() => typeof (AppDelegate).Assembly.EntryPoint.Invoke (null, new object [] { new string [0] }));
-			thread.Start ();
-			var waited = 0;
-			while (((window = NSApplication.SharedApplication.KeyWindow) == before || window == null) && waited++ < 200)
-				Thread.Sleep (50);
-			Assert.NotNull (window);
-			return thread;
-		}
-
-		static T WaitFor<T> (Func<T> find) where T : class
-		{
-			T found;
-			var waited = 0;
-			while ((found = find ()) == null && waited++ < 100)
-				Thread.Sleep (50);
-			return found;
-		}
-
-		/// <summary>Quits through the close button, answering Don't save if the label changed (the label service
-		/// keeps the label of an app started before in the same test process).</summary>
-		static void Quit (Thread thread, NSWindow window)
-		{
-			MainThread.Invoke (() => window.PerformClose (null));
-			if (!thread.Join (500)) {
-				var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as YesNoCancelMessageBoxViewController);
-				MainThread.Invoke (() => dialog.View.Subviews.OfType<DYMOButton> ().Single (b => b.Text == DialogLoc.DontSave).PerformClick (null));
-			}
-			Assert.True (thread.Join (5000));
-		}
-
-		/// <summary>A click on a top bar button: the pointer enters it and the mouse button goes up over it.</summary>
-		static void Click (TopPanelButtonControl button)
-		{
-			MainThread.Invoke (() => {
-				button.MouseEntered (new NSEvent (NSEventType.LeftMouseDown, default, 1));
-				button.MouseUp (new NSEvent (NSEventType.LeftMouseUp, default, 1));
-			});
-		}
-
 		[Fact]
 		public void StartShowsTheLabelDesignPageHoldingALabelOfTheDefaultPaper ()
 		{
@@ -95,17 +50,16 @@ namespace DCDesktop.Tests
 			var main = (MainViewController)window.ContentViewController;
 			var vm = main.ViewModel;
 			var swap = main.ChildViewControllers.OfType<ViewSwapController> ().Single ();
-			TopPanelButtonControl button (string text) => main.View.Subviews.OfType<TopPanelButtonControl> ().Single (b => b.StringValue == text);
 
-			Click (button ("New"));
+			Click (TopBarButton (main, "New"));
 			Assert.Same (vm.CreateNewLabelViewModel, vm.ActiveViewModel);
 			Assert.IsType<NewLabelViewController> (swap.CurrentViewController);
-			Click (button ("Open"));
+			Click (TopBarButton (main, "Open"));
 			Assert.IsType<OpenLabelViewController> (swap.CurrentViewController);
-			Click (button ("Import data"));
+			Click (TopBarButton (main, "Import data"));
 			Assert.Same (vm.ImportDataViewModel, vm.ActiveViewModel);
 			// The settings button shows no text: it is found by its outlet.
-			Click ((TopPanelButtonControl)typeof (MainViewController).GetProperty ("_settingsButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue (main));
+			Click (Outlet<TopPanelButtonControl> (main, "_settingsButton"));
 			var settings = Assert.IsType<SettingsViewController> (swap.CurrentViewController);
 			var cancel = settings.View.Subviews.OfType<DYMOButton> ().Single (b => b.Text == PreferencesLoc.Cancel);
 			MainThread.Invoke (() => cancel.PerformClick (null));
@@ -137,7 +91,7 @@ namespace DCDesktop.Tests
 			var main = (MainViewController)window.ContentViewController;
 			var page = (LabelDesignViewController)main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController;
 			var actionBar = page.ChildViewControllers.OfType<ActionBarViewController> ().Single ();
-			var addButton = (AddButton)typeof (ActionBarViewController).GetProperty ("_addButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue (actionBar);
+			var addButton = Outlet<AddButton> (actionBar, "_addButton");
 			var label = page.ViewModel.CurrentLabel;
 			var before = label.LayoutManager.LabelObjects.Count;
 
@@ -190,7 +144,7 @@ namespace DCDesktop.Tests
 			var thread = Start (out var window);
 			var main = (MainViewController)window.ContentViewController;
 			var page = (LabelDesignViewController)main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController;
-			var printButton = (PrintButton)typeof (LabelDesignViewController).GetProperty ("_printButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue (page);
+			var printButton = Outlet<PrintButton> (page, "_printButton");
 
 			MainThread.Invoke (() => printButton.DirectPrintButton.PerformClick (null));
 			Assert.NotNull (WaitFor (() => Directory.Exists (output) ? Directory.GetFiles (output, "*.png").FirstOrDefault () : null));
@@ -207,18 +161,17 @@ namespace DCDesktop.Tests
 			var thread = Start (out var window);
 			var main = (MainViewController)window.ContentViewController;
 			var page = (LabelDesignViewController)main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController;
-			var printButton = (PrintButton)typeof (LabelDesignViewController).GetProperty ("_printButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue (page);
-			object Outlet (object owner, string name) => owner.GetType ().GetProperty (name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue (owner);
+			var printButton = Outlet<PrintButton> (page, "_printButton");
 
 			MainThread.Invoke (() => printButton.PrintSettingsButton.PerformClick (null));
 			var settings = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as PrintSettingsRegionController);
 			Assert.NotNull (settings);
 			// One more copy, then Print.
-			var copies = (IntegerUpDown)Outlet (settings, "_copiesStepper");
+			var copies = Outlet<IntegerUpDown> (settings, "_copiesStepper");
 			var increment = (NSButton)typeof (BaseNumericUpDown<int>).GetField ("_incrementButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue (copies);
 			MainThread.Invoke (() => increment.PerformClick (null));
 			Assert.Equal (2, settings.ViewModel.NumCopies);
-			MainThread.Invoke (() => ((DYMOButton)Outlet (settings, "_printButton")).PerformClick (null));
+			MainThread.Invoke (() => Outlet<DYMOButton> (settings, "_printButton").PerformClick (null));
 			Assert.NotNull (WaitFor (() => Directory.Exists (output) && Directory.GetFiles (output, "*.png").Length == 2 ? output : null));
 
 			Quit (thread, window);

@@ -17,23 +17,13 @@ using DYMO.DCDesktop.Mac.ViewControllers.ImportDataViewControllers;
 using DYMO.DCDesktop.Resources.Localization;
 using Foundation;
 using Xunit;
+using static DCDesktop.Tests.DesktopApp;
 
 namespace DCDesktop.Tests
 {
 	/// <summary>Importing a data file, clicked as a user does in the app started through its Main.</summary>
 	public class ImportDataTests
 	{
-		static T Outlet<T> (object owner, string name) => (T)owner.GetType ().GetProperty (name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue (owner);
-
-		static T WaitFor<T> (Func<T> find) where T : class
-		{
-			T found;
-			var waited = 0;
-			while ((found = find ()) == null && waited++ < 100)
-				Thread.Sleep (50);
-			return found;
-		}
-
 		static IEnumerable<NSViewController> Descendants (NSViewController controller) =>
 			controller.ChildViewControllers.SelectMany (c => new [] { c }.Concat (Descendants (c)));
 
@@ -43,26 +33,14 @@ namespace DCDesktop.Tests
 		[Fact]
 		public void ImportingACsvFileMakesOneLabelPerChosenRow ()
 		{
-			var home = Path.Combine (Path.GetTempPath (), "dcdesktop-" + Guid.NewGuid ().ToString ("N"));
-			Directory.CreateDirectory (Path.Combine (home, "Documents"));
-			Environment.SetEnvironmentVariable ("HOME", home);
-			var csv = Path.Combine (home, "names.csv");
+			var thread = Start (out var window);
+			var csv = Path.Combine (Environment.GetEnvironmentVariable ("HOME"), "names.csv");
 			File.WriteAllText (csv, "Name,City\r\nAnn,\"Paris, France\"\r\nBob,Rome\r\n\"Cy \"\"C\"\"\",Oslo\r\n");
 			Environment.SetEnvironmentVariable ("DYMO_OPEN_PANEL_PATH", csv);
-			var before = NSApplication.SharedApplication.KeyWindow;
-			var thread = new Thread (() => typeof (AppDelegate).Assembly.EntryPoint.Invoke (null, new object [] { new string [0] }));
-			thread.Start ();
-			NSWindow window = null;
-			WaitFor (() => (window = NSApplication.SharedApplication.KeyWindow) == before ? null : window);
 			var main = Assert.IsType<MainViewController> (window.ContentViewController);
 			var vm = main.ViewModel;
-			void click (string text) => MainThread.Invoke (() => {
-				var top = main.View.Subviews.OfType<TopPanelButtonControl> ().Single (b => b.StringValue == text);
-				top.MouseEntered (new NSEvent (NSEventType.LeftMouseDown, default, 1));
-				top.MouseUp (new NSEvent (NSEventType.LeftMouseUp, default, 1));
-			});
 
-			click ("Import data");
+			Click (TopBarButton (main, "Import data"));
 			var import = Assert.IsType<ImportDataViewController> (main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController);
 			MainThread.Invoke (() => Outlet<DYMOListButton> (import, "_browseFileButton").PerformClick (null));
 			var selection = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as DataSelectionViewController);
@@ -86,16 +64,11 @@ namespace DCDesktop.Tests
 			Assert.Equal ("3 / 3", Outlet<NSTextField> (counter, "_counterLabelTextField").StringValue);
 
 			Assert.False (Outlet<TopPanelButtonControl> (main, "_viewDataButton").Hidden);
-			click ("View data");
+			Click (TopBarButton (main, "View data"));
 			var view = Assert.IsType<ViewDataViewController> (main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController);
 			Assert.Equal (new [] { "Bob", "Rome" }, view.ViewModel.DataTable.Rows [1].Values);
 
-			MainThread.Invoke (() => window.PerformClose (null));
-			if (!thread.Join (500)) {
-				var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as YesNoCancelMessageBoxViewController);
-				MainThread.Invoke (() => dialog.View.Subviews.OfType<DYMOButton> ().Single (b => b.Text == DialogLoc.DontSave).PerformClick (null));
-			}
-			Assert.True (thread.Join (5000));
+			Quit (thread, window);
 			// The data service outlives the app in this test process: the next app starts with no imported data, as a new process does.
 			ServiceLocator.Instance.CreateServiceFromInterface<IDataService> ().Value.CurrentDataTable = null;
 		}

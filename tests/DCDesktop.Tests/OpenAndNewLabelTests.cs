@@ -17,6 +17,7 @@ using DYMO.LabelAPI.Interfaces;
 using DYMO.LabelAPI.Public.Interfaces;
 using Foundation;
 using Xunit;
+using static DCDesktop.Tests.DesktopApp;
 
 namespace DCDesktop.Tests
 {
@@ -26,48 +27,9 @@ namespace DCDesktop.Tests
 	{
 		static string Temp (string name) => Path.Combine (Path.GetTempPath (), "dcdesktop-" + Guid.NewGuid ().ToString ("N") + name);
 
-		static T Outlet<T> (object owner, string name) => (T)owner.GetType ().GetProperty (name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue (owner);
-
-		static T WaitFor<T> (Func<T> find) where T : class
-		{
-			T found;
-			var waited = 0;
-			while ((found = find ()) == null && waited++ < 100)
-				Thread.Sleep (50);
-			return found;
-		}
-
-		static MainViewController Start (out Thread thread, out NSWindow window)
-		{
-			var home = Temp ("");
-			Directory.CreateDirectory (Path.Combine (home, "Documents"));
-			Environment.SetEnvironmentVariable ("HOME", home);
-			var before = NSApplication.SharedApplication.KeyWindow;
-			thread = new Thread (() => typeof (AppDelegate).Assembly.EntryPoint.Invoke (null, new object [] { new string [0] }));
-			thread.Start ();
-			NSWindow shown = null;
-			WaitFor (() => (shown = NSApplication.SharedApplication.KeyWindow) == before ? null : shown);
-			window = shown;
-			return Assert.IsType<MainViewController> (window.ContentViewController);
-		}
-
-		static void Quit (Thread thread, NSWindow window)
-		{
-			MainThread.Invoke (() => window.PerformClose (null));
-			if (!thread.Join (500)) {
-				var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as YesNoCancelMessageBoxViewController);
-				MainThread.Invoke (() => dialog.View.Subviews.OfType<DYMOButton> ().Single (b => b.Text == DialogLoc.DontSave).PerformClick (null));
-			}
-			Assert.True (thread.Join (5000));
-		}
-
 		static T ShowPage<T> (MainViewController main, string button) where T : NSViewController
 		{
-			var top = main.View.Subviews.OfType<TopPanelButtonControl> ().Single (b => b.StringValue == button);
-			MainThread.Invoke (() => {
-				top.MouseEntered (new NSEvent (NSEventType.LeftMouseDown, default, 1));
-				top.MouseUp (new NSEvent (NSEventType.LeftMouseUp, default, 1));
-			});
+			Click (TopBarButton (main, button));
 			return Assert.IsType<T> (main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController);
 		}
 
@@ -90,7 +52,8 @@ namespace DCDesktop.Tests
 		{
 			var path = SavedLabel ();
 			Environment.SetEnvironmentVariable ("DYMO_OPEN_PANEL_PATH", path);
-			var main = Start (out var thread, out var window);
+			var thread = Start (out var window);
+			var main = Assert.IsType<MainViewController> (window.ContentViewController);
 			var vm = main.ViewModel;
 
 			var open = ShowPage<OpenLabelViewController> (main, "Open");
@@ -122,7 +85,8 @@ namespace DCDesktop.Tests
 			var path = Temp (".dymo");
 			File.WriteAllText (path, "no label");
 			Environment.SetEnvironmentVariable ("DYMO_OPEN_PANEL_PATH", path);
-			var main = Start (out var thread, out var window);
+			var thread = Start (out var window);
+			var main = Assert.IsType<MainViewController> (window.ContentViewController);
 			var vm = main.ViewModel;
 			var label = vm.LabelDesignVM.CurrentLabel;
 
@@ -144,7 +108,8 @@ namespace DCDesktop.Tests
 		{
 			var path = SavedLabel ();
 			Environment.SetEnvironmentVariable ("DYMO_OPEN_PANEL_PATH", path);
-			var main = Start (out var thread, out var window);
+			var thread = Start (out var window);
+			var main = Assert.IsType<MainViewController> (window.ContentViewController);
 			var open = ShowPage<OpenLabelViewController> (main, "Open");
 			MainThread.Invoke (() => Outlet<DYMOListButton> (open, "_browseButton").PerformClick (null));
 			Assert.NotNull (WaitFor (() => main.ViewModel.ActiveViewModel == main.ViewModel.LabelDesignVM ? main : null));
@@ -169,7 +134,8 @@ namespace DCDesktop.Tests
 		[Fact]
 		public void ATemplateCommittedWithTheChosenPaperMakesANewLabelOfThatPaper ()
 		{
-			var main = Start (out var thread, out var window);
+			var thread = Start (out var window);
+			var main = Assert.IsType<MainViewController> (window.ContentViewController);
 			var vm = main.ViewModel;
 			var page = ShowPage<NewLabelViewController> (main, "New");
 			var paperButton = Outlet<PaperSelectionButton> (page.ChildViewControllers.OfType<PaperRegionViewController> ().Single (), "_paperSelectionButton");

@@ -18,60 +18,25 @@ using DYMO.DCDesktop.ViewModels;
 using DYMO.LabelAPI.Public.Interfaces;
 using Foundation;
 using Xunit;
+using static DCDesktop.Tests.DesktopApp;
 
 namespace DCDesktop.Tests
 {
 	/// <summary>The printer picker and the printer status dialog, in the app started through its Main.</summary>
 	public class PrinterStatusTests
 	{
-		static Thread Start (out NSWindow window)
-		{
-			var home = Path.Combine (Path.GetTempPath (), "dcdesktop-" + Guid.NewGuid ().ToString ("N"));
-			Directory.CreateDirectory (Path.Combine (home, "Documents"));
-			Environment.SetEnvironmentVariable ("HOME", home);
-			var before = NSApplication.SharedApplication.KeyWindow;
-			var thread = new Thread (() => typeof (AppDelegate).Assembly.EntryPoint.Invoke (null, new object [] { new string [0] }));
-			thread.Start ();
-			var waited = 0;
-			while (((window = NSApplication.SharedApplication.KeyWindow) == before || window == null) && waited++ < 200)
-				Thread.Sleep (50);
-			Assert.NotNull (window);
-			return thread;
-		}
-
-		static T WaitFor<T> (Func<T> find) where T : class
-		{
-			T found;
-			var waited = 0;
-			while ((found = find ()) == null && waited++ < 100)
-				Thread.Sleep (50);
-			return found;
-		}
-
 		static T Find<T> (NSViewController controller) where T : NSViewController =>
 			controller as T ?? controller.ChildViewControllers.Select (Find<T>).FirstOrDefault (c => c != null)
 				?? ((controller as ViewSwapController)?.CurrentViewController is NSViewController current ? Find<T> (current) : null);
 
-		static object Outlet (object owner, string name) => owner.GetType ().GetProperty (name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue (owner);
-
 		static void Click (NSMenuItem item) => ((BaseSelectableMenuItemView)item.View).MouseUp (new NSEvent (NSEventType.LeftMouseUp, default, 1));
-
-		static void Quit (Thread thread, NSWindow window)
-		{
-			MainThread.Invoke (() => window.PerformClose (null));
-			if (!thread.Join (500)) {
-				var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as YesNoCancelMessageBoxViewController);
-				MainThread.Invoke (() => dialog.View.Subviews.OfType<DYMOButton> ().Single (b => b.Text == DYMO.DCDesktop.Resources.Localization.DialogLoc.DontSave).PerformClick (null));
-			}
-			Assert.True (thread.Join (5000));
-		}
 
 		[Fact]
 		public void TheStatusOfAPrinterThatReportsItsRollShowsTheRollInIt ()
 		{
 			var thread = Start (out var window);
 			var workspace = Find<WorkspaceConfigurationController> (window.ContentViewController);
-			var picker = (BasePopUpButton)Outlet (workspace, "_printerSelectionButton");
+			var picker = Outlet<BasePopUpButton> (workspace, "_printerSelectionButton");
 
 			MainThread.Invoke (() => Click (picker.PopUpMenu.Items.OfType<PrinterMenuItem> ().Single (i => i.Title == "DYMO LabelWriter 550")));
 			MainThread.Invoke (() => Click (picker.PopUpMenu.Items.OfType<PrinterStatusMenuItem> ().Single ()));
@@ -80,9 +45,9 @@ namespace DCDesktop.Tests
 			Assert.Equal ("DYMO LabelWriter 550", status.ViewModel.Printer.Name);
 			var roll = WaitFor (() => Find<RollDetectionStatusController> (status));
 			Assert.NotNull (roll);
-			Assert.Equal ("#30251 | 1-1/8 in x 3-1/2 in (28 mm x 89 mm)", ((NSTextField)Outlet (roll, "_skuTextField")).StringValue);
-			Assert.Equal ("Address", ((NSTextField)Outlet (roll, "_longNameTextField")).StringValue);
-			MainThread.Invoke (() => ((NSButton)Outlet (status, "_xButton")).PerformClick (null));
+			Assert.Equal ("#30251 | 1-1/8 in x 3-1/2 in (28 mm x 89 mm)", Outlet<NSTextField> (roll, "_skuTextField").StringValue);
+			Assert.Equal ("Address", Outlet<NSTextField> (roll, "_longNameTextField").StringValue);
+			MainThread.Invoke (() => Outlet<NSButton> (status, "_xButton").PerformClick (null));
 
 			Quit (thread, window);
 		}
@@ -96,9 +61,9 @@ namespace DCDesktop.Tests
 			var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as AddNetworkPrinterController);
 			Assert.NotNull (dialog);
 			// This machine has no printer on the network: the dialog says so and Next has nothing to install.
-			Assert.False (((NSTextField)Outlet (dialog, "_scanningTextField")).Hidden);
+			Assert.False (Outlet<NSTextField> (dialog, "_scanningTextField").Hidden);
 			Assert.False (dialog.ViewModel.NextCommand.CanExecute (null));
-			MainThread.Invoke (() => ((DYMOButton)Outlet (dialog, "_cancelButton")).PerformClick (null));
+			MainThread.Invoke (() => Outlet<DYMOButton> (dialog, "_cancelButton").PerformClick (null));
 			Assert.NotNull (WaitFor (() => NSApplication.SharedApplication.KeyWindow == window ? window : null));
 
 			Quit (thread, window);
@@ -113,9 +78,9 @@ namespace DCDesktop.Tests
 			MainThread.Invoke (() => ServiceLocator.Instance.CreateTypeFromInterface<IDesktopUserInteractionService> ().ShowDialogWindow (new LabelDetectedViewModel (rollStatus.CurrentConsumable, (IPrinterCommunication)rollStatus)));
 			var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as LabelDetectedController);
 			Assert.NotNull (dialog);
-			Assert.Equal ("Address", ((NSTextField)Outlet (dialog, "_nameTextField")).StringValue);
-			Assert.Equal ("30251", ((NSTextField)Outlet (dialog, "_detailsTextField")).StringValue);
-			Assert.Same (rollStatus, ((RollStatusControl)Outlet (dialog, "_rollStatusControl")).RollStatus);
+			Assert.Equal ("Address", Outlet<NSTextField> (dialog, "_nameTextField").StringValue);
+			Assert.Equal ("30251", Outlet<NSTextField> (dialog, "_detailsTextField").StringValue);
+			Assert.Same (rollStatus, Outlet<RollStatusControl> (dialog, "_rollStatusControl").RollStatus);
 			MainThread.Invoke (() => dialog.ViewModel.UserInteractionService.CloseActiveWindow ());
 
 			Quit (thread, window);

@@ -14,23 +14,13 @@ using DYMO.DCDesktop.Mac.ViewControllers.Dialogs;
 using DYMO.DCDesktop.ViewModels;
 using Foundation;
 using Xunit;
+using static DCDesktop.Tests.DesktopApp;
 
 namespace DCDesktop.Tests
 {
 	/// <summary>The update check at start, against an update service started here on 127.0.0.1.</summary>
 	public class UpdateTests
 	{
-		static T WaitFor<T> (Func<T> find) where T : class
-		{
-			T found;
-			var waited = 0;
-			while ((found = find ()) == null && waited++ < 100)
-				Thread.Sleep (50);
-			return found;
-		}
-
-		static object Outlet (object owner, string name) => owner.GetType ().GetProperty (name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue (owner);
-
 		[Fact]
 		public void TheUpdateCheckShowsTheAvailableUpdateItsDetailsAndDownloadsItsFile ()
 		{
@@ -59,24 +49,21 @@ namespace DCDesktop.Tests
 					context.Response.Close ();
 				}
 			}) { IsBackground = true }.Start ();
-			var home = Path.Combine (Path.GetTempPath (), "dcdesktop-" + Guid.NewGuid ().ToString ("N"));
-			Directory.CreateDirectory (Path.Combine (home, "Documents"));
-			Environment.SetEnvironmentVariable ("HOME", home);
+			var home = NewHome ();
 			Environment.SetEnvironmentVariable (UpdateChecker.UrlVariable, url + "updates");
 			try {
-				var thread = new Thread (() => typeof (AppDelegate).Assembly.EntryPoint.Invoke (null, new object [] { new string [0] }));
-				thread.Start ();
+				var thread = Launch ();
 
 				var available = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as AvailableUpdatesViewController);
 				Assert.NotNull (available);
-				Assert.Equal ("Update 9.9", ((NSTextField)Outlet (available, "_versionLabel")).StringValue);
-				MainThread.Invoke (() => ((NSButton)Outlet (available, "_learnmoreButton")).PerformClick (null));
+				Assert.Equal ("Update 9.9", Outlet<NSTextField> (available, "_versionLabel").StringValue);
+				MainThread.Invoke (() => Outlet<NSButton> (available, "_learnmoreButton").PerformClick (null));
 
 				var details = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as UpdateDetailsViewController);
 				Assert.NotNull (details);
-				Assert.Equal ("Fixes.", ((NSTextField)Outlet (details, "_messageLabel")).StringValue);
-				Assert.Equal ("A new version of the app is available.", ((NSTextField)Outlet (details, "_newVersionLabel")).StringValue);
-				MainThread.Invoke (() => ((DYMOButton)Outlet (details, "_downloadButton")).PerformClick (null));
+				Assert.Equal ("Fixes.", Outlet<NSTextField> (details, "_messageLabel").StringValue);
+				Assert.Equal ("A new version of the app is available.", Outlet<NSTextField> (details, "_newVersionLabel").StringValue);
+				MainThread.Invoke (() => Outlet<DYMOButton> (details, "_downloadButton").PerformClick (null));
 
 				var download = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as DownloadUpdateViewController);
 				Assert.NotNull (download);

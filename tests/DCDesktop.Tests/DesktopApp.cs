@@ -1,0 +1,91 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using AppKit;
+using DYMO.DCDesktop.Mac;
+using DYMO.DCDesktop.Mac.CustomControls;
+using DYMO.DCDesktop.Mac.ViewControllers;
+using DYMO.DCDesktop.Mac.ViewControllers.Dialogs;
+using DYMO.DCDesktop.Resources.Localization;
+using Foundation;
+using Xunit;
+
+namespace DCDesktop.Tests
+{
+	/// <summary>The desktop app started through its Main (and so its AppDelegate), as a user runs it, and the user's
+	/// clicks and waits, shared by the desktop app tests.</summary>
+	static class DesktopApp
+	{
+		/// <summary>Points HOME at a new folder of the test's own holding a Documents folder.</summary>
+		public static string NewHome ()
+		{
+			var home = Path.Combine (Path.GetTempPath (), "dcdesktop-" + Guid.NewGuid ().ToString ("N"));
+			Directory.CreateDirectory (Path.Combine (home, "Documents"));
+			Environment.SetEnvironmentVariable ("HOME", home);
+			return home;
+		}
+
+		/// <summary>Runs the app's Main on a new thread.</summary>
+		public static Thread Launch ()
+		{
+			var thread = new Thread (() => typeof (AppDelegate).Assembly.EntryPoint.Invoke (null, new object [] { new string [0] }));
+			thread.Start ();
+			return thread;
+		}
+
+		/// <summary>Starts the app in a new home and waits for its window to become the key window and its run loop to go.</summary>
+		public static Thread Start (out NSWindow window)
+		{
+			NewHome ();
+			var before = NSApplication.SharedApplication.KeyWindow;
+			var thread = Launch ();
+			var waited = 0;
+			while (((window = NSApplication.SharedApplication.KeyWindow) == before || window == null || !MainThread.IsRunning) && waited++ < 200)
+				Thread.Sleep (50);
+			Assert.NotNull (window);
+			return thread;
+		}
+
+		public static T WaitFor<T> (Func<T> find) where T : class
+		{
+			T found;
+			var waited = 0;
+			while ((found = find ()) == null && waited++ < 100)
+				Thread.Sleep (50);
+			return found;
+		}
+
+		/// <summary>Quits through the close button, answering Don't save if the label changed (the label service
+		/// keeps the label of an app started before in the same test process).</summary>
+		public static void Quit (Thread thread, NSWindow window)
+		{
+			MainThread.Invoke (() => window.PerformClose (null));
+			if (!thread.Join (500)) {
+				var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as YesNoCancelMessageBoxViewController);
+				MainThread.Invoke (() => dialog.View.Subviews.OfType<DYMOButton> ().Single (b => b.Text == DialogLoc.DontSave).PerformClick (null));
+			}
+			Assert.True (thread.Join (5000));
+		}
+
+		/// <summary>A click: on a top bar button the pointer enters it first; a button is pressed, any other view
+		/// gets the mouse button going up over it.</summary>
+		public static void Click (NSView view) => MainThread.Invoke (() => {
+			if (view is TopPanelButtonControl top)
+				top.MouseEntered (new NSEvent (NSEventType.LeftMouseDown, default, 1));
+			if (view is NSButton button)
+				button.PerformClick (null);
+			else
+				view.MouseUp (new NSEvent (NSEventType.LeftMouseUp, default, 1));
+		});
+
+		/// <summary>The top bar button showing the text.</summary>
+		public static TopPanelButtonControl TopBarButton (MainViewController main, string text) =>
+			main.View.Subviews.OfType<TopPanelButtonControl> ().Single (b => b.StringValue == text);
+
+		/// <summary>A private outlet of a controller or view.</summary>
+		public static T Outlet<T> (object owner, string name) =>
+			(T)owner.GetType ().GetProperty (name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue (owner);
+	}
+}
