@@ -429,7 +429,7 @@ namespace DYMO.DCDesktop.ViewModels
 
 		public ICommand FixAddressCommand => _fixAddressCommand ?? (_fixAddressCommand = new DelegateCommand(() => { }, () => false));
 
-		public ICommand OpenManageContactCommand => _openManageContactCommand ?? (_openManageContactCommand = new DelegateCommand(() => { }, () => false));
+		public ICommand OpenManageContactCommand => _openManageContactCommand ?? (_openManageContactCommand = new DelegateCommand(() => UserInteractionService.ShowDialogWindow(new ManageContactViewModel())));
 
 		public event EventHandler ListsHaveChanged;
 

@@ -1,5 +1,5 @@
 // Part of the stand-in for AppKit.NSTextField of the macOS SDK, its host input side: typing into the field sets its
-// text and raises Changed; ending the edit raises EditingEnded.
+// text and raises Changed (and tells its delegate); ending the edit raises EditingEnded.
 using System;
 
 namespace AppKit
@@ -15,6 +15,7 @@ namespace AppKit
 		{
 			StringValue = text;
 			Changed?.Invoke (this, EventArgs.Empty);
+			(Delegate as NSTextFieldDelegate)?.Changed (new Foundation.NSNotification ("NSControlTextDidChangeNotification", this));
 		}
 
 		/// <summary>What the host does when the user leaves the field.</summary>

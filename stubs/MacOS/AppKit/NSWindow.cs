@@ -32,7 +32,13 @@ namespace AppKit
 			get => _contentViewController;
 			set {
 				_contentViewController = value;
-				ContentView = value?.View;
+				// The view is in the window by the time the controller's ViewDidLoad runs (the code styles its window there).
+				if (value != null && !value.ViewLoaded) {
+					value.LoadView ();
+					ContentView = value.View;
+					value.ViewDidLoad ();
+				} else
+					ContentView = value?.View;
 			}
 		}
 

@@ -109,7 +109,8 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.AdressBookViewControllers
         #region Event Handlers
 
         /// <summary>
-        /// Captures the embedded child controllers by segue identifier; unknown segues are ignored.
+        /// Captures the embedded child controllers by segue identifier and gives each its view model before its view
+        /// loads; unknown segues are ignored.
         /// </summary>
         public override void PrepareForSegue(NSStoryboardSegue segue, NSObject sender)
         {
@@ -117,12 +118,15 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.AdressBookViewControllers
             {
                 case "DYMOContactsSegue":
                     _dymoContactsVC = segue.DestinationController as DYMOContactsViewController;
+                    _dymoContactsVC.ViewModel = ViewModel.DymoVM;
                     break;
                 case "GoogleContactsSegue":
                     _googleContactsVC = segue.DestinationController as GoogleContactsViewController;
+                    _googleContactsVC.ViewModel = ViewModel.GoogleVM;
                     break;
                 case "OutlookContactsSegue":
                     _outlookContactsVC = segue.DestinationController as OutlookContactsViewController;
+                    _outlookContactsVC.ViewModel = ViewModel.OutlookVM;
                     break;
                 default:
                     break;

@@ -1,0 +1,323 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using DYMO.AddressBook;
+using DYMO.CrossPlatform.Common.Attributes;
+using DYMO.CrossPlatform.Common.MVVM;
+using DYMO.LabelAPI;
+
+namespace DYMO.DCDesktop.ViewModels
+{
+	/// <summary>
+	/// The DYMO address book page: its lists (from the address book database), the chosen list's entries filtered by
+	/// the search text, the selected entries, adding, renaming and deleting lists, and adding and deleting entries.
+	/// </summary>
+	public class DymoContactViewModel : BaseViewModelWithServices
+	{
+		AddressList _selectedAddressList;
+		string _searchText, _editableListName, _newEntryAddress;
+		bool _isEditingListName, _hasListNamingError, _selectAll, _isAddingEntry, _isDeletingEntry, _isDeletingList, _isFixing;
+		int _fixedCount, _errorCount;
+		ICommand _addListCommand, _cancelCommand, _confirmDeleteEntryCommand, _confirmDeleteListCommand, _confirmEditListCommand,
+			_deleteEntryCommand, _deleteListCommand, _editListCommand, _fixAddressesCommand, _newEntryCommand, _submitNewEntryCommand;
+
+		public DymoContactViewModel()
+		{
+			SelectedEntries.CollectionChanged += (s, e) => { OnPropertyChanged(nameof(SelectedCount)); CollectionsHaveChanged?.Invoke(this, EventArgs.Empty); };
+			LoadLists();
+		}
+
+		public ObservableCollection<AddressList> Lists { get; } = new ObservableCollection<AddressList>();
+
+		public ObservableCollection<AddressListEntry> Entries { get; } = new ObservableCollection<AddressListEntry>();
+
+		public ObservableCollection<AddressListEntry> SelectedEntries { get; } = new ObservableCollection<AddressListEntry>();
+
+		/// <summary>The entries whose text holds the search text (ignoring case); all of them without one.</summary>
+		public IEnumerable<AddressListEntry> FilteredEntries => string.IsNullOrEmpty(SearchText) ? Entries : Entries.Where(e => (e.RawData ?? "").IndexOf(SearchText, StringComparison.OrdinalIgnoreCase) >= 0);
+
+		public AddressList SelectedAddressList
+		{
+			get { return _selectedAddressList; }
+			set { _selectedAddressList = value; OnPropertyChanged(); LoadEntries(); }
+		}
+
+		public string SearchText
+		{
+			get { return _searchText; }
+			set { _searchText = value; OnPropertyChanged(); CollectionsHaveChanged?.Invoke(this, EventArgs.Empty); }
+		}
+
+		public string EditableListName
+		{
+			get { return _editableListName; }
+			set { _editableListName = value; OnPropertyChanged(); }
+		}
+
+		public string NewEntryAddress
+		{
+			get { return _newEntryAddress; }
+			set { _newEntryAddress = value; OnPropertyChanged(); }
+		}
+
+		public bool IsEditingListName
+		{
+			get { return _isEditingListName; }
+			set { _isEditingListName = value; OnPropertyChanged(); }
+		}
+
+		public bool HasListNamingError
+		{
+			get { return _hasListNamingError; }
+			set { _hasListNamingError = value; OnPropertyChanged(); }
+		}
+
+		public bool SelectAll
+		{
+			get { return _selectAll; }
+			set
+			{
+				_selectAll = value;
+				OnPropertyChanged();
+				SelectedEntries.Clear();
+				if (value)
+					foreach (var entry in FilteredEntries)
+						SelectedEntries.Add(entry);
+				CollectionsHaveChanged?.Invoke(this, EventArgs.Empty);
+			}
+		}
+
+		public bool IsAddingEntry
+		{
+			get { return _isAddingEntry; }
+			set { _isAddingEntry = value; OnPropertyChanged(); }
+		}
+
+		public bool IsDeletingEntry
+		{
+			get { return _isDeletingEntry; }
+			set { _isDeletingEntry = value; OnPropertyChanged(); }
+		}
+
+		public bool IsDeletingList
+		{
+			get { return _isDeletingList; }
+			set { _isDeletingList = value; OnPropertyChanged(); }
+		}
+
+		public bool IsFixing
+		{
+			get { return _isFixing; }
+			set { _isFixing = value; OnPropertyChanged(); }
+		}
+
+		public int FixedCount
+		{
+			get { return _fixedCount; }
+			set { _fixedCount = value; OnPropertyChanged(); }
+		}
+
+		public int ErrorCount
+		{
+			get { return _errorCount; }
+			set { _errorCount = value; OnPropertyChanged(); }
+		}
+
+		public int EntriesCount => Entries.Count;
+
+		public int SelectedCount => SelectedEntries.Count;
+
+		public ICommand AddListCommand => _addListCommand ?? (_addListCommand = new DelegateCommand(AddList));
+
+		public ICommand EditListCommand => _editListCommand ?? (_editListCommand = new DelegateCommand(() => { EditableListName = SelectedAddressList?.Name; IsEditingListName = SelectedAddressList != null; }));
+
+		public ICommand ConfirmEditListCommand => _confirmEditListCommand ?? (_confirmEditListCommand = new DelegateCommand(RenameList));
+
+		public ICommand DeleteListCommand => _deleteListCommand ?? (_deleteListCommand = new DelegateCommand(() => IsDeletingList = SelectedAddressList != null));
+
+		public ICommand ConfirmDeleteListCommand => _confirmDeleteListCommand ?? (_confirmDeleteListCommand = new DelegateCommand(DeleteList));
+
+		public ICommand NewEntryCommand => _newEntryCommand ?? (_newEntryCommand = new DelegateCommand(() => IsAddingEntry = SelectedAddressList != null));
+
+		public ICommand SubmitNewEntryCommand => _submitNewEntryCommand ?? (_submitNewEntryCommand = new DelegateCommand(AddEntry));
+
+		public ICommand DeleteEntryCommand => _deleteEntryCommand ?? (_deleteEntryCommand = new DelegateCommand(() => IsDeletingEntry = SelectedCount > 0));
+
+		public ICommand ConfirmDeleteEntryCommand => _confirmDeleteEntryCommand ?? (_confirmDeleteEntryCommand = new DelegateCommand(DeleteEntries));
+
+		public ICommand CancelCommand => _cancelCommand ?? (_cancelCommand = new DelegateCommand(() => { IsAddingEntry = IsDeletingEntry = IsDeletingList = false; NewEntryAddress = null; }));
+
+		/// <summary>Fixing addresses needs the address server, which this page doesn't reach yet.</summary>
+		public ICommand FixAddressesCommand => _fixAddressesCommand ?? (_fixAddressesCommand = new DelegateCommand(() => { }, () => false));
+
+		public event EventHandler CollectionsHaveChanged;
+
+		public event EventHandler<AddressList> ListAdded, ListRemoved, ListNameChanged;
+
+		async void LoadLists()
+		{
+			foreach (var list in await AddressBookDB.Instance.GetLists())
+				Lists.Add(list);
+			if (SelectedAddressList == null)
+				SelectedAddressList = Lists.FirstOrDefault();
+		}
+
+		async void LoadEntries()
+		{
+			var list = SelectedAddressList;
+			var entries = list == null ? new List<AddressListEntry>() : await AddressBookDB.Instance.GetEntriesForList(list);
+			if (list != SelectedAddressList)
+				return;
+			Entries.Clear();
+			SelectedEntries.Clear();
+			foreach (var entry in entries)
+				Entries.Add(entry);
+			OnPropertyChanged(nameof(EntriesCount));
+			CollectionsHaveChanged?.Invoke(this, EventArgs.Empty);
+		}
+
+		/// <summary>Adds a list under the first free name "List N" and chooses it.</summary>
+		async void AddList()
+		{
+			var n = Lists.Count + 1;
+			while (Lists.Any(l => l.Name == "List " + n))
+				n++;
+			var list = new AddressList { Name = "List " + n };
+			await AddressBookDB.Instance.InsertList(list);
+			Lists.Add(list);
+			ListAdded?.Invoke(this, list);
+			SelectedAddressList = list;
+		}
+
+		async void RenameList()
+		{
+			var list = SelectedAddressList;
+			var name = EditableListName?.Trim();
+			HasListNamingError = list == null || string.IsNullOrEmpty(name) || Lists.Any(l => l != list && l.Name == name);
+			if (HasListNamingError)
+				return;
+			list.Name = name;
+			IsEditingListName = false;
+			await AddressBookDB.Instance.UpdateList(list);
+			ListNameChanged?.Invoke(this, list);
+		}
+
+		async void DeleteList()
+		{
+			var list = SelectedAddressList;
+			IsDeletingList = false;
+			if (list == null)
+				return;
+			await AddressBookDB.Instance.DeleteAllEntriesForList(list);
+			await AddressBookDB.Instance.DeleteList(list);
+			Lists.Remove(list);
+			ListRemoved?.Invoke(this, list);
+			SelectedAddressList = Lists.FirstOrDefault();
+		}
+
+		async void AddEntry()
+		{
+			var list = SelectedAddressList;
+			if (list == null || string.IsNullOrWhiteSpace(NewEntryAddress))
+				return;
+			var entry = new AddressListEntry { ListID = list.ID, RawData = NewEntryAddress };
+			await AddressBookDB.Instance.InsertEntry(entry);
+			IsAddingEntry = false;
+			NewEntryAddress = null;
+			Entries.Add(entry);
+			OnPropertyChanged(nameof(EntriesCount));
+			CollectionsHaveChanged?.Invoke(this, EventArgs.Empty);
+		}
+
+		async void DeleteEntries()
+		{
+			var entries = SelectedEntries.ToList();
+			IsDeletingEntry = false;
+			await AddressBookDB.Instance.DeleteEntries(entries);
+			SelectedEntries.Clear();
+			foreach (var entry in entries)
+				Entries.Remove(entry);
+			OnPropertyChanged(nameof(EntriesCount));
+			CollectionsHaveChanged?.Invoke(this, EventArgs.Empty);
+		}
+	}
+
+	/// <summary>
+	/// A cloud address book page (Google or Outlook). Signing in to those services is not available here, so it
+	/// holds no contacts.
+	/// </summary>
+	public class CloudContactsViewModel : BaseViewModelWithServices
+	{
+		string _searchText;
+		bool _selectAll;
+		ICommand _fixAddressesCommand;
+
+		public CloudContactsViewModel()
+		{
+			SelectedContacts.CollectionChanged += (s, e) => { OnPropertyChanged(nameof(SelectedCount)); ContactsCollectionChanged?.Invoke(this, EventArgs.Empty); };
+		}
+
+		public ObservableCollection<AddressListEntry> Contacts { get; } = new ObservableCollection<AddressListEntry>();
+
+		public ObservableCollection<AddressListEntry> SelectedContacts { get; } = new ObservableCollection<AddressListEntry>();
+
+		public IEnumerable<AddressListEntry> FilteredContacts => string.IsNullOrEmpty(SearchText) ? Contacts : Contacts.Where(e => (e.RawData ?? "").IndexOf(SearchText, StringComparison.OrdinalIgnoreCase) >= 0);
+
+		public string SearchText
+		{
+			get { return _searchText; }
+			set { _searchText = value; OnPropertyChanged(); ContactsCollectionChanged?.Invoke(this, EventArgs.Empty); }
+		}
+
+		public bool SelectAll
+		{
+			get { return _selectAll; }
+			set
+			{
+				_selectAll = value;
+				OnPropertyChanged();
+				SelectedContacts.Clear();
+				if (value)
+					foreach (var contact in FilteredContacts)
+						SelectedContacts.Add(contact);
+			}
+		}
+
+		public int ContactsCount => Contacts.Count;
+
+		public int SelectedCount => SelectedContacts.Count;
+
+		public int FixedCount => 0;
+
+		public int ErrorCount => 0;
+
+		public bool IsFixing => false;
+
+		public ICommand FixAddressesCommand => _fixAddressesCommand ?? (_fixAddressesCommand = new DelegateCommand(() => { }, () => false));
+
+		public event EventHandler ContactsCollectionChanged;
+	}
+
+	/// <summary>The manage contacts dialog: the DYMO, Google and Outlook pages and which of them is shown; closing its
+	/// window ends the dialog.</summary>
+	[Storyboard("ManageContacts", "ManageContacts")]
+	public class ManageContactViewModel : BaseViewModelWithServices
+	{
+		ICommand _closeCommand;
+
+		public DymoContactViewModel DymoVM { get; } = new DymoContactViewModel();
+
+		public CloudContactsViewModel GoogleVM { get; } = new CloudContactsViewModel();
+
+		public CloudContactsViewModel OutlookVM { get; } = new CloudContactsViewModel();
+
+		public EContactMode Mode { get; set; } = EContactMode.Dymo;
+
+		public bool IsFixing => DymoVM.IsFixing;
+
+		public ICommand CloseCommand => _closeCommand ?? (_closeCommand = new DelegateCommand(() => UserInteractionService.CloseActiveWindow()));
+	}
+}

@@ -1,0 +1,100 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using AppKit;
+using DYMO.AddressBook;
+using DYMO.DCDesktop.Mac;
+using DYMO.DCDesktop.Mac.CustomControllers;
+using DYMO.DCDesktop.Mac.CustomControls;
+using DYMO.DCDesktop.Mac.ViewControllers;
+using DYMO.DCDesktop.Mac.ViewControllers.AdressBookViewControllers;
+using DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers;
+using DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers.LabelObjectControllers;
+using DYMO.DCDesktop.Mac.ViewControllers.Dialogs;
+using DYMO.DCDesktop.Resources.Localization;
+using Foundation;
+using Xunit;
+
+namespace DCDesktop.Tests
+{
+	/// <summary>The DYMO address book, opened from an address object's pane as a user does.</summary>
+	public class AddressBookTests
+	{
+		static T Outlet<T> (object owner, string name) => (T)owner.GetType ().GetProperty (name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue (owner);
+
+		static T WaitFor<T> (Func<T> find) where T : class
+		{
+			T found;
+			var waited = 0;
+			while ((found = find ()) == null && waited++ < 100)
+				Thread.Sleep (50);
+			return found;
+		}
+
+		/// <summary>Manage contacts opens the dialog on the DYMO page; a new entry typed there is stored in the address
+		/// book database, the search filters the entries and the selected entry is deleted from the database.</summary>
+		[Fact]
+		public async Task AnEntryAddedInTheDymoAddressBookIsStoredFoundBySearchAndDeleted ()
+		{
+			var home = Path.Combine (Path.GetTempPath (), "dcdesktop-" + Guid.NewGuid ().ToString ("N"));
+			Directory.CreateDirectory (Path.Combine (home, "Documents"));
+			Environment.SetEnvironmentVariable ("HOME", home);
+			var before = NSApplication.SharedApplication.KeyWindow;
+			var thread = new Thread (() => typeof (AppDelegate).Assembly.EntryPoint.Invoke (null, new object [] { new string [0] }));
+			thread.Start ();
+			NSWindow window = null;
+			WaitFor (() => (window = NSApplication.SharedApplication.KeyWindow) == before || !MainThread.IsRunning ? null : window);
+			var main = Assert.IsType<MainViewController> (window.ContentViewController);
+			var page = (LabelDesignViewController)main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController;
+			var addButton = Outlet<AddButton> (page.ChildViewControllers.OfType<ActionBarViewController> ().Single (), "_addButton");
+			var item = addButton.PopUpMenu.Items.Single (i => i.Title == EditPropertiesLoc.ObjectAddress);
+			MainThread.Invoke (() => NSApplication.SharedApplication.SendAction (item.Action, item.Target, item));
+			var panes = page.ChildViewControllers.OfType<LabelObjectPropertiesViewController> ().Single ().ChildViewControllers.OfType<ViewSwapController> ().Single ();
+			var pane = Assert.IsType<AddressObjectController> (panes.CurrentViewController);
+
+			MainThread.Invoke (() => Outlet<DYMOButton> (pane, "_manageContactsButton").PerformClick (null));
+			var manage = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as ManageContactsViewController);
+			Assert.NotNull (manage);
+			var dymo = manage.ChildViewControllers.OfType<DYMOContactsViewController> ().Single ();
+			var vm = dymo.ViewModel;
+			Assert.Same (manage.ViewModel.DymoVM, vm);
+			MainThread.Invoke (() => vm.AddListCommand.Execute (null));
+			var list = WaitFor (() => vm.SelectedAddressList);
+			Assert.NotNull (list);
+
+			MainThread.Invoke (() => Outlet<DYMOButton> (dymo, "_newEntryButton").PerformClick (null));
+			Assert.True (vm.IsAddingEntry);
+			MainThread.Invoke (() => Outlet<NSTextField> (dymo, "_newEntryTextField").TypeText ("Ann Lee\n1 Main St\nSpringfield"));
+			var add = Outlet<DYMOButton> (dymo, "_addToListButton");
+			Assert.True (add.Enabled);
+			MainThread.Invoke (() => add.PerformClick (null));
+			var entry = WaitFor (() => vm.Entries.FirstOrDefault ());
+			Assert.Equal ("Ann Lee\n1 Main St\nSpringfield", entry.RawData);
+			Assert.Contains (await AddressBookDB.Instance.GetEntriesForList (list), e => e.RawData == entry.RawData);
+
+			var search = Outlet<NSTextField> (dymo, "_searchTextField");
+			MainThread.Invoke (() => search.TypeText ("nobody"));
+			Assert.Empty (vm.FilteredEntries);
+			MainThread.Invoke (() => search.TypeText ("main st"));
+			Assert.Single (vm.FilteredEntries);
+
+			MainThread.Invoke (() => Outlet<NSCollectionView> (dymo, "_addressesCollectionView").UserSelect (NSIndexPath.Create (0, 0)));
+			Assert.Equal (new [] { entry }, vm.SelectedEntries);
+			MainThread.Invoke (() => Outlet<DYMOButton> (dymo, "_deleteEntryButton").PerformClick (null));
+			Assert.True (vm.IsDeletingEntry);
+			MainThread.Invoke (() => Outlet<DYMOButton> (dymo, "_confirmDeleteButton").PerformClick (null));
+			Assert.NotNull (WaitFor (() => vm.Entries.Count == 0 ? vm : null));
+			Assert.Empty (await AddressBookDB.Instance.GetEntriesForList (list));
+
+			MainThread.Invoke (() => manage.View.Window.PerformClose (null));
+			Assert.Same (window, WaitFor (() => NSApplication.SharedApplication.KeyWindow == window ? window : null));
+			MainThread.Invoke (() => window.PerformClose (null));
+			var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as YesNoCancelMessageBoxViewController);
+			MainThread.Invoke (() => dialog.View.Subviews.OfType<DYMOButton> ().Single (b => b.Text == DialogLoc.DontSave).PerformClick (null));
+			Assert.True (thread.Join (5000));
+		}
+	}
+}
