@@ -5,9 +5,12 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using DYMO.AddressBook;
+using DYMO.Application.Interfaces;
 using DYMO.CrossPlatform.Common.Attributes;
 using DYMO.CrossPlatform.Common.MVVM;
+using DYMO.DCDesktop.Resources.Localization;
 using DYMO.LabelAPI;
+using DYMO.LabelAPI.Models;
 
 namespace DYMO.DCDesktop.ViewModels
 {
@@ -319,5 +322,85 @@ namespace DYMO.DCDesktop.ViewModels
 		public bool IsFixing => DymoVM.IsFixing;
 
 		public ICommand CloseCommand => _closeCommand ?? (_closeCommand = new DelegateCommand(() => UserInteractionService.CloseActiveWindow()));
+	}
+
+	/// <summary>
+	/// The contact selection dialog: the contacts of a signed-in contacts service as a table (name, e-mail, phone,
+	/// address), filtered by the search text; Import closes it with the chosen rows' contacts in SelectedContacts.
+	/// </summary>
+	[Storyboard("ContactSelection", "ContactSelection")]
+	public class ContactSelectionViewModel : BaseViewModelWithServices
+	{
+		List<DYMOContact> _contacts = new List<DYMOContact>(), _shown = new List<DYMOContact>();
+		DataTable _table;
+		string _searchText;
+		bool _isLoading = true;
+		ICommand _importCommand, _cancelCommand;
+
+		public ContactSelectionViewModel(string accessToken, IContactsHelper helper)
+		{
+			Contacts = MakeTable();
+			Load(accessToken, helper);
+		}
+
+		public DataTable Contacts
+		{
+			get { return _table; }
+			private set { _table = value; OnPropertyChanged(); }
+		}
+
+		public bool IsLoading
+		{
+			get { return _isLoading; }
+			private set { _isLoading = value; OnPropertyChanged(); }
+		}
+
+		public string SearchText
+		{
+			get { return _searchText; }
+			set { _searchText = value; OnPropertyChanged(); SelectedIndices = new List<int>(); Contacts = MakeTable(); }
+		}
+
+		public bool AllowMultipleSelection => false;
+
+		/// <summary>The indexes of the chosen rows of Contacts.</summary>
+		public IList<int> SelectedIndices { get; set; } = new List<int>();
+
+		public IEnumerable<DYMOContact> SelectedContacts => SelectedIndices.Where(i => i < _shown.Count).Select(i => _shown[i]);
+
+		public ICommand ImportCommand => _importCommand ?? (_importCommand = new DelegateCommand(() => UserInteractionService.CloseActiveWindow(true), () => SelectedIndices.Count > 0));
+
+		public ICommand CancelCommand => _cancelCommand ?? (_cancelCommand = new DelegateCommand(() => UserInteractionService.CloseActiveWindow(false)));
+
+		async void Load(string accessToken, IContactsHelper helper)
+		{
+			_contacts = (await helper.GetContacts(accessToken))?.ToList() ?? new List<DYMOContact>();
+			Contacts = MakeTable();
+			IsLoading = false;
+		}
+
+		static string First<T>(List<DYMOContactEntry<T>> entries) => (entries.FirstOrDefault(e => e.IsPrimary) ?? entries.FirstOrDefault())?.Value ?? "";
+
+		/// <summary>One row per contact whose name, e-mail, phone or address holds the search text (ignoring case);
+		/// Address is the first line of the primary mailing address, FullAddress all of it.</summary>
+		DataTable MakeTable()
+		{
+			var table = new DataTable();
+			table.Columns.AddRange(new[] { ContactSelectionLoc.Name, ContactSelectionLoc.Email, ContactSelectionLoc.Phone, ContactSelectionLoc.Address, ContactSelectionLoc.FullAddress });
+			_shown = new List<DYMOContact>();
+			foreach (var contact in _contacts)
+			{
+				var address = First(contact.MailingAddresses);
+				var values = new[] { contact.FullName ?? "", First(contact.EMails), First(contact.Phones), address.Split('\n')[0], address };
+				if (!string.IsNullOrEmpty(SearchText) && !values.Any(v => v.IndexOf(SearchText, StringComparison.OrdinalIgnoreCase) >= 0))
+					continue;
+				var row = new DataRow();
+				for (int i = 0; i < values.Length; i++)
+					row[table.Columns[i]] = values[i];
+				table.Rows.Add(row);
+				_shown.Add(contact);
+			}
+			return table;
+		}
 	}
 }
