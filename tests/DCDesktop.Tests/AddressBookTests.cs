@@ -13,6 +13,8 @@ using DYMO.DCDesktop.Mac.ViewControllers;
 using DYMO.DCDesktop.Mac.ViewControllers.AdressBookViewControllers;
 using DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers;
 using DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers.LabelObjectControllers;
+using DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers.LabelObjectControllers.QRObjectControllers;
+using DYMO.LabelAPI;
 using DYMO.DCDesktop.Mac.ViewControllers.Dialogs;
 using DYMO.DCDesktop.Resources.Localization;
 using Foundation;
@@ -91,6 +93,44 @@ namespace DCDesktop.Tests
 
 			MainThread.Invoke (() => manage.View.Window.PerformClose (null));
 			Assert.Same (window, WaitFor (() => NSApplication.SharedApplication.KeyWindow == window ? window : null));
+			MainThread.Invoke (() => window.PerformClose (null));
+			var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as YesNoCancelMessageBoxViewController);
+			MainThread.Invoke (() => dialog.View.Subviews.OfType<DYMOButton> ().Single (b => b.Text == DialogLoc.DontSave).PerformClick (null));
+			Assert.True (thread.Join (5000));
+		}
+
+		/// <summary>The QR code's business card pane: a first name typed there goes into the card; inserting a Google
+		/// contact while not signed in opens no contact selection.</summary>
+		[Fact]
+		public void TheBusinessCardPaneTakesANameAndInsertsNoContactWhenNotSignedIn ()
+		{
+			var home = Path.Combine (Path.GetTempPath (), "dcdesktop-" + Guid.NewGuid ().ToString ("N"));
+			Directory.CreateDirectory (Path.Combine (home, "Documents"));
+			Environment.SetEnvironmentVariable ("HOME", home);
+			var before = NSApplication.SharedApplication.KeyWindow;
+			var thread = new Thread (() => typeof (AppDelegate).Assembly.EntryPoint.Invoke (null, new object [] { new string [0] }));
+			thread.Start ();
+			NSWindow window = null;
+			WaitFor (() => (window = NSApplication.SharedApplication.KeyWindow) == before || !MainThread.IsRunning ? null : window);
+			var main = Assert.IsType<MainViewController> (window.ContentViewController);
+			var page = (LabelDesignViewController)main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController;
+			var addButton = Outlet<AddButton> (page.ChildViewControllers.OfType<ActionBarViewController> ().Single (), "_addButton");
+			var item = addButton.PopUpMenu.Items.Single (i => i.Title == EditPropertiesLoc.ObjectQRCode);
+			MainThread.Invoke (() => NSApplication.SharedApplication.SendAction (item.Action, item.Target, item));
+			var panes = page.ChildViewControllers.OfType<LabelObjectPropertiesViewController> ().Single ().ChildViewControllers.OfType<ViewSwapController> ().Single ();
+			var pane = Assert.IsType<QRCodeObjectController> (panes.CurrentViewController);
+			var types = Outlet<QRTypeComboBox> (pane, "_qrTypeComboBox");
+			var vcard = types.PopUpMenu.Items [types.Items.IndexOf (EQRCodeType.VCard)];
+			MainThread.Invoke (() => NSApplication.SharedApplication.SendAction (vcard.Action, vcard.Target, vcard));
+			var card = Assert.IsType<QRVCardEntryViewController> (pane.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController);
+
+			MainThread.Invoke (() => Outlet<DYMOTextField> (card, "_firstNameTextField").TypeText ("Ann"));
+			Assert.Equal ("Ann", ((dynamic)card.ViewModel.DataHolder).FirstName);
+			var google = Outlet<NSMenuItem> (card, "_googleMenuItem");
+			MainThread.Invoke (() => NSApplication.SharedApplication.SendAction (google.Action, google.Target, google));
+			Thread.Sleep (200);
+			Assert.Same (window, NSApplication.SharedApplication.KeyWindow);
+
 			MainThread.Invoke (() => window.PerformClose (null));
 			var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as YesNoCancelMessageBoxViewController);
 			MainThread.Invoke (() => dialog.View.Subviews.OfType<DYMOButton> ().Single (b => b.Text == DialogLoc.DontSave).PerformClick (null));
