@@ -5,9 +5,12 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using DYMO.AddressBook;
+using DYMO.Application.AllPlatforms.Helpers;
+using DYMO.Application.AllPlatforms.Interfaces;
 using DYMO.Application.Interfaces;
 using DYMO.CrossPlatform.Common.Attributes;
 using DYMO.CrossPlatform.Common.MVVM;
+using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.DCDesktop.Resources.Localization;
 using DYMO.LabelAPI;
 using DYMO.LabelAPI.Models;
@@ -153,8 +156,7 @@ namespace DYMO.DCDesktop.ViewModels
 
 		public ICommand CancelCommand => _cancelCommand ?? (_cancelCommand = new DelegateCommand(() => { IsAddingEntry = IsDeletingEntry = IsDeletingList = false; NewEntryAddress = null; }));
 
-		/// <summary>Fixing addresses needs the address server, which this page doesn't reach yet.</summary>
-		public ICommand FixAddressesCommand => _fixAddressesCommand ?? (_fixAddressesCommand = new DelegateCommand(() => { }, () => false));
+		public ICommand FixAddressesCommand => _fixAddressesCommand ?? (_fixAddressesCommand = new DelegateCommand(FixAddresses));
 
 		public event EventHandler CollectionsHaveChanged;
 
@@ -232,6 +234,31 @@ namespace DYMO.DCDesktop.ViewModels
 			NewEntryAddress = null;
 			Entries.Add(entry);
 			OnPropertyChanged(nameof(EntriesCount));
+			CollectionsHaveChanged?.Invoke(this, EventArgs.Empty);
+		}
+
+		/// <summary>Has the address fixer correct each selected entry: a corrected entry is stored with its new text and
+		/// counted as fixed, one the fixer can't fix is counted as an error.</summary>
+		async void FixAddresses()
+		{
+			var fixer = ServiceLocator.Instance.CreateTypeFromInterface<IAddressFixer>();
+			FixedCount = ErrorCount = 0;
+			IsFixing = true;
+			foreach (var entry in SelectedEntries.ToList())
+			{
+				try
+				{
+					entry.RawData = await fixer.CorrectAddress(entry.RawData);
+					entry.Fixed = true;
+					await AddressBookDB.Instance.UpdateEntry(entry);
+					FixedCount++;
+				}
+				catch (UnableToFixAddressException)
+				{
+					ErrorCount++;
+				}
+			}
+			IsFixing = false;
 			CollectionsHaveChanged?.Invoke(this, EventArgs.Empty);
 		}
 

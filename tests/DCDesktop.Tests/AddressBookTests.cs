@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
@@ -135,6 +138,66 @@ namespace DCDesktop.Tests
 			var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as YesNoCancelMessageBoxViewController);
 			MainThread.Invoke (() => dialog.View.Subviews.OfType<DYMOButton> ().Single (b => b.Text == DialogLoc.DontSave).PerformClick (null));
 			Assert.True (thread.Join (5000));
+		}
+
+		/// <summary>Fix addresses sends each selected entry to the address server (a local one answering a corrected
+		/// address): the entry is stored with the corrected address and counted as fixed.</summary>
+		[Fact]
+		public async Task FixAddressesStoresTheCorrectedAddress ()
+		{
+			var probe = new TcpListener (IPAddress.Loopback, 0);
+			probe.Start ();
+			var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop ();
+			using var server = new HttpListener ();
+			server.Prefixes.Add ($"http://127.0.0.1:{port}/");
+			server.Start ();
+			_ = Task.Run (async () => {
+				var context = await server.GetContextAsync ();
+				var body = Encoding.UTF8.GetBytes ("<AddressValidateResponse><Address ID=\"0\"><Address2>1 MAIN ST</Address2><City>ANYTOWN</City><State>NY</State><Zip5>12345</Zip5><Zip4>6789</Zip4></Address></AddressValidateResponse>");
+				context.Response.ContentType = "text/xml";
+				context.Response.OutputStream.Write (body, 0, body.Length);
+				context.Response.Close ();
+			});
+			Environment.SetEnvironmentVariable ("DYMO_USPS_API_HOST", $"http://127.0.0.1:{port}/");
+			var home = Path.Combine (Path.GetTempPath (), "dcdesktop-" + Guid.NewGuid ().ToString ("N"));
+			Directory.CreateDirectory (Path.Combine (home, "Documents"));
+			Environment.SetEnvironmentVariable ("HOME", home);
+			var before = NSApplication.SharedApplication.KeyWindow;
+			var thread = new Thread (() => typeof (AppDelegate).Assembly.EntryPoint.Invoke (null, new object [] { new string [0] }));
+			thread.Start ();
+			NSWindow window = null;
+			WaitFor (() => (window = NSApplication.SharedApplication.KeyWindow) == before || !MainThread.IsRunning ? null : window);
+			var main = Assert.IsType<MainViewController> (window.ContentViewController);
+			var page = (LabelDesignViewController)main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController;
+			var addButton = Outlet<AddButton> (page.ChildViewControllers.OfType<ActionBarViewController> ().Single (), "_addButton");
+			var item = addButton.PopUpMenu.Items.Single (i => i.Title == EditPropertiesLoc.ObjectAddress);
+			MainThread.Invoke (() => NSApplication.SharedApplication.SendAction (item.Action, item.Target, item));
+			var pane = Assert.IsType<AddressObjectController> (page.ChildViewControllers.OfType<LabelObjectPropertiesViewController> ().Single ().ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController);
+			MainThread.Invoke (() => Outlet<DYMOButton> (pane, "_manageContactsButton").PerformClick (null));
+			var manage = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as ManageContactsViewController);
+			var dymo = manage.ChildViewControllers.OfType<DYMOContactsViewController> ().Single ();
+			var vm = dymo.ViewModel;
+			MainThread.Invoke (() => vm.AddListCommand.Execute (null));
+			var list = WaitFor (() => vm.SelectedAddressList);
+			MainThread.Invoke (() => Outlet<DYMOButton> (dymo, "_newEntryButton").PerformClick (null));
+			MainThread.Invoke (() => Outlet<NSTextField> (dymo, "_newEntryTextField").TypeText ("Ann Lee\n1 Main Street\nAnytown, NY 12345"));
+			MainThread.Invoke (() => Outlet<DYMOButton> (dymo, "_addToListButton").PerformClick (null));
+			var entry = WaitFor (() => vm.Entries.FirstOrDefault ());
+			MainThread.Invoke (() => Outlet<NSCollectionView> (dymo, "_addressesCollectionView").UserSelect (NSIndexPath.Create (0, 0)));
+
+			MainThread.Invoke (() => Outlet<DYMOButton> (dymo, "_fixAddressesButton").PerformClick (null));
+			Assert.NotNull (WaitFor (() => vm.FixedCount + vm.ErrorCount > 0 && !vm.IsFixing ? vm : null));
+			Assert.Equal (1, vm.FixedCount);
+			Assert.Equal ("Ann Lee\n1 MAIN ST" + Environment.NewLine + "ANYTOWN, NY 12345-6789", entry.RawData);
+			Assert.Contains (await AddressBookDB.Instance.GetEntriesForList (list), e => e.RawData == entry.RawData && e.Fixed);
+
+			MainThread.Invoke (() => manage.View.Window.PerformClose (null));
+			MainThread.Invoke (() => window.PerformClose (null));
+			var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as YesNoCancelMessageBoxViewController);
+			MainThread.Invoke (() => dialog.View.Subviews.OfType<DYMOButton> ().Single (b => b.Text == DialogLoc.DontSave).PerformClick (null));
+			Assert.True (thread.Join (5000));
+			Environment.SetEnvironmentVariable ("DYMO_USPS_API_HOST", null);
 		}
 	}
 }
