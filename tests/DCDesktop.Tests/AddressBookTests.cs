@@ -40,7 +40,7 @@ namespace DCDesktop.Tests
 		}
 
 		/// <summary>Manage contacts opens the dialog on the DYMO page; a new entry typed there is stored in the address
-		/// book database, the search filters the entries and the selected entry is deleted from the database.</summary>
+		/// book database, the search filters the entries, the selected entry is deleted from the database and so is the list.</summary>
 		[Fact]
 		public async Task AnEntryAddedInTheDymoAddressBookIsStoredFoundBySearchAndDeleted ()
 		{
@@ -94,6 +94,10 @@ namespace DCDesktop.Tests
 			Assert.NotNull (WaitFor (() => vm.Entries.Count == 0 ? vm : null));
 			Assert.Empty (await AddressBookDB.Instance.GetEntriesForList (list));
 
+			MainThread.Invoke (() => Outlet<NSButton> (dymo, "_deleteButton").PerformClick (null));
+			MainThread.Invoke (() => Outlet<DYMOButton> (dymo, "_deleteListButton").PerformClick (null));
+			Assert.NotNull (WaitFor (() => vm.Lists.Count == 0 ? vm : null));
+			Assert.DoesNotContain (await AddressBookDB.Instance.GetLists (), l => l.ID == list.ID);
 			MainThread.Invoke (() => manage.View.Window.PerformClose (null));
 			Assert.Same (window, WaitFor (() => NSApplication.SharedApplication.KeyWindow == window ? window : null));
 			MainThread.Invoke (() => window.PerformClose (null));
@@ -192,6 +196,10 @@ namespace DCDesktop.Tests
 			Assert.Equal ("Ann Lee\n1 MAIN ST" + Environment.NewLine + "ANYTOWN, NY 12345-6789", entry.RawData);
 			Assert.Contains (await AddressBookDB.Instance.GetEntriesForList (list), e => e.RawData == entry.RawData && e.Fixed);
 
+			MainThread.Invoke (() => Outlet<NSButton> (dymo, "_deleteButton").PerformClick (null));
+			MainThread.Invoke (() => Outlet<DYMOButton> (dymo, "_deleteListButton").PerformClick (null));
+			Assert.NotNull (WaitFor (() => vm.Lists.Count == 0 ? vm : null));
+			Assert.DoesNotContain (await AddressBookDB.Instance.GetLists (), l => l.ID == list.ID);
 			MainThread.Invoke (() => manage.View.Window.PerformClose (null));
 			MainThread.Invoke (() => window.PerformClose (null));
 			var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as YesNoCancelMessageBoxViewController);
