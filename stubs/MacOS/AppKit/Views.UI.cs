@@ -138,6 +138,15 @@ namespace AppKit
 			}
 		}
 		NSView _contentView;
+
+		/// <summary>As on the host, a view added to a box goes into the box's content view.</summary>
+		public override void AddSubview (NSView view)
+		{
+			if (view == _contentView)
+				base.AddSubview (view);
+			else
+				ContentView.AddSubview (view);
+		}
 	}
 
 	public partial class NSImageView : NSControl
