@@ -22,36 +22,19 @@ using DYMO.DCDesktop.Mac.ViewControllers.Dialogs;
 using DYMO.DCDesktop.Resources.Localization;
 using Foundation;
 using Xunit;
+using static DCDesktop.Tests.DesktopApp;
 
 namespace DCDesktop.Tests
 {
 	/// <summary>The DYMO address book, opened from an address object's pane as a user does.</summary>
 	public class AddressBookTests
 	{
-		static T Outlet<T> (object owner, string name) => (T)owner.GetType ().GetProperty (name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue (owner);
-
-		static T WaitFor<T> (Func<T> find) where T : class
-		{
-			T found;
-			var waited = 0;
-			while ((found = find ()) == null && waited++ < 100)
-				Thread.Sleep (50);
-			return found;
-		}
-
 		/// <summary>Manage contacts opens the dialog on the DYMO page; a new entry typed there is stored in the address
 		/// book database, the search filters the entries, the selected entry is deleted from the database and so is the list.</summary>
 		[Fact]
 		public async Task AnEntryAddedInTheDymoAddressBookIsStoredFoundBySearchAndDeleted ()
 		{
-			var home = Path.Combine (Path.GetTempPath (), "dcdesktop-" + Guid.NewGuid ().ToString ("N"));
-			Directory.CreateDirectory (Path.Combine (home, "Documents"));
-			Environment.SetEnvironmentVariable ("HOME", home);
-			var before = NSApplication.SharedApplication.KeyWindow;
-			var thread = new Thread (() => typeof (AppDelegate).Assembly.EntryPoint.Invoke (null, new object [] { new string [0] }));
-			thread.Start ();
-			NSWindow window = null;
-			WaitFor (() => (window = NSApplication.SharedApplication.KeyWindow) == before || !MainThread.IsRunning ? null : window);
+			var thread = Start (out var window);
 			var main = Assert.IsType<MainViewController> (window.ContentViewController);
 			var page = (LabelDesignViewController)main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController;
 			var addButton = Outlet<AddButton> (page.ChildViewControllers.OfType<ActionBarViewController> ().Single (), "_addButton");
@@ -111,14 +94,7 @@ namespace DCDesktop.Tests
 		[Fact]
 		public void TheBusinessCardPaneTakesANameAndInsertsNoContactWhenNotSignedIn ()
 		{
-			var home = Path.Combine (Path.GetTempPath (), "dcdesktop-" + Guid.NewGuid ().ToString ("N"));
-			Directory.CreateDirectory (Path.Combine (home, "Documents"));
-			Environment.SetEnvironmentVariable ("HOME", home);
-			var before = NSApplication.SharedApplication.KeyWindow;
-			var thread = new Thread (() => typeof (AppDelegate).Assembly.EntryPoint.Invoke (null, new object [] { new string [0] }));
-			thread.Start ();
-			NSWindow window = null;
-			WaitFor (() => (window = NSApplication.SharedApplication.KeyWindow) == before || !MainThread.IsRunning ? null : window);
+			var thread = Start (out var window);
 			var main = Assert.IsType<MainViewController> (window.ContentViewController);
 			var page = (LabelDesignViewController)main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController;
 			var addButton = Outlet<AddButton> (page.ChildViewControllers.OfType<ActionBarViewController> ().Single (), "_addButton");
@@ -164,14 +140,7 @@ namespace DCDesktop.Tests
 				context.Response.Close ();
 			});
 			Environment.SetEnvironmentVariable ("DYMO_USPS_API_HOST", $"http://127.0.0.1:{port}/");
-			var home = Path.Combine (Path.GetTempPath (), "dcdesktop-" + Guid.NewGuid ().ToString ("N"));
-			Directory.CreateDirectory (Path.Combine (home, "Documents"));
-			Environment.SetEnvironmentVariable ("HOME", home);
-			var before = NSApplication.SharedApplication.KeyWindow;
-			var thread = new Thread (() => typeof (AppDelegate).Assembly.EntryPoint.Invoke (null, new object [] { new string [0] }));
-			thread.Start ();
-			NSWindow window = null;
-			WaitFor (() => (window = NSApplication.SharedApplication.KeyWindow) == before || !MainThread.IsRunning ? null : window);
+			var thread = Start (out var window);
 			var main = Assert.IsType<MainViewController> (window.ContentViewController);
 			var page = (LabelDesignViewController)main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController;
 			var addButton = Outlet<AddButton> (page.ChildViewControllers.OfType<ActionBarViewController> ().Single (), "_addButton");
