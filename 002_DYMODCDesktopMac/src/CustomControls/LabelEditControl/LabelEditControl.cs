@@ -1,5 +1,16 @@
 using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Linq;
 using AppKit;
+using CoreGraphics;
+using DYMO.Controls.AllPlatforms.LabelEditing;
+using DYMO.Controls.AllPlatforms.LabelEditing.Behaviors;
+using DYMO.Controls.AllPlatforms.LabelEditing.Interfaces;
+using DYMO.Controls.AllPlatforms.LabelEditing.ViewModels;
+using DYMO.CrossPlatform.Common;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.CrossPlatform.Services.Interfaces;
 using DYMO.LabelAPI;
 using DYMO.LabelAPI.Interfaces;
 using Foundation;
@@ -7,29 +18,74 @@ using Foundation;
 namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
 {
 	/// <summary>
-	/// The label editor of the design page: the label it shows at ScaleFactor, scrolled by OffsetPoint inside the
-	/// design page's scroll views. The one made last is CurrentLabelEditControl.
+	/// The label editor of the design page: the label (a SkiaLabelFrame) at ScaleFactor with one SkiaLabelObject per
+	/// object. A mouse down on an object selects it through the label service, a drag moves it, a drag of a handle of
+	/// the selected object resizes it, both through the label's layout behavior; each drag is one undo step. Its
+	/// origin counts from the top, as the label's inches do. The one made last is CurrentLabelEditControl.
 	/// </summary>
 	[Register("LabelEditControl")]
 	public class LabelEditControl : NSView
 	{
+		const float HandleSize = 6;
+		static readonly DYMOSize MinSize = new DYMOSize(0.05f, 0.05f);
+
 		private DYMOPoint _offsetPoint;
+		ILabel<ILayoutManager> _label;
+		float _scaleFactor = 1;
+		ILayoutBehavior _behavior;
+		SkiaLabelFrame _labelFrame;
+		readonly EnumerableCollection<LabelObjectFrameViewModel> _frames = new EnumerableCollection<LabelObjectFrameViewModel>();
+		readonly Dictionary<ILabelObject, SkiaLabelObject> _objectViews = new Dictionary<ILabelObject, SkiaLabelObject>();
+		readonly Dictionary<ResizeHandle, EThumbLocation> _handles = new Dictionary<ResizeHandle, EThumbLocation>();
+		ILabelObject _dragged;
+		DYMORect _dragStart;
+		DYMOPoint _mouseStart;
+		ThumbData _thumb;
+		ITransaction _transaction;
 
 		public LabelEditControl()
 		{
 			CurrentLabelEditControl = this;
+			LabelService.SelectionChanged += OnSelectionChanged;
 		}
 
 		public LabelEditControl(IntPtr handle) : base(handle)
 		{
 			CurrentLabelEditControl = this;
+			LabelService.SelectionChanged += OnSelectionChanged;
 		}
 
 		public static LabelEditControl CurrentLabelEditControl { get; private set; }
 
-		public ILabel<ILayoutManager> Label { get; set; }
+		static ILabelService LabelService => ServiceLocator.Instance.CreateTypeFromInterface<ILabelService>();
 
-		public float ScaleFactor { get; set; } = 1;
+		public override bool IsFlipped => true;
+
+		public ILabel<ILayoutManager> Label
+		{
+			get { return _label; }
+			set
+			{
+				if (_label?.LayoutManager.LabelObjects is INotifyCollectionChanged old)
+					old.CollectionChanged -= OnObjectsChanged;
+				_label = value;
+				_behavior = value == null ? null : LayoutBehaviorFactory.Instance.Create(value);
+				_behavior?.Initialize();
+				if (_label?.LayoutManager.LabelObjects is INotifyCollectionChanged objects)
+					objects.CollectionChanged += OnObjectsChanged;
+				Rebuild();
+			}
+		}
+
+		public float ScaleFactor
+		{
+			get { return _scaleFactor; }
+			set
+			{
+				_scaleFactor = value;
+				Rebuild();
+			}
+		}
 
 		/// <summary>Where the label's top left corner sits in the editor; the rulers follow it.</summary>
 		public DYMOPoint OffsetPoint
@@ -49,5 +105,129 @@ namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
 		public NSLayoutConstraint ScrollViewWidthConstraint { get; set; }
 
 		public NSScrollView ScrollMainView { get; set; }
+
+		/// <summary>Points per inch at the current scale (the label renders at 96 per inch).</summary>
+		float PointsPerInch => new Resolution().DPI * _scaleFactor;
+
+		CGRect ToView(DYMORect inches) => new CGRect(
+			(inches.Left - _label.LayoutBounds.Left) * PointsPerInch + _offsetPoint.X,
+			(inches.Top - _label.LayoutBounds.Top) * PointsPerInch + _offsetPoint.Y,
+			inches.Size.Width * PointsPerInch, inches.Size.Height * PointsPerInch);
+
+		DYMOPoint ToInches(NSEvent theEvent)
+		{
+			CGPoint p = ConvertPointFromView(theEvent.LocationInWindow, null);
+			return new DYMOPoint((float)p.X / PointsPerInch, (float)p.Y / PointsPerInch);
+		}
+
+		void OnObjectsChanged(object sender, NotifyCollectionChangedEventArgs e) => Rebuild();
+
+		void Rebuild()
+		{
+			foreach (NSView view in Subviews.ToArray())
+				view.RemoveFromSuperview();
+			_objectViews.Clear();
+			_frames.Clear();
+			_handles.Clear();
+			if (_label == null)
+				return;
+			_labelFrame = new SkiaLabelFrame(ToView(_label.LayoutBounds)) { Label = _label, ScaleFactor = _scaleFactor };
+			AddSubview(_labelFrame);
+			foreach (ILabelObject labelObject in _label.LayoutManager.LabelObjects)
+			{
+				var view = new SkiaLabelObject(ToView(labelObject.Layout.Rect)) { LabelObject = labelObject, ScaleFactor = _scaleFactor };
+				_objectViews[labelObject] = view;
+				_frames.Add(new LabelObjectFrameViewModel(labelObject));
+				AddSubview(view);
+			}
+			ShowHandles();
+		}
+
+		void OnSelectionChanged(object sender, EventArgs e) => ShowHandles();
+
+		/// <summary>The eight handles around the one selected object that can be resized.</summary>
+		void ShowHandles()
+		{
+			foreach (ResizeHandle handle in _handles.Keys)
+				handle.RemoveFromSuperview();
+			_handles.Clear();
+			ILabelObject selected = LabelService.SelectedObjects.Count == 1 ? LabelService.SelectedObjects[0] : null;
+			if (selected == null || !_objectViews.TryGetValue(selected, out SkiaLabelObject view) || !_behavior.CanObjectBeResized(selected))
+				return;
+			CGRect r = view.Frame;
+			foreach (EThumbLocation location in Enum.GetValues(typeof(EThumbLocation)))
+			{
+				string name = location.ToString();
+				nfloat x = name.StartsWith("Left") || name.EndsWith("Left") ? r.Left : name.StartsWith("Right") || name.EndsWith("Right") ? r.Right : r.Left + r.Width / 2;
+				nfloat y = name.StartsWith("Top") ? r.Top : name.StartsWith("Bottom") ? r.Bottom : r.Top + r.Height / 2;
+				var handle = new ResizeHandle();
+				handle.Frame = new CGRect(x - HandleSize / 2, y - HandleSize / 2, HandleSize, HandleSize);
+				_handles[handle] = location;
+				AddSubview(handle);
+			}
+		}
+
+		void PlaceObject(ILabelObject labelObject)
+		{
+			_objectViews[labelObject].Frame = ToView(labelObject.Layout.Rect);
+			_labelFrame.Frame = ToView(_label.LayoutBounds);
+			_labelFrame.NeedsDisplay = true;
+			ShowHandles();
+		}
+
+		public override void MouseDown(NSEvent theEvent)
+		{
+			if (_label == null)
+				return;
+			Window?.MakeFirstResponder(this);
+			CGPoint p = ConvertPointFromView(theEvent.LocationInWindow, null);
+			_mouseStart = ToInches(theEvent);
+			_thumb = null;
+			_dragged = null;
+			ResizeHandle handle = _handles.Keys.FirstOrDefault(h => h.Frame.Contains(p));
+			if (handle != null)
+			{
+				_dragged = LabelService.SelectedObjects[0];
+				_thumb = new ThumbData(_handles[handle]);
+			}
+			else
+			{
+				_dragged = _label.LayoutManager.LabelObjects.LastOrDefault(o => _objectViews.TryGetValue(o, out SkiaLabelObject v) && v.Frame.Contains(p));
+				LabelService.SelectedObjects = _dragged == null ? new List<ILabelObject>() : new List<ILabelObject> { _dragged };
+				if (_dragged != null && !_behavior.CanObjectBeMoved(_dragged))
+					_dragged = null;
+			}
+			if (_dragged == null)
+				return;
+			_dragStart = _dragged.Layout.Rect;
+			_transaction = ServiceLocator.Instance.CreateTypeFromInterface<IUndoService>()?.CreateTransaction(true);
+		}
+
+		public override void MouseDragged(NSEvent theEvent)
+		{
+			if (_dragged == null)
+				return;
+			DYMOPoint delta = ToInches(theEvent) - _mouseStart;
+			if (_thumb == null)
+			{
+				DYMORect proposed = new DYMORect(_dragStart.Location + delta, _dragStart.Size);
+				DYMORect allowed = _behavior.MoveRequest(proposed, _frames.FirstOrDefault(f => f.LabelObject == _dragged), _frames);
+				_behavior.MoveOnLabel(_dragged, allowed.Location, _frames);
+			}
+			else
+			{
+				_thumb.OffsetInches = delta;
+				_thumb.OffsetInches = _behavior.ResizeRequest(_thumb.ApplyOffset(_dragStart, MinSize), _thumb);
+				_behavior.ResizeOnLabel(_dragged, _thumb.ApplyOffset(_dragStart, MinSize));
+			}
+			PlaceObject(_dragged);
+		}
+
+		public override void MouseUp(NSEvent theEvent)
+		{
+			_dragged = null;
+			_transaction?.Commit();
+			_transaction = null;
+		}
 	}
 }

@@ -1,0 +1,54 @@
+using System.Linq;
+using AppKit;
+using CoreGraphics;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.CrossPlatform.Services.Interfaces;
+using DYMO.DCDesktop.Mac;
+using DYMO.DCDesktop.Mac.CustomControllers;
+using DYMO.DCDesktop.Mac.CustomControls;
+using DYMO.DCDesktop.Mac.CustomControls.LabelEditControl;
+using DYMO.DCDesktop.Mac.ViewControllers;
+using DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers;
+using DYMO.DCDesktop.Resources.Localization;
+using Foundation;
+using Xunit;
+using static DCDesktop.Tests.DesktopApp;
+
+namespace DCDesktop.Tests
+{
+	/// <summary>The label editor of the design page: select, move, resize.</summary>
+	public class LabelEditorTests
+	{
+		[Fact]
+		public void AClickSelectsAnObjectAndADragMovesItInOneUndoStep ()
+		{
+			var thread = Start (out var window);
+			var main = Assert.IsType<MainViewController> (window.ContentViewController);
+			var page = (LabelDesignViewController)main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController;
+			var addButton = Outlet<AddButton> (page.ChildViewControllers.OfType<ActionBarViewController> ().Single (), "_addButton");
+			var editor = Outlet<LabelEditControl> (page, "_labelEditControl");
+			var labelService = ServiceLocator.Instance.CreateTypeFromInterface<ILabelService> ();
+			MainThread.Invoke (() => NSApplication.SharedApplication.SendAction (addButton.PopUpMenu.Items.Single (i => i.Title == EditPropertiesLoc.ObjectText).Action, addButton, addButton.PopUpMenu.Items.Single (i => i.Title == EditPropertiesLoc.ObjectText)));
+			var text = Assert.Single (page.ViewModel.CurrentLabel.LayoutManager.LabelObjects);
+			var start = text.Layout.Location;
+			MainThread.Invoke (() => labelService.SelectedObjects = new System.Collections.Generic.List<DYMO.LabelAPI.Interfaces.ILabelObject> ());
+
+			var view = editor.Subviews.OfType<SkiaLabelObject> ().Single (v => v.LabelObject == text);
+			var at = editor.ConvertPointToView (new CGPoint (view.Frame.X + 2, view.Frame.Y + 2), null);
+			var to = new CGPoint (at.X + 9.6 * editor.ScaleFactor, at.Y + 4.8 * editor.ScaleFactor);
+			MainThread.Invoke (() => {
+				editor.MouseDown (new NSEvent (NSEventType.LeftMouseDown, at, 1));
+				editor.MouseDragged (new NSEvent (NSEventType.LeftMouseDown, to, 1));
+				editor.MouseUp (new NSEvent (NSEventType.LeftMouseUp, to, 1));
+			});
+			Assert.Same (text, Assert.Single (labelService.SelectedObjects));
+			Assert.Equal (start.X + 0.1f, text.Layout.Location.X, 3);
+			Assert.Equal (start.Y + 0.05f, text.Layout.Location.Y, 3);
+
+			MainThread.Invoke (() => ServiceLocator.Instance.CreateTypeFromInterface<IUndoService> ().Undo ());
+			Assert.Equal (start.X, Assert.Single (editor.Label.LayoutManager.LabelObjects).Layout.Location.X, 3);
+
+			Quit (thread, window);
+		}
+	}
+}
