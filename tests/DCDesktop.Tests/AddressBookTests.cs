@@ -36,12 +36,9 @@ namespace DCDesktop.Tests
 		{
 			var thread = Start (out var window);
 			var main = Assert.IsType<MainViewController> (window.ContentViewController);
-			var page = (LabelDesignViewController)main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController;
-			var addButton = Outlet<AddButton> (page.ChildViewControllers.OfType<ActionBarViewController> ().Single (), "_addButton");
-			var item = addButton.PopUpMenu.Items.Single (i => i.Title == EditPropertiesLoc.ObjectAddress);
-			MainThread.Invoke (() => NSApplication.SharedApplication.SendAction (item.Action, item.Target, item));
-			var panes = page.ChildViewControllers.OfType<LabelObjectPropertiesViewController> ().Single ().ChildViewControllers.OfType<ViewSwapController> ().Single ();
-			var pane = Assert.IsType<AddressObjectController> (panes.CurrentViewController);
+			var page = (LabelDesignViewController)ShownPage (main);
+			AddObject (page, EditPropertiesLoc.ObjectAddress);
+			var pane = Assert.IsType<AddressObjectController> (PropertyPane (page));
 
 			MainThread.Invoke (() => Outlet<DYMOButton> (pane, "_manageContactsButton").PerformClick (null));
 			var manage = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as ManageContactsViewController);
@@ -96,21 +93,18 @@ namespace DCDesktop.Tests
 		{
 			var thread = Start (out var window);
 			var main = Assert.IsType<MainViewController> (window.ContentViewController);
-			var page = (LabelDesignViewController)main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController;
-			var addButton = Outlet<AddButton> (page.ChildViewControllers.OfType<ActionBarViewController> ().Single (), "_addButton");
-			var item = addButton.PopUpMenu.Items.Single (i => i.Title == EditPropertiesLoc.ObjectQRCode);
-			MainThread.Invoke (() => NSApplication.SharedApplication.SendAction (item.Action, item.Target, item));
-			var panes = page.ChildViewControllers.OfType<LabelObjectPropertiesViewController> ().Single ().ChildViewControllers.OfType<ViewSwapController> ().Single ();
-			var pane = Assert.IsType<QRCodeObjectController> (panes.CurrentViewController);
+			var page = (LabelDesignViewController)ShownPage (main);
+			AddObject (page, EditPropertiesLoc.ObjectQRCode);
+			var pane = Assert.IsType<QRCodeObjectController> (PropertyPane (page));
 			var types = Outlet<QRTypeComboBox> (pane, "_qrTypeComboBox");
 			var vcard = types.PopUpMenu.Items [types.Items.IndexOf (EQRCodeType.VCard)];
-			MainThread.Invoke (() => NSApplication.SharedApplication.SendAction (vcard.Action, vcard.Target, vcard));
-			var card = Assert.IsType<QRVCardEntryViewController> (pane.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController);
+			Choose (vcard);
+			var card = Assert.IsType<QRVCardEntryViewController> (ShownPage (pane));
 
 			MainThread.Invoke (() => Outlet<DYMOTextField> (card, "_firstNameTextField").TypeText ("Ann"));
 			Assert.Equal ("Ann", ((dynamic)card.ViewModel.DataHolder).FirstName);
 			var google = Outlet<NSMenuItem> (card, "_googleMenuItem");
-			MainThread.Invoke (() => NSApplication.SharedApplication.SendAction (google.Action, google.Target, google));
+			Choose (google);
 			Thread.Sleep (200);
 			Assert.Same (window, NSApplication.SharedApplication.KeyWindow);
 
@@ -142,11 +136,9 @@ namespace DCDesktop.Tests
 			Environment.SetEnvironmentVariable ("DYMO_USPS_API_HOST", $"http://127.0.0.1:{port}/");
 			var thread = Start (out var window);
 			var main = Assert.IsType<MainViewController> (window.ContentViewController);
-			var page = (LabelDesignViewController)main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController;
-			var addButton = Outlet<AddButton> (page.ChildViewControllers.OfType<ActionBarViewController> ().Single (), "_addButton");
-			var item = addButton.PopUpMenu.Items.Single (i => i.Title == EditPropertiesLoc.ObjectAddress);
-			MainThread.Invoke (() => NSApplication.SharedApplication.SendAction (item.Action, item.Target, item));
-			var pane = Assert.IsType<AddressObjectController> (page.ChildViewControllers.OfType<LabelObjectPropertiesViewController> ().Single ().ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController);
+			var page = (LabelDesignViewController)ShownPage (main);
+			AddObject (page, EditPropertiesLoc.ObjectAddress);
+			var pane = Assert.IsType<AddressObjectController> (PropertyPane (page));
 			MainThread.Invoke (() => Outlet<DYMOButton> (pane, "_manageContactsButton").PerformClick (null));
 			var manage = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as ManageContactsViewController);
 			var dymo = manage.ChildViewControllers.OfType<DYMOContactsViewController> ().Single ();

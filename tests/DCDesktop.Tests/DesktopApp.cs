@@ -5,8 +5,10 @@ using System.Reflection;
 using System.Threading;
 using AppKit;
 using DYMO.DCDesktop.Mac;
+using DYMO.DCDesktop.Mac.CustomControllers;
 using DYMO.DCDesktop.Mac.CustomControls;
 using DYMO.DCDesktop.Mac.ViewControllers;
+using DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers;
 using DYMO.DCDesktop.Mac.ViewControllers.Dialogs;
 using DYMO.DCDesktop.Resources.Localization;
 using Foundation;
@@ -83,6 +85,21 @@ namespace DCDesktop.Tests
 		/// <summary>The top bar button showing the text.</summary>
 		public static TopPanelButtonControl TopBarButton (MainViewController main, string text) =>
 			main.View.Subviews.OfType<TopPanelButtonControl> ().Single (b => b.StringValue == text);
+
+		/// <summary>The page or pane that a controller's page switcher shows.</summary>
+		public static NSViewController ShownPage (NSViewController controller) =>
+			controller.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController;
+
+		/// <summary>A menu item chosen: it sends its action.</summary>
+		public static void Choose (NSMenuItem item) => MainThread.Invoke (() => NSApplication.SharedApplication.SendAction (item.Action, item.Target, item));
+
+		/// <summary>The user chooses an object kind in the design page's add button menu.</summary>
+		public static void AddObject (LabelDesignViewController page, string kind) =>
+			Choose (Outlet<AddButton> (page.ChildViewControllers.OfType<ActionBarViewController> ().Single (), "_addButton").PopUpMenu.Items.Single (i => i.Title == kind));
+
+		/// <summary>The pane that the design page's object properties panel shows.</summary>
+		public static NSViewController PropertyPane (LabelDesignViewController page) =>
+			ShownPage (page.ChildViewControllers.OfType<LabelObjectPropertiesViewController> ().Single ());
 
 		/// <summary>A private outlet of a controller or view.</summary>
 		public static T Outlet<T> (object owner, string name) =>

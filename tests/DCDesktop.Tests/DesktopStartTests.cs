@@ -89,15 +89,12 @@ namespace DCDesktop.Tests
 		{
 			var thread = Start (out var window);
 			var main = (MainViewController)window.ContentViewController;
-			var page = (LabelDesignViewController)main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController;
-			var actionBar = page.ChildViewControllers.OfType<ActionBarViewController> ().Single ();
-			var addButton = Outlet<AddButton> (actionBar, "_addButton");
+			var page = (LabelDesignViewController)ShownPage (main);
 			var label = page.ViewModel.CurrentLabel;
 			var before = label.LayoutManager.LabelObjects.Count;
 
 			// The user chooses "Text" in the add button's menu.
-			var item = addButton.PopUpMenu.Items.Single (i => i.Title == EditPropertiesLoc.ObjectText);
-			MainThread.Invoke (() => NSApplication.SharedApplication.SendAction (item.Action, item.Target, item));
+			AddObject (page, EditPropertiesLoc.ObjectText);
 			Assert.Equal (before + 1, label.LayoutManager.LabelObjects.Count);
 			var added = Assert.IsAssignableFrom<ITextObject> (label.LayoutManager.LabelObjects.Last ());
 			Assert.Equal ("Text", added.FormattedText.Text);
@@ -143,7 +140,7 @@ namespace DCDesktop.Tests
 			Environment.SetEnvironmentVariable (DYMO.LabelAPI.Printers.PrinterList.OutputVariable, output);
 			var thread = Start (out var window);
 			var main = (MainViewController)window.ContentViewController;
-			var page = (LabelDesignViewController)main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController;
+			var page = (LabelDesignViewController)ShownPage (main);
 			var printButton = Outlet<PrintButton> (page, "_printButton");
 
 			MainThread.Invoke (() => printButton.DirectPrintButton.PerformClick (null));
@@ -160,7 +157,7 @@ namespace DCDesktop.Tests
 			Environment.SetEnvironmentVariable (DYMO.LabelAPI.Printers.PrinterList.OutputVariable, output);
 			var thread = Start (out var window);
 			var main = (MainViewController)window.ContentViewController;
-			var page = (LabelDesignViewController)main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController;
+			var page = (LabelDesignViewController)ShownPage (main);
 			var printButton = Outlet<PrintButton> (page, "_printButton");
 
 			MainThread.Invoke (() => printButton.PrintSettingsButton.PerformClick (null));

@@ -26,20 +26,16 @@ namespace DCDesktop.Tests
 	/// <summary>The object properties panel of the design page: the pane of the selected object, whose controls edit it.</summary>
 	public class EditPaneTests
 	{
-		static void Choose (NSMenuItem item) => MainThread.Invoke (() => NSApplication.SharedApplication.SendAction (item.Action, item.Target, item));
-
 		[Fact]
 		public void AnAddedBarcodeShowsItsPaneAndAnotherTypeChosenThereChangesIt ()
 		{
 			var thread = Start (out var window);
 			var main = Assert.IsType<MainViewController> (window.ContentViewController);
-			var page = (LabelDesignViewController)main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController;
-			var addButton = Outlet<AddButton> (page.ChildViewControllers.OfType<ActionBarViewController> ().Single (), "_addButton");
-			var panes = page.ChildViewControllers.OfType<LabelObjectPropertiesViewController> ().Single ().ChildViewControllers.OfType<ViewSwapController> ().Single ();
+			var page = (LabelDesignViewController)ShownPage (main);
 
-			Choose (addButton.PopUpMenu.Items.Single (i => i.Title == EditPropertiesLoc.ObjectBarcode));
+			AddObject (page, EditPropertiesLoc.ObjectBarcode);
 			var barcode = Assert.IsAssignableFrom<IBarcodeObject> (Assert.Single (page.ViewModel.CurrentLabel.LayoutManager.LabelObjects));
-			var pane = Assert.IsType<BarcodeObjectController> (panes.CurrentViewController);
+			var pane = Assert.IsType<BarcodeObjectController> (PropertyPane (page));
 			Assert.Same (barcode, pane.ViewModel.LabelObject);
 
 			var list = Outlet<BarcodeComboBox> (pane, "_barcodeComboBox");

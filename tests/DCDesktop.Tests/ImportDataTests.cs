@@ -41,7 +41,7 @@ namespace DCDesktop.Tests
 			var vm = main.ViewModel;
 
 			Click (TopBarButton (main, "Import data"));
-			var import = Assert.IsType<ImportDataViewController> (main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController);
+			var import = Assert.IsType<ImportDataViewController> (ShownPage (main));
 			MainThread.Invoke (() => Outlet<DYMOListButton> (import, "_browseFileButton").PerformClick (null));
 			var selection = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as DataSelectionViewController);
 			Assert.NotNull (selection);
@@ -65,7 +65,7 @@ namespace DCDesktop.Tests
 
 			Assert.False (Outlet<TopPanelButtonControl> (main, "_viewDataButton").Hidden);
 			Click (TopBarButton (main, "View data"));
-			var view = Assert.IsType<ViewDataViewController> (main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController);
+			var view = Assert.IsType<ViewDataViewController> (ShownPage (main));
 			Assert.Equal (new [] { "Bob", "Rome" }, view.ViewModel.DataTable.Rows [1].Values);
 
 			Quit (thread, window);

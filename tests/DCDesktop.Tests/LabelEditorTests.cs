@@ -24,11 +24,10 @@ namespace DCDesktop.Tests
 		{
 			var thread = Start (out var window);
 			var main = Assert.IsType<MainViewController> (window.ContentViewController);
-			var page = (LabelDesignViewController)main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController;
-			var addButton = Outlet<AddButton> (page.ChildViewControllers.OfType<ActionBarViewController> ().Single (), "_addButton");
+			var page = (LabelDesignViewController)ShownPage (main);
 			var editor = Outlet<LabelEditControl> (page, "_labelEditControl");
 			var labelService = ServiceLocator.Instance.CreateTypeFromInterface<ILabelService> ();
-			MainThread.Invoke (() => NSApplication.SharedApplication.SendAction (addButton.PopUpMenu.Items.Single (i => i.Title == EditPropertiesLoc.ObjectText).Action, addButton, addButton.PopUpMenu.Items.Single (i => i.Title == EditPropertiesLoc.ObjectText)));
+			AddObject (page, EditPropertiesLoc.ObjectText);
 			var text = Assert.Single (page.ViewModel.CurrentLabel.LayoutManager.LabelObjects);
 			var start = text.Layout.Location;
 			MainThread.Invoke (() => labelService.SelectedObjects = new System.Collections.Generic.List<DYMO.LabelAPI.Interfaces.ILabelObject> ());

@@ -30,7 +30,7 @@ namespace DCDesktop.Tests
 		static T ShowPage<T> (MainViewController main, string button) where T : NSViewController
 		{
 			Click (TopBarButton (main, button));
-			return Assert.IsType<T> (main.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController);
+			return Assert.IsType<T> (ShownPage (main));
 		}
 
 		/// <summary>A label file saved by the engine: a continuous label with one text.</summary>

@@ -42,7 +42,7 @@ namespace DCDesktop.Tests
 		static ToggleSwitch ShowRulers (SettingsViewController settings)
 		{
 			Click (Outlet<NSView> (settings, "RulersAndGuidesButton"));
-			var page = Assert.IsType<RulerSettingsViewController> (settings.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController);
+			var page = Assert.IsType<RulerSettingsViewController> (ShownPage (settings));
 			return Outlet<ToggleSwitch> (page, "_showRulersToggleSwitch");
 		}
 
@@ -87,7 +87,7 @@ namespace DCDesktop.Tests
 
 				settings = openSettings ();
 				Click (Outlet<NSView> (settings, "RestoreFactoryButton"));
-				var page = Assert.IsType<RestoreFactorySettingsViewController> (settings.ChildViewControllers.OfType<ViewSwapController> ().Single ().CurrentViewController);
+				var page = Assert.IsType<RestoreFactorySettingsViewController> (ShownPage (settings));
 				Click (Outlet<NSView> (page, "_restoreButton"));
 				Assert.True (prefs.ShowRulers);
 				Assert.Equal (JsonValueKind.Null, SavedShowRulers ().ValueKind);
