@@ -24,15 +24,35 @@ namespace DYMO.DCDesktop.ViewModels
 	{
 		ICommand _printSettingsCommand;
 		float _zoomLevel = 1;
+		ILabel<ILayoutManager> _watchedLabel;
 
 		public LabelDesignRegionViewModel()
 		{
 			// The design page opens on a new label, also where the label service outlives an earlier page.
 			LabelService.CurrentLabel = CreateLabel(PaperCatalog.Default);
-			LabelService.CurrentLabelChanged += (s, e) => OnPropertyChanged(nameof(CurrentLabel));
+			LabelService.CurrentLabelChanged += (s, e) =>
+			{
+				OnPropertyChanged(nameof(CurrentLabel));
+				WatchErrors();
+			};
 			EditingCommands = new LabelEditingCommands();
 			ApplicationCommands.Instance.PrintCommand.Handler = new DelegateCommand(Print);
+			WatchErrors();
 		}
+
+		/// <summary>Tells the label errors pane whenever the label or one of its objects changes.</summary>
+		void WatchErrors()
+		{
+			if (_watchedLabel != null)
+				_watchedLabel.LabelChanged -= PublishErrors;
+			_watchedLabel = LabelService.CurrentLabel;
+			if (_watchedLabel != null)
+				_watchedLabel.LabelChanged += PublishErrors;
+			PublishErrors(this, EventArgs.Empty);
+		}
+
+		void PublishErrors(object sender, EventArgs e) => EventService.GetEvent<LabelErrorsForMacChangedEvent>()
+			.Publish(CurrentLabel?.LayoutManager.LabelObjects.OfType<IBarcodeObject>().Any(b => b.BarcodeError != BarcodeError.NO_ERROR) == true, this);
 
 		/// <summary>Undo, redo, cut, copy, paste and delete on the label's selected objects.</summary>
 		public LabelEditingCommands EditingCommands { get; }
@@ -97,6 +117,7 @@ namespace DYMO.DCDesktop.ViewModels
 	public class PrinterRegionViewModel : BaseViewModelWithServices
 	{
 		IPrinter _currentPrinter;
+		EnumerableCollection<IPrinter> _printers;
 		ICommand _printerStatusCommand, _buttonOpenCloseCommand;
 
 		public PrinterRegionViewModel()
@@ -105,7 +126,11 @@ namespace DYMO.DCDesktop.ViewModels
 			_currentPrinter = DesktopPreferenceService.CurrentPrinter = Printers.FirstOrDefault();
 		}
 
-		public EnumerableCollection<IPrinter> Printers { get; }
+		public EnumerableCollection<IPrinter> Printers
+		{
+			get { return _printers; }
+			private set { _printers = value; OnPropertyChanged(); }
+		}
 
 		public IPrinter CurrentPrinter
 		{
@@ -129,8 +154,11 @@ namespace DYMO.DCDesktop.ViewModels
 				UserInteractionService.ShowDialogWindow(new PrinterStatusViewModel(CurrentPrinter));
 		}
 
+		/// <summary>As the list opens, it lists the printers connected now.</summary>
 		void ButtonOpenClose(bool isOpen)
 		{
+			if (isOpen && !PrinterList.All.SequenceEqual(Printers))
+				Printers = new EnumerableCollection<IPrinter>(PrinterList.All);
 		}
 	}
 

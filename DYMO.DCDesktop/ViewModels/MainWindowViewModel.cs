@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using DYMO.Application.AllPlatforms.Interfaces;
 using DYMO.CrossPlatform.Common;
 using DYMO.CrossPlatform.Common.MVVM;
 using DYMO.CrossPlatform.Common.ServiceLocator;
@@ -22,6 +23,7 @@ namespace DYMO.DCDesktop.ViewModels
 	public class MainWindowViewModel : BaseViewModelWithServices
 	{
 		const string LabelFileFilter = "Label files (*.dymo)|*.dymo";
+		public const string ShopUrlVariable = "DYMO_SHOP_URL";
 
 		protected bool _isDirty;
 		BaseViewModel _activeViewModel;
@@ -186,8 +188,15 @@ namespace DYMO.DCDesktop.ViewModels
 				CallCloseApp();
 		}
 
+		/// <summary>Opens the shop's page, whose address the setting DYMO_SHOP_URL gives (the code names none, so
+		/// nothing opens without it).</summary>
 		void BuyLabels()
 		{
+			var url = Environment.GetEnvironmentVariable(ShopUrlVariable);
+			if (string.IsNullOrEmpty(url))
+				DYMOLog.Info("No shop page: " + ShopUrlVariable + " is not set");
+			else
+				ServiceLocator.Instance.CreateTypeFromInterface<IProcessHelper>().StartProcess(url);
 		}
 
 		async void CheckForUpdates(bool atStart)

@@ -58,8 +58,18 @@ namespace AppKit
 			IsVisible = true;
 			NSApplication.SharedApplication.WindowShown (this);
 			Console.WriteLine ($"Window shown: \"{Title}\" ({ContentViewController?.GetType ().Name ?? "no content controller"})");
-			ContentViewController?.ViewWillAppear ();
-			ContentViewController?.ViewDidAppear ();
+			Appear (ContentViewController, c => c.ViewWillAppear ());
+			Appear (ContentViewController, c => c.ViewDidAppear ());
+		}
+
+		/// <summary>As on the host, the controllers embedded in the content controller appear with it.</summary>
+		static void Appear (NSViewController controller, Action<NSViewController> call)
+		{
+			if (controller == null)
+				return;
+			call (controller);
+			foreach (var child in controller.ChildViewControllers)
+				Appear (child, call);
 		}
 
 		public virtual void Close ()
