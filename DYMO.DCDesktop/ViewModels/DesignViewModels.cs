@@ -282,13 +282,26 @@ namespace DYMO.DCDesktop.ViewModels
 		double _currentZoom = 1;
 		ICommand _zoomInCommand, _zoomOutCommand, _zoomToFitCommand;
 
-		public List<double> ZoomValues { get; } = new List<double>();
+		/// <summary>The design page whose ZoomLevel this zoom bar sets.</summary>
+		public LabelDesignRegionViewModel DesignRegion { get; set; }
 
+		public List<double> ZoomValues { get; } = new List<double> { 0.25, 0.5, 0.75, 1, 1.5, 2, 3, 4 };
+
+		/// <summary>Kept within the smallest and largest zoom levels.</summary>
 		public double CurrentZoom
 		{
 			get { return _currentZoom; }
-			set { _currentZoom = value; OnPropertyChanged(); }
+			set
+			{
+				_currentZoom = Math.Max(ZoomValues[0], Math.Min(ZoomValues[ZoomValues.Count - 1], value));
+				if (DesignRegion != null)
+					DesignRegion.ZoomLevel = (float)_currentZoom;
+				OnPropertyChanged();
+			}
 		}
+
+		/// <summary>By how much the current zoom is multiplied so that the label fills the editor's view.</summary>
+		public Func<double> ZoomToFitDelta { get; set; }
 
 		public ICommand ZoomInCommand => _zoomInCommand ?? (_zoomInCommand = new DelegateCommand(ZoomIn));
 
@@ -296,16 +309,22 @@ namespace DYMO.DCDesktop.ViewModels
 
 		public ICommand ZoomToFitCommand => _zoomToFitCommand ?? (_zoomToFitCommand = new DelegateCommand(ZoomToFit));
 
+		/// <summary>The next larger zoom level.</summary>
 		void ZoomIn()
 		{
+			CurrentZoom = ZoomValues.FirstOrDefault(z => z > CurrentZoom + 0.001, ZoomValues[ZoomValues.Count - 1]);
 		}
 
+		/// <summary>The next smaller zoom level.</summary>
 		void ZoomOut()
 		{
+			CurrentZoom = ZoomValues.LastOrDefault(z => z < CurrentZoom - 0.001, ZoomValues[0]);
 		}
 
 		void ZoomToFit()
 		{
+			if (ZoomToFitDelta != null)
+				CurrentZoom *= ZoomToFitDelta();
 		}
 	}
 }

@@ -79,6 +79,8 @@ namespace DYMO.DCDesktop.Mac.ViewControllers
 			_zoomOutButton.ToolTip = ZoomBarLoc.ZoomOut;
 			_zoomToFitButton.ToolTip = ZoomBarLoc.FitToScreen;
 			_zoomSlider.ToolTip = ZoomBarLoc.ZoomLabel;
+			_zoomSlider.MinValue = ViewModel.ZoomValues[0];
+			_zoomSlider.MaxValue = ViewModel.ZoomValues[ViewModel.ZoomValues.Count - 1];
 		}
 
 		#region Outlets

@@ -40,7 +40,8 @@ namespace AppKit
 					.FirstOrDefault (m => m.GetCustomAttribute<ActionAttribute> ()?.Selector == action.Name
 						|| m.GetCustomAttribute<ExportAttribute> ()?.Selector == action.Name);
 				if (method != null) {
-					method.Invoke (target, method.GetParameters ().Length == 1 ? new object [] { this } : null);
+					var parameters = method.GetParameters ();
+					method.Invoke (target, parameters.Length == 1 ? new object [] { parameters [0].ParameterType.IsInstanceOfType (this) ? this : null } : null);
 					return true;
 				}
 			}

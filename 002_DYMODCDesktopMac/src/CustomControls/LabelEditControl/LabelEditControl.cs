@@ -122,6 +122,17 @@ namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
 
 		void OnObjectsChanged(object sender, NotifyCollectionChangedEventArgs e) => Rebuild();
 
+		/// <summary>By how much the scale must be multiplied for the label, with the margin of its offset around it,
+		/// to fill the scroll view that shows the editor; 1 while nothing is shown.</summary>
+		public double GetZoomToFitDelta()
+		{
+			CGSize view = ScrollMainView?.Frame.Size ?? CGSize.Empty;
+			if (_label == null || view.Width <= 0 || view.Height <= 0)
+				return 1;
+			CGRect label = ToView(_label.LayoutBounds);
+			return Math.Min((view.Width - 2 * _offsetPoint.X) / label.Width, (view.Height - 2 * _offsetPoint.Y) / label.Height);
+		}
+
 		void Rebuild()
 		{
 			foreach (NSView view in Subviews.ToArray())

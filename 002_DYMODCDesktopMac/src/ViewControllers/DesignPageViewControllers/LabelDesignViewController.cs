@@ -186,6 +186,12 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers
 				_actionBarController = segue.DestinationController as ActionBarViewController;
 				_actionBarController.ViewModel = ViewModel.ActionBarViewModel;
 			}
+			else if (segue.Identifier == "ZoomBarSegue")
+			{
+				var zoomBar = ((ZoomBarViewController)segue.DestinationController).ViewModel;
+				zoomBar.DesignRegion = ViewModel;
+				zoomBar.ZoomToFitDelta = () => _labelEditControl.GetZoomToFitDelta();
+			}
 		}
 
 		#endregion
