@@ -45,6 +45,8 @@ namespace DYMO.DCDesktop.Interfaces
 		/// <summary>The data files imported last, newest first.</summary>
 		IEnumerable<DataFileWrapper> RecentlyOpenedDataFiles { get; }
 
+		void AddRecentlyOpenedDataFile(string path);
+
 		/// <summary>The names of the two-roll printers set to print from both rolls.</summary>
 		IList<string> BothRollPrinters { get; }
 

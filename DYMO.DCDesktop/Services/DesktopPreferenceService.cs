@@ -98,6 +98,15 @@ namespace DYMO.DCDesktop.Services
 
 		public IEnumerable<DataFileWrapper> RecentlyOpenedDataFiles => _settings.RecentDataFiles.Select(p => new DataFileWrapper(p, File.Exists(p) ? File.GetLastWriteTime(p).ToString("g") : string.Empty)).ToList();
 
+		public void AddRecentlyOpenedDataFile(string path)
+		{
+			_settings.RecentDataFiles.Remove(path);
+			_settings.RecentDataFiles.Insert(0, path);
+			if (_settings.RecentDataFiles.Count > MaxRecent)
+				_settings.RecentDataFiles.RemoveRange(MaxRecent, _settings.RecentDataFiles.Count - MaxRecent);
+			Write();
+		}
+
 		public IList<string> BothRollPrinters => _settings.BothRollPrinters;
 
 		public DYMO.LabelAPI.Interfaces.IPrinter CurrentPrinter { get; set; }

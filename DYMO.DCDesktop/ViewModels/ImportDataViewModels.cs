@@ -65,8 +65,8 @@ namespace DYMO.DCDesktop.ViewModels
 				await ImportFile(SelectedDataWrapper.Item);
 		}
 
-		/// <summary>Shows the file's rows for choosing; the page is done when the chosen rows were imported. A file
-		/// that can't be read is reported.</summary>
+		/// <summary>Shows the file's rows for choosing; the page is done when the chosen rows were imported, and the
+		/// file is the newest of the recent data files. A file that can't be read is reported.</summary>
 		async Task ImportFile(string path)
 		{
 			List<List<string>> lines;
@@ -84,7 +84,10 @@ namespace DYMO.DCDesktop.ViewModels
 				return;
 			}
 			if (await UserInteractionService.ShowDialogWindow(new DataSelectionViewModel(Path.GetFileNameWithoutExtension(path), lines)))
+			{
+				DesktopPreferenceService.AddRecentlyOpenedDataFile(path);
 				Done();
+			}
 		}
 	}
 
@@ -132,7 +135,8 @@ namespace DYMO.DCDesktop.ViewModels
 		/// <summary>The indexes of the chosen rows of DataTable.</summary>
 		public IList<int> SelectedIndices { get; set; }
 
-		public ICommand ImportCommand => _importCommand ?? (_importCommand = new DelegateCommand(Import));
+		/// <summary>Runs while rows are chosen.</summary>
+		public ICommand ImportCommand => _importCommand ?? (_importCommand = new DelegateCommand(Import, () => SelectedIndices?.Count > 0));
 
 		public ICommand CancelCommand => _cancelCommand ?? (_cancelCommand = new DelegateCommand(() => UserInteractionService.CloseActiveWindow(false)));
 

@@ -14,6 +14,7 @@ using DYMO.DCDesktop.Mac.ViewControllers;
 using DYMO.DCDesktop.Mac.ViewControllers.Dialogs;
 using DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers;
 using DYMO.DCDesktop.Mac.ViewControllers.ImportDataViewControllers;
+using DYMO.DCDesktop.Mac.Views;
 using DYMO.DCDesktop.Resources.Localization;
 using Foundation;
 using Xunit;
@@ -50,6 +51,9 @@ namespace DCDesktop.Tests
 			Assert.Equal ("Cy \"C\"", selection.ViewModel.DataTable.Rows [2] ["Name"]);
 			var table = Outlet<NSTableView> (selection, "_tableView");
 			Assert.Equal (new [] { "Radio", "Name", "City" }, table.TableColumns ().Select (c => c.Identifier));
+			// The rows show at once; with none chosen, Import can't empty the data.
+			Assert.Equal (3, table.Subviews.OfType<RadioButtonTableCellView> ().Count ());
+			Assert.False (Outlet<DYMOButton> (selection, "_importButton").Enabled);
 
 			MainThread.Invoke (() => Outlet<DYMOCheckBox> (selection, "_selectAllCheckBox").GestureRecognizers.OfType<NSClickGestureRecognizer> ().Single ().Click (1));
 			MainThread.Invoke (() => Outlet<DYMOButton> (selection, "_importButton").PerformClick (null));
@@ -70,6 +74,44 @@ namespace DCDesktop.Tests
 
 			Quit (thread, window);
 			// The data service outlives the app in this test process: the next app starts with no imported data, as a new process does.
+			ServiceLocator.Instance.CreateServiceFromInterface<IDataService> ().Value.CurrentDataTable = null;
+		}
+
+		/// <summary>Browse imports all rows of a CSV of the given text; the design page shows again.</summary>
+		public static void ImportAllRows (MainViewController main, string name, string text)
+		{
+			var csv = Path.Combine (Environment.GetEnvironmentVariable ("HOME"), name);
+			File.WriteAllText (csv, text);
+			Environment.SetEnvironmentVariable ("DYMO_OPEN_PANEL_PATH", csv);
+			Click (TopBarButton (main, "Import data"));
+			MainThread.Invoke (() => Outlet<DYMOListButton> (ShownPage (main), "_browseFileButton").PerformClick (null));
+			var selection = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as DataSelectionViewController);
+			MainThread.Invoke (() => Outlet<DYMOCheckBox> (selection, "_selectAllCheckBox").GestureRecognizers.OfType<NSClickGestureRecognizer> ().Single ().Click (1));
+			MainThread.Invoke (() => Outlet<DYMOButton> (selection, "_importButton").PerformClick (null));
+			Assert.NotNull (WaitFor (() => main.ViewModel.ActiveViewModel == main.ViewModel.LabelDesignVM ? main : null));
+		}
+
+		/// <summary>An imported file is the first of the import page's recent files; a double click on it there shows
+		/// its rows again.</summary>
+		[Fact]
+		public void AnImportedFileImportsAgainFromTheRecentFiles ()
+		{
+			var thread = Start (out var window);
+			var main = Assert.IsType<MainViewController> (window.ContentViewController);
+			ImportAllRows (main, "old.csv", "Name\nAnn\n");
+			ImportAllRows (main, "cities.csv", "City\nRome\nOslo\n");
+
+			Click (TopBarButton (main, "Import data"));
+			var import = Assert.IsType<ImportDataViewController> (ShownPage (main));
+			Assert.False (Outlet<NSScrollView> (import, "_recentFilesScrollView").Hidden);
+			var recent = (RecentDataFileCollectionViewItem)Outlet<NSCollectionView> (import, "_recentFilesCollectionView").ItemAtIndex (0);
+			MainThread.Invoke (() => Outlet<NSBox> (recent, "_Contentbox").GestureRecognizers.OfType<NSClickGestureRecognizer> ().Single (g => g.NumberOfClicksRequired == 2).Click (2));
+			var selection = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as DataSelectionViewController);
+			Assert.Equal (new [] { "City" }, selection.ViewModel.DataTable.Columns);
+			Assert.Equal (2, selection.ViewModel.DataTable.Rows.Count);
+			MainThread.Invoke (() => Outlet<DYMOButton> (selection, "_cancelButton").PerformClick (null));
+
+			Quit (thread, window);
 			ServiceLocator.Instance.CreateServiceFromInterface<IDataService> ().Value.CurrentDataTable = null;
 		}
 	}

@@ -1,6 +1,6 @@
 // Stand-in for the AppKit collection and table views of the macOS SDK that the desktop app's UI uses. ReloadData asks
 // the data source for its sections and items (a table: its rows and, through the delegate, each cell's view) and keeps
-// them; a new data source's items load when first asked for; selection is kept. The host's input side (UserSelect) selects as a click does and tells the delegate.
+// them; a new data source's items load when first asked for (a table's when it is set); selection is kept. The host's input side (UserSelect) selects as a click does and tells the delegate.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -87,7 +87,9 @@ namespace AppKit
 					if (item == null)
 						continue;
 					_items [indexPath] = item;
-					item.Selected = _selection.Contains (indexPath);
+					// A new item is unselected; only a selected one is told.
+					if (_selection.Contains (indexPath))
+						item.Selected = true;
 					AddSubview (item.View);
 				}
 			}
@@ -205,7 +207,13 @@ namespace AppKit
 		public NSTableView () { }
 		public NSTableView (IntPtr handle) : base (handle) { }
 
-		public virtual INSTableViewDataSource DataSource { get; set; }
+		INSTableViewDataSource _dataSource;
+
+		/// <summary>As on the host, a new data source's rows are loaded.</summary>
+		public virtual INSTableViewDataSource DataSource {
+			get => _dataSource;
+			set { _dataSource = value; ReloadData (); }
+		}
 
 		public virtual INSTableViewDelegate Delegate { get; set; }
 

@@ -88,6 +88,9 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.ImportDataViewControllers
 		void OnDialogRequested(TaskCompletionSource<bool> obj)
 		{
 			TaskCompletionSource = obj;
+			// A page shown again starts at its recent files, as they are now.
+			if (ViewLoaded)
+				SelectedImportItem = ViewModel.Items[0];
 		}
 
 		#region Bindings
