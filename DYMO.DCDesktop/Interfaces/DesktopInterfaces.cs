@@ -23,7 +23,7 @@ namespace DYMO.DCDesktop.Interfaces
 	/// <summary>
 	/// The user's settings of the desktop app, kept in a settings file in the user's folder.
 	/// </summary>
-	public interface IDesktopPreferenceService
+	public interface IDesktopPreferenceService : System.ComponentModel.INotifyPropertyChanged
 	{
 		/// <summary>The UI language (a culture name); the system's where none was chosen.</summary>
 		string Language { get; set; }
@@ -70,6 +70,9 @@ namespace DYMO.DCDesktop.Interfaces
 
 		/// <summary>The screen resolution labels are shown at, in pixels per inch.</summary>
 		float ScreenDPI { get; set; }
+
+		/// <summary>Whether the user lets usage data be collected.</summary>
+		bool AnalyticsEnabled { get; set; }
 
 		/// <summary>Puts back the defaults of every setting.</summary>
 		void RestoreFactorySettings();

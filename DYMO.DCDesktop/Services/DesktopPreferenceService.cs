@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Text.Json;
 using DYMO.CrossPlatform.Common;
 using DYMO.CrossPlatform.Common.Enums;
@@ -16,7 +18,8 @@ namespace DYMO.DCDesktop.Services
 {
 	/// <summary>
 	/// The user's settings, read from and written to Library/Preferences/DYMOConnect.settings.json in the user's
-	/// folder. A missing or unreadable file gives the defaults.
+	/// folder. A missing or unreadable file gives the defaults. Each change is told by PropertyChanged (a null name
+	/// after the factory settings are restored).
 	/// </summary>
 	[DYMOServiceExport(typeof(IDesktopPreferenceService))]
 	public class DesktopPreferenceService : IDesktopPreferenceService
@@ -51,6 +54,8 @@ namespace DYMO.DCDesktop.Services
 			public bool? LayoutLocked { get; set; }
 
 			public float? ScreenDPI { get; set; }
+
+			public bool? AnalyticsEnabled { get; set; }
 		}
 
 		Settings _settings;
@@ -60,6 +65,8 @@ namespace DYMO.DCDesktop.Services
 		{
 			_settings = Read() ?? new Settings();
 		}
+
+		public event PropertyChangedEventHandler PropertyChanged;
 
 		public static string SettingsFile => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Library", "Preferences", "DYMOConnect.settings.json");
 
@@ -160,11 +167,18 @@ namespace DYMO.DCDesktop.Services
 			set { _settings.ScreenDPI = value; Write(); }
 		}
 
+		/// <summary>Off where the user never chose.</summary>
+		public bool AnalyticsEnabled
+		{
+			get { return _settings.AnalyticsEnabled ?? false; }
+			set { _settings.AnalyticsEnabled = value; Write(); }
+		}
+
 		/// <summary>Puts back the defaults of every setting; the lists of recent files stay.</summary>
 		public void RestoreFactorySettings()
 		{
 			_settings = new Settings { RecentLabels = _settings.RecentLabels, RecentDataFiles = _settings.RecentDataFiles, BothRollPrinters = _settings.BothRollPrinters };
-			Write();
+			Write(null);
 		}
 
 		static Settings Read()
@@ -180,7 +194,7 @@ namespace DYMO.DCDesktop.Services
 			}
 		}
 
-		void Write()
+		void Write([CallerMemberName] string changed = null)
 		{
 			try
 			{
@@ -191,6 +205,7 @@ namespace DYMO.DCDesktop.Services
 			{
 				DYMOLog.Error(e);
 			}
+			PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(changed));
 		}
 	}
 }

@@ -38,6 +38,13 @@ namespace DYMO.DCDesktop.ViewModels
 			EditingCommands = new LabelEditingCommands();
 			ApplicationCommands.Instance.PrintCommand.Handler = new DelegateCommand(Print);
 			WatchErrors();
+			// Saved settings take effect at once: the rulers, their units and the display's resolution.
+			DesktopPreferenceService.PropertyChanged += (s, e) =>
+			{
+				OnPropertyChanged(nameof(ShowRulers));
+				OnPropertyChanged(nameof(CurrentUnits));
+				OnPropertyChanged(nameof(EditorScale));
+			};
 		}
 
 		/// <summary>Tells the label errors pane whenever the label or one of its objects changes.</summary>
@@ -68,10 +75,14 @@ namespace DYMO.DCDesktop.ViewModels
 		public float ZoomLevel
 		{
 			get { return _zoomLevel; }
-			set { _zoomLevel = value; OnPropertyChanged(); }
+			set { _zoomLevel = value; OnPropertyChanged(); OnPropertyChanged(nameof(EditorScale)); }
 		}
 
-		public bool ShowRulers { get; set; } = true;
+		/// <summary>The scale the editor and rulers draw at: the zoom, at the display setting's pixels per inch
+		/// over the screen's own.</summary>
+		public float EditorScale => ZoomLevel * DesktopPreferenceService.ScreenDPI / DYMO.CrossPlatform.Common.ServiceLocator.ServiceLocator.Instance.CreateTypeFromInterface<DYMO.Common.Interfaces.IScreenDPIHelper>().GetScreenDPI();
+
+		public bool ShowRulers => DesktopPreferenceService.ShowRulers;
 
 		/// <summary>How many labels printing makes: one, or one per imported row.</summary>
 		public string NumLabelText { get; set; } = "1";

@@ -259,5 +259,17 @@ namespace DYMO.DCDesktop.ViewModels
 		}));
 	}
 
-	public class DataAnalyticsViewModel : BaseViewModelWithServices { }
+	/// <summary>
+	/// Whether usage data may be collected; the choice is kept in the settings (nothing is sent anywhere).
+	/// </summary>
+	public class DataAnalyticsViewModel : SettingsCategoryViewModel
+	{
+		bool _analyticsEnabled;
+
+		public bool AnalyticsEnabled { get { return _analyticsEnabled; } set { Set(ref _analyticsEnabled, value); } }
+
+		public override void Load() => AnalyticsEnabled = DesktopPreferenceService.AnalyticsEnabled;
+
+		public override void Save() => DesktopPreferenceService.AnalyticsEnabled = AnalyticsEnabled;
+	}
 }

@@ -37,10 +37,11 @@ namespace DCDesktop.Tests
 			return thread;
 		}
 
-		/// <summary>Starts the app in a new home and waits for its window to become the key window and its run loop to go.</summary>
-		public static Thread Start (out NSWindow window)
+		/// <summary>Starts the app in a new home (or again in the same one) and waits for its window to become the key window and its run loop to go.</summary>
+		public static Thread Start (out NSWindow window, bool newHome = true)
 		{
-			NewHome ();
+			if (newHome)
+				NewHome ();
 			var before = NSApplication.SharedApplication.KeyWindow;
 			var thread = Launch ();
 			var waited = 0;

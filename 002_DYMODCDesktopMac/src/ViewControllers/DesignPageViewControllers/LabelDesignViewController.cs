@@ -77,7 +77,7 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers
 		protected override void InitializeBindings()
 		{
 			Bindings.Add(Binding<float>.Create()
-				.FromSource(ViewModel, "ZoomLevel").ToDestination(_labelEditControl, "ScaleFactor").OneWay().Bind());
+				.FromSource(ViewModel, "EditorScale").ToDestination(_labelEditControl, "ScaleFactor").OneWay().Bind());
 
 			// IgnoreComparison pushes the label even when the same instance is set again, so the
 			// editor can redraw after a label changes in place.
@@ -116,11 +116,11 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers
 										 "IsVisible").OneWay().Bind());
 
 			Bindings.Add(Binding<float>.Create()
-						.FromSource(ViewModel, "ZoomLevel").ToDestination(_horizontalRuler,
+						.FromSource(ViewModel, "EditorScale").ToDestination(_horizontalRuler,
 											  "ScaleFactor").OneWay().Bind());
 
 			Bindings.Add(Binding<float>.Create()
-						.FromSource(ViewModel, "ZoomLevel").ToDestination(_verticalRuler,
+						.FromSource(ViewModel, "EditorScale").ToDestination(_verticalRuler,
 											  "ScaleFactor").OneWay().Bind());
 
 			Bindings.Add(Binding<string>.Create()
