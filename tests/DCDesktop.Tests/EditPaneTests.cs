@@ -11,6 +11,7 @@ using DYMO.DCDesktop.Mac.ViewControllers;
 using DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers;
 using DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers.LabelObjectControllers;
 using DYMO.DCDesktop.Mac.ViewControllers.Dialogs;
+using DYMO.DCDesktop.Mac.ViewControllers.Shared;
 using DYMO.DCDesktop.Resources.Localization;
 using DYMO.LabelAPI;
 using DYMO.LabelAPI.Interfaces;
@@ -42,6 +43,33 @@ namespace DCDesktop.Tests
 			Assert.Equal (EBarcodeType.Code128Auto, list.SelectedItem);
 			Choose (list.PopUpMenu.Items [list.Items.IndexOf (EBarcodeType.Code39)]);
 			Assert.Equal (EBarcodeType.Code39, barcode.BarcodeType);
+
+			Quit (thread, window);
+		}
+
+		[Fact]
+		public void WhatIsTypedOrChosenInThePanesFieldsAndRadiosReachesTheObject ()
+		{
+			var thread = Start (out var window);
+			var page = (LabelDesignViewController)ShownPage ((MainViewController)window.ContentViewController);
+
+			AddObject (page, EditPropertiesLoc.ObjectBarcode);
+			var barcode = (IBarcodeObject)page.ViewModel.CurrentLabel.LayoutManager.LabelObjects.Last ();
+			var pane = (BarcodeObjectController)PropertyPane (page);
+			MainThread.Invoke (() => Outlet<NSTextField> (pane, "_barcodeDataTextField").TypeText ("HELLO-42"));
+			Click (Outlet<NSButton> (pane, "_aboveRadioButton"));
+			Assert.Equal ("HELLO-42", barcode.Data.Text);
+			Assert.Equal (EBarcodeTextPosition.Top, barcode.TextPosition);
+
+			AddObject (page, EditPropertiesLoc.ObjectLine);
+			var line = page.ViewModel.CurrentLabel.LayoutManager.LabelObjects.Last ();
+			var margins = PropertyPane (page).ChildViewControllers.OfType<MarginEditingViewController> ().Single ();
+			MainThread.Invoke (() => {
+				Outlet<NSTextField> (margins, "_leftMarginTextField").TypeText ("0.1");
+				Outlet<NSTextField> (margins, "_topMarginTextField").TypeText ("0.2");
+			});
+			Assert.Equal (0.1f, (float)line.Margin.Left, 4);
+			Assert.Equal (0.2f, (float)line.Margin.Top, 4);
 
 			Quit (thread, window);
 		}

@@ -69,8 +69,13 @@ namespace AppKit
 		}
 		NSAttributedString _attributedTitle;
 
-		/// <summary>A switch or radio button flips its state when clicked, as on the host.</summary>
-		public virtual void SetButtonType (NSButtonType aType) => _buttonType = aType;
+		/// <summary>A switch or radio button flips its state when clicked, as on the host, and its cell shows the
+		/// state by its content and does not dim its image.</summary>
+		public virtual void SetButtonType (NSButtonType aType)
+		{
+			_buttonType = aType;
+			Cell.SetButtonType (aType);
+		}
 		NSButtonType _buttonType;
 
 		public virtual void Highlight (bool flag) { }
@@ -99,7 +104,12 @@ namespace AppKit
 
 		public virtual NSCellStateValue State { get; set; }
 
-		public virtual void SetButtonType (NSButtonType aType) { }
+		public virtual void SetButtonType (NSButtonType aType)
+		{
+			var isSwitch = aType == NSButtonType.Switch || aType == NSButtonType.Radio;
+			ShowsStateBy = isSwitch ? 1 : 0;
+			ImageDimsWhenDisabled = !isSwitch;
+		}
 
 		public event EventHandler Activated;
 	}

@@ -1,6 +1,7 @@
 // Part of the macOS stand-in: what loading a nib or a storyboard scene does to its owner. Every [Outlet] property
-// gets a new instance of its declared type (views join the owner's view); where a storyboard scene names an outlet's
-// element, that element's hidden flag, action connections, radio button cell, collection view layout class and table cell view classes are applied. AwakeFromNib
+// gets a new instance of its declared type, or of the class (customClass) that the scene's element names (views join
+// the owner's view); where a storyboard scene names an outlet's element, that element's hidden flag, action
+// connections, radio or check button cell, collection view layout class and table cell view classes are applied. AwakeFromNib
 // is the caller's.
 using System;
 using System.Linq;
@@ -19,30 +20,43 @@ namespace AppKit
 				foreach (var property in type.GetProperties (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					if (property.GetCustomAttribute<OutletAttribute> () == null || !property.CanWrite || property.GetValue (owner) != null)
 						continue;
-					var value = RegisteredTypes.Create (property.PropertyType);
+					var element = scene == null ? null : SceneElement (scene, property.Name);
+					var value = RegisteredTypes.Create (OutletClass (element, property.PropertyType));
 					property.SetValue (owner, value);
 					if (value is NSView view && rootView != null && view != rootView)
 						rootView.AddSubview (view);
-					if (scene != null)
-						ApplyScene (owner, scene, property.Name, value);
+					if (element != null)
+						ApplyScene (owner, element, value);
 				}
 			}
 		}
 
-		static void ApplyScene (NSObject owner, XElement scene, string outlet, object value)
+		static XElement SceneElement (XElement scene, string outlet)
 		{
 			var connection = scene.Descendants ("outlet").FirstOrDefault (o => (string)o.Attribute ("property") == outlet);
 			var id = (string)connection?.Attribute ("destination");
-			var element = id == null ? null : scene.Descendants ().FirstOrDefault (e => (string)e.Attribute ("id") == id);
-			if (element == null)
-				return;
+			return id == null ? null : scene.Descendants ().FirstOrDefault (e => (string)e.Attribute ("id") == id);
+		}
+
+		/// <summary>As on the host, an outlet's object is of the class its element names (a subclass of the outlet's
+		/// declared type), else of the declared type.</summary>
+		static Type OutletClass (XElement element, Type declared)
+		{
+			var named = (string)element?.Attribute ("customClass");
+			var type = named == null ? null : RegisteredTypes.Find (named);
+			return type != null && declared.IsAssignableFrom (type) ? type : declared;
+		}
+
+		static void ApplyScene (NSObject owner, XElement element, object value)
+		{
 			if (value is NSView view && (string)element.Attribute ("hidden") == "YES")
 				view.Hidden = true;
 			var layout = (string)element.Element ("collectionViewLayout")?.Attribute ("customClass");
 			if (layout != null && value is NSCollectionView collectionView)
 				collectionView.CollectionViewLayout = (NSCollectionViewLayout)RegisteredTypes.Create (RegisteredTypes.Find (layout));
-			if (value is NSButton button && (string)element.Element ("buttonCell")?.Attribute ("type") == "radio")
-				button.SetButtonType (NSButtonType.Radio);
+			var cellType = (string)element.Element ("buttonCell")?.Attribute ("type");
+			if (value is NSButton button && (cellType == "radio" || cellType == "check"))
+				button.SetButtonType (cellType == "radio" ? NSButtonType.Radio : NSButtonType.Switch);
 			if (value is NSTableView table)
 				foreach (var cell in element.Descendants ("tableCellView").Where (c => c.Attribute ("customClass") != null))
 					table.CellClasses [(string)cell.Attribute ("identifier")] = (string)cell.Attribute ("customClass");

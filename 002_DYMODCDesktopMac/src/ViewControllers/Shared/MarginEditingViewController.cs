@@ -24,7 +24,17 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.Shared
 		public ILabelObject LabelObject
         {
 			get => _labelObject;
-			set => _labelObject = value;
+			set
+			{
+				_labelObject = value;
+				// The margin fields bind to the object's margins: a new object, handed in after the view has
+				// loaded, gets its bindings anew.
+				if (ViewLoaded)
+				{
+					ClearBindings();
+					InitializeBindings();
+				}
+			}
         }
 
         public MarginEditingViewController(IntPtr handle) : base(handle)
