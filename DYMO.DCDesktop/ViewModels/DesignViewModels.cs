@@ -256,6 +256,94 @@ namespace DYMO.DCDesktop.ViewModels
 	/// </summary>
 	public class ActionBarViewModel : BaseViewModelWithServices
 	{
+		bool _canAlignObjects, _canAlignToLabel, _canArrange;
+
+		/// <summary>Gives the align and arrange commands their work on the current label's selected objects; they
+		/// can run as the selection allows.</summary>
+		public ActionBarViewModel()
+		{
+			var commands = ApplicationCommands.Instance;
+			commands.AlignLabelLeftCommand.Handler = AlignToLabel((bounds, rect) => new DYMOPoint(bounds.Left, rect.Top));
+			commands.AlignLabelCenterCommand.Handler = AlignToLabel((bounds, rect) => new DYMOPoint(bounds.Left + (bounds.Size.Width - rect.Size.Width) / 2, rect.Top));
+			commands.AlignLabelRightCommand.Handler = AlignToLabel((bounds, rect) => new DYMOPoint(bounds.Right - rect.Size.Width, rect.Top));
+			commands.AlignLabelTopCommand.Handler = AlignToLabel((bounds, rect) => new DYMOPoint(rect.Left, bounds.Top));
+			commands.AlignLabelMiddleCommand.Handler = AlignToLabel((bounds, rect) => new DYMOPoint(rect.Left, bounds.Top + (bounds.Size.Height - rect.Size.Height) / 2));
+			commands.AlignLabelBottomCommand.Handler = AlignToLabel((bounds, rect) => new DYMOPoint(rect.Left, bounds.Bottom - rect.Size.Height));
+			commands.AlignObjectsLeftCommand.Handler = AlignObjects((bounds, rect) => new DYMOPoint(bounds.Left, rect.Top));
+			commands.AlignObjectsCenterCommand.Handler = AlignObjects((bounds, rect) => new DYMOPoint(bounds.Left + (bounds.Size.Width - rect.Size.Width) / 2, rect.Top));
+			commands.AlignObjectsRightCommand.Handler = AlignObjects((bounds, rect) => new DYMOPoint(bounds.Right - rect.Size.Width, rect.Top));
+			commands.AlignObjectsTopCommand.Handler = AlignObjects((bounds, rect) => new DYMOPoint(rect.Left, bounds.Top));
+			commands.AlignObjectsMiddleCommand.Handler = AlignObjects((bounds, rect) => new DYMOPoint(rect.Left, bounds.Top + (bounds.Size.Height - rect.Size.Height) / 2));
+			commands.AlignObjectsBottomCommand.Handler = AlignObjects((bounds, rect) => new DYMOPoint(rect.Left, bounds.Bottom - rect.Size.Height));
+			commands.BringForwardCommand.Handler = Arrange(BringForward);
+			commands.BringToFrontCommand.Handler = Arrange(objects => objects.OrderBy(o => LabelService.SelectedObjects.Contains(o)).ToList());
+			commands.SendBackwardCommand.Handler = Arrange(objects => Enumerable.Reverse(BringForward(Enumerable.Reverse(objects).ToList())).ToList());
+			commands.SendToBackCommand.Handler = Arrange(objects => objects.OrderBy(o => !LabelService.SelectedObjects.Contains(o)).ToList());
+			LabelService.SelectionChanged += (s, e) => UpdateCanAlignAndArrange();
+		}
+
+		/// <summary>Aligning needs a label whose objects can be placed freely (not tape); to the label, one selected
+		/// object; to each other, two; arranging, one selected of two or more on the label.</summary>
+		void UpdateCanAlignAndArrange()
+		{
+			var label = LabelService.CurrentLabel;
+			int selected = label == null ? 0 : LabelService.SelectedObjects.Count(o => label.LayoutManager.LabelObjects.Contains(o));
+			bool placeable = label?.LayoutManager is IDynamicLayoutManager;
+			CanAlignToLabel = placeable && selected >= 1;
+			CanAlignObjects = placeable && selected >= 2;
+			CanArrange = selected >= 1 && label.LayoutManager.LabelObjects.Count >= 2;
+			DYMO.CrossPlatform.Common.Helpers.DYMOCommandManager.Instance.InvalidateRequerySuggested();
+		}
+
+		/// <summary>Moves each selected object to where place puts it within the label's printable area; one undo step.</summary>
+		ICommand AlignToLabel(Func<DYMORect, DYMORect, DYMOPoint> place) => new DelegateCommand(
+			() => MoveSelected(rect => place(LabelService.CurrentLabel.LayoutBounds, rect)), () => CanAlignToLabel && !LayoutLocked);
+
+		/// <summary>Moves each selected object to where place puts it within the rectangle around them all; one undo step.</summary>
+		ICommand AlignObjects(Func<DYMORect, DYMORect, DYMOPoint> place) => new DelegateCommand(() =>
+		{
+			var rects = LabelService.SelectedObjects.Select(o => o.Layout.Rect).ToList();
+			float left = rects.Min(r => r.Left), top = rects.Min(r => r.Top);
+			var around = new DYMORect(left, top, rects.Max(r => r.Right) - left, rects.Max(r => r.Bottom) - top);
+			MoveSelected(rect => place(around, rect));
+		}, () => CanAlignObjects && !LayoutLocked);
+
+		void MoveSelected(Func<DYMORect, DYMOPoint> newLocation)
+		{
+			var layoutManager = (IDynamicLayoutManager)LabelService.CurrentLabel.LayoutManager;
+			var transaction = DYMO.CrossPlatform.Common.ServiceLocator.ServiceLocator.Instance.CreateTypeFromInterface<DYMO.CrossPlatform.Services.Interfaces.IUndoService>().CreateTransaction(true);
+			foreach (var labelObject in LabelService.SelectedObjects)
+				layoutManager.Move(labelObject, newLocation(labelObject.Layout.Rect));
+			transaction.Commit();
+		}
+
+		/// <summary>Puts the label's objects in the order that reorder gives (the label draws and saves them in that
+		/// order, the last on top); one undo step.</summary>
+		ICommand Arrange(Func<List<ILabelObject>, List<ILabelObject>> reorder) => new DelegateCommand(() =>
+		{
+			var objects = LabelService.CurrentLabel.LayoutManager.LabelObjects;
+			var selection = LabelService.SelectedObjects;
+			var ordered = reorder(objects.ToList());
+			var transaction = DYMO.CrossPlatform.Common.ServiceLocator.ServiceLocator.Instance.CreateTypeFromInterface<DYMO.CrossPlatform.Services.Interfaces.IUndoService>().CreateTransaction(true);
+			for (int i = 0; i < ordered.Count; i++)
+				if (objects[i] != ordered[i])
+				{
+					objects.Remove(ordered[i]);
+					objects.Insert(i, ordered[i]);
+				}
+			transaction.Commit();
+			LabelService.SelectedObjects = selection;
+		}, () => CanArrange && !LayoutLocked);
+
+		/// <summary>Each selected object one step up, over the unselected object above it.</summary>
+		List<ILabelObject> BringForward(List<ILabelObject> objects)
+		{
+			for (int i = objects.Count - 2; i >= 0; i--)
+				if (LabelService.SelectedObjects.Contains(objects[i]) && !LabelService.SelectedObjects.Contains(objects[i + 1]))
+					(objects[i], objects[i + 1]) = (objects[i + 1], objects[i]);
+			return objects;
+		}
+
 		public IEnumerable<ILabelObjectCapabilities> LabelObjects { get; } = LabelObjectCapabilities.All;
 
 		/// <summary>The kind chosen from the add button: an object of it, with its default settings, is added to the
@@ -278,11 +366,23 @@ namespace DYMO.DCDesktop.ViewModels
 
 		public bool LayoutLocked { get; set; }
 
-		public bool CanAlignObjects { get; set; }
+		public bool CanAlignObjects
+		{
+			get { return _canAlignObjects; }
+			set { _canAlignObjects = value; OnPropertyChanged(); }
+		}
 
-		public bool CanAlignToLabel { get; set; }
+		public bool CanAlignToLabel
+		{
+			get { return _canAlignToLabel; }
+			set { _canAlignToLabel = value; OnPropertyChanged(); }
+		}
 
-		public bool CanArrange { get; set; }
+		public bool CanArrange
+		{
+			get { return _canArrange; }
+			set { _canArrange = value; OnPropertyChanged(); }
+		}
 	}
 
 	/// <summary>

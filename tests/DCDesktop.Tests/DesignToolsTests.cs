@@ -1,7 +1,14 @@
 using System.Linq;
 using AppKit;
 using CoreGraphics;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.CrossPlatform.Services.Interfaces;
+using DYMO.DCDesktop.Mac.CustomControls;
 using DYMO.DCDesktop.Mac.CustomControls.LabelEditControl;
+using DYMO.DCDesktop.Mac.ViewModels;
+using DYMO.DCDesktop.Resources.Localization;
+using DYMO.LabelAPI;
+using DYMO.LabelAPI.Interfaces;
 using DYMO.DCDesktop.Mac.ViewControllers;
 using DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers;
 using Foundation;
@@ -36,6 +43,48 @@ namespace DCDesktop.Tests
 			MainThread.Invoke (() => scrollView.Frame = new CGRect (0, 0, 2 * editor.OffsetPoint.X + labelWidth * 2.5, 2000));
 			Click (Outlet<NSButton> (zoomBar, "_zoomToFitButton"));
 			Assert.Equal (2.5f, editor.ScaleFactor, 3);
+
+			Quit (thread, window);
+		}
+
+		[Fact]
+		public void AlignAndArrangeMoveAndReorderTheSelectionInOneUndoStepEach ()
+		{
+			var thread = Start (out var window);
+			var page = (LabelDesignViewController)ShownPage ((MainViewController)window.ContentViewController);
+			var actionBar = page.ChildViewControllers.OfType<ActionBarViewController> ().Single ();
+			var alignToLabel = Outlet<AlignToLabelButton> (actionBar, "_alignToLabelButton");
+			var alignObjects = Outlet<AlignToObjectButton> (actionBar, "_alignToObjectButton");
+			var arrange = Outlet<ArrangeObjectButton> (actionBar, "_arrangeObjectsButton");
+			AddObject (page, EditPropertiesLoc.ObjectText);
+			Assert.False (((ISupportsEnabled)arrange.ButtonView).Enabled);
+			AddObject (page, EditPropertiesLoc.ObjectShape);
+			var label = (DYMOLabel)page.ViewModel.CurrentLabel;
+			var text = label.LayoutManager.LabelObjects [0];
+			var shape = label.LayoutManager.LabelObjects [1];
+			// The shape, just added, is selected: it can be aligned to the label and arranged, not aligned to others.
+			Assert.True (((ISupportsEnabled)alignToLabel.ButtonView).Enabled);
+			Assert.True (((ISupportsEnabled)arrange.ButtonView).Enabled);
+			Assert.False (((ISupportsEnabled)alignObjects.ButtonView).Enabled);
+
+			Choose (alignToLabel.PayloadDictionary.Single (p => Equals (p.Value.MenuItemData, EAlignToLabel.Right)).Key);
+			Assert.Equal (label.LayoutBounds.Right, shape.Layout.Rect.Right, 3);
+			Choose (alignToLabel.PayloadDictionary.Single (p => Equals (p.Value.MenuItemData, EAlignToLabel.Middle)).Key);
+			Assert.Equal (label.LayoutBounds.Top + label.LayoutBounds.Size.Height / 2, shape.Layout.Rect.Top + shape.Layout.Rect.Size.Height / 2, 3);
+			Assert.Equal (label.LayoutBounds.Right, shape.Layout.Rect.Right, 3);
+
+			Choose (arrange.PayloadDictionary.Single (p => Equals (p.Value.MenuItemData, EObjectArrange.SendToBack)).Key);
+			Assert.Equal (new [] { shape, text }, label.LayoutManager.LabelObjects);
+			var editor = Outlet<LabelEditControl> (page, "_labelEditControl");
+			Assert.Equal (new [] { shape, text }, editor.Subviews.OfType<SkiaLabelObject> ().Select (v => v.LabelObject));
+			var xml = label.ToXml ();
+			Assert.True (xml.IndexOf ("<ShapeObject") < xml.IndexOf ("<TextObject"));
+			Assert.Same (shape, Assert.Single (ServiceLocator.Instance.CreateTypeFromInterface<ILabelService> ().SelectedObjects));
+
+			// One undo step puts the order back, the next the middle alignment.
+			MainThread.Invoke (() => ServiceLocator.Instance.CreateTypeFromInterface<IUndoService> ().Undo ());
+			Assert.IsType<TextObject> (page.ViewModel.CurrentLabel.LayoutManager.LabelObjects [0]);
+			Assert.Equal (shape.Layout.Rect.Top, page.ViewModel.CurrentLabel.LayoutManager.LabelObjects [1].Layout.Rect.Top, 3);
 
 			Quit (thread, window);
 		}
