@@ -73,5 +73,24 @@ namespace DCDesktop.Tests
 
 			Quit (thread, window);
 		}
+
+		[Fact]
+		public void TheBoldSegmentShowsTheTextsStateAndAClickMakesItBold ()
+		{
+			var thread = Start (out var window);
+			var page = (LabelDesignViewController)ShownPage ((MainViewController)window.ContentViewController);
+			AddObject (page, EditPropertiesLoc.ObjectText);
+			var text = (ITextObject)page.ViewModel.CurrentLabel.LayoutManager.LabelObjects.Last ();
+			var format = PropertyPane (page).ChildViewControllers.OfType<TextFormatEditingController> ().Single ();
+			var bold = Outlet<TextStyleSegmentedControl> (format, "_textStyleSegmCtrl").Items.Single (i => i.Value == DYMO.LabelAPI.EFontStyle.FontBold);
+			Assert.False (bold.IsSelected);
+
+			var segment = (NSView)bold.GetType ().GetProperty ("ContentView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue (bold);
+			MainThread.Invoke (() => segment.MouseDown (new NSEvent (NSEventType.LeftMouseDown, default, 1)));
+			Assert.True (bold.IsSelected);
+			Assert.All (text.FormattedText.AllTextSpans, s => Assert.True (s.FontInfo.IsBold));
+
+			Quit (thread, window);
+		}
 	}
 }

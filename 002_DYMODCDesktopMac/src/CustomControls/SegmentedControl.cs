@@ -506,7 +506,7 @@ namespace DYMO.DCDesktop.Mac.CustomControls
             // SelectedValueItem.
             AllowMultipleSelection = true;
 
-            segmBoldItem = new SegmentedControlItem<LabelAPI.EFontStyle>("Bold", SelectedValueItem == DYMO.LabelAPI.EFontStyle.FontBold ? true : false, "bold-20", "bold-20-reversed", DYMO.LabelAPI.EFontStyle.FontBold);
+            segmBoldItem = new SegmentedControlItem<LabelAPI.EFontStyle>("Bold", _isBoldSelected, "bold-20", "bold-20-reversed", DYMO.LabelAPI.EFontStyle.FontBold);
 			segmUnderlineItem = new SegmentedControlItem<LabelAPI.EFontStyle>("Underline", SelectedValueItem == LabelAPI.EFontStyle.FontUnderline ? true : false, "underline-20", "underline-20-reversed", DYMO.LabelAPI.EFontStyle.FontUnderline);
 			segmItalicItem = new SegmentedControlItem<LabelAPI.EFontStyle>("Italic", SelectedValueItem == LabelAPI.EFontStyle.FontItalic ? true : false, "italic-20", "italic-20-reversed", DYMO.LabelAPI.EFontStyle.FontItalic);
 			

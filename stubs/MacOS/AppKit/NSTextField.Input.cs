@@ -1,5 +1,5 @@
 // Part of the stand-in for AppKit.NSTextField of the macOS SDK, its host input side: typing into the field sets its
-// text and raises Changed (and tells its delegate); ending the edit raises EditingEnded.
+// text and raises Changed (and tells its delegate); ending the edit raises EditingEnded (and tells its delegate).
 using System;
 
 namespace AppKit
@@ -22,6 +22,7 @@ namespace AppKit
 		public virtual void EndEditing ()
 		{
 			EditingEnded?.Invoke (this, EventArgs.Empty);
+			(Delegate as NSTextFieldDelegate)?.EditingEnded (new Foundation.NSNotification ("NSControlTextDidEndEditingNotification", this));
 		}
 	}
 }

@@ -24,7 +24,7 @@ namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
 	/// origin counts from the top, as the label's inches do. The one made last is CurrentLabelEditControl.
 	/// </summary>
 	[Register("LabelEditControl")]
-	public class LabelEditControl : NSView
+	public partial class LabelEditControl : NSView
 	{
 		const float HandleSize = 6;
 		static readonly DYMOSize MinSize = new DYMOSize(0.05f, 0.05f);
@@ -192,6 +192,8 @@ namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
 				return;
 			Window?.MakeFirstResponder(this);
 			CGPoint p = ConvertPointFromView(theEvent.LocationInWindow, null);
+			if (MouseDownForTextEditing(theEvent, p))
+				return;
 			_mouseStart = ToInches(theEvent);
 			_thumb = null;
 			_dragged = null;
