@@ -33,6 +33,9 @@ namespace DYMO.CrossPlatform.Services.Interfaces
 	{
 		/// <summary>Null while no data is imported.</summary>
 		DYMO.LabelAPI.DataTable CurrentDataTable { get; set; }
+
+		/// <summary>The label (of those the data makes, one per row; 0-based) that the label counter shows.</summary>
+		int CurrentLabelIndex { get; set; }
 	}
 
 	public enum ETransactionState

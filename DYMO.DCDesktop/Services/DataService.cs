@@ -10,15 +10,18 @@ namespace DYMO.DCDesktop.Services
 	{
 		DataTable _currentDataTable;
 
-		/// <summary>Setting it tells of the new data (DataTableChangedEvent).</summary>
+		/// <summary>Setting it tells of the new data (DataTableChangedEvent), whose first label is then the current.</summary>
 		public DataTable CurrentDataTable
 		{
 			get { return _currentDataTable; }
 			set
 			{
 				_currentDataTable = value;
+				CurrentLabelIndex = 0;
 				ServiceLocator.Instance.CreateTypeFromInterface<IDYMOEventService>().GetEvent<DataTableChangedEvent>().Publish(value, this);
 			}
 		}
+
+		public int CurrentLabelIndex { get; set; }
 	}
 }

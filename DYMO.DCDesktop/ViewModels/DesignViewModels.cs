@@ -35,6 +35,7 @@ namespace DYMO.DCDesktop.ViewModels
 				OnPropertyChanged(nameof(CurrentLabel));
 				WatchErrors();
 			};
+			EventService.GetEvent<DataTableChangedEvent>().Subscribe(_ => OnPropertyChanged(nameof(NumLabelText)));
 			EditingCommands = new LabelEditingCommands();
 			ApplicationCommands.Instance.PrintCommand.Handler = new DelegateCommand(Print);
 			WatchErrors();
@@ -84,8 +85,8 @@ namespace DYMO.DCDesktop.ViewModels
 
 		public bool ShowRulers => DesktopPreferenceService.ShowRulers;
 
-		/// <summary>How many labels printing makes: one, or one per imported row.</summary>
-		public string NumLabelText { get; set; } = "1";
+		/// <summary>How many labels the print button prints: one, or one per imported row.</summary>
+		public string NumLabelText => new PrintRegionViewModel().LabelsToPrint.Count.ToString();
 
 		public EMeasurementType CurrentUnits => DesktopPreferenceService.CurrentMeasurementType;
 
@@ -101,14 +102,14 @@ namespace DYMO.DCDesktop.ViewModels
 			UserInteractionService.ShowDialogWindow(new PrintRegionViewModel());
 		}
 
-		/// <summary>Prints all the labels once on the chosen printer.</summary>
+		/// <summary>Prints all the labels once on the chosen printer, mirrored and at the quality of the printer settings.</summary>
 		async void Print()
 		{
 			var settings = new PrintRegionViewModel();
 			if (settings.PrinterError != null)
 				await UserInteractionService.ShowOKBox(PrintSettingsLoc.PrintSettings, settings.PrinterError, DialogLoc.OK);
 			else
-				await SendToPrinterViewModel.Print(DesktopPreferenceService.CurrentPrinter, CurrentLabel, settings.LabelsToPrint, 1, false);
+				await SendToPrinterViewModel.Print(DesktopPreferenceService.CurrentPrinter, CurrentLabel, settings.LabelsToPrint, 1, false, settings.IsMirrored, settings.PrintQuality);
 		}
 	}
 

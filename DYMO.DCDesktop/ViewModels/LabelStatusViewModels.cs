@@ -61,6 +61,7 @@ namespace DYMO.DCDesktop.ViewModels
 		void Step(int by)
 		{
 			_labelIndex = System.Math.Min(System.Math.Max(0, _labelIndex + by), LabelCount - 1);
+			DataService.CurrentLabelIndex = _labelIndex;
 			OnPropertyChanged(nameof(LabelCountString));
 			DYMOCommandManager.Instance.InvalidateRequerySuggested();
 		}

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using DYMO.CrossPlatform.Common;
 using DYMO.CrossPlatform.Common.Attributes;
 using DYMO.CrossPlatform.Common.MVVM;
 using DYMO.CrossPlatform.Common.ServiceLocator;
@@ -23,13 +24,19 @@ namespace DYMO.DCDesktop.ViewModels
 	{
 		readonly IPrinter _printer;
 		int _numCopies = 1;
-		bool _printAll = true, _printCurrent, _printRange, _printRangeHasErrors;
+		bool _printAll = true, _printCurrent, _printRange, _printRangeHasErrors, _isMirrored;
+		EDesktopPrintQuality _printQuality;
 		string _printRangeText = "";
 		ICommand _printCommand, _closeCommand, _printRangeSelectedCommand;
 
 		public PrintRegionViewModel()
 		{
 			_printer = DesktopPreferenceService.CurrentPrinter;
+			// The printer settings page's saved values are the starting values.
+			_numCopies = DesktopPreferenceService.NumCopies;
+			Collate = DesktopPreferenceService.Collate;
+			_isMirrored = DesktopPreferenceService.Mirror;
+			_printQuality = DesktopPreferenceService.PrintQuality;
 		}
 
 		public ILabel<ILayoutManager> CurrentLabel => LabelService.CurrentLabel;
@@ -37,8 +44,8 @@ namespace DYMO.DCDesktop.ViewModels
 		/// <summary>How many labels there are to print: one per imported row, or the one label.</summary>
 		public int LabelCount => Math.Max(1, ServiceLocator.Instance.CreateTypeFromInterface<IDataService>().CurrentDataTable?.Rows.Count ?? 0);
 
-		/// <summary>The label shown on the design page (of those the imported data makes).</summary>
-		public int CurrentLabelIndex { get; set; }
+		/// <summary>The label shown on the design page (of those the imported data makes): the label counter's.</summary>
+		public int CurrentLabelIndex => ServiceLocator.Instance.CreateTypeFromInterface<IDataService>().CurrentLabelIndex;
 
 		public bool IsSingleLabel => LabelCount == 1;
 
@@ -49,9 +56,17 @@ namespace DYMO.DCDesktop.ViewModels
 
 		public bool ShowHighSpeedOption => (_printer as DYMO.LabelAPI.Printers.StandInPrinter)?.IsTwinTurbo == false && IsLabelwriterPrinter;
 
-		public EDesktopPrintQuality PrintQuality { get; set; } = EDesktopPrintQuality.GRAYSCALE;
+		public EDesktopPrintQuality PrintQuality
+		{
+			get { return _printQuality; }
+			set { _printQuality = value; OnPropertyChanged(); }
+		}
 
-		public bool IsMirrored { get; set; }
+		public bool IsMirrored
+		{
+			get { return _isMirrored; }
+			set { _isMirrored = value; OnPropertyChanged(); }
+		}
 
 		public bool Collate { get; set; }
 
@@ -129,7 +144,7 @@ namespace DYMO.DCDesktop.ViewModels
 		async void Print()
 		{
 			UserInteractionService.CloseActiveWindow(true);
-			await SendToPrinterViewModel.Print(_printer, LabelService.CurrentLabel, LabelsToPrint, NumCopies, Collate);
+			await SendToPrinterViewModel.Print(_printer, LabelService.CurrentLabel, LabelsToPrint, NumCopies, Collate, IsMirrored, PrintQuality);
 		}
 	}
 
@@ -140,17 +155,18 @@ namespace DYMO.DCDesktop.ViewModels
 	[Storyboard("SendToPrinter", "SendToPrinter")]
 	public class SendToPrinterViewModel : BaseViewModelWithServices
 	{
-		/// <summary>Prints the labels at the indexes, each copies times (collated: the whole set copies times); false
-		/// when the printer failed.</summary>
-		public static async Task<bool> Print(IPrinter printer, ILabel<ILayoutManager> label, IList<int> labelIndexes, int copies, bool collate)
+		/// <summary>Prints the labels at the indexes, each copies times (collated: the whole set copies times), mirrored
+		/// or not, at that quality; false when the printer failed.</summary>
+		public static async Task<bool> Print(IPrinter printer, ILabel<ILayoutManager> label, IList<int> labelIndexes, int copies, bool collate, bool mirrored, EDesktopPrintQuality quality)
 		{
 			var vm = new SendToPrinterViewModel();
 			var print = printer?.PrinterCommunication as IPrint;
 			var shown = vm.UserInteractionService.ShowDialogWindow(vm);
 			var labels = labelIndexes.Select(i => label).ToList();
+			var qualityName = DisplayAttributeHelper.GetDisplayName(quality);
 			var printed = print != null && await Task.Run(() => collate
-				? Enumerable.Range(0, copies).All(c => print.Print(labels, 1))
-				: print.Print(labels, copies));
+				? Enumerable.Range(0, copies).All(c => print.Print(labels, 1, mirrored, qualityName))
+				: print.Print(labels, copies, mirrored, qualityName));
 			if (!shown.IsCompleted)
 				vm.UserInteractionService.CloseActiveWindow(printed);
 			if (!printed)

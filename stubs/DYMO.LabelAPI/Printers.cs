@@ -1,6 +1,7 @@
 // Stands in for the printers the label engine of the maker's SDK talks to: a plain stand-in device. The printers are
 // listed in Data/printers.json; printing renders each label and writes one PNG per printed label into the folder
-// that the DYMO_PRINT_OUTPUT environment variable names, and writes one line per job to the console.
+// that the DYMO_PRINT_OUTPUT environment variable names (mirrored where the job says so), and writes one line per job,
+// naming its print quality, to the console.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -79,7 +80,7 @@ namespace DYMO.LabelAPI.Public.Implementations
         /// <summary>Every stand-in printer is attached by USB.</summary>
         public MacPrinterInfo Printer { get; } = new MacPrinterInfo { connectionType = MacConnectionType.Usb };
 
-        public bool Print(IEnumerable<ILabel<ILayoutManager>> labels, int copies)
+        public bool Print(IEnumerable<ILabel<ILayoutManager>> labels, int copies, bool mirrored, string quality)
         {
             int job = Interlocked.Increment(ref _jobs);
             if (!Connected)
@@ -97,12 +98,13 @@ namespace DYMO.LabelAPI.Public.Implementations
                 papers.Add(label.LabelInfo?.Name ?? (label as DYMOLabel)?.LabelName);
                 for (int copy = 0; copy < Math.Max(1, copies); copy++)
                 {
-                    byte[] png = LabelRenderer.RenderToPng(label, _printer.Dpi, copy);
+                    byte[] png = LabelRenderer.RenderToPng(label, _printer.Dpi, copy, mirrored);
                     count++;
                     if (!string.IsNullOrEmpty(folder)) File.WriteAllBytes(Path.Combine(folder, $"{stamp}-job{job:D3}-label{count:D3}.png"), png);
                 }
             }
             Console.WriteLine($"Printed job {job} on \"{_printer.Name}\": {count} label(s) of {string.Join(", ", papers.Distinct())}"
+                + (mirrored ? ", mirrored" : "") + (quality == null ? "" : $", print quality {quality}")
                 + (string.IsNullOrEmpty(folder) ? $" ({PrinterList.OutputVariable} not set: no files written)" : $" into {folder}"));
             return true;
         }

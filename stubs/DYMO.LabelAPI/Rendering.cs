@@ -13,12 +13,13 @@ namespace DYMO.LabelAPI
 {
     public static class LabelRenderer
     {
-        /// <summary>Renders the label at the given resolution to PNG bytes; labelIndex is the label's place in a print job (counters count on it).</summary>
-        public static byte[] RenderToPng(ILabel<ILayoutManager> label, float dpi = 96, int labelIndex = 0)
+        /// <summary>Renders the label at the given resolution to PNG bytes, mirrored (flipped left to right) if asked; labelIndex is the label's place in a print job (counters count on it).</summary>
+        public static byte[] RenderToPng(ILabel<ILayoutManager> label, float dpi = 96, int labelIndex = 0, bool mirrored = false)
         {
             DYMOSize size = label.LabelSize;
             var info = new SKImageInfo(Math.Max(1, (int)Math.Round(size.Width * dpi)), Math.Max(1, (int)Math.Round(size.Height * dpi)));
             using var surface = SKSurface.Create(info);
+            if (mirrored) surface.Canvas.Scale(-1, 1, info.Width / 2f, 0);
             Render(surface.Canvas, label, dpi, labelIndex);
             using SKImage image = surface.Snapshot();
             using SKData png = image.Encode(SKEncodedImageFormat.Png, 100);

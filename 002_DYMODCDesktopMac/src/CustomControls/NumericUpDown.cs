@@ -209,7 +209,7 @@ namespace DYMO.DCDesktop.Mac.CustomControls
         {
             if (int.TryParse(text, out int newValue))
             {
-                Value = newValue;
+                Value = Math.Min(Math.Max(newValue, MinValue), MaxValue);
             }
         }
 

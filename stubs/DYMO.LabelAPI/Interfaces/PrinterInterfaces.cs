@@ -32,8 +32,9 @@ namespace DYMO.LabelAPI.Public.Interfaces
 
     public interface IPrint
     {
-        /// <summary>Prints each label copies times; false when the printer is not connected.</summary>
-        bool Print(IEnumerable<ILabel<ILayoutManager>> labels, int copies);
+        /// <summary>Prints each label copies times, mirrored (flipped left to right) or not, at the named print quality;
+        /// false when the printer is not connected.</summary>
+        bool Print(IEnumerable<ILabel<ILayoutManager>> labels, int copies, bool mirrored, string quality);
     }
 
     /// <summary>A printer that reads the roll inserted in it.</summary>

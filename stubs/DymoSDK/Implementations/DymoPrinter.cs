@@ -33,7 +33,7 @@ namespace DymoSDK.Implementations
         public bool PrintLabel(IEnumerable<DymoLabel> labels, string printerName, int copies, bool isJobToFile, bool collate, int rollSelection, bool chainMarks, bool barcodeAndGraphicsQuality)
         {
             var printer = PrinterList.Find(printerName) ?? throw new ArgumentException("No printer named \"" + printerName + "\".");
-            return ((IPrint)printer.PrinterCommunication).Print(labels.Select(l => l.Label).ToList(), copies);
+            return ((IPrint)printer.PrinterCommunication).Print(labels.Select(l => l.Label).ToList(), copies, false, null);
         }
 
         /// <summary>A 550 printer is one that reports its inserted roll.</summary>
