@@ -104,7 +104,7 @@ namespace DCDesktop.Tests
 		}
 
 		[Fact]
-		public void ThePrintButtonCountsTheLabelsOfTheImportedRowsAndThePrintSettingsKnowTheCounterLabel ()
+		public void ThePrintButtonCountsTheLabelsOfTheImportedRowsAndCurrentPrintsTheCounterLabel ()
 		{
 			var output = NewOutput ();
 			var thread = Start (out var window);
@@ -115,14 +115,17 @@ namespace DCDesktop.Tests
 			var page = (LabelDesignViewController)ShownPage (main);
 			Assert.Equal ("3", printButton.NumLabelText);
 
-			// The counter at 2 / 3: the print settings know that label as the current one.
+			// The counter at 2 / 3: Current prints that label alone.
 			var counter = page.ChildViewControllers.OfType<LabelCounterViewController> ().Single ();
 			MainThread.Invoke (() => Outlet<NSButton> (counter, "_nextLabelButton").PerformClick (null));
 			var settings = OpenPrintSettings (page);
-			Assert.Equal (1, settings.ViewModel.CurrentLabelIndex);
+			MainThread.Invoke (() => Outlet<NSButton> (settings, "_currentRangeRadio").PerformClick (null));
+			Assert.Equal (new [] { 1 }, settings.ViewModel.LabelsToPrint);
+			MainThread.Invoke (() => Outlet<DYMOButton> (settings, "_printButton").PerformClick (null));
+			Assert.NotNull (WaitForPngs (output, 1));
 
-			MainThread.Invoke (() => Outlet<DYMOButton> (settings, "_cancelButton").PerformClick (null));
 			Quit (thread, window);
+			Assert.Single (Directory.GetFiles (output, "*.png"));
 			// The data service outlives the app in this test process.
 			ServiceLocator.Instance.CreateServiceFromInterface<DYMO.CrossPlatform.Services.Interfaces.IDataService> ().Value.CurrentDataTable = null;
 		}
