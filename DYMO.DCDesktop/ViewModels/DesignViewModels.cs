@@ -257,7 +257,7 @@ namespace DYMO.DCDesktop.ViewModels
 	/// </summary>
 	public class ActionBarViewModel : BaseViewModelWithServices
 	{
-		bool _canAlignObjects, _canAlignToLabel, _canArrange;
+		bool _canAlignObjects, _canAlignToLabel, _canArrange, _layoutLocked;
 
 		/// <summary>Gives the align and arrange commands their work on the current label's selected objects; they
 		/// can run as the selection allows.</summary>
@@ -281,6 +281,13 @@ namespace DYMO.DCDesktop.ViewModels
 			commands.SendBackwardCommand.Handler = Arrange(objects => Enumerable.Reverse(BringForward(Enumerable.Reverse(objects).ToList())).ToList());
 			commands.SendToBackCommand.Handler = Arrange(objects => objects.OrderBy(o => !LabelService.SelectedObjects.Contains(o)).ToList());
 			LabelService.SelectionChanged += (s, e) => UpdateCanAlignAndArrange();
+			// The lock label layout setting locks and unlocks the layout as it is saved.
+			_layoutLocked = DesktopPreferenceService.LayoutLocked;
+			DesktopPreferenceService.PropertyChanged += (s, e) =>
+			{
+				if (e.PropertyName == null || e.PropertyName == nameof(LayoutLocked))
+					LayoutLocked = DesktopPreferenceService.LayoutLocked;
+			};
 		}
 
 		/// <summary>Aligning needs a label whose objects can be placed freely (not tape); to the label, one selected
@@ -365,7 +372,21 @@ namespace DYMO.DCDesktop.ViewModels
 			}
 		}
 
-		public bool LayoutLocked { get; set; }
+		/// <summary>While locked, objects are neither added, moved, resized, aligned nor arranged; the lock button
+		/// and the lock label layout setting are the same setting.</summary>
+		public bool LayoutLocked
+		{
+			get { return _layoutLocked; }
+			set
+			{
+				if (_layoutLocked == value)
+					return;
+				_layoutLocked = value;
+				DesktopPreferenceService.LayoutLocked = value;
+				OnPropertyChanged();
+				DYMO.CrossPlatform.Common.Helpers.DYMOCommandManager.Instance.InvalidateRequerySuggested();
+			}
+		}
 
 		public bool CanAlignObjects
 		{

@@ -5,6 +5,8 @@ using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.CrossPlatform.Services.Interfaces;
 using DYMO.DCDesktop.Mac.CustomControls;
 using DYMO.DCDesktop.Mac.CustomControls.LabelEditControl;
+using DYMO.DCDesktop.Interfaces;
+using DYMO.DCDesktop.Mac.ViewControllers.SettingsViewControllers;
 using DYMO.DCDesktop.Mac.ViewModels;
 using DYMO.DCDesktop.Resources.Localization;
 using DYMO.LabelAPI;
@@ -20,6 +22,19 @@ namespace DCDesktop.Tests
 	/// <summary>The design page's tools around the label editor: zoom, rulers, lock, the label menu, align and arrange.</summary>
 	public class DesignToolsTests
 	{
+		/// <summary>The mouse pressed on the object's view, dragged by so many points and let go.</summary>
+		static void Drag (LabelEditControl editor, ILabelObject labelObject, double dx, double dy)
+		{
+			var view = editor.Subviews.OfType<SkiaLabelObject> ().Single (v => v.LabelObject == labelObject);
+			var at = editor.ConvertPointToView (new CGPoint (view.Frame.X + 2, view.Frame.Y + 2), null);
+			var to = new CGPoint (at.X + dx, at.Y + dy);
+			MainThread.Invoke (() => {
+				editor.MouseDown (new NSEvent (NSEventType.LeftMouseDown, at, 1));
+				editor.MouseDragged (new NSEvent (NSEventType.LeftMouseDown, to, 1));
+				editor.MouseUp (new NSEvent (NSEventType.LeftMouseUp, to, 1));
+			});
+		}
+
 		[Fact]
 		public void TheZoomBarScalesTheEditor ()
 		{
@@ -86,6 +101,44 @@ namespace DCDesktop.Tests
 			Assert.IsType<TextObject> (page.ViewModel.CurrentLabel.LayoutManager.LabelObjects [0]);
 			Assert.Equal (shape.Layout.Rect.Top, page.ViewModel.CurrentLabel.LayoutManager.LabelObjects [1].Layout.Rect.Top, 3);
 
+			Quit (thread, window);
+		}
+	
+		[Fact]
+		public void TheLockButtonAndTheLockSettingLockTheLayout ()
+		{
+			var prefs = ServiceLocator.Instance.CreateTypeFromInterface<IDesktopPreferenceService> ();
+			var thread = Start (out var window);
+			try {
+				var main = (MainViewController)window.ContentViewController;
+				var page = (LabelDesignViewController)ShownPage (main);
+				var editor = Outlet<LabelEditControl> (page, "_labelEditControl");
+				var lockButton = Outlet<LockedButton> (page.ChildViewControllers.OfType<ActionBarViewController> ().Single (), "_lockedButton");
+				AddObject (page, EditPropertiesLoc.ObjectText);
+				var text = Assert.Single (page.ViewModel.CurrentLabel.LayoutManager.LabelObjects);
+				var start = text.Layout.Location;
+
+				Click (lockButton);
+				Assert.True (prefs.LayoutLocked);
+				Drag (editor, text, 20, 20);
+				Assert.Equal (start.X, text.Layout.Location.X);
+				AddObject (page, EditPropertiesLoc.ObjectShape);
+				Assert.Single (page.ViewModel.CurrentLabel.LayoutManager.LabelObjects);
+
+				// The setting unlocks it again.
+				Click (Outlet<NSView> (main, "_settingsButton"));
+				var settings = Assert.IsType<SettingsViewController> (ShownPage (main));
+				Click (Outlet<NSView> (settings, "LockLabelButton"));
+				var toggle = Outlet<ToggleSwitch> (Assert.IsType<LockLabelSettingsViewController> (ShownPage (settings)), "_lockLabelToggleSwitch");
+				Assert.True (toggle.Checked);
+				Click (toggle);
+				Click (Outlet<NSView> (settings, "SaveButton"));
+				Assert.False (lockButton.IsLocked);
+				Drag (editor, text, 20, 20);
+				Assert.NotEqual (start.X, text.Layout.Location.X);
+			} finally {
+				prefs.LayoutLocked = false;
+			}
 			Quit (thread, window);
 		}
 	}

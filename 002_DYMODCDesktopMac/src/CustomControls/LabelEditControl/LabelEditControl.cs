@@ -100,6 +100,9 @@ namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
 
 		public event EventHandler OffsetPointChanged;
 
+		/// <summary>While the layout is locked, a drag selects but neither moves nor resizes.</summary>
+		public bool LayoutLocked { get; set; }
+
 		public ScrollContentView ScrollContentView { get; set; }
 
 		public NSLayoutConstraint ScrollViewWidthConstraint { get; set; }
@@ -210,6 +213,8 @@ namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
 				if (_dragged != null && !_behavior.CanObjectBeMoved(_dragged))
 					_dragged = null;
 			}
+			if (LayoutLocked)
+				_dragged = null;
 			if (_dragged == null)
 				return;
 			_dragStart = _dragged.Layout.Rect;

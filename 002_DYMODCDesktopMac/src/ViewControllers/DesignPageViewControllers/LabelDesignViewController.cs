@@ -141,6 +141,10 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers
 			             .FromSource(ViewModel, "WorkspaceVM")
 			             .ToDestination(_workspaceController, "ViewModel").OneWay().Bind());
 
+			Bindings.Add(Binding<bool>.Create()
+			             .FromSource(ViewModel, "ActionBarViewModel.LayoutLocked")
+			             .ToDestination(_labelEditControl, "LayoutLocked").OneWay().Bind());
+
 			Bindings.Add(Binding<ActionBarViewModel>.Create()
 			             .FromSource(ViewModel, "ActionBarViewModel")
 			             .ToDestination(_actionBarController, "ViewModel").OneWay().Bind());
