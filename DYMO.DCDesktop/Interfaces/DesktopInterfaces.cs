@@ -42,6 +42,16 @@ namespace DYMO.DCDesktop.Interfaces
 
 		void AddRecentlyOpenedLabel(string path);
 
+		/// <summary>The label files the user starred on the open page, newest first.</summary>
+		IEnumerable<FavoriteLabelWrapper> FavoriteLabels { get; }
+
+		void SetFavoriteLabel(string path, bool isFavorite);
+
+		/// <summary>The names of the papers chosen last in the paper picker, newest first.</summary>
+		IEnumerable<string> RecentPapers { get; }
+
+		void AddRecentPaper(string name);
+
 		/// <summary>The data files imported last, newest first.</summary>
 		IEnumerable<DataFileWrapper> RecentlyOpenedDataFiles { get; }
 

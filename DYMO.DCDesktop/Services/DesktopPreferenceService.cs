@@ -37,6 +37,10 @@ namespace DYMO.DCDesktop.Services
 
 			public List<string> RecentDataFiles { get; set; } = new List<string>();
 
+			public List<string> FavoriteLabels { get; set; } = new List<string>();
+
+			public List<string> RecentPapers { get; set; } = new List<string>();
+
 			public List<string> BothRollPrinters { get; set; } = new List<string>();
 
 			public int? NumCopies { get; set; }
@@ -92,7 +96,28 @@ namespace DYMO.DCDesktop.Services
 			_assemblyVersion = version;
 		}
 
-		public IEnumerable<FavoriteLabelWrapper> RecentlyOpenedLabels => _settings.RecentLabels.Select(p => new FavoriteLabelWrapper(p)).ToList();
+		public IEnumerable<FavoriteLabelWrapper> RecentlyOpenedLabels => _settings.RecentLabels.Select(p => new FavoriteLabelWrapper(p) { IsFavorite = _settings.FavoriteLabels.Contains(p) }).ToList();
+
+		public IEnumerable<FavoriteLabelWrapper> FavoriteLabels => _settings.FavoriteLabels.Select(p => new FavoriteLabelWrapper(p) { IsFavorite = true }).ToList();
+
+		public void SetFavoriteLabel(string path, bool isFavorite)
+		{
+			_settings.FavoriteLabels.Remove(path);
+			if (isFavorite)
+				_settings.FavoriteLabels.Insert(0, path);
+			Write();
+		}
+
+		public IEnumerable<string> RecentPapers => _settings.RecentPapers.ToList();
+
+		public void AddRecentPaper(string name)
+		{
+			_settings.RecentPapers.Remove(name);
+			_settings.RecentPapers.Insert(0, name);
+			if (_settings.RecentPapers.Count > MaxRecent)
+				_settings.RecentPapers.RemoveRange(MaxRecent, _settings.RecentPapers.Count - MaxRecent);
+			Write();
+		}
 
 		public void AddRecentlyOpenedLabel(string path)
 		{
@@ -174,10 +199,10 @@ namespace DYMO.DCDesktop.Services
 			set { _settings.AnalyticsEnabled = value; Write(); }
 		}
 
-		/// <summary>Puts back the defaults of every setting; the lists of recent files stay.</summary>
+		/// <summary>Puts back the defaults of every setting; the lists of recent files, favourites and recent papers stay.</summary>
 		public void RestoreFactorySettings()
 		{
-			_settings = new Settings { RecentLabels = _settings.RecentLabels, RecentDataFiles = _settings.RecentDataFiles, BothRollPrinters = _settings.BothRollPrinters };
+			_settings = new Settings { RecentLabels = _settings.RecentLabels, RecentDataFiles = _settings.RecentDataFiles, FavoriteLabels = _settings.FavoriteLabels, RecentPapers = _settings.RecentPapers, BothRollPrinters = _settings.BothRollPrinters };
 			Write(null);
 		}
 

@@ -118,9 +118,39 @@ namespace DYMO.DCDesktop.ViewModels
 	/// </summary>
 	public class WorkspaceConfigurationViewModel : BaseViewModelWithServices
 	{
+		public WorkspaceConfigurationViewModel()
+		{
+			// The paper button shows the current label's paper; a paper or orientation chosen there becomes the label's.
+			LabelService.CurrentLabelChanged += (s, e) => PaperRegionVM.CurrentLabelInfo = LabelService.CurrentLabel.LabelInfo;
+			PaperRegionVM.PropertyChanged += (s, e) =>
+			{
+				if (e.PropertyName == nameof(PaperRegionViewModel.CurrentLabelInfo))
+					ChangePaper();
+				else if (e.PropertyName == nameof(PaperRegionViewModel.Orientation))
+					LabelService.CurrentLabel.Orientation = PaperRegionVM.Orientation;
+			};
+		}
+
 		public PrinterRegionViewModel PrinterRegionVM { get; } = new PrinterRegionViewModel();
 
 		public PaperRegionViewModel PaperRegionVM { get; } = new PaperRegionViewModel();
+
+		/// <summary>Puts the label's objects on a new label of the chosen paper, in the label's orientation.</summary>
+		void ChangePaper()
+		{
+			var label = LabelService.CurrentLabel;
+			var paper = PaperRegionVM.CurrentLabelInfo;
+			if (label.LabelInfo?.Name == paper.Name)
+				return;
+			var changed = LabelDesignRegionViewModel.CreateLabel(paper);
+			changed.Orientation = label.Orientation;
+			foreach (var labelObject in label.LayoutManager.LabelObjects.ToList())
+			{
+				label.LayoutManager.LabelObjects.Remove(labelObject);
+				changed.LayoutManager.LabelObjects.Add(labelObject);
+			}
+			LabelService.CurrentLabel = changed;
+		}
 	}
 
 	/// <summary>
@@ -136,6 +166,14 @@ namespace DYMO.DCDesktop.ViewModels
 		{
 			Printers = new EnumerableCollection<IPrinter>(PrinterList.All);
 			_currentPrinter = DesktopPreferenceService.CurrentPrinter = Printers.FirstOrDefault();
+			// One printer is chosen for all pages: a choice on another page is shown here too.
+			EventService.GetEvent<PrinterChangedEvent>().Subscribe(change =>
+			{
+				if (change.Printer == _currentPrinter)
+					return;
+				_currentPrinter = change.Printer;
+				OnPropertyChanged(nameof(CurrentPrinter));
+			});
 		}
 
 		public EnumerableCollection<IPrinter> Printers
@@ -149,6 +187,8 @@ namespace DYMO.DCDesktop.ViewModels
 			get { return _currentPrinter; }
 			set
 			{
+				if (value == _currentPrinter)
+					return;
 				_currentPrinter = DesktopPreferenceService.CurrentPrinter = value;
 				OnPropertyChanged();
 				EventService.GetEvent<PrinterChangedEvent>().Publish(new PrinterChange { Printer = value }, this);
@@ -175,28 +215,56 @@ namespace DYMO.DCDesktop.ViewModels
 	}
 
 	/// <summary>
-	/// The paper (label type) chosen: that of the current label.
+	/// The paper picker: the paper in the chosen printer (detected), the papers chosen lately (recent, kept in the
+	/// preferences) and all papers of the catalog, filtered by the search text; and the paper chosen (at first that of
+	/// the current label).
 	/// </summary>
 	public class PaperRegionViewModel : BaseViewModelWithServices
 	{
-		ILabelInfo<IPaperInfo> _currentLabelInfo;
+		ILabelInfo<IPaperInfo> _currentLabelInfo, _paperBeforeOpen;
+		ELabelOrientation _orientation;
 		string _searchCriteria;
+		IPrinterCommunication _printerCommunication;
+		MultipleLabelInfoWrapper _selectedPaperWrapper;
 		ICommand _okCommand, _cancelCommand, _clearCommand, _setLabelCommand, _switchToDetectedCommand;
 
 		public PaperRegionViewModel()
 		{
 			_currentLabelInfo = LabelService.CurrentLabel?.LabelInfo ?? PaperCatalog.Default;
-			Papers = new EnumerableCollection<MultipleLabelInfoWrapper>(PaperCatalog.All.Select(p => new MultipleLabelInfoWrapper(new[] { p }, p.Name == _currentLabelInfo.Name, ELabelGroupType.AllLabels)));
-			SelectedPaperWrapper = Papers.FirstOrDefault(p => p.ContainsCurrent);
+			_printerCommunication = DesktopPreferenceService.CurrentPrinter?.PrinterCommunication;
+			Papers = ListPapers();
+			_selectedPaperWrapper = Papers.FirstOrDefault(p => p.ContainsCurrent);
+			EventService.GetEvent<PrinterChangedEvent>().Subscribe(change => PrinterCommunication = change.Printer?.PrinterCommunication);
 		}
 
-		/// <summary>The papers to choose from.</summary>
-		public EnumerableCollection<MultipleLabelInfoWrapper> Papers { get; }
+		/// <summary>The papers to choose from, each in its group.</summary>
+		public EnumerableCollection<MultipleLabelInfoWrapper> Papers { get; private set; }
 
-		public MultipleLabelInfoWrapper SelectedPaperWrapper { get; set; }
+		/// <summary>The paper picked in the list: a paper of one design is chosen at once, one of several designs when
+		/// its details are confirmed (Ok).</summary>
+		public MultipleLabelInfoWrapper SelectedPaperWrapper
+		{
+			get { return _selectedPaperWrapper; }
+			set
+			{
+				_selectedPaperWrapper = value;
+				OnPropertyChanged();
+				if (value != null && !value.ContainsMoreThanOneLabelInfo)
+					Choose(value.DisplayedLabelInfo);
+			}
+		}
 
 		/// <summary>The chosen printer's communication, which tells the paper it detects.</summary>
-		public IPrinterCommunication PrinterCommunication { get; set; }
+		public IPrinterCommunication PrinterCommunication
+		{
+			get { return _printerCommunication; }
+			set
+			{
+				_printerCommunication = value;
+				RefreshPapers();
+				OnPropertyChanged();
+			}
+		}
 
 		/// <summary>Whether the picker shows the chosen paper's details.</summary>
 		public bool ViewDetails { get; set; }
@@ -206,37 +274,106 @@ namespace DYMO.DCDesktop.ViewModels
 		public ILabelInfo<IPaperInfo> CurrentLabelInfo
 		{
 			get { return _currentLabelInfo; }
-			set { _currentLabelInfo = value; OnPropertyChanged(); }
+			set
+			{
+				if (value == null || value == _currentLabelInfo)
+					return;
+				_currentLabelInfo = value;
+				RefreshPapers();
+				OnPropertyChanged();
+			}
+		}
+
+		/// <summary>The orientation confirmed with the paper's details (Ok).</summary>
+		public ELabelOrientation Orientation
+		{
+			get { return _orientation; }
+			private set { _orientation = value; OnPropertyChanged(); }
 		}
 
 		public string SearchCriteria
 		{
 			get { return _searchCriteria; }
-			set { _searchCriteria = value; OnPropertyChanged(); }
+			set
+			{
+				_searchCriteria = value;
+				OnPropertyChanged();
+				RefreshPapers();
+			}
 		}
 
 		public ICommand OkCommand => _okCommand ?? (_okCommand = new DelegateCommand(Ok));
 
 		public ICommand CancelCommand => _cancelCommand ?? (_cancelCommand = new DelegateCommand(Cancel));
 
-		public ICommand ClearCommand => _clearCommand ?? (_clearCommand = new DelegateCommand(() => SearchCriteria = string.Empty));
+		/// <summary>Runs as the picker opens: no search, and the paper then chosen is the one Cancel keeps.</summary>
+		public ICommand ClearCommand => _clearCommand ?? (_clearCommand = new DelegateCommand(() =>
+		{
+			_paperBeforeOpen = CurrentLabelInfo;
+			SearchCriteria = string.Empty;
+		}));
 
 		public ICommand SetLabelCommand => _setLabelCommand ?? (_setLabelCommand = new DelegateCommand(SetLabel));
 
+		EnumerableCollection<MultipleLabelInfoWrapper> ListPapers()
+		{
+			var detected = (PrinterCommunication as IRollStatus)?.CurrentConsumable;
+			var groups = (detected == null ? new ILabelInfo<IPaperInfo>[0] : new[] { detected }).Select(p => (Paper: p, Group: ELabelGroupType.Detected))
+				.Concat(DesktopPreferenceService.RecentPapers.Select(PaperCatalog.Find).Where(p => p != null).Select(p => (Paper: p, Group: ELabelGroupType.RecentlyUsed)))
+				.Concat(PaperCatalog.All.Select(p => (Paper: p, Group: ELabelGroupType.AllLabels)));
+			var landscape = LabelService.CurrentLabel?.Orientation != ELabelOrientation.Portrait;
+			return new EnumerableCollection<MultipleLabelInfoWrapper>(groups.Where(g => Matches(g.Paper))
+				.Select(g => new MultipleLabelInfoWrapper(new[] { g.Paper }, g.Paper.Name == CurrentLabelInfo.Name, g.Group) { IsLandscape = landscape }));
+		}
+
+		/// <summary>True where the search text is empty or in one of the paper's names.</summary>
+		bool Matches(ILabelInfo<IPaperInfo> paper) => string.IsNullOrEmpty(SearchCriteria)
+			|| new[] { paper.Name, paper.LongName, paper.SKU, paper.DisplayName }.Any(n => n != null && n.IndexOf(SearchCriteria, StringComparison.OrdinalIgnoreCase) >= 0);
+
+		void RefreshPapers()
+		{
+			Papers = ListPapers();
+			OnPropertyChanged(nameof(Papers));
+		}
+
+		/// <summary>The paper becomes the chosen one and the newest of the recent papers.</summary>
+		void Choose(ILabelInfo<IPaperInfo> paper)
+		{
+			DesktopPreferenceService.AddRecentPaper(paper.Name);
+			CurrentLabelInfo = paper;
+		}
+
+		/// <summary>The paper picked, in the design and orientation chosen in its details.</summary>
 		void Ok()
 		{
+			if (SelectedPaperWrapper == null)
+				return;
+			Orientation = SelectedPaperWrapper.IsLandscape ? ELabelOrientation.Landscape : ELabelOrientation.Portrait;
+			Choose(SelectedPaperWrapper.DisplayedLabelInfo);
 		}
 
+		/// <summary>The paper chosen before the picker opened stays.</summary>
 		void Cancel()
 		{
+			if (_paperBeforeOpen != null)
+				CurrentLabelInfo = _paperBeforeOpen;
+			_selectedPaperWrapper = Papers.FirstOrDefault(p => p.ContainsCurrent);
+			OnPropertyChanged(nameof(SelectedPaperWrapper));
 		}
 
+		/// <summary>The paper picked becomes the chosen one.</summary>
 		void SetLabel()
 		{
+			if (SelectedPaperWrapper != null)
+				Choose(SelectedPaperWrapper.DisplayedLabelInfo);
 		}
 
+		/// <summary>The paper in the chosen printer becomes the chosen one.</summary>
 		void SwitchToDetected()
 		{
+			var detected = (PrinterCommunication as IRollStatus)?.CurrentConsumable;
+			if (detected != null)
+				Choose(detected);
 		}
 	}
 

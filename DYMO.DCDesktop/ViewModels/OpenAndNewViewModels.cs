@@ -9,6 +9,7 @@ using DYMO.CrossPlatform.Common;
 using DYMO.CrossPlatform.Common.Interfaces;
 using DYMO.CrossPlatform.Common.MVVM;
 using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.CrossPlatform.Services.Events;
 using DYMO.CrossPlatform.Services.Interfaces;
 using DYMO.CrossPlatform.Services.Wrappers;
 using DYMO.DCDesktop.Models;
@@ -37,6 +38,18 @@ namespace DYMO.DCDesktop.ViewModels
 		public PrinterRegionViewModel PrintRegionVM { get; } = new PrinterRegionViewModel();
 
 		public ICommand PrinterStatusCommand => PrintRegionVM.PrinterStatusCommand;
+
+		/// <summary>The page left without a new label (cancelled) gives back the printer chosen before it was shown.</summary>
+		public override TaskCompletionSource<bool> CompletionSource
+		{
+			get { return base.CompletionSource; }
+			set
+			{
+				base.CompletionSource = value;
+				var earlier = PrintRegionVM.CurrentPrinter;
+				value?.Task.ContinueWith(t => PrintRegionVM.CurrentPrinter = earlier, TaskContinuationOptions.OnlyOnCanceled | TaskContinuationOptions.ExecuteSynchronously);
+			}
+		}
 
 		/// <summary>Puts a new label of the chosen paper in place of the current one.</summary>
 		public ICommand EditLabelCommand => _editLabelCommand ?? (_editLabelCommand = new DelegateCommand(() =>
@@ -90,6 +103,7 @@ namespace DYMO.DCDesktop.ViewModels
 		const string LabelFileFilter = "Label files (*.dymo;*.label)|*.dymo;*.label";
 
 		readonly LabelHelper _labelHelper = new LabelHelper();
+		readonly List<FavoriteLabelWrapper> _favorites = new List<FavoriteLabelWrapper>();
 		ICommand _openCommand, _previewLabelCommand;
 		MasterItem _selectedCategory;
 
@@ -97,10 +111,11 @@ namespace DYMO.DCDesktop.ViewModels
 		{
 			Categories = new List<MasterItem>
 			{
-				new MasterItem(OpenLabelLoc.Recent, DesktopPreferenceService.RecentlyOpenedLabels),
-				new MasterItem(OpenLabelLoc.Favorites, new List<FavoriteLabelWrapper>()),
+				new MasterItem(OpenLabelLoc.Recent, Watch(DesktopPreferenceService.RecentlyOpenedLabels)),
+				new MasterItem(OpenLabelLoc.Favorites, _favorites),
 				new MasterItem(OpenLabelLoc.Browse, null)
 			};
+			_favorites.AddRange(Watch(DesktopPreferenceService.FavoriteLabels));
 			_selectedCategory = Categories[0];
 		}
 
@@ -150,10 +165,34 @@ namespace DYMO.DCDesktop.ViewModels
 			LabelService.CurrentLabelPath = path;
 			DesktopPreferenceService.AddRecentlyOpenedLabel(path);
 			var recentShown = SelectedCategory == Categories[0];
-			Categories[0] = new MasterItem(OpenLabelLoc.Recent, DesktopPreferenceService.RecentlyOpenedLabels);
+			Categories[0] = new MasterItem(OpenLabelLoc.Recent, Watch(DesktopPreferenceService.RecentlyOpenedLabels));
 			if (recentShown)
 				SelectedCategory = Categories[0];
 			Done();
+		}
+
+		/// <summary>The labels, each starred or not as the user stars it.</summary>
+		List<FavoriteLabelWrapper> Watch(IEnumerable<FavoriteLabelWrapper> labels)
+		{
+			var list = labels.ToList();
+			foreach (var label in list)
+				label.PropertyChanged += OnFavoriteChanged;
+			return list;
+		}
+
+		/// <summary>A starred label is kept in the preferences and listed under favourites, an unstarred one is
+		/// removed; the same file in the other list follows.</summary>
+		void OnFavoriteChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+		{
+			var label = (FavoriteLabelWrapper)sender;
+			if (e.PropertyName != nameof(FavoriteLabelWrapper.IsFavorite) || DesktopPreferenceService.FavoriteLabels.Any(f => f.Item == label.Item) == label.IsFavorite)
+				return;
+			DesktopPreferenceService.SetFavoriteLabel(label.Item, label.IsFavorite);
+			foreach (var same in ((IEnumerable<FavoriteLabelWrapper>)Categories[0].Items).Where(r => r.Item == label.Item))
+				same.IsFavorite = label.IsFavorite;
+			_favorites.Clear();
+			_favorites.AddRange(Watch(DesktopPreferenceService.FavoriteLabels));
+			EventService.GetEvent<FavoriteChangedEvent>().Publish(null, this);
 		}
 
 		void PreviewLabel(FavoriteLabelWrapper label)

@@ -78,6 +78,73 @@ namespace DCDesktop.Tests
 			Quit (thread, window);
 		}
 
+		/// <summary>The favourite label files that the settings file holds.</summary>
+		static System.Collections.Generic.List<string> Favorites () => System.Text.Json.JsonSerializer.Deserialize<DYMO.DCDesktop.Services.DesktopPreferenceService.Settings> (
+			File.ReadAllText (DYMO.DCDesktop.Services.DesktopPreferenceService.SettingsFile)).FavoriteLabels;
+
+		/// <summary>A Browse cancelled in the open panel leaves the open page shown and a second Browse opens the file
+		/// then chosen; Cancel goes back to the design page, its label kept.</summary>
+		[Fact]
+		public void ASecondBrowseOpensTheChosenFileAndCancelGoesBackToTheDesignPage ()
+		{
+			Environment.SetEnvironmentVariable ("DYMO_OPEN_PANEL_PATH", null);
+			var thread = Start (out var window);
+			var main = Assert.IsType<MainViewController> (window.ContentViewController);
+			var vm = main.ViewModel;
+			var open = ShowPage<OpenLabelViewController> (main, "Open");
+			MainThread.Invoke (() => Outlet<DYMOListButton> (open, "_browseButton").PerformClick (null));
+			MainThread.Invoke (() => { });
+			Assert.Same (vm.OpenFileViewModel, vm.ActiveViewModel);
+
+			var path = SavedLabel ();
+			Environment.SetEnvironmentVariable ("DYMO_OPEN_PANEL_PATH", path);
+			MainThread.Invoke (() => Outlet<DYMOListButton> (open, "_browseButton").PerformClick (null));
+			Assert.NotNull (WaitFor (() => vm.ActiveViewModel == vm.LabelDesignVM ? vm : null));
+			Assert.Equal (path, DYMO.CrossPlatform.Common.ServiceLocator.ServiceLocator.Instance.CreateTypeFromInterface<DYMO.CrossPlatform.Services.Interfaces.ILabelService> ().CurrentLabelPath);
+
+			var label = vm.LabelDesignVM.CurrentLabel;
+			open = ShowPage<OpenLabelViewController> (main, "Open");
+			MainThread.Invoke (() => Outlet<DYMOButton> (open, "_cancelButton").PerformClick (null));
+			Assert.NotNull (WaitFor (() => vm.ActiveViewModel == vm.LabelDesignVM ? vm : null));
+			Assert.Same (label, vm.LabelDesignVM.CurrentLabel);
+
+			Quit (thread, window);
+		}
+
+		/// <summary>The star of a recent file keeps it in the preferences and lists it under favourites, where its star
+		/// removes it again; going to favourites with a recent file selected leaves nothing selected.</summary>
+		[Fact]
+		public void AStarredFileIsListedUnderFavouritesUntilItsStarIsRemoved ()
+		{
+			var path = SavedLabel ();
+			Environment.SetEnvironmentVariable ("DYMO_OPEN_PANEL_PATH", path);
+			var thread = Start (out var window);
+			var main = Assert.IsType<MainViewController> (window.ContentViewController);
+			var open = ShowPage<OpenLabelViewController> (main, "Open");
+			MainThread.Invoke (() => Outlet<DYMOListButton> (open, "_browseButton").PerformClick (null));
+			Assert.NotNull (WaitFor (() => main.ViewModel.ActiveViewModel == main.ViewModel.LabelDesignVM ? main : null));
+			open = ShowPage<OpenLabelViewController> (main, "Open");
+			var list = Outlet<NSCollectionView> (open, "_labelCollectionView");
+			MainThread.Invoke (() => Outlet<DYMOListButton> (open, "_recentsButton").PerformClick (null));
+
+			MainThread.Invoke (() => Outlet<NSButton> (list.ItemAtIndex (0), "_favoriteButton").PerformClick (null));
+			Assert.Contains (path, Favorites ());
+			MainThread.Invoke (() => list.UserSelect (NSIndexPath.Create (0, 0)));
+			Assert.Equal (path, open.ViewModel.SelectedLabel.Item);
+			MainThread.Invoke (() => Outlet<DYMOListButton> (open, "_favoritesButton").PerformClick (null));
+			Assert.Null (open.ViewModel.SelectedLabel);
+			var favorite = (FavoriteLabelCollectionViewItem)list.ItemAtIndex (0);
+			Assert.Equal (path, favorite.FavoriteLabelWrapper.Item);
+			Assert.True (favorite.IsFavorite);
+
+			MainThread.Invoke (() => Outlet<NSButton> (favorite, "_favoriteButton").PerformClick (null));
+			Assert.Null (list.ItemAtIndex (0));
+			Assert.True (Outlet<NSScrollView> (open, "_labelScrollView").Hidden);
+			Assert.DoesNotContain (path, Favorites ());
+
+			Quit (thread, window);
+		}
+
 		/// <summary>A file that is no label is reported; the open page stays and the label is kept.</summary>
 		[Fact]
 		public void AFileThatIsNoLabelIsReportedAndTheLabelIsKept ()
@@ -138,10 +205,8 @@ namespace DCDesktop.Tests
 			var main = Assert.IsType<MainViewController> (window.ContentViewController);
 			var vm = main.ViewModel;
 			var page = ShowPage<NewLabelViewController> (main, "New");
-			var paperButton = Outlet<PaperSelectionButton> (page.ChildViewControllers.OfType<PaperRegionViewController> ().Single (), "_paperSelectionButton");
 			var tape = PaperCatalog.Find ("12MMX7M BLK/WHI BL1");
-			MainThread.Invoke (() => paperButton.CurrentLabelInfo = tape);
-			Assert.Same (tape, vm.CreateNewLabelViewModel.PaperRegionVM.CurrentLabelInfo);
+			PaperAndPrinterTests.ChoosePaper (PaperAndPrinterTests.OpenPicker (PaperAndPrinterTests.PaperButton (page)), tape.Name);
 
 			var templates = page.ChildViewControllers.OfType<TemplateSelectionViewController> ().Single ();
 			var template = (LabelCollectionViewItem)Outlet<NSCollectionView> (templates, "_templatesCollectionView").ItemAtIndex (0);

@@ -322,9 +322,9 @@ namespace DYMO.DCDesktop.Mac.ViewControllers
                     await ViewModel.BrowseForLabel();
 
                     // Browse is a one-shot action rather than a list. Afterwards the view model is
-                    // switched back to the last list category, which re-enters this method through
-                    // the binding and rebuilds that list.
-                    ViewModel.SelectedCategory = ViewModel.Categories[_lastIndex];
+                    // switched back to the last list category, once the binding's update that brought
+                    // Browse here is over, so that it re-enters this method and rebuilds that list.
+                    BeginInvokeOnMainThread(() => ViewModel.SelectedCategory = ViewModel.Categories[_lastIndex]);
                 }
             }
         }

@@ -25,12 +25,14 @@ namespace AppKit
 		INSCollectionViewDataSource _dataSource;
 		bool _loaded;
 
-		/// <summary>As on the host, a new data source's items are loaded when they are first needed (or by ReloadData).</summary>
+		/// <summary>As on the host, a new data source's items are loaded when they are first needed (or by ReloadData),
+		/// and the selection is dropped.</summary>
 		public virtual INSCollectionViewDataSource DataSource {
 			get => _dataSource;
 			set {
 				_dataSource = value;
 				_loaded = false;
+				_selection.Clear ();
 			}
 		}
 
@@ -66,8 +68,15 @@ namespace AppKit
 
 		public nint GetNumberOfItems (nint section) => Source?.GetNumberofItems (this, section) ?? 0;
 
-		/// <summary>Asks the data source for every item (and each section's header) and keeps them.</summary>
+		/// <summary>Asks the data source for every item (and each section's header) and keeps them; as on the host,
+		/// the selection is dropped.</summary>
 		public virtual void ReloadData ()
+		{
+			_selection.Clear ();
+			Load ();
+		}
+
+		void Load ()
 		{
 			foreach (var item in _items.Values)
 				item.View.RemoveFromSuperview ();
@@ -98,7 +107,7 @@ namespace AppKit
 		public NSCollectionViewItem GetItem (NSIndexPath indexPath)
 		{
 			if (!_loaded)
-				ReloadData ();
+				Load ();
 			return _items.TryGetValue (indexPath, out var item) ? item : null;
 		}
 

@@ -17,8 +17,15 @@ namespace AppKit
 
 		internal string NibName { get; }
 
-		/// <summary>Makes the nib's owner object (a collection view item): the class registered as the nib name.</summary>
-		internal NSObject Instantiate () => (NSObject)RegisteredTypes.Create (RegisteredTypes.Find (NibName) ?? throw new TypeLoadException ("No class registered as " + NibName));
+		/// <summary>Makes the nib's owner object (a collection view item): the class registered as the nib name; a
+		/// storyboard of the nib's name, where there is one, connects its view's outlets and actions.</summary>
+		internal NSObject Instantiate ()
+		{
+			var owner = (NSObject)RegisteredTypes.Create (RegisteredTypes.Find (NibName) ?? throw new TypeLoadException ("No class registered as " + NibName));
+			if (owner is NSViewController controller)
+				controller.Scene = NibLoader.NibScene (NibName);
+			return owner;
+		}
 	}
 
 	public partial class NSViewController

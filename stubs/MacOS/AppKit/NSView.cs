@@ -104,7 +104,7 @@ namespace AppKit
 			NibLoader.Connect (this, _view, Scene);
 			AwakeFromNib ();
 			if (Scene != null)
-				Storyboard.EmbedSegues (this);
+				Storyboard?.EmbedSegues (this);
 		}
 
 		public virtual void ViewDidLoad () { }
