@@ -18,8 +18,10 @@ using DYMO.LabelAPI.Models;
 namespace DYMO.DCDesktop.ViewModels
 {
 	/// <summary>
-	/// The DYMO address book page: its lists (from the address book database), the chosen list's entries filtered by
-	/// the search text, the selected entries, adding, renaming and deleting lists, and adding and deleting entries.
+	/// The DYMO address book page: its lists (from the address book database, after the lists box's two first items,
+	/// New list and Rename list, which add a list or rename the chosen one when chosen), the chosen list's entries
+	/// filtered by the search text, the selected entries, adding, renaming and deleting lists, and adding and
+	/// deleting entries.
 	/// </summary>
 	public class DymoContactViewModel : BaseViewModelWithServices
 	{
@@ -27,6 +29,7 @@ namespace DYMO.DCDesktop.ViewModels
 		string _searchText, _editableListName, _newEntryAddress;
 		bool _isEditingListName, _hasListNamingError, _selectAll, _isAddingEntry, _isDeletingEntry, _isDeletingList, _isFixing;
 		int _fixedCount, _errorCount;
+		readonly AddressList _newListItem = new AddressList { Name = ManageContactsLoc.NewList }, _renameListItem = new AddressList { Name = ManageContactsLoc.RenameList };
 		ICommand _addListCommand, _cancelCommand, _confirmDeleteEntryCommand, _confirmDeleteListCommand, _confirmEditListCommand,
 			_deleteEntryCommand, _deleteListCommand, _editListCommand, _fixAddressesCommand, _newEntryCommand, _submitNewEntryCommand;
 
@@ -48,8 +51,19 @@ namespace DYMO.DCDesktop.ViewModels
 		public AddressList SelectedAddressList
 		{
 			get { return _selectedAddressList; }
-			set { _selectedAddressList = value; OnPropertyChanged(); LoadEntries(); }
+			set
+			{
+				if (value == _newListItem || value == _renameListItem)
+				{
+					(value == _newListItem ? AddListCommand : EditListCommand).Execute(null);
+					return;
+				}
+				_selectedAddressList = value; OnPropertyChanged(); LoadEntries();
+			}
 		}
+
+		/// <summary>The address book's lists, without the lists box's New list and Rename list.</summary>
+		IEnumerable<AddressList> AddressLists => Lists.Skip(2);
 
 		public string SearchText
 		{
@@ -164,10 +178,14 @@ namespace DYMO.DCDesktop.ViewModels
 
 		async void LoadLists()
 		{
-			foreach (var list in await AddressBookDB.Instance.GetLists())
+			var lists = await AddressBookDB.Instance.GetLists();
+			Lists.Add(_newListItem);
+			Lists.Add(_renameListItem);
+			foreach (var list in lists)
 				Lists.Add(list);
+			ListAdded?.Invoke(this, Lists.Last());
 			if (SelectedAddressList == null)
-				SelectedAddressList = Lists.FirstOrDefault();
+				SelectedAddressList = AddressLists.FirstOrDefault();
 		}
 
 		async void LoadEntries()
@@ -187,12 +205,12 @@ namespace DYMO.DCDesktop.ViewModels
 		/// <summary>Adds a list under the first free name "List N" and chooses it.</summary>
 		async void AddList()
 		{
-			var n = Lists.Count + 1;
+			var n = AddressLists.Count() + 1;
 			while (Lists.Any(l => l.Name == "List " + n))
 				n++;
 			var list = new AddressList { Name = "List " + n };
-			await AddressBookDB.Instance.InsertList(list);
 			Lists.Add(list);
+			await AddressBookDB.Instance.InsertList(list);
 			ListAdded?.Invoke(this, list);
 			SelectedAddressList = list;
 		}
@@ -220,7 +238,7 @@ namespace DYMO.DCDesktop.ViewModels
 			await AddressBookDB.Instance.DeleteList(list);
 			Lists.Remove(list);
 			ListRemoved?.Invoke(this, list);
-			SelectedAddressList = Lists.FirstOrDefault();
+			SelectedAddressList = AddressLists.FirstOrDefault();
 		}
 
 		async void AddEntry()

@@ -32,8 +32,8 @@ namespace DYMO.LabelAPI
     public enum EFontStyle { FontBold, FontItalic, FontUnderline, Bold = FontBold, Italic = FontItalic, Underline = FontUnderline }
     /// <summary>How a date/time object writes its date (the date/time pane lists them).</summary>
     public enum EDateFormat { ShortDate, LongDate, MonthDayYear, DayMonthYear, YearMonthDay }
-    /// <summary>Where contacts come from.</summary>
-    public enum EContactMode { None, Dymo, Google, Outlook }
+    /// <summary>Where contacts come from; None is another name of Dymo (the address book's own lists).</summary>
+    public enum EContactMode { Dymo, Google, Outlook, None = Dymo }
 
     /// <summary>Whether a barcode object's data can be encoded in its barcode type.</summary>
     public enum BarcodeError

@@ -19,6 +19,7 @@ using DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers.LabelObjectCo
 using DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers.LabelObjectControllers.QRObjectControllers;
 using DYMO.LabelAPI;
 using DYMO.DCDesktop.Mac.ViewControllers.Dialogs;
+using DYMO.DCDesktop.Mac.Views;
 using DYMO.DCDesktop.Resources.Localization;
 using Foundation;
 using Xunit;
@@ -29,6 +30,32 @@ namespace DCDesktop.Tests
 	/// <summary>The DYMO address book, opened from an address object's pane as a user does.</summary>
 	public class AddressBookTests
 	{
+		/// <summary>The user chooses New list, the first item of the DYMO page's lists box (the dialog may have added a
+		/// list of its own as it appeared); the new list is chosen.</summary>
+		static AddressList ChooseNewList (DYMOContactsViewController dymo)
+		{
+			var vm = dymo.ViewModel;
+			var lists = Outlet<DYMOListsComboBox> (dymo, "_listComboBox");
+			WaitFor (() => lists.Items.Count >= 2 ? lists : null);
+			MainThread.Invoke (() => { });
+			WaitFor (() => vm.Lists.Skip (2).All (l => l.ID > 0) && (vm.Lists.Count == 2 || vm.SelectedAddressList != null) ? vm : null);
+			var count = vm.Lists.Count;
+			Choose (lists.PopUpMenu.Items [lists.Items.ToList ().FindIndex (l => l.Name == ManageContactsLoc.NewList)]);
+			return WaitFor (() => vm.Lists.Count > count && vm.SelectedAddressList == vm.Lists.Last () && vm.SelectedAddressList.ID > 0 ? vm.SelectedAddressList : null);
+		}
+
+		/// <summary>Deletes the DYMO page's lists through its delete list buttons.</summary>
+		static void DeleteLists (DYMOContactsViewController dymo)
+		{
+			var vm = dymo.ViewModel;
+			while (vm.Lists.Count > 2) {
+				var count = vm.Lists.Count;
+				MainThread.Invoke (() => Outlet<NSButton> (dymo, "_deleteButton").PerformClick (null));
+				MainThread.Invoke (() => Outlet<DYMOButton> (dymo, "_deleteListButton").PerformClick (null));
+				Assert.NotNull (WaitFor (() => vm.Lists.Count < count ? vm : null));
+			}
+		}
+
 		/// <summary>Manage contacts opens the dialog on the DYMO page; a new entry typed there is stored in the address
 		/// book database, the search filters the entries, the selected entry is deleted from the database and so is the list.</summary>
 		[Fact]
@@ -46,8 +73,7 @@ namespace DCDesktop.Tests
 			var dymo = manage.ChildViewControllers.OfType<DYMOContactsViewController> ().Single ();
 			var vm = dymo.ViewModel;
 			Assert.Same (manage.ViewModel.DymoVM, vm);
-			MainThread.Invoke (() => vm.AddListCommand.Execute (null));
-			var list = WaitFor (() => vm.SelectedAddressList);
+			var list = ChooseNewList (dymo);
 			Assert.NotNull (list);
 
 			MainThread.Invoke (() => Outlet<DYMOButton> (dymo, "_newEntryButton").PerformClick (null));
@@ -74,9 +100,7 @@ namespace DCDesktop.Tests
 			Assert.NotNull (WaitFor (() => vm.Entries.Count == 0 ? vm : null));
 			Assert.Empty (await AddressBookDB.Instance.GetEntriesForList (list));
 
-			MainThread.Invoke (() => Outlet<NSButton> (dymo, "_deleteButton").PerformClick (null));
-			MainThread.Invoke (() => Outlet<DYMOButton> (dymo, "_deleteListButton").PerformClick (null));
-			Assert.NotNull (WaitFor (() => vm.Lists.Count == 0 ? vm : null));
+			DeleteLists (dymo);
 			Assert.DoesNotContain (await AddressBookDB.Instance.GetLists (), l => l.ID == list.ID);
 			MainThread.Invoke (() => manage.View.Window.PerformClose (null));
 			Assert.Same (window, WaitFor (() => NSApplication.SharedApplication.KeyWindow == window ? window : null));
@@ -84,6 +108,61 @@ namespace DCDesktop.Tests
 			var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as YesNoCancelMessageBoxViewController);
 			MainThread.Invoke (() => dialog.View.Subviews.OfType<DYMOButton> ().Single (b => b.Text == DialogLoc.DontSave).PerformClick (null));
 			Assert.True (thread.Join (5000));
+		}
+
+		/// <summary>Opens manage contacts from a new address object's pane; the dialog and its DYMO page.</summary>
+		static ManageContactsViewController OpenManageContacts (AddressObjectController pane)
+		{
+			MainThread.Invoke (() => Outlet<DYMOButton> (pane, "_manageContactsButton").PerformClick (null));
+			return WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as ManageContactsViewController);
+		}
+
+		/// <summary>New list adds a list; an entry's text edited in place is stored; after the Google tab the DYMO tab
+		/// shows the DYMO page again; select all checks the items; opened again, the dialog shows the list's entries.</summary>
+		[Fact]
+		public async Task TheDymoPageAddsAListEditsItsEntriesAndShowsThemWhenOpenedAgain ()
+		{
+			var thread = Start (out var window);
+			var page = (LabelDesignViewController)ShownPage ((MainViewController)window.ContentViewController);
+			AddObject (page, EditPropertiesLoc.ObjectAddress);
+			var pane = Assert.IsType<AddressObjectController> (PropertyPane (page));
+			var manage = OpenManageContacts (pane);
+			var dymo = manage.ChildViewControllers.OfType<DYMOContactsViewController> ().Single ();
+			var list = ChooseNewList (dymo);
+			Assert.StartsWith ("List ", list.Name);
+			Assert.Contains (await AddressBookDB.Instance.GetLists (), l => l.ID == list.ID);
+			MainThread.Invoke (() => Outlet<DYMOButton> (dymo, "_newEntryButton").PerformClick (null));
+			MainThread.Invoke (() => Outlet<NSTextField> (dymo, "_newEntryTextField").TypeText ("Ann Lee\n1 Main St"));
+			MainThread.Invoke (() => Outlet<DYMOButton> (dymo, "_addToListButton").PerformClick (null));
+			var entries = Outlet<NSCollectionView> (dymo, "_addressesCollectionView");
+			var item = WaitFor (() => entries.ItemAtIndex (0) as AddressBookEntryViewItem);
+			MainThread.Invoke (() => {
+				Outlet<NSButton> (item, "_editAddressButton").PerformClick (null);
+				Outlet<NSTextField> (item, "_addressTextField").TypeText ("Ann Lee\n2 Oak St");
+				Outlet<NSTextField> (item, "_addressTextField").EndEditing ();
+			});
+			Assert.NotNull (WaitFor (() => AddressBookDB.Instance.GetEntriesForList (list).Result.FirstOrDefault (e => e.RawData == "Ann Lee\n2 Oak St")));
+
+			var tabs = Outlet<AddressOptionsSegmentControl> (manage, "_optionsSegmentedControl");
+			void Tab (int i) => MainThread.Invoke (() => tabs.Subviews.OfType<SegmentItemView<EContactMode>> ().TakeLast (3).ElementAt (i).MouseDown (new NSEvent (NSEventType.LeftMouseDown, default, 1)));
+			Tab (1);
+			Assert.True (Outlet<NSView> (manage, "_dymoContactsContainerView").Hidden);
+			Tab (0);
+			Assert.False (Outlet<NSView> (manage, "_dymoContactsContainerView").Hidden);
+			MainThread.Invoke (() => Outlet<DYMOCheckBox> (dymo, "_selectAllCheckBox").GestureRecognizers.OfType<NSClickGestureRecognizer> ().Single ().Click (1));
+			Assert.True (((AddressBookEntryViewItem)entries.ItemAtIndex (0)).Selected);
+
+			MainThread.Invoke (() => manage.View.Window.PerformClose (null));
+			manage = OpenManageContacts (pane);
+			dymo = manage.ChildViewControllers.OfType<DYMOContactsViewController> ().Single ();
+			entries = Outlet<NSCollectionView> (dymo, "_addressesCollectionView");
+			var lists = Outlet<DYMOListsComboBox> (dymo, "_listComboBox");
+			var index = WaitFor (() => lists.Items.FirstOrDefault (l => l.ID == list.ID) is AddressList l ? (object)lists.Items.IndexOf (l) : null);
+			Choose (lists.PopUpMenu.Items [(int)index]);
+			Assert.NotNull (WaitFor (() => entries.GetNumberOfItems (0) == 1 ? entries : null));
+			DeleteLists (dymo);
+			MainThread.Invoke (() => manage.View.Window.PerformClose (null));
+			Quit (thread, window);
 		}
 
 		/// <summary>The QR code's business card pane: a first name typed there goes into the card; inserting a Google
@@ -143,8 +222,7 @@ namespace DCDesktop.Tests
 			var manage = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as ManageContactsViewController);
 			var dymo = manage.ChildViewControllers.OfType<DYMOContactsViewController> ().Single ();
 			var vm = dymo.ViewModel;
-			MainThread.Invoke (() => vm.AddListCommand.Execute (null));
-			var list = WaitFor (() => vm.SelectedAddressList);
+			var list = ChooseNewList (dymo);
 			MainThread.Invoke (() => Outlet<DYMOButton> (dymo, "_newEntryButton").PerformClick (null));
 			MainThread.Invoke (() => Outlet<NSTextField> (dymo, "_newEntryTextField").TypeText ("Ann Lee\n1 Main Street\nAnytown, NY 12345"));
 			MainThread.Invoke (() => Outlet<DYMOButton> (dymo, "_addToListButton").PerformClick (null));
@@ -157,9 +235,7 @@ namespace DCDesktop.Tests
 			Assert.Equal ("Ann Lee\n1 MAIN ST" + Environment.NewLine + "ANYTOWN, NY 12345-6789", entry.RawData);
 			Assert.Contains (await AddressBookDB.Instance.GetEntriesForList (list), e => e.RawData == entry.RawData && e.Fixed);
 
-			MainThread.Invoke (() => Outlet<NSButton> (dymo, "_deleteButton").PerformClick (null));
-			MainThread.Invoke (() => Outlet<DYMOButton> (dymo, "_deleteListButton").PerformClick (null));
-			Assert.NotNull (WaitFor (() => vm.Lists.Count == 0 ? vm : null));
+			DeleteLists (dymo);
 			Assert.DoesNotContain (await AddressBookDB.Instance.GetLists (), l => l.ID == list.ID);
 			MainThread.Invoke (() => manage.View.Window.PerformClose (null));
 			MainThread.Invoke (() => window.PerformClose (null));

@@ -71,8 +71,10 @@ namespace DYMO.CrossPlatform.Common.MVVM.Binding.Implementation.Bindings
 				notification.OnValueChanged += handler;
 				_hooks.Add (new Unhook (() => notification.OnValueChanged -= handler));
 			}
+			// An event named that is the notification itself is watched once.
 			foreach (var e in events)
-				_hooks.Add (EventHook.Subscribe (e.Target, e.Name, changed));
+				if (e.Target != notification || e.Name != nameof (IPropertyChangedNotification.OnValueChanged))
+					_hooks.Add (EventHook.Subscribe (e.Target, e.Name, changed));
 		}
 
 		void UpdateDestination ()
