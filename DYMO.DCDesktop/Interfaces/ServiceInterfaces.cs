@@ -36,6 +36,21 @@ namespace DYMO.CrossPlatform.Services.Interfaces
 
 		/// <summary>The label (of those the data makes, one per row; 0-based) that the label counter shows.</summary>
 		int CurrentLabelIndex { get; set; }
+
+		/// <summary>Raised after the current label's fields took another row's values.</summary>
+		event EventHandler CurrentRowChanged;
+
+		/// <summary>Whether the object can take data: a text or address object, a barcode, a text QR code.</summary>
+		bool CanMap(ILabelObject labelObject);
+
+		/// <summary>The columns mapped into the object, in order.</summary>
+		IList<string> MappedColumns(ILabelObject labelObject);
+
+		/// <summary>Maps the column into the object, or removes its fields from it.</summary>
+		void SetMapping(ILabelObject labelObject, string column, bool mapped);
+
+		/// <summary>The label as it prints for the row at the index.</summary>
+		ILabel<ILayoutManager> LabelForRow(ILabel<ILayoutManager> label, int index);
 	}
 
 	public enum ETransactionState

@@ -75,7 +75,8 @@ namespace DYMO.DCDesktop.Services
 			}
 		}
 
-		class Transaction : ITransaction
+		/// <summary>Disposing one still open rolls it back.</summary>
+		class Transaction : ITransaction, System.IDisposable
 		{
 			readonly UndoService _owner;
 			readonly string _before;
@@ -110,6 +111,8 @@ namespace DYMO.DCDesktop.Services
 				if (_before != null && _before != _owner.CurrentXml)
 					_owner.Restore(_before);
 			}
+
+			public void Dispose() => Rollback();
 		}
 	}
 }

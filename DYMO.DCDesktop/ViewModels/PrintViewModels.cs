@@ -155,14 +155,14 @@ namespace DYMO.DCDesktop.ViewModels
 	[Storyboard("SendToPrinter", "SendToPrinter")]
 	public class SendToPrinterViewModel : BaseViewModelWithServices
 	{
-		/// <summary>Prints the labels at the indexes, each copies times (collated: the whole set copies times), mirrored
-		/// or not, at that quality; false when the printer failed.</summary>
+		/// <summary>Prints the labels at the indexes, each with its row of the imported data, each copies times
+		/// (collated: the whole set copies times), mirrored or not, at that quality; false when the printer failed.</summary>
 		public static async Task<bool> Print(IPrinter printer, ILabel<ILayoutManager> label, IList<int> labelIndexes, int copies, bool collate, bool mirrored, EDesktopPrintQuality quality)
 		{
 			var vm = new SendToPrinterViewModel();
 			var print = printer?.PrinterCommunication as IPrint;
 			var shown = vm.UserInteractionService.ShowDialogWindow(vm);
-			var labels = labelIndexes.Select(i => label).ToList();
+			var labels = labelIndexes.Select(i => ServiceLocator.Instance.CreateTypeFromInterface<IDataService>().LabelForRow(label, i)).ToList();
 			var qualityName = DisplayAttributeHelper.GetDisplayName(quality);
 			var printed = print != null && await Task.Run(() => collate
 				? Enumerable.Range(0, copies).All(c => print.Print(labels, 1, mirrored, qualityName))

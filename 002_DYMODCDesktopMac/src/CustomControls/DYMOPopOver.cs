@@ -122,10 +122,10 @@ namespace DYMO.DCDesktop.Mac.CustomControls
         /// The transaction is started before the window is shown, so every edit made in the popover
         /// falls inside it.
         /// </summary>
-        public void ShowWindow(NSView controlRelative, EPopOverPlacement placement, float offsetY = 0, float offsetX = 0)
+        public void ShowWindow(NSView controlRelative, EPopOverPlacement placement, float sVerticalOffset = 0, float sHorizontalOffset = 0)
         {
             window.MakeKeyWindow();
-            SetWindowPosition(controlRelative, placement, offsetY, offsetX);
+            SetWindowPosition(controlRelative, placement, sVerticalOffset, sHorizontalOffset);
             Showing = true;
             if (EnableServiceTransactions)
             {

@@ -47,12 +47,14 @@ namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
 		{
 			CurrentLabelEditControl = this;
 			LabelService.SelectionChanged += OnSelectionChanged;
+			DataService.CurrentRowChanged += OnCurrentRowChanged;
 		}
 
 		public LabelEditControl(IntPtr handle) : base(handle)
 		{
 			CurrentLabelEditControl = this;
 			LabelService.SelectionChanged += OnSelectionChanged;
+			DataService.CurrentRowChanged += OnCurrentRowChanged;
 		}
 
 		public static LabelEditControl CurrentLabelEditControl { get; private set; }
@@ -155,6 +157,7 @@ namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
 				AddSubview(view);
 			}
 			ShowHandles();
+			ShowDataMapping();
 		}
 
 		void OnSelectionChanged(object sender, EventArgs e) => ShowHandles();
@@ -187,6 +190,7 @@ namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
 			_labelFrame.Frame = ToView(_label.LayoutBounds);
 			_labelFrame.NeedsDisplay = true;
 			ShowHandles();
+			PlaceMappingIcons();
 		}
 
 		public override void MouseDown(NSEvent theEvent)
