@@ -6,6 +6,7 @@ using DYMO.CrossPlatform.Services.Interfaces;
 using DYMO.DCDesktop.Mac.CustomControls;
 using DYMO.DCDesktop.Mac.CustomControls.LabelEditControl;
 using DYMO.DCDesktop.Interfaces;
+using DYMO.DCDesktop.Mac.ViewControllers.Dialogs;
 using DYMO.DCDesktop.Mac.ViewControllers.SettingsViewControllers;
 using DYMO.DCDesktop.Mac.ViewModels;
 using DYMO.DCDesktop.Resources.Localization;
@@ -34,6 +35,18 @@ namespace DCDesktop.Tests
 				editor.MouseUp (new NSEvent (NSEventType.LeftMouseUp, to, 1));
 			});
 		}
+		/// <summary>A right click on the object (on the label's corner where there is none) and the label menu it opens.</summary>
+		static LabelMenuController RightClick (LabelEditControl editor, ILabelObject labelObject)
+		{
+			var frame = labelObject == null ? editor.Subviews.OfType<SkiaLabelFrame> ().Single ().Frame
+				: editor.Subviews.OfType<SkiaLabelObject> ().Single (v => v.LabelObject == labelObject).Frame;
+			var at = editor.ConvertPointToView (new CGPoint (frame.Right - 1, frame.Bottom - 1), null);
+			MainThread.Invoke (() => editor.RightMouseDown (new NSEvent (NSEventType.RightMouseDown, at, 1)));
+			Assert.True (editor.LabelMenu.Shown);
+			return (LabelMenuController)editor.LabelMenu.ContentViewController;
+		}
+
+		static ILabelService LabelService => ServiceLocator.Instance.CreateTypeFromInterface<ILabelService> ();
 
 		[Fact]
 		public void TheZoomBarScalesTheEditor ()
@@ -139,6 +152,69 @@ namespace DCDesktop.Tests
 			} finally {
 				prefs.LayoutLocked = false;
 			}
+			Quit (thread, window);
+		}
+	
+		[Fact]
+		public void TheLabelMenuCopiesPastesAndDeletesTheObjectRightClicked ()
+		{
+			var thread = Start (out var window);
+			var page = (LabelDesignViewController)ShownPage ((MainViewController)window.ContentViewController);
+			var editor = Outlet<LabelEditControl> (page, "_labelEditControl");
+			AddObject (page, EditPropertiesLoc.ObjectText);
+			var objects = page.ViewModel.CurrentLabel.LayoutManager.LabelObjects;
+			var text = Assert.Single (objects);
+			MainThread.Invoke (() => LabelService.SelectedObjects = new System.Collections.Generic.List<ILabelObject> ());
+
+			var menu = RightClick (editor, text);
+			Assert.Same (text, Assert.Single (LabelService.SelectedObjects));
+			Click (Outlet<DYMOButton> (menu, "_copyButton"));
+			Assert.False (editor.LabelMenu.Shown);
+			Click (Outlet<DYMOButton> (RightClick (editor, null), "_pasteButton"));
+			Assert.Equal (2, objects.Count);
+			var pasted = Assert.Single (LabelService.SelectedObjects);
+			Assert.NotSame (text, pasted);
+			Click (Outlet<DYMOButton> (RightClick (editor, pasted), "_deleteButton"));
+			Assert.Same (text, Assert.Single (objects));
+
+			Quit (thread, window);
+		}
+
+		[Fact]
+		public void ObjectsChosenInTheSelectDialogAreSelectedAndEditedTogether ()
+		{
+			var thread = Start (out var window);
+			var page = (LabelDesignViewController)ShownPage ((MainViewController)window.ContentViewController);
+			var editor = Outlet<LabelEditControl> (page, "_labelEditControl");
+			AddObject (page, EditPropertiesLoc.ObjectText);
+			AddObject (page, EditPropertiesLoc.ObjectShape);
+			var objects = page.ViewModel.CurrentLabel.LayoutManager.LabelObjects;
+			Drag (editor, objects [1], 40, 30);
+			Assert.NotEqual (objects [0].Layout.Rect.Left, objects [1].Layout.Rect.Left);
+
+			Click (Outlet<DYMOButton> (RightClick (editor, null), "_selectButton"));
+			var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as SelectObjectsViewController);
+			var boxes = Outlet<NSStackView> (dialog, "_stackView").Subviews.OfType<DYMOCheckBox> ().ToList ();
+			Assert.Equal (2, boxes.Count);
+			foreach (var box in boxes.Where (b => !b.IsChecked))
+				MainThread.Invoke (() => box.GestureRecognizers.OfType<NSClickGestureRecognizer> ().Single ().Click (1));
+			Click (Outlet<DYMOButton> (dialog, "_okButton"));
+			WaitFor (() => LabelService.SelectedObjects.Count == 2 ? window : null);
+			Assert.Equal (objects, LabelService.SelectedObjects);
+			Assert.Equal (2, editor.Subviews.OfType<NSBox> ().Count ());
+
+			var actionBar = page.ChildViewControllers.OfType<ActionBarViewController> ().Single ();
+			var alignObjects = Outlet<AlignToObjectButton> (actionBar, "_alignToObjectButton");
+			Assert.True (((ISupportsEnabled)alignObjects.ButtonView).Enabled);
+			Choose (alignObjects.PayloadDictionary.Single (p => Equals (p.Value.MenuItemData, EAlignToLabel.Left)).Key);
+			Assert.Equal (objects [0].Layout.Rect.Left, objects [1].Layout.Rect.Left, 3);
+
+			// A right click on one of them keeps both selected: delete removes both, in one undo step.
+			Click (Outlet<DYMOButton> (RightClick (editor, objects [1]), "_deleteButton"));
+			Assert.Empty (objects);
+			MainThread.Invoke (() => ServiceLocator.Instance.CreateTypeFromInterface<IUndoService> ().Undo ());
+			Assert.Equal (2, page.ViewModel.CurrentLabel.LayoutManager.LabelObjects.Count);
+
 			Quit (thread, window);
 		}
 	}

@@ -45,7 +45,9 @@ namespace AppKit
 
 	public enum NSLineBreakMode : ulong { TruncatingTail = 4 }
 
-	public enum NSEventType : ulong { LeftMouseDown = 1, LeftMouseUp = 2 }
+	public enum NSEventType : ulong { LeftMouseDown = 1, LeftMouseUp = 2, RightMouseDown = 3 }
+	public enum NSRectEdge : ulong { MinXEdge = 0, MinYEdge = 1, MaxXEdge = 2, MaxYEdge = 3 }
+	public enum NSPopoverBehavior : long { ApplicationDefined = 0, Transient = 1, Semitransient = 2 }
 
 	[Flags]
 	public enum NSStringDrawingOptions : long { UsesLineFragmentOrigin = 1, UsesFontLeading = 2 }

@@ -24,6 +24,7 @@ namespace AppKit
 		public virtual void MouseDown (NSEvent theEvent) { }
 		public virtual void MouseUp (NSEvent theEvent) { }
 		public virtual void MouseDragged (NSEvent theEvent) { }
+		public virtual void RightMouseDown (NSEvent theEvent) { }
 		public virtual void MouseMoved (NSEvent theEvent) { }
 		public virtual void MouseEntered (NSEvent theEvent) { }
 		public virtual void MouseExited (NSEvent theEvent) { }

@@ -3,6 +3,7 @@
 // segues are performed, then ViewDidLoad; showing its window calls ViewWillAppear and ViewDidAppear.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Linq;
 using CoreAnimation;
 using Foundation;
@@ -101,6 +102,8 @@ namespace AppKit
 		public virtual void LoadView ()
 		{
 			_view = new NSView ();
+			if ((string)Scene?.Descendants ("view").FirstOrDefault ()?.Attribute ("wantsLayer") == "YES")
+				_view.WantsLayer = true;
 			NibLoader.Connect (this, _view, Scene);
 			AwakeFromNib ();
 			if (Scene != null)

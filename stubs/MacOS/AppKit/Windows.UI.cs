@@ -111,7 +111,22 @@ namespace AppKit
 
 	public partial class NSPopover : NSResponder
 	{
-		public virtual void Close () { }
+		public virtual NSViewController ContentViewController { get; set; }
+
+		public virtual NSPopoverBehavior Behavior { get; set; }
+
+		public virtual bool Shown { get; private set; }
+
+		/// <summary>Shows the content controller's view (loading it) beside that rectangle of the view.</summary>
+		public virtual void Show (CGRect relativeToRect, NSView positioningView, NSRectEdge preferredEdge)
+		{
+			_ = ContentViewController?.View;
+			ContentViewController?.ViewWillAppear ();
+			Shown = true;
+			ContentViewController?.ViewDidAppear ();
+		}
+
+		public virtual void Close () => Shown = false;
 	}
 
 	public partial class NSMenu : NSObject

@@ -8,11 +8,13 @@ using DYMO.Controls.AllPlatforms.LabelEditing;
 using DYMO.Controls.AllPlatforms.LabelEditing.Behaviors;
 using DYMO.Controls.AllPlatforms.LabelEditing.Interfaces;
 using DYMO.Controls.AllPlatforms.LabelEditing.ViewModels;
+using DYMO.Application.Mac.Styles;
 using DYMO.CrossPlatform.Common;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.CrossPlatform.Services.Interfaces;
 using DYMO.LabelAPI;
 using DYMO.LabelAPI.Interfaces;
+using DYMO.DCDesktop.Mac.ViewControllers.Dialogs;
 using Foundation;
 
 namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
@@ -37,6 +39,7 @@ namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
 		readonly EnumerableCollection<LabelObjectFrameViewModel> _frames = new EnumerableCollection<LabelObjectFrameViewModel>();
 		readonly Dictionary<ILabelObject, SkiaLabelObject> _objectViews = new Dictionary<ILabelObject, SkiaLabelObject>();
 		readonly Dictionary<ResizeHandle, EThumbLocation> _handles = new Dictionary<ResizeHandle, EThumbLocation>();
+		readonly List<NSBox> _outlines = new List<NSBox>();
 		ILabelObject _dragged;
 		DYMORect _dragStart;
 		DYMOPoint _mouseStart;
@@ -165,6 +168,7 @@ namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
 		/// <summary>The eight handles around the one selected object that can be resized.</summary>
 		void ShowHandles()
 		{
+			ShowSelectionOutlines();
 			foreach (ResizeHandle handle in _handles.Keys)
 				handle.RemoveFromSuperview();
 			_handles.Clear();
@@ -243,6 +247,42 @@ namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
 				_behavior.ResizeOnLabel(_dragged, _thumb.ApplyOffset(_dragStart, MinSize));
 			}
 			PlaceObject(_dragged);
+		}
+
+		/// <summary>The label menu shown last by a right click.</summary>
+		public NSPopover LabelMenu { get; private set; }
+
+		/// <summary>A right click on the label selects the object under it (unless it is one of those selected) and
+		/// opens the label menu as a popover over the click.</summary>
+		public override void RightMouseDown(NSEvent theEvent)
+		{
+			if (_label == null)
+				return;
+			CGPoint p = ConvertPointFromView(theEvent.LocationInWindow, null);
+			ILabelObject clicked = _label.LayoutManager.LabelObjects.LastOrDefault(o => _objectViews.TryGetValue(o, out SkiaLabelObject v) && v.Frame.Contains(p));
+			if (clicked == null || !LabelService.SelectedObjects.Contains(clicked))
+				LabelService.SelectedObjects = clicked == null ? new List<ILabelObject>() : new List<ILabelObject> { clicked };
+			var menu = (LabelMenuController)NSStoryboard.FromName("LabelMenu", null).InstantiateControllerWithIdentifier("LabelMenu");
+			LabelMenu = new NSPopover { ContentViewController = menu, Behavior = NSPopoverBehavior.Transient };
+			menu.Popover = LabelMenu;
+			LabelMenu.Show(new CGRect(p, new CGSize(1, 1)), this, NSRectEdge.MaxYEdge);
+		}
+
+		/// <summary>Several selected objects each show an outline.</summary>
+		void ShowSelectionOutlines()
+		{
+			foreach (NSBox outline in _outlines)
+				outline.RemoveFromSuperview();
+			_outlines.Clear();
+			if (LabelService.SelectedObjects.Count < 2)
+				return;
+			foreach (ILabelObject selected in LabelService.SelectedObjects)
+				if (_objectViews.TryGetValue(selected, out SkiaLabelObject view))
+				{
+					var outline = new NSBox { BoxType = NSBoxType.NSBoxCustom, TitlePosition = NSTitlePosition.NoTitle, BorderType = NSBorderType.LineBorder, BorderColor = UIColors.DYMOColor, BorderWidth = 1, Frame = view.Frame };
+					_outlines.Add(outline);
+					AddSubview(outline);
+				}
 		}
 
 		public override void MouseUp(NSEvent theEvent)
