@@ -119,6 +119,34 @@ namespace DCDesktop.Tests
 			Quit (thread, window);
 		}
 
+		/// <summary>The design page's paper button shows the label's paper in detail: Vertical and OK turn the label,
+		/// its objects kept; Horizontal and Cancel leave it.</summary>
+		[Fact]
+		public void TheDesignPagesPaperButtonTurnsTheLabelOnOkOnly ()
+		{
+			var thread = Start (out var window);
+			var main = Assert.IsType<MainViewController> (window.ContentViewController);
+			var design = (LabelDesignViewController)ShownPage (main);
+			AddObject (design, "Text");
+			var button = PaperButton (design.ChildViewControllers.OfType<WorkspaceConfigurationController> ().Single ());
+			var label = main.ViewModel.LabelDesignVM.CurrentLabel;
+
+			var picker = OpenPicker (button);
+			Assert.Same (Outlet<NSView> (picker, "_detailsView"), picker.View);
+			MainThread.Invoke (() => Outlet<DYMORadioButton> (picker, "_verticalRadioButton").PerformClick (null));
+			MainThread.Invoke (() => Outlet<DYMOButton> (picker, "_detailsOKButton").PerformClick (null));
+			Assert.Equal (ELabelOrientation.Portrait, label.Orientation);
+			Assert.Single (label.LayoutManager.LabelObjects);
+
+			picker = OpenPicker (button);
+			MainThread.Invoke (() => Outlet<DYMORadioButton> (picker, "_horizontalRadioButton").PerformClick (null));
+			MainThread.Invoke (() => Outlet<DYMOButton> (picker, "_detailsCancelButton").PerformClick (null));
+			Assert.Equal (ELabelOrientation.Portrait, label.Orientation);
+			Assert.Same (label, main.ViewModel.LabelDesignVM.CurrentLabel);
+
+			Quit (thread, window);
+		}
+
 		/// <summary>A printer chosen on the design page is the one of the new label and open pages and the one printing
 		/// uses; one chosen on the new label page, then cancelled, gives the earlier choice back.</summary>
 		[Fact]
