@@ -3,10 +3,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using AppKit;
+using DYMO.AddressBook;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.CrossPlatform.Services.Interfaces;
 using DYMO.DCDesktop.Mac.CustomControllers;
 using DYMO.DCDesktop.Mac.CustomControls;
+using DYMO.DCDesktop.Mac.CustomControls.AddressBook;
 using DYMO.DCDesktop.Mac.CustomControls.DataMapping;
 using DYMO.DCDesktop.Mac.CustomControls.LabelEditControl;
 using DYMO.DCDesktop.Mac.ViewControllers;
@@ -19,7 +21,8 @@ using static DCDesktop.Tests.DesktopApp;
 
 namespace DCDesktop.Tests
 {
-	/// <summary>Imported data mapped into label objects through the label editor's data mapping icons.</summary>
+	/// <summary>Imported data mapped into label objects, and addresses added to lists, through the label editor's
+	/// icons by the objects.</summary>
 	public class DataMappingTests
 	{
 		static IEnumerable<NSView> Descendants (NSView view) => view.Subviews.SelectMany (v => new [] { v }.Concat (Descendants (v)));
@@ -27,16 +30,18 @@ namespace DCDesktop.Tests
 		static IEnumerable<NSViewController> Descendants (NSViewController controller) =>
 			controller.ChildViewControllers.SelectMany (c => new [] { c }.Concat (Descendants (c)));
 
-		/// <summary>A click on the object's data mapping icon opens its popover, where checking the column maps it.</summary>
-		static void MapColumn (ILabelObject labelObject, string column)
+		/// <summary>A click on the object's icon of the type opens its popover; there the user checks the item with the ID.</summary>
+		static void CheckInPopover<T> (ILabelObject labelObject, string id) where T : DataMappingImageView
 		{
-			var icon = LabelEditControl.CurrentLabelEditControl.Subviews.OfType<DataMappingImageView> ().Single (v => v.LabelObject == labelObject);
+			var icon = LabelEditControl.CurrentLabelEditControl.Subviews.OfType<T> ().Single (v => v.LabelObject == labelObject);
 			MainThread.Invoke (() => icon.MouseDown (new NSEvent (NSEventType.LeftMouseDown, default, 1)));
 			Click (icon);
 			var list = Descendants (NSApplication.SharedApplication.KeyWindow.ContentViewController.View).OfType<DMControl> ().Single ();
-			var item = list.Subviews.OfType<DataMappingListItem> ().Single (i => i.ID == column);
+			var item = WaitFor (() => list.Subviews.OfType<DataMappingListItem> ().SingleOrDefault (i => i.ID == id));
 			MainThread.Invoke (() => item.Subviews.OfType<DYMOCheckBox> ().Single ().GestureRecognizers.OfType<NSClickGestureRecognizer> ().Single ().Click (1));
 		}
+
+		static void MapColumn (ILabelObject labelObject, string column) => CheckInPopover<DataMappingImageView> (labelObject, column);
 
 		/// <summary>With 3 rows imported, a text mapped to Name and a barcode mapped to Code show the counter's row and
 		/// print one label per row with its data.</summary>
@@ -70,6 +75,27 @@ namespace DCDesktop.Tests
 
 			Quit (thread, window);
 			ServiceLocator.Instance.CreateServiceFromInterface<IDataService> ().Value.CurrentDataTable = null;
+		}
+
+		/// <summary>Checking a list of the address book in an address object's add-to-list popover adds the object's
+		/// address to the list.</summary>
+		[Fact]
+		public void AnAddressObjectsAddressGoesIntoTheListCheckedByIt ()
+		{
+			var thread = Start (out var window);
+			var page = (LabelDesignViewController)ShownPage ((MainViewController)window.ContentViewController);
+			var list = new AddressList { Name = "Mapped" };
+			AddressBookDB.Instance.InsertList (list).Wait ();
+			AddObject (page, EditPropertiesLoc.ObjectAddress);
+			var address = (IAddressObject)page.ViewModel.CurrentLabel.LayoutManager.LabelObjects.Last ();
+
+			CheckInPopover<AddressListMappingImageView> (address, list.ID.ToString ());
+			var entries = WaitFor (() => AddressBookDB.Instance.GetEntriesForList (list).Result is var e && e.Count > 0 ? e : null);
+			Assert.Equal ("Address", Assert.Single (entries).RawData);
+
+			Quit (thread, window);
+			AddressBookDB.Instance.DeleteAllEntriesForList (list).Wait ();
+			AddressBookDB.Instance.DeleteList (list).Wait ();
 		}
 	}
 }
