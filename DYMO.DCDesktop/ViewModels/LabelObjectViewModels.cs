@@ -568,7 +568,14 @@ namespace DYMO.DCDesktop.ViewModels
 
 		public ImageLabelObjectViewModel()
 		{
-			ClipartVM = new ImageGalleryViewModel(UseImage);
+			// The clip art: the app's image resources named Clipart/<category>/<name>.png.
+			ClipartVM = new ImageGalleryViewModel(UseImage)
+			{
+				AllClipArt = GetType().Assembly.GetManifestResourceNames().Where(n => n.StartsWith("Clipart/")).OrderBy(n => n)
+					.Select(n => new FavoriteClipArtWrapper(n, n.Split('/')[1])).ToList()
+			};
+			foreach (var clipArt in ClipartVM.AllClipArt)
+				clipArt.PropertyChanged += FavoriteChanged;
 			FavVM = new ImageGalleryViewModel(UseImage);
 			RecentVM = new ImageGalleryViewModel(UseImage);
 		}
@@ -579,7 +586,7 @@ namespace DYMO.DCDesktop.ViewModels
 
 		public string RecentLoc => EditPropertiesLoc.Recent;
 
-		/// <summary>The app's clip art (none is shipped with this build).</summary>
+		/// <summary>The app's clip art, by category.</summary>
 		public ImageGalleryViewModel ClipartVM { get; }
 
 		public ImageGalleryViewModel FavVM { get; }
@@ -608,13 +615,29 @@ namespace DYMO.DCDesktop.ViewModels
 				}
 			else
 				data = System.IO.File.ReadAllBytes(wrapper.Item);
+			// A file that is no image leaves the object as it was.
+			using (var bytes = SkiaSharp.SKData.CreateCopy(data))
+			using (var codec = SkiaSharp.SKCodec.Create(bytes))
+				if (codec == null)
+					return;
 			if (LabelObject != null)
 				LabelObject.ImageData = data;
 			if (RecentVM.AllClipArt.Any(r => r.Item == wrapper.Item))
 				return;
-			wrapper.PropertyChanged += (s, e) => FavVM.AllClipArt = RecentVM.AllClipArt.Concat(ClipartVM.AllClipArt).Where(w => w.IsFavorite)
-				.Select(w => (w as RecentImageWrapper)?.UnderlyingWrapper ?? w).Distinct().ToList();
+			if (!(wrapper is FavoriteClipArtWrapper))
+				wrapper.PropertyChanged += FavoriteChanged;
 			RecentVM.AllClipArt = new BaseFavoriteWrapper[] { new RecentImageWrapper(wrapper) }.Concat(RecentVM.AllClipArt).ToList();
+		}
+
+		/// <summary>The favourites: the clip art and recent images marked favourite.</summary>
+		void FavoriteChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+		{
+			FavVM.AllClipArt = RecentVM.AllClipArt.Concat(ClipartVM.AllClipArt).Where(w => w.IsFavorite)
+				.Select(w => (w as RecentImageWrapper)?.UnderlyingWrapper ?? w).Distinct().ToList();
+			if (sender is FavoriteClipArtWrapper)
+				EventService.GetEvent<DYMO.CrossPlatform.Services.Events.FavoriteClipArtChangedEvent>().Publish(sender);
+			else
+				EventService.GetEvent<DYMO.CrossPlatform.Services.Events.FavoriteImagesChangedEvent>().Publish(sender);
 		}
 
 		public bool IsFill

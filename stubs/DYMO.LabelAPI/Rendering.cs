@@ -230,7 +230,10 @@ namespace DYMO.LabelAPI
         private static void DrawImage(SKCanvas canvas, IImageObject i, SKRect box)
         {
             if (i.ImageData == null) return;
-            using SKBitmap bmp = SKBitmap.Decode(i.ImageData);
+            using SKData data = SKData.CreateCopy(i.ImageData);
+            using SKCodec codec = SKCodec.Create(data);
+            if (codec == null) return;
+            using SKBitmap bmp = SKBitmap.Decode(codec);
             if (bmp == null) return;
             float w = bmp.Width, h = bmp.Height;
             if (i.ScaleMode == EImageScaleMode.Fill) { w = box.Width; h = box.Height; }

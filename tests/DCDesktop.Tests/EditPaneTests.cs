@@ -12,6 +12,7 @@ using DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers;
 using DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers.LabelObjectControllers;
 using DYMO.DCDesktop.Mac.ViewControllers.Dialogs;
 using DYMO.DCDesktop.Mac.ViewControllers.Shared;
+using DYMO.DCDesktop.Mac.Views;
 using DYMO.DCDesktop.Resources.Localization;
 using DYMO.LabelAPI;
 using DYMO.LabelAPI.Interfaces;
@@ -89,6 +90,45 @@ namespace DCDesktop.Tests
 			MainThread.Invoke (() => segment.MouseDown (new NSEvent (NSEventType.LeftMouseDown, default, 1)));
 			Assert.True (bold.IsSelected);
 			Assert.All (text.FormattedText.AllTextSpans, s => Assert.True (s.FontInfo.IsBold));
+
+			Quit (thread, window);
+		}
+
+		[Fact]
+		public void AFileThatIsNoImageLeavesTheImageAndChosenClipArtIsUsedAndListedUnderFavorites ()
+		{
+			var notImage = Path.Combine (NewHome (), "notes.png");
+			File.WriteAllText (notImage, "no image here");
+			var thread = Start (out var window);
+			var page = (LabelDesignViewController)ShownPage ((MainViewController)window.ContentViewController);
+			AddObject (page, EditPropertiesLoc.ObjectImage);
+			var image = (IImageObject)page.ViewModel.CurrentLabel.LayoutManager.LabelObjects.Last ();
+			var pane = (ImageObjectController)PropertyPane (page);
+
+			Environment.SetEnvironmentVariable ("DYMO_OPEN_PANEL_PATH", notImage);
+			try {
+				Click (Outlet<NSButton> (pane, "_browseButton"));
+			} finally {
+				Environment.SetEnvironmentVariable ("DYMO_OPEN_PANEL_PATH", null);
+			}
+			Assert.Null (image.ImageData);
+
+			var clipart = Outlet<NSCollectionView> (pane, "_clipartCollectionView");
+			var favorites = Outlet<NSCollectionView> (pane, "_favoritesCollectionView");
+			ClipartCollectionViewItem chosen = null;
+			MainThread.Invoke (() => {
+				Assert.Null (clipart.GetItem (NSIndexPath.Create (0, 0)));
+				var headers = clipart.Subviews.OfType<ClipartCategoryHeader> ().ToList ();
+				Assert.Equal (new [] { "Arrows", "Shapes", "Symbols" }, headers.Select (h => h.HeaderText));
+				headers [1].MouseDown (new NSEvent (NSEventType.LeftMouseDown, default, 1));
+				var star = NSIndexPath.Create (1, 1);
+				chosen = (ClipartCollectionViewItem)clipart.GetItem (star);
+				clipart.UserSelect (star);
+				((NSClickGestureRecognizer)Outlet<NSImageView> (chosen, "_favoriteImageView").GestureRecognizers.Single ()).Click (1);
+			});
+			Assert.EndsWith ("Shapes/Star.png", chosen.Wrapper.Item);
+			Assert.NotNull (SkiaSharp.SKBitmap.Decode (image.ImageData));
+			Assert.Same (chosen.Wrapper, ((ClipartCollectionViewItem)favorites.GetItem (NSIndexPath.Create (0, 0))).Wrapper);
 
 			Quit (thread, window);
 		}

@@ -16,6 +16,7 @@ namespace AppKit
 		readonly Dictionary<string, Type> _supplementaryClasses = new Dictionary<string, Type> ();
 		readonly Dictionary<NSIndexPath, NSCollectionViewItem> _items = new Dictionary<NSIndexPath, NSCollectionViewItem> ();
 		readonly List<NSIndexPath> _selection = new List<NSIndexPath> ();
+		readonly List<NSView> _headers = new List<NSView> ();
 		NSCollectionViewLayout _layout;
 
 		/// <summary>A collection view has a flow layout unless its nib names another.</summary>
@@ -78,9 +79,10 @@ namespace AppKit
 
 		void Load ()
 		{
-			foreach (var item in _items.Values)
-				item.View.RemoveFromSuperview ();
+			foreach (var view in _items.Values.Select (i => i.View).Concat (_headers))
+				view.RemoveFromSuperview ();
 			_items.Clear ();
+			_headers.Clear ();
 			var source = Source;
 			if (source == null)
 				return;
@@ -88,8 +90,10 @@ namespace AppKit
 			CollectionViewLayout?.PrepareLayout ();
 			for (nint section = 0; section < source.GetNumberOfSections (this); section++) {
 				var header = source.GetView (this, NSCollectionElementKind.SectionHeader, NSIndexPath.Create (section, 0));
-				if (header != null)
+				if (header != null) {
+					_headers.Add (header);
 					AddSubview (header);
+				}
 				for (nint index = 0; index < source.GetNumberofItems (this, section); index++) {
 					var indexPath = NSIndexPath.Create (section, index);
 					var item = source.GetItem (this, indexPath);
