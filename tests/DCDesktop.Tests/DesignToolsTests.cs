@@ -217,5 +217,54 @@ namespace DCDesktop.Tests
 
 			Quit (thread, window);
 		}
+	
+		/// <summary>Whether the ruler's painting is dark at that point.</summary>
+		static bool Dark (Ruler ruler, int x, int y)
+		{
+			using (var bitmap = SkiaSharp.SKBitmap.FromImage (ruler.Snapshot))
+				return bitmap.GetPixel (x, y).Red < 200;
+		}
+
+		[Fact]
+		public void TheRulersShowTicksInTheUnitsAtTheZoom ()
+		{
+			var prefs = ServiceLocator.Instance.CreateTypeFromInterface<IDesktopPreferenceService> ();
+			var thread = Start (out var window);
+			try {
+				var main = (MainViewController)window.ContentViewController;
+				var page = (LabelDesignViewController)ShownPage (main);
+				var ruler = Outlet<Ruler> (page, "_horizontalRuler");
+				var vertical = Outlet<Ruler> (page, "_verticalRuler");
+				// The window lays the rulers out along the editor.
+				MainThread.Invoke (() => { ruler.Frame = new CGRect (0, 0, 500, 20); vertical.Frame = new CGRect (0, 0, 20, 300); });
+				var zoomBar = page.ChildViewControllers.OfType<ZoomBarViewController> ().Single ();
+				Click (Outlet<NSButton> (zoomBar, "_zoomInButton"));
+				Click (Outlet<NSButton> (zoomBar, "_zoomInButton"));
+				Assert.Equal (2f, ruler.ScaleFactor);
+				// The units setting's radio, saved.
+				void ChooseUnits (string radio)
+				{
+					Click (Outlet<NSView> (main, "_settingsButton"));
+					var settings = Assert.IsType<SettingsViewController> (ShownPage (main));
+					Click (Outlet<NSView> (settings, "UnitsOfMeasureButton"));
+					Click (Outlet<NSButton> (Assert.IsType<UnitOfMeasureSettingsViewController> (ShownPage (settings)), radio));
+					Click (Outlet<NSView> (settings, "SaveButton"));
+				}
+				ChooseUnits ("_englishRadioButton");
+				// Imperial at 200%: an inch is 192 points, long ticks at the inches, middle ones at the halves, short at the eighths.
+				Assert.True (Dark (ruler, 192, 2) && Dark (ruler, 384, 2));
+				Assert.True (Dark (ruler, 96, 18) && !Dark (ruler, 96, 5));
+				Assert.True (Dark (ruler, 24, 18) && !Dark (ruler, 24, 12) && !Dark (ruler, 30, 18));
+				Assert.True (Dark (vertical, 2, 192) && !Dark (vertical, 2, 150));
+
+				ChooseUnits ("_metricRadioButton");
+				// A centimetre at 200% is 75.6 points, a millimetre 7.56.
+				Assert.True (Dark (ruler, 75, 2) && Dark (ruler, 151, 2) && !Dark (ruler, 192, 10));
+				Assert.True (Dark (ruler, 37, 18) && !Dark (ruler, 37, 5));
+			} finally {
+				prefs.RestoreFactorySettings ();
+			}
+			Quit (thread, window);
+		}
 	}
 }
