@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Reflection;
 using System.Threading;
@@ -193,26 +191,12 @@ namespace DCDesktop.Tests
 			Assert.True (thread.Join (5000));
 		}
 
-		/// <summary>Fix addresses sends each selected entry to the address server (a local one answering a corrected
-		/// address): the entry is stored with the corrected address and counted as fixed.</summary>
+		/// <summary>Fix addresses sends each selected entry to the address server (the replacement, answering the
+		/// address as the postal service writes it): the entry is stored with the corrected address and counted as fixed.</summary>
 		[Fact]
 		public async Task FixAddressesStoresTheCorrectedAddress ()
 		{
-			var probe = new TcpListener (IPAddress.Loopback, 0);
-			probe.Start ();
-			var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop ();
-			using var server = new HttpListener ();
-			server.Prefixes.Add ($"http://127.0.0.1:{port}/");
-			server.Start ();
-			_ = Task.Run (async () => {
-				var context = await server.GetContextAsync ();
-				var body = Encoding.UTF8.GetBytes ("<AddressValidateResponse><Address ID=\"0\"><Address2>1 MAIN ST</Address2><City>ANYTOWN</City><State>NY</State><Zip5>12345</Zip5><Zip4>6789</Zip4></Address></AddressValidateResponse>");
-				context.Response.ContentType = "text/xml";
-				context.Response.OutputStream.Write (body, 0, body.Length);
-				context.Response.Close ();
-			});
-			Environment.SetEnvironmentVariable ("DYMO_USPS_API_HOST", $"http://127.0.0.1:{port}/");
+			TestServers.Start ();
 			var thread = Start (out var window);
 			var main = Assert.IsType<MainViewController> (window.ContentViewController);
 			var page = (LabelDesignViewController)ShownPage (main);
@@ -232,7 +216,7 @@ namespace DCDesktop.Tests
 			MainThread.Invoke (() => Outlet<DYMOButton> (dymo, "_fixAddressesButton").PerformClick (null));
 			Assert.NotNull (WaitFor (() => vm.FixedCount + vm.ErrorCount > 0 && !vm.IsFixing ? vm : null));
 			Assert.Equal (1, vm.FixedCount);
-			Assert.Equal ("Ann Lee\n1 MAIN ST" + Environment.NewLine + "ANYTOWN, NY 12345-6789", entry.RawData);
+			Assert.Equal ("Ann Lee\n1 MAIN ST" + Environment.NewLine + "ANYTOWN, NY 12345-4554", entry.RawData);
 			Assert.Contains (await AddressBookDB.Instance.GetEntriesForList (list), e => e.RawData == entry.RawData && e.Fixed);
 
 			DeleteLists (dymo);
@@ -242,7 +226,6 @@ namespace DCDesktop.Tests
 			var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as YesNoCancelMessageBoxViewController);
 			MainThread.Invoke (() => dialog.View.Subviews.OfType<DYMOButton> ().Single (b => b.Text == DialogLoc.DontSave).PerformClick (null));
 			Assert.True (thread.Join (5000));
-			Environment.SetEnvironmentVariable ("DYMO_USPS_API_HOST", null);
 		}
 	}
 }

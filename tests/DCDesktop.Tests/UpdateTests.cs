@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -18,39 +16,19 @@ using static DCDesktop.Tests.DesktopApp;
 
 namespace DCDesktop.Tests
 {
-	/// <summary>The update check at start, against an update service started here on 127.0.0.1.</summary>
+	/// <summary>The update check at start, against the replacement update service serving an update of the test's own.</summary>
 	public class UpdateTests
 	{
 		[Fact]
 		public void TheUpdateCheckShowsTheAvailableUpdateItsDetailsAndDownloadsItsFile ()
 		{
-			var probe = new TcpListener (IPAddress.Loopback, 0);
-			probe.Start ();
-			var url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
-			probe.Stop ();
+			var servers = TestServers.Start ();
 			var file = new byte [200000];
 			new Random (1).NextBytes (file);
-			var list = Encoding.UTF8.GetBytes ("[{\"UpdateName\":\"Update 9.9\",\"ProductName\":\"the app\",\"Message\":\"Fixes.\",\"DownloadUrl\":\"" + url + "files/update-9.9.pkg\"}]");
-			var server = new HttpListener ();
-			server.Prefixes.Add (url);
-			server.Start ();
-			new Thread (() => {
-				while (server.IsListening) {
-					HttpListenerContext context;
-					try { context = server.GetContext (); } catch (HttpListenerException) { return; }
-					var body = context.Request.Url.AbsolutePath == "/updates" ? list : file;
-					context.Response.ContentLength64 = body.Length;
-					// The file comes in four parts, so its download shows progress.
-					for (var part = 0; part < 4; part++) {
-						context.Response.OutputStream.Write (body, part * body.Length / 4, (part + 1) * body.Length / 4 - part * body.Length / 4);
-						context.Response.OutputStream.Flush ();
-						Thread.Sleep (body == list ? 0 : 150);
-					}
-					context.Response.Close ();
-				}
-			}) { IsBackground = true }.Start ();
+			File.WriteAllBytes (Path.Combine (TestServers.UpdatesFolder, "update-9.9.pkg"), file);
+			File.WriteAllText (Path.Combine (TestServers.UpdatesFolder, "updates.json"), "[{\"UpdateName\":\"Update 9.9\",\"ProductName\":\"the app\",\"Message\":\"Fixes.\",\"File\":\"update-9.9.pkg\"}]");
 			var home = NewHome ();
-			Environment.SetEnvironmentVariable (UpdateChecker.UrlVariable, url + "updates");
+			Environment.SetEnvironmentVariable (UpdateChecker.UrlVariable, servers.Settings [UpdateChecker.UrlVariable]);
 			try {
 				var thread = Launch ();
 
@@ -78,7 +56,7 @@ namespace DCDesktop.Tests
 				Assert.True (thread.Join (5000));
 			} finally {
 				Environment.SetEnvironmentVariable (UpdateChecker.UrlVariable, null);
-				server.Stop ();
+				File.Delete (Path.Combine (TestServers.UpdatesFolder, "updates.json"));
 			}
 		}
 	}
