@@ -46,6 +46,8 @@ namespace Foundation
 		internal static void Run ()
 		{
 			_thread = Thread.CurrentThread;
+			// As on the host, an await on the main thread goes on on the main thread.
+			SynchronizationContext.SetSynchronizationContext (new MainThreadContext ());
 			_running = true;
 			while (_running) {
 				if (_queue.TryTake (out var action, 50))
@@ -57,6 +59,15 @@ namespace Foundation
 		internal static void Stop ()
 		{
 			_running = false;
+		}
+
+		sealed class MainThreadContext : SynchronizationContext
+		{
+			public override void Post (SendOrPostCallback d, object state) => MainThread.Post (() => d (state));
+
+			public override void Send (SendOrPostCallback d, object state) => MainThread.Invoke (() => d (state));
+
+			public override SynchronizationContext CreateCopy () => this;
 		}
 	}
 }
