@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using AppKit;
+using CoreGraphics;
 using DYMO.AddressBook;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.CrossPlatform.Services.Interfaces;
@@ -72,6 +73,40 @@ namespace DCDesktop.Tests
 			MainThread.Invoke (() => Outlet<PrintButton> (page, "_printButton").DirectPrintButton.PerformClick (null));
 			Assert.NotNull (WaitFor (() => Directory.Exists (output) && Directory.GetFiles (output, "*.png").Length == 3 ? output : null));
 			Assert.Equal (3, Directory.GetFiles (output, "*.png").Select (f => Convert.ToBase64String (File.ReadAllBytes (f))).Distinct ().Count ());
+
+			Quit (thread, window);
+			ServiceLocator.Instance.CreateServiceFromInterface<IDataService> ().Value.CurrentDataTable = null;
+		}
+
+		/// <summary>A mapped field shows as a field in the in-place text editing; the text typed around it goes into the
+		/// object with the field kept.</summary>
+		[Fact]
+		public void TextTypedAroundAMappedFieldKeepsTheField ()
+		{
+			var thread = Start (out var window);
+			var main = (MainViewController)window.ContentViewController;
+			var page = (LabelDesignViewController)ShownPage (main);
+			ImportDataTests.ImportAllRows (main, "names.csv", "Name\nAnn\nBob\n");
+			AddObject (page, EditPropertiesLoc.ObjectText);
+			var text = (ITextObject)page.ViewModel.CurrentLabel.LayoutManager.LabelObjects.Last ();
+			MapColumn (text, "Name");
+
+			var editor = LabelEditControl.CurrentLabelEditControl;
+			var view = editor.Subviews.OfType<SkiaLabelObject> ().Single (v => v.LabelObject == text);
+			var at = editor.ConvertPointToView (new CGPoint (view.Frame.X + 2, view.Frame.Y + 2), null);
+			MainThread.Invoke (() => {
+				editor.MouseDown (new NSEvent (NSEventType.LeftMouseDown, at, 1));
+				editor.MouseUp (new NSEvent (NSEventType.LeftMouseUp, at, 1));
+				editor.MouseDown (new NSEvent (NSEventType.LeftMouseDown, at, 2));
+				var field = (NSTextAttachment)editor.TextEditor.AttributedStringValue.GetAttribute (NSStringAttributeKey.Attachment, 0, out _);
+				Assert.Equal ("Name", ((NSMappingTextAttachementCell)field.AttachmentCell).ColumnName);
+				Assert.Equal ("Name", field.AttachmentCell.Image.Name);
+				editor.TextEditor.TypeText ("Dear \uFFFC!");
+				editor.TextEditor.EndEditing ();
+			});
+			Assert.Equal ("Dear Ann!", text.FormattedText.Text);
+			MainThread.Invoke (() => Outlet<NSButton> (Descendants (main).OfType<LabelCounterViewController> ().Last (), "_nextLabelButton").PerformClick (null));
+			Assert.Equal ("Dear Bob!", text.FormattedText.Text);
 
 			Quit (thread, window);
 			ServiceLocator.Instance.CreateServiceFromInterface<IDataService> ().Value.CurrentDataTable = null;

@@ -21,9 +21,15 @@ namespace AppKit
 
 		public virtual NSFormatter Formatter { get; set; }
 
+		NSAttributedString _attributedStringValue;
+
+		/// <summary>The value with its attributes, kept while the text stays the same.</summary>
 		public virtual NSAttributedString AttributedStringValue {
-			get => new NSAttributedString (StringValue);
-			set => StringValue = value?.Value ?? "";
+			get => _attributedStringValue != null && _attributedStringValue.Value == StringValue ? _attributedStringValue : new NSAttributedString (StringValue);
+			set {
+				StringValue = value?.Value ?? "";
+				_attributedStringValue = value;
+			}
 		}
 
 		public virtual int IntValue {

@@ -46,7 +46,7 @@ namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
 			var editorDelegate = new MultiLineNSTextFieldDelegate();
 			editorDelegate.TextChanged += (s, e) => SetEditedText();
 			editorDelegate.TextEditingEnded += (s, e) => EndTextEditing();
-			_textEditor = new NSTextField(_objectViews[text].Frame) { StringValue = text.FormattedText.Text, Delegate = editorDelegate };
+			_textEditor = new NSTextField(_objectViews[text].Frame) { AttributedStringValue = ToEditedString(text.FormattedText), Delegate = editorDelegate };
 			AddSubview(_textEditor);
 			Window?.MakeFirstResponder(_textEditor);
 		}
@@ -57,7 +57,7 @@ namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
 				return;
 			FontInfo font = _editedText.FormattedText.AllTextSpans.FirstOrDefault()?.FontInfo ?? new FontInfo();
 			DYMOFormattedText formatted = _editedText.FormattedText.Clone();
-			formatted.SetString(_textEditor.StringValue, font);
+			SetEditedString(formatted, font);
 			_editedText.FormattedText = formatted;
 		}
 
