@@ -65,6 +65,17 @@ namespace DCDesktop.Tests
 		}
 
 		[Fact]
+		public void TheUnitsChosenAreTheRulersUnits ()
+		{
+			AndAgainAtTheNextStart (window => {
+				var page = ChangeAndSave<UnitOfMeasureSettingsViewController> (window, "UnitsOfMeasureButton", units => Click (Outlet<NSButton> (units, "_englishRadioButton")));
+				Assert.Equal (EMeasurementType.Imperial, Ruler (page).Units);
+				page = ChangeAndSave<UnitOfMeasureSettingsViewController> (window, "UnitsOfMeasureButton", units => Click (Outlet<NSButton> (units, "_metricRadioButton")));
+				Assert.Equal (EMeasurementType.Metric, Ruler (page).Units);
+			}, window => Assert.Equal (EMeasurementType.Metric, Ruler (Page (window)).Units));
+		}
+
+		[Fact]
 		public void TheDisplaysResolutionScalesTheEditor ()
 		{
 			AndAgainAtTheNextStart (window => {
