@@ -84,6 +84,11 @@ namespace DYMO.DCDesktop.Interfaces
 		/// <summary>Whether the user lets usage data be collected.</summary>
 		bool AnalyticsEnabled { get; set; }
 
+		/// <summary>The names of the help tips the user closed for good.</summary>
+		IEnumerable<string> HiddenHelpTips { get; }
+
+		void HideHelpTip(string name);
+
 		/// <summary>Puts back the defaults of every setting.</summary>
 		void RestoreFactorySettings();
 	}

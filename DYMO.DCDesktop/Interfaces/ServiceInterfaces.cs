@@ -102,6 +102,9 @@ namespace DYMO.CrossPlatform.Services.Interfaces
 		DCDesktop.HelpTipToken PreviousHelpTipToken { get; }
 
 		void DoNotShowAgain(DCDesktop.HelpTipToken token);
+
+		/// <summary>Starts a page's tour of tips at the first one the user did not close for good.</summary>
+		void ShowTips(IList<DCDesktop.HelpTipToken> tips);
 	}
 
 	/// <summary>

@@ -60,6 +60,8 @@ namespace DYMO.DCDesktop.Services
 			public float? ScreenDPI { get; set; }
 
 			public bool? AnalyticsEnabled { get; set; }
+
+			public List<string> HiddenHelpTips { get; set; } = new List<string>();
 		}
 
 		Settings _settings;
@@ -197,6 +199,14 @@ namespace DYMO.DCDesktop.Services
 		{
 			get { return _settings.AnalyticsEnabled ?? false; }
 			set { _settings.AnalyticsEnabled = value; Write(); }
+		}
+
+		public IEnumerable<string> HiddenHelpTips => _settings.HiddenHelpTips;
+
+		public void HideHelpTip(string name)
+		{
+			_settings.HiddenHelpTips.Add(name);
+			Write();
 		}
 
 		/// <summary>Puts back the defaults of every setting; the lists of recent files, favourites and recent papers stay.</summary>

@@ -505,7 +505,8 @@ namespace DYMO.DCDesktop.Mac.ViewControllers
         }
 
         /// <summary>
-        /// The bubble is always 440x202. Bottom and Top centre it on the cutout horizontally. Left
+        /// The bubble is always 440x202. Bottom and Top (or Above) centre it on the cutout horizontally;
+        /// LeftLowerHelf puts it left of the cutout, beside its lower half. Left
         /// aligns its left edge with the cutout's left edge. Right centres it vertically beside the
         /// cutout. Example: a cutout with midX 125 gives a Bottom bubble at x = -95, which can
         /// extend past the view's edge. Nothing here clamps it into the view.
@@ -517,6 +518,7 @@ namespace DYMO.DCDesktop.Mac.ViewControllers
                 case Application.AllPlatforms.Enums.EBubblePlacement.Bottom:
                     return new CGRect(cutoutRect.GetMidX() - 220, cutoutRect.Bottom, 440, 202);
 
+                case Application.AllPlatforms.Enums.EBubblePlacement.Above:
                 case Application.AllPlatforms.Enums.EBubblePlacement.Top:
                     return new CGRect(cutoutRect.GetMidX() - 220,
                                       cutoutRect.Top - 202, 440, 202);
@@ -526,6 +528,9 @@ namespace DYMO.DCDesktop.Mac.ViewControllers
 
                 case Application.AllPlatforms.Enums.EBubblePlacement.Right:
                     return new CGRect(cutoutRect.Right, cutoutRect.GetMidY() - 101, 440, 202);
+
+                case Application.AllPlatforms.Enums.EBubblePlacement.LeftLowerHelf:
+                    return new CGRect(cutoutRect.Left - 440, cutoutRect.GetMidY(), 440, 202);
 
             }
 

@@ -74,6 +74,13 @@ namespace DYMO.DCDesktop.Mac.ViewControllers
 			}
 		}
 
+		/// <summary>The page's help tips show on its first use, once its view is in the window.</summary>
+		public override void ViewDidLoad()
+		{
+			base.ViewDidLoad();
+			BeginInvokeOnMainThread(() => CrossPlatform.Common.ServiceLocator.ServiceLocator.Instance.CreateTypeFromInterface<CrossPlatform.Services.Interfaces.IHelpService>().ShowTips(DYMO.DCDesktop.Services.HelpService.NewLabelPageTips));
+		}
+
 		public override bool ShouldPerformSegue(string identifier, NSObject sender)
 		{
 			return base.ShouldPerformSegue(identifier, sender);

@@ -26,6 +26,7 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers
 
 		private ActionBarViewController _actionBarController;
 		private WorkspaceConfigurationController _workspaceController;
+		private bool _helpTipsShown;
 
 		#endregion
 		/// <summary>
@@ -171,6 +172,11 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers
 			// responder sends keyboard input to the label editor straight away.
 			if (_labelEditControl.Window != null) {
 				_labelEditControl.Window.MakeFirstResponder(_labelEditControl);
+			}
+			// The page's help tips show on its first appearance.
+			if (!_helpTipsShown) {
+				_helpTipsShown = true;
+				CrossPlatform.Common.ServiceLocator.ServiceLocator.Instance.CreateTypeFromInterface<CrossPlatform.Services.Interfaces.IHelpService>().ShowTips(DYMO.DCDesktop.Services.HelpService.DesignPageTips);
 			}
 		}
 
