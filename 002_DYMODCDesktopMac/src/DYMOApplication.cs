@@ -22,6 +22,8 @@ namespace DYMO.DCDesktop.Mac
 			// The service locator finds the exports of the assemblies loaded: the shared library is loaded here, and
 			// the main-thread helper is resolved so that events delivered on the main thread reach the host's.
 			new Initializer().DoNothing();
+			// The sign-in services (a stand-in here: stubs/SignIn) are found once their assembly is loaded.
+			Assembly.Load("SignIn");
 			ServiceLocator.Instance.CreateTypeFromInterface<IThreadHelper>();
 		}
 	}

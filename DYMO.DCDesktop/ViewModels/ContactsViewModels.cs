@@ -8,6 +8,7 @@ using DYMO.AddressBook;
 using DYMO.Application.AllPlatforms.Helpers;
 using DYMO.Application.AllPlatforms.Interfaces;
 using DYMO.Application.Interfaces;
+using DYMO.CrossPlatform.Common;
 using DYMO.CrossPlatform.Common.Attributes;
 using DYMO.CrossPlatform.Common.MVVM;
 using DYMO.CrossPlatform.Common.ServiceLocator;
@@ -294,17 +295,21 @@ namespace DYMO.DCDesktop.ViewModels
 	}
 
 	/// <summary>
-	/// A cloud address book page (Google or Outlook). Signing in to those services is not available here, so it
-	/// holds no contacts.
+	/// A cloud address book page (Google or Outlook): once loaded, the contacts of that service (the user signs in
+	/// through its contacts helper), each as its name and first mailing address, filtered by the search text; fixing
+	/// corrects the selected ones' addresses through the address fixer.
 	/// </summary>
 	public class CloudContactsViewModel : BaseViewModelWithServices
 	{
+		readonly EContactProvider _provider;
 		string _searchText;
-		bool _selectAll;
+		bool _selectAll, _isFixing, _isLoaded;
+		int _fixedCount, _errorCount;
 		ICommand _fixAddressesCommand;
 
-		public CloudContactsViewModel()
+		public CloudContactsViewModel(EContactProvider provider)
 		{
+			_provider = provider;
 			SelectedContacts.CollectionChanged += (s, e) => { OnPropertyChanged(nameof(SelectedCount)); ContactsCollectionChanged?.Invoke(this, EventArgs.Empty); };
 		}
 
@@ -338,15 +343,82 @@ namespace DYMO.DCDesktop.ViewModels
 
 		public int SelectedCount => SelectedContacts.Count;
 
-		public int FixedCount => 0;
+		public int FixedCount
+		{
+			get { return _fixedCount; }
+			set { _fixedCount = value; OnPropertyChanged(); }
+		}
 
-		public int ErrorCount => 0;
+		public int ErrorCount
+		{
+			get { return _errorCount; }
+			set { _errorCount = value; OnPropertyChanged(); }
+		}
 
-		public bool IsFixing => false;
+		public bool IsFixing
+		{
+			get { return _isFixing; }
+			set { _isFixing = value; OnPropertyChanged(); }
+		}
 
-		public ICommand FixAddressesCommand => _fixAddressesCommand ?? (_fixAddressesCommand = new DelegateCommand(() => { }, () => false));
+		public ICommand FixAddressesCommand => _fixAddressesCommand ?? (_fixAddressesCommand = new DelegateCommand(FixAddresses));
 
 		public event EventHandler ContactsCollectionChanged;
+
+		/// <summary>Signs in to the service and reads its contacts, once; a sign-in that gives no token loads nothing.</summary>
+		public async void Load()
+		{
+			if (_isLoaded)
+				return;
+			_isLoaded = true;
+			try
+			{
+				var helper = ServiceLocator.Instance.CreateMany<IContactsHelper>().Select(h => h.Value).FirstOrDefault(h => h.ContactProvider == _provider);
+				var token = helper == null ? null : await helper.GetAccessToken();
+				if (string.IsNullOrEmpty(token))
+				{
+					_isLoaded = false;
+					return;
+				}
+				foreach (var contact in await helper.GetContacts(token))
+				{
+					var address = ContactSelectionViewModel.First(contact.MailingAddresses);
+					var text = string.Join("\n", new[] { contact.FullName, address }.Where(t => !string.IsNullOrWhiteSpace(t)));
+					if (text.Length > 0)
+						Contacts.Add(new AddressListEntry { RawData = text, Address = address });
+				}
+			}
+			catch (Exception e)
+			{
+				DYMOLog.Error(e);
+			}
+			OnPropertyChanged(nameof(ContactsCount));
+			ContactsCollectionChanged?.Invoke(this, EventArgs.Empty);
+		}
+
+		/// <summary>Has the address fixer correct each selected contact's address: a corrected one shows its new text
+		/// and counts as fixed, one the fixer can't fix counts as an error.</summary>
+		async void FixAddresses()
+		{
+			var fixer = ServiceLocator.Instance.CreateTypeFromInterface<IAddressFixer>();
+			FixedCount = ErrorCount = 0;
+			IsFixing = true;
+			foreach (var contact in SelectedContacts.ToList())
+			{
+				try
+				{
+					contact.RawData = await fixer.CorrectAddress(contact.RawData);
+					contact.Fixed = true;
+					FixedCount++;
+				}
+				catch (UnableToFixAddressException)
+				{
+					ErrorCount++;
+				}
+			}
+			IsFixing = false;
+			ContactsCollectionChanged?.Invoke(this, EventArgs.Empty);
+		}
 	}
 
 	/// <summary>The manage contacts dialog: the DYMO, Google and Outlook pages and which of them is shown; closing its
@@ -358,11 +430,25 @@ namespace DYMO.DCDesktop.ViewModels
 
 		public DymoContactViewModel DymoVM { get; } = new DymoContactViewModel();
 
-		public CloudContactsViewModel GoogleVM { get; } = new CloudContactsViewModel();
+		EContactMode _mode = EContactMode.Dymo;
 
-		public CloudContactsViewModel OutlookVM { get; } = new CloudContactsViewModel();
+		public CloudContactsViewModel GoogleVM { get; } = new CloudContactsViewModel(EContactProvider.Google);
 
-		public EContactMode Mode { get; set; } = EContactMode.Dymo;
+		public CloudContactsViewModel OutlookVM { get; } = new CloudContactsViewModel(EContactProvider.Outlook);
+
+		/// <summary>The page shown; a cloud page's contacts load when it is first shown.</summary>
+		public EContactMode Mode
+		{
+			get { return _mode; }
+			set
+			{
+				_mode = value;
+				if (value == EContactMode.Google)
+					GoogleVM.Load();
+				else if (value == EContactMode.Outlook)
+					OutlookVM.Load();
+			}
+		}
 
 		public bool IsFixing => DymoVM.IsFixing;
 
@@ -424,7 +510,7 @@ namespace DYMO.DCDesktop.ViewModels
 			IsLoading = false;
 		}
 
-		static string First<T>(List<DYMOContactEntry<T>> entries) => (entries.FirstOrDefault(e => e.IsPrimary) ?? entries.FirstOrDefault())?.Value ?? "";
+		internal static string First<T>(List<DYMOContactEntry<T>> entries) => (entries.FirstOrDefault(e => e.IsPrimary) ?? entries.FirstOrDefault())?.Value ?? "";
 
 		/// <summary>One row per contact whose name, e-mail, phone or address holds the search text (ignoring case);
 		/// Address is the first line of the primary mailing address, FullAddress all of it.</summary>

@@ -163,6 +163,46 @@ namespace DCDesktop.Tests
 			Quit (thread, window);
 		}
 
+		/// <summary>The Google tab signs in and lists the Google contacts of the replacement server; its search filters them
+		/// and Fix addresses corrects the selected one; the Outlook tab lists the Outlook contacts, and a contact whose
+		/// address the server can't find counts as unable to fix.</summary>
+		[Fact]
+		public void TheGoogleAndOutlookPagesListSearchAndFixTheSignedInServicesContacts ()
+		{
+			TestServers.Start ();
+			var thread = Start (out var window);
+			var page = (LabelDesignViewController)ShownPage ((MainViewController)window.ContentViewController);
+			AddObject (page, EditPropertiesLoc.ObjectAddress);
+			var manage = OpenManageContacts (Assert.IsType<AddressObjectController> (PropertyPane (page)));
+			var tabs = Outlet<AddressOptionsSegmentControl> (manage, "_optionsSegmentedControl");
+			void Tab (int i) => MainThread.Invoke (() => tabs.Subviews.OfType<SegmentItemView<EContactMode>> ().TakeLast (3).ElementAt (i).MouseDown (new NSEvent (NSEventType.LeftMouseDown, default, 1)));
+
+			Tab (1);
+			var google = manage.ChildViewControllers.OfType<GoogleContactsViewController> ().Single ();
+			var contacts = Outlet<NSCollectionView> (google, "_contactsCollectionview");
+			Assert.NotNull (WaitFor (() => contacts.GetNumberOfItems (0) == 3 ? contacts : null));
+			Assert.Equal ("3 contacts", Outlet<NSTextField> (google, "_numContactsLabel").StringValue);
+			MainThread.Invoke (() => Outlet<NSTextField> (google, "_searchTextField").TypeText ("oak"));
+			Assert.Equal (1, contacts.GetNumberOfItems (0));
+			MainThread.Invoke (() => Outlet<DYMOCheckBox> (google, "_selectAllCheckBox").GestureRecognizers.OfType<NSClickGestureRecognizer> ().Single ().Click (1));
+			MainThread.Invoke (() => Outlet<DYMOButton> (google, "_fixAddressButton").PerformClick (null));
+			Assert.NotNull (WaitFor (() => google.ViewModel.FixedCount == 1 && !google.ViewModel.IsFixing ? google : null));
+			Assert.Matches (@"^Bob Stone\n250 N OAK AVE\r?\nPORTLAND, OR 97204-\d{4}$", ((AddressBookEntryViewItem)contacts.ItemAtIndex (0)).AddressEntry.RawData);
+
+			Tab (2);
+			var outlook = manage.ChildViewControllers.OfType<OutlookContactsViewController> ().Single ();
+			contacts = Outlet<NSCollectionView> (outlook, "_contactsCollectionView");
+			Assert.NotNull (WaitFor (() => contacts.GetNumberOfItems (0) == 3 ? contacts : null));
+			MainThread.Invoke (() => Outlet<NSTextField> (outlook, "_searchTextField").TypeText ("cara"));
+			MainThread.Invoke (() => Outlet<DYMOCheckBox> (outlook, "_selectAllCheckBox").GestureRecognizers.OfType<NSClickGestureRecognizer> ().Single ().Click (1));
+			MainThread.Invoke (() => Outlet<DYMOButton> (outlook, "_fixAddressButton").PerformClick (null));
+			Assert.NotNull (WaitFor (() => outlook.ViewModel.ErrorCount == 1 && !outlook.ViewModel.IsFixing ? outlook : null));
+			Assert.Equal (0, outlook.ViewModel.FixedCount);
+
+			MainThread.Invoke (() => manage.View.Window.PerformClose (null));
+			Quit (thread, window);
+		}
+
 		/// <summary>The QR code's business card pane: a first name typed there goes into the card; inserting a Google
 		/// contact while not signed in opens no contact selection.</summary>
 		[Fact]
