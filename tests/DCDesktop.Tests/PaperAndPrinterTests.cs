@@ -119,6 +119,26 @@ namespace DCDesktop.Tests
 			Quit (thread, window);
 		}
 
+		/// <summary>With another paper chosen than the one in the chosen printer, the paper button's Switch label
+		/// chooses the printer's paper.</summary>
+		[Fact]
+		public void SwitchLabelChoosesThePaperInThePrinter ()
+		{
+			var thread = Start (out var window);
+			var main = Assert.IsType<MainViewController> (window.ContentViewController);
+			var page = ShowPage<NewLabelViewController> (main, "New");
+			ChoosePaper (OpenPicker (PaperButton (page)), "6MMX7M-TAPE BLACK/WHITE");
+			ChoosePrinter (PrinterButton (page.ChildViewControllers.OfType<PrinterRegionController> ().Single ()), "DYMO LabelWriter 550");
+
+			var switchLabel = Outlet<DYMOTextButton> (Outlet<RollStatusControl> (PaperButton (page), "_rollStatusControlLarge"), "_switchButton");
+			Assert.False (switchLabel.Hidden);
+			MainThread.Invoke (() => switchLabel.MouseDown (new NSEvent (NSEventType.LeftMouseDown, default, 1)));
+			Click (Outlet<DYMOButton> (page, "_createButton"));
+			Assert.Equal ("Address30251", main.ViewModel.LabelDesignVM.CurrentLabel.LabelInfo.Name);
+
+			Quit (thread, window);
+		}
+
 		/// <summary>The design page's paper button shows the label's paper in detail: Vertical and OK turn the label,
 		/// its objects kept; Horizontal and Cancel leave it.</summary>
 		[Fact]

@@ -105,11 +105,11 @@ namespace DYMO.LabelAPI.Enums
 
 namespace DYMO.LabelAPI
 {
-    /// <summary>What a printer that reads its roll says of it; Unknown: a roll the printer does not recognise.</summary>
+    /// <summary>What a printer that reads its roll says of it (Okey is another name of Valid); Unknown: a roll the printer does not recognise.</summary>
     public enum ERollValidity
     {
         [Display(Name = "Labels detected")] Valid,
-        [Display(Name = "Labels detected")] Okey,
+        [Display(Name = "Labels detected")] Okey = Valid,
         [Display(Name = "Labels not supported")] Invalid,
         [Display(Name = "Unknown labels detected")] Unknown,
     }
