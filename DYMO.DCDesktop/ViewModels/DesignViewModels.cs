@@ -45,6 +45,7 @@ namespace DYMO.DCDesktop.ViewModels
 				OnPropertyChanged(nameof(ShowRulers));
 				OnPropertyChanged(nameof(CurrentUnits));
 				OnPropertyChanged(nameof(EditorScale));
+				OnPropertyChanged(nameof(ShowGuides));
 			};
 		}
 
@@ -84,6 +85,9 @@ namespace DYMO.DCDesktop.ViewModels
 		public float EditorScale => ZoomLevel * DesktopPreferenceService.ScreenDPI / DYMO.CrossPlatform.Common.ServiceLocator.ServiceLocator.Instance.CreateTypeFromInterface<DYMO.Common.Interfaces.IScreenDPIHelper>().GetScreenDPI();
 
 		public bool ShowRulers => DesktopPreferenceService.ShowRulers;
+
+		/// <summary>Whether a dragged object snaps to the guides and shows them (the rulers and guides setting).</summary>
+		public bool ShowGuides => DesktopPreferenceService.ShowGuides;
 
 		/// <summary>How many labels the print button prints: one, or one per imported row.</summary>
 		public string NumLabelText => new PrintRegionViewModel().LabelsToPrint.Count.ToString();

@@ -1,6 +1,8 @@
 using System.Linq;
 using AppKit;
 using CoreGraphics;
+using DYMO.Controls.AllPlatforms.LabelEditing.ViewModels;
+using DYMO.Controls.AllPlatforms.SnapLines;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.CrossPlatform.Services.Interfaces;
 using DYMO.DCDesktop.Mac.CustomControls;
@@ -23,11 +25,11 @@ namespace DCDesktop.Tests
 	/// <summary>The design page's tools around the label editor: zoom, rulers, lock, the label menu, align and arrange.</summary>
 	public class DesignToolsTests
 	{
-		/// <summary>The mouse pressed on the object's view, dragged by so many points and let go.</summary>
+		/// <summary>The mouse pressed on the middle of the object's view, dragged by so many points and let go.</summary>
 		static void Drag (LabelEditControl editor, ILabelObject labelObject, double dx, double dy)
 		{
 			var view = editor.Subviews.OfType<SkiaLabelObject> ().Single (v => v.LabelObject == labelObject);
-			var at = editor.ConvertPointToView (new CGPoint (view.Frame.X + 2, view.Frame.Y + 2), null);
+			var at = editor.ConvertPointToView (new CGPoint (view.Frame.GetMidX (), view.Frame.GetMidY ()), null);
 			var to = new CGPoint (at.X + dx, at.Y + dy);
 			MainThread.Invoke (() => {
 				editor.MouseDown (new NSEvent (NSEventType.LeftMouseDown, at, 1));
@@ -261,6 +263,57 @@ namespace DCDesktop.Tests
 				// A centimetre at 200% is 75.6 points, a millimetre 7.56.
 				Assert.True (Dark (ruler, 75, 2) && Dark (ruler, 151, 2) && !Dark (ruler, 192, 10));
 				Assert.True (Dark (ruler, 37, 18) && !Dark (ruler, 37, 5));
+			} finally {
+				prefs.RestoreFactorySettings ();
+			}
+			Quit (thread, window);
+		}
+	
+		[Fact]
+		public void ADraggedObjectSnapsToAnotherObjectsEdgeAndShowsTheSnapLine ()
+		{
+			var prefs = ServiceLocator.Instance.CreateTypeFromInterface<IDesktopPreferenceService> ();
+			var thread = Start (out var window);
+			try {
+				var main = (MainViewController)window.ContentViewController;
+				var page = (LabelDesignViewController)ShownPage (main);
+				var editor = Outlet<LabelEditControl> (page, "_labelEditControl");
+				AddObject (page, EditPropertiesLoc.ObjectText);
+				AddObject (page, EditPropertiesLoc.ObjectShape);
+				var text = page.ViewModel.CurrentLabel.LayoutManager.LabelObjects [0];
+				var shape = page.ViewModel.CurrentLabel.LayoutManager.LabelObjects [1];
+				Drag (editor, text, 50, 5);
+				// The shape's left edge dragged to 2 points right of the text's right edge, below it.
+				float ppi = 96 * editor.ScaleFactor;
+				void DragShapeNearText (bool check)
+				{
+					var view = editor.Subviews.OfType<SkiaLabelObject> ().Single (v => v.LabelObject == shape);
+					var at = editor.ConvertPointToView (new CGPoint (view.Frame.GetMidX (), view.Frame.GetMidY ()), null);
+					var to = new CGPoint (at.X + (text.Layout.Rect.Right - shape.Layout.Rect.Left) * ppi + 2, at.Y + (text.Layout.Rect.Bottom - shape.Layout.Rect.Top) * ppi + 12);
+					MainThread.Invoke (() => {
+						editor.MouseDown (new NSEvent (NSEventType.LeftMouseDown, at, 1));
+						editor.MouseDragged (new NSEvent (NSEventType.LeftMouseDown, to, 1));
+					});
+					if (check) {
+						var line = Assert.Single (Outlet<System.Collections.Generic.List<SnapLineViewModel>> (editor.SnapFrame, "Snaps"), l => l.Payload.ResponderSnapLine == ESnapLine.Left);
+						Assert.False (line.Payload.IsLabelEdge);
+						Assert.Equal (text.Layout.Rect.Right, line.Point1.X, 3);
+					}
+					MainThread.Invoke (() => editor.MouseUp (new NSEvent (NSEventType.LeftMouseUp, to, 1)));
+				}
+				DragShapeNearText (true);
+				Assert.Equal (text.Layout.Rect.Right, shape.Layout.Rect.Left, 4);
+				Assert.Empty (Outlet<System.Collections.Generic.List<SnapLineViewModel>> (editor.SnapFrame, "Snaps"));
+
+				// With the guides switched off in the rulers and guides setting, nothing snaps.
+				Click (Outlet<NSView> (main, "_settingsButton"));
+				var settings = Assert.IsType<SettingsViewController> (ShownPage (main));
+				Click (Outlet<NSView> (settings, "RulersAndGuidesButton"));
+				Click (Outlet<ToggleSwitch> (Assert.IsType<RulerSettingsViewController> (ShownPage (settings)), "_showGuidesToggleSwitch"));
+				Click (Outlet<NSView> (settings, "SaveButton"));
+				Assert.False (prefs.ShowGuides);
+				DragShapeNearText (false);
+				Assert.Equal (text.Layout.Rect.Right + 2 / ppi, shape.Layout.Rect.Left, 3);
 			} finally {
 				prefs.RestoreFactorySettings ();
 			}

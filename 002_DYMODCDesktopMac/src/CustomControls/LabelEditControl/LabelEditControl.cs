@@ -8,6 +8,7 @@ using DYMO.Controls.AllPlatforms.LabelEditing;
 using DYMO.Controls.AllPlatforms.LabelEditing.Behaviors;
 using DYMO.Controls.AllPlatforms.LabelEditing.Interfaces;
 using DYMO.Controls.AllPlatforms.LabelEditing.ViewModels;
+using DYMO.Controls.AllPlatforms.SnapLines;
 using DYMO.Application.Mac.Styles;
 using DYMO.CrossPlatform.Common;
 using DYMO.CrossPlatform.Common.ServiceLocator;
@@ -236,7 +237,7 @@ namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
 			DYMOPoint delta = ToInches(theEvent) - _mouseStart;
 			if (_thumb == null)
 			{
-				DYMORect proposed = new DYMORect(_dragStart.Location + delta, _dragStart.Size);
+				DYMORect proposed = SnapToGuides(new DYMORect(_dragStart.Location + delta, _dragStart.Size));
 				DYMORect allowed = _behavior.MoveRequest(proposed, _frames.FirstOrDefault(f => f.LabelObject == _dragged), _frames);
 				_behavior.MoveOnLabel(_dragged, allowed.Location, _frames);
 			}
@@ -285,8 +286,106 @@ namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
 				}
 		}
 
+		/// <summary>While the guides are shown (the rulers and guides setting), a dragged object snaps to the label's
+		/// and the other objects' edges and centres near it, and the snap lines show where.</summary>
+		public bool ShowGuides { get; set; }
+
+		/// <summary>The snap lines shown while an object is dragged.</summary>
+		public SnapFrame SnapFrame { get; private set; }
+
+		public void AddSnapLine(SnapLineViewModel vm)
+		{
+			SnapFrame.AddSnap(vm);
+			SnapFrame.Refresh();
+		}
+
+		public void RemoveSnapLine(SnapLineViewModel vm)
+		{
+			SnapFrame.RemoveSnap(vm);
+			SnapFrame.Refresh();
+		}
+
+		public void ClearAllSnapLines()
+		{
+			SnapFrame?.ClearSnap();
+			SnapFrame?.Refresh();
+		}
+
+		/// <summary>The proposed rectangle moved, on each axis, by the least distance (within SnapDistance points) that
+		/// lines one of its edges or its centre up with one of the label's or another object's; a snap line shows
+		/// each match.</summary>
+		DYMORect SnapToGuides(DYMORect proposed)
+		{
+			ClearAllSnapLines();
+			if (!ShowGuides || !_behavior.SupportsSnapLines)
+				return proposed;
+			if (SnapFrame == null || SnapFrame.Superview != this)
+			{
+				SnapFrame = new SnapFrame(ToView(new DYMORect(0, 0, _label.LayoutBounds.Right, _label.LayoutBounds.Bottom)), _scaleFactor);
+				AddSubview(SnapFrame);
+			}
+			var targets = new List<(DYMORect Rect, bool IsLabelEdge)> { (_label.LayoutBounds, true) };
+			targets.AddRange(_label.LayoutManager.LabelObjects.Where(o => o != _dragged).Select(o => (o.Layout.Rect, false)));
+			float dx = Snap(proposed, targets, true, out SnapLineViewModel lineX);
+			float dy = Snap(proposed, targets, false, out SnapLineViewModel lineY);
+			DYMORect snapped = new DYMORect(proposed.Left + dx, proposed.Top + dy, proposed.Size.Width, proposed.Size.Height);
+			foreach (SnapLineViewModel line in new[] { lineX, lineY }.Where(l => l != null))
+			{
+				// The line runs along the snapped edge across both rectangles.
+				bool vertical = line.Point1.X == line.Point2.X;
+				line.Point1 = vertical ? new DYMOPoint(line.Point1.X, Math.Min(line.Point1.Y, snapped.Top)) : new DYMOPoint(Math.Min(line.Point1.X, snapped.Left), line.Point1.Y);
+				line.Point2 = vertical ? new DYMOPoint(line.Point2.X, Math.Max(line.Point2.Y, snapped.Bottom)) : new DYMOPoint(Math.Max(line.Point2.X, snapped.Right), line.Point2.Y);
+				AddSnapLine(line);
+			}
+			return snapped;
+		}
+
+		const float SnapDistance = 5;
+
+		/// <summary>The shift along one axis (X when vertical lines are matched) to the nearest target line, 0 if none
+		/// is near; line is the snap line of that match.</summary>
+		float Snap(DYMORect rect, List<(DYMORect Rect, bool IsLabelEdge)> targets, bool alongX, out SnapLineViewModel line)
+		{
+			line = null;
+			float best = SnapDistance / PointsPerInch;
+			float shift = 0;
+			ESnapLine[] kinds = alongX ? new[] { ESnapLine.Left, ESnapLine.CenterH, ESnapLine.Right } : new[] { ESnapLine.Top, ESnapLine.CenterV, ESnapLine.Bottom };
+			for (int mine = 0; mine < 3; mine++)
+				foreach (var target in targets)
+					for (int theirs = 0; theirs < 3; theirs++)
+					{
+						float to = Edge(target.Rect, alongX, theirs);
+						float distance = to - Edge(rect, alongX, mine);
+						if (Math.Abs(distance) >= best)
+							continue;
+						best = Math.Abs(distance);
+						shift = distance;
+						ESnapLine kind = kinds[mine];
+						if (!target.IsLabelEdge && mine == theirs && kind == ESnapLine.Top)
+							kind = ESnapLine.TopToTop;
+						else if (!target.IsLabelEdge && mine == theirs && kind == ESnapLine.Bottom)
+							kind = ESnapLine.BottomToBottom;
+						line = new SnapLineViewModel
+						{
+							Point1 = alongX ? new DYMOPoint(to, target.Rect.Top) : new DYMOPoint(target.Rect.Left, to),
+							Point2 = alongX ? new DYMOPoint(to, target.Rect.Bottom) : new DYMOPoint(target.Rect.Right, to),
+							Payload = new SnapLinePayload { ResponderSnapLine = kind, IsLabelEdge = target.IsLabelEdge }
+						};
+					}
+			return shift;
+		}
+
+		/// <summary>The rectangle's left, centre or right (top, middle or bottom) edge.</summary>
+		static float Edge(DYMORect rect, bool alongX, int which)
+		{
+			float start = alongX ? rect.Left : rect.Top;
+			float size = alongX ? rect.Size.Width : rect.Size.Height;
+			return start + size * which / 2;
+		}
+
 		public override void MouseUp(NSEvent theEvent)
 		{
+			ClearAllSnapLines();
 			_dragged = null;
 			_transaction?.Commit();
 			_transaction = null;

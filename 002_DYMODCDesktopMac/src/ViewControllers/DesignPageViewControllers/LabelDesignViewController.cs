@@ -143,6 +143,10 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers
 			             .ToDestination(_workspaceController, "ViewModel").OneWay().Bind());
 
 			Bindings.Add(Binding<bool>.Create()
+			             .FromSource(ViewModel, "ShowGuides")
+			             .ToDestination(_labelEditControl, "ShowGuides").OneWay().Bind());
+
+			Bindings.Add(Binding<bool>.Create()
 			             .FromSource(ViewModel, "ActionBarViewModel.LayoutLocked")
 			             .ToDestination(_labelEditControl, "LayoutLocked").OneWay().Bind());
 
