@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using DYMO.Application.AllPlatforms.Controls;
 using DYMO.Application.Interfaces;
+using DYMO.CrossPlatform.Common;
 using DYMO.CrossPlatform.Common.Attributes;
 using DYMO.CrossPlatform.Common.MVVM;
 using DYMO.CrossPlatform.Common.ServiceLocator;
@@ -55,8 +56,27 @@ namespace DYMO.DCDesktop.ViewModels
 				await ImportFile(path);
 		}
 
-		void ImportContacts(object provider)
+		/// <summary>Signs in to the service through its contacts helper and shows its contacts for choosing, one row per
+		/// contact (name, e-mail, phone, address); the page is done when the chosen ones were imported. A sign-in that
+		/// gives no token imports nothing.</summary>
+		async void ImportContacts(object provider)
 		{
+			try
+			{
+				var helper = ServiceLocator.Instance.CreateMany<IContactsHelper>().Select(h => h.Value).FirstOrDefault(h => h.ContactProvider == (EContactProvider)provider);
+				var token = helper == null ? null : await helper.GetAccessToken();
+				if (string.IsNullOrEmpty(token))
+					return;
+				var lines = new List<List<string>> { new List<string> { ContactSelectionLoc.Name, ContactSelectionLoc.Email, ContactSelectionLoc.Phone, ContactSelectionLoc.FullAddress } };
+				foreach (var contact in await helper.GetContacts(token))
+					lines.Add(new List<string> { contact.FullName ?? "", ContactSelectionViewModel.First(contact.EMails), ContactSelectionViewModel.First(contact.Phones), ContactSelectionViewModel.First(contact.MailingAddresses) });
+				if (await UserInteractionService.ShowDialogWindow(new DataSelectionViewModel(SelectedMasterItem.Name, lines)))
+					Done();
+			}
+			catch (Exception e)
+			{
+				DYMOLog.Error(e);
+			}
 		}
 
 		async void Import()

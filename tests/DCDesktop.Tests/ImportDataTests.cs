@@ -91,6 +91,30 @@ namespace DCDesktop.Tests
 			Assert.NotNull (WaitFor (() => main.ViewModel.ActiveViewModel == main.ViewModel.LabelDesignVM ? main : null));
 		}
 
+		/// <summary>Outlook contacts on the import page sign in and show the replacement server's contacts, one row each;
+		/// importing them all makes them the data.</summary>
+		[Fact]
+		public void ImportingOutlookContactsMakesOneRowPerContact ()
+		{
+			TestServers.Start ();
+			var thread = Start (out var window);
+			var main = Assert.IsType<MainViewController> (window.ContentViewController);
+			Click (TopBarButton (main, "Import data"));
+			MainThread.Invoke (() => Outlet<DYMOListButton> (ShownPage (main), "_outlookContactsButton").PerformClick (null));
+			var selection = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as DataSelectionViewController);
+			MainThread.Invoke (() => Outlet<DYMOCheckBox> (selection, "_selectAllCheckBox").GestureRecognizers.OfType<NSClickGestureRecognizer> ().Single ().Click (1));
+			MainThread.Invoke (() => Outlet<DYMOButton> (selection, "_importButton").PerformClick (null));
+			Assert.NotNull (WaitFor (() => main.ViewModel.ActiveViewModel == main.ViewModel.LabelDesignVM ? main : null));
+
+			var data = ServiceLocator.Instance.CreateServiceFromInterface<IDataService> ().Value.CurrentDataTable;
+			Assert.Equal (3, data.Rows.Count);
+			Assert.Equal ("Bob Stone", data.Rows [1] [ContactSelectionLoc.Name]);
+			Assert.StartsWith ("250 north oak avenue", data.Rows [1] [ContactSelectionLoc.FullAddress]);
+
+			Quit (thread, window);
+			ServiceLocator.Instance.CreateServiceFromInterface<IDataService> ().Value.CurrentDataTable = null;
+		}
+
 		/// <summary>An imported file is the first of the import page's recent files; a double click on it there shows
 		/// its rows again.</summary>
 		[Fact]
