@@ -7,6 +7,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using DYMO.AddressBook;
+using DYMO.Application.AllPlatforms.Helpers;
+using DYMO.Application.AllPlatforms.Interfaces;
 using DYMO.CrossPlatform.Common;
 using DYMO.CrossPlatform.Common.Interfaces;
 using DYMO.CrossPlatform.Common.MVVM;
@@ -330,16 +332,18 @@ namespace DYMO.DCDesktop.ViewModels
 	}
 
 	/// <summary>
-	/// The address pane: the address book's lists, the entries of the list chosen (filtered by the search text), and
-	/// the entries selected, the first of which is the address object's text. Fixing addresses and managing contacts
-	/// are the address book's and can't run from here yet.
+	/// The address pane: the address book's lists (read again when the manage contacts dialog changes them or closes),
+	/// the entries of the list chosen (filtered by the search text), and the entries selected, the first of which is
+	/// the address object's text. Fix address has the address fixer correct the object's text, telling while it
+	/// checks and whether it could.
 	/// </summary>
 	public class AddressLabelObjectViewModel : BaseTextLabelObjectViewModel<IAddressObject>
 	{
 		IList<AddressList> _addressLists;
 		AddressList _selectedAddressList;
 		string _searchText;
-		bool _selectAll;
+		bool _selectAll, _isFixing;
+		bool? _hasFixError;
 		ICommand _fixAddressCommand, _openManageContactCommand;
 
 		public AddressLabelObjectViewModel()
@@ -421,15 +425,24 @@ namespace DYMO.DCDesktop.ViewModels
 		/// <summary>Whether the address object's text comes from imported data.</summary>
 		public bool IsMappedAddressObjectSelected => LabelObject?.FormattedText.AllTextSpans.OfType<DataMappingTextSpan>().Any() == true;
 
-		public bool IsFixing => false;
+		public bool IsFixing
+		{
+			get { return _isFixing; }
+			private set { _isFixing = value; OnPropertyChanged(); OnPropertyChanged(nameof(IsFixAddressEnabled)); }
+		}
 
-		public bool? HasFixError => null;
+		/// <summary>Null until a fix of this object ends; then whether the fixer couldn't fix its address.</summary>
+		public bool? HasFixError
+		{
+			get { return _hasFixError; }
+			private set { _hasFixError = value; OnPropertyChanged(); }
+		}
 
-		public bool IsFixAddressEnabled => false;
+		public bool IsFixAddressEnabled => LabelObject != null && !IsFixing && !IsMappedAddressObjectSelected;
 
-		public ICommand FixAddressCommand => _fixAddressCommand ?? (_fixAddressCommand = new DelegateCommand(() => { }, () => false));
+		public ICommand FixAddressCommand => _fixAddressCommand ?? (_fixAddressCommand = new DelegateCommand(FixAddress, () => IsFixAddressEnabled));
 
-		public ICommand OpenManageContactCommand => _openManageContactCommand ?? (_openManageContactCommand = new DelegateCommand(() => UserInteractionService.ShowDialogWindow(new ManageContactViewModel())));
+		public ICommand OpenManageContactCommand => _openManageContactCommand ?? (_openManageContactCommand = new DelegateCommand(OpenManageContacts));
 
 		public event EventHandler ListsHaveChanged;
 
@@ -438,7 +451,56 @@ namespace DYMO.DCDesktop.ViewModels
 		protected override void OnLabelObjectChanged()
 		{
 			base.OnLabelObjectChanged();
+			HasFixError = null;
 			OnPropertyChanged(nameof(IsMappedAddressObjectSelected));
+			OnPropertyChanged(nameof(IsFixAddressEnabled));
+		}
+
+		/// <summary>The object's text becomes the address the fixer corrects it to.</summary>
+		async void FixAddress()
+		{
+			var labelObject = LabelObject;
+			IsFixing = true;
+			HasFixError = null;
+			try
+			{
+				var corrected = await ServiceLocator.Instance.CreateTypeFromInterface<IAddressFixer>().CorrectAddress(labelObject.FormattedText.Text);
+				OnMainThread(() =>
+				{
+					var formatted = labelObject.FormattedText.Clone();
+					formatted.SetString(corrected, labelObject.FormattedText.AllTextSpans.FirstOrDefault()?.FontInfo ?? FontInfo);
+					labelObject.FormattedText = formatted;
+					if (labelObject == LabelObject)
+						HasFixError = false;
+				});
+			}
+			catch (UnableToFixAddressException)
+			{
+				OnMainThread(() => HasFixError = labelObject == LabelObject ? true : (bool?)null);
+			}
+			OnMainThread(() => IsFixing = false);
+		}
+
+		/// <summary>Shows the manage contacts dialog; the lists are read again when it changes them and when it closes.</summary>
+		async void OpenManageContacts()
+		{
+			var manage = new ManageContactViewModel();
+			manage.DymoVM.ListAdded += (s, e) => ReloadLists();
+			manage.DymoVM.ListRemoved += (s, e) => ReloadLists();
+			manage.DymoVM.ListNameChanged += (s, e) => ReloadLists();
+			await UserInteractionService.ShowDialogWindow(manage);
+			ReloadLists();
+		}
+
+		/// <summary>Reads the lists again, keeping the list chosen (and reading its entries again) if it is still there.</summary>
+		void ReloadLists()
+		{
+			AddressBookDB.Instance.GetLists().ContinueWith(t => OnMainThread(() =>
+			{
+				_addressLists = t.Result;
+				ListsHaveChanged?.Invoke(this, EventArgs.Empty);
+				SelectedAddressList = _addressLists.FirstOrDefault(l => l.ID == SelectedAddressList?.ID);
+			}), TaskContinuationOptions.OnlyOnRanToCompletion);
 		}
 
 		/// <summary>The first selected entry's address becomes the object's text, in the object's font.</summary>

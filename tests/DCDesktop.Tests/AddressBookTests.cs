@@ -203,6 +203,62 @@ namespace DCDesktop.Tests
 			Quit (thread, window);
 		}
 
+		/// <summary>A list made in manage contacts shows in the address pane's lists box when the dialog closes; an entry
+		/// chosen there becomes the object's address, which Fix address corrects through the address server; an address
+		/// the server can't find shows Unable to fix.</summary>
+		[Fact]
+		public void TheAddressPaneListsTheAddressBooksListsAndFixesTheObjectsAddress ()
+		{
+			TestServers.Start ();
+			var thread = Start (out var window);
+			var page = (LabelDesignViewController)ShownPage ((MainViewController)window.ContentViewController);
+			AddObject (page, EditPropertiesLoc.ObjectAddress);
+			var pane = Assert.IsType<AddressObjectController> (PropertyPane (page));
+			var manage = OpenManageContacts (pane);
+			var dymo = manage.ChildViewControllers.OfType<DYMOContactsViewController> ().Single ();
+			var list = ChooseNewList (dymo);
+			foreach (var address in new [] { "Ann Lee\n1 Main Street\nAnytown, NY 12345", "Bob Stone\nElm Road\nAustin, TX 78701" }) {
+				MainThread.Invoke (() => Outlet<DYMOButton> (dymo, "_newEntryButton").PerformClick (null));
+				MainThread.Invoke (() => Outlet<NSTextField> (dymo, "_newEntryTextField").TypeText (address));
+				MainThread.Invoke (() => Outlet<DYMOButton> (dymo, "_addToListButton").PerformClick (null));
+				Assert.NotNull (WaitFor (() => dymo.ViewModel.Entries.Any (e => e.RawData == address) ? dymo : null));
+			}
+			MainThread.Invoke (() => manage.View.Window.PerformClose (null));
+
+			// The lists box is filled again as the dialog's changes come in; the user chooses the list once it is there.
+			var lists = Outlet<AddressListComboBox> (pane, "_addressListComboBox");
+			for (var tries = 0; tries < 5 && pane.ViewModel.SelectedAddressList?.ID != list.ID; tries++) {
+				MainThread.Invoke (() => {
+					var index = lists.Items.ToList ().FindIndex (l => l.ID == list.ID);
+					if (index >= 0)
+						Choose (lists.PopUpMenu.Items [index]);
+				});
+				Thread.Sleep (200);
+			}
+			Assert.Equal (list.ID, pane.ViewModel.SelectedAddressList?.ID);
+			var entries = Outlet<NSCollectionView> (pane, "_addressesCollectionView");
+			Assert.NotNull (WaitFor (() => entries.GetNumberOfItems (0) == 2 ? entries : null));
+			MainThread.Invoke (() => entries.UserSelect (NSIndexPath.Create (0, 0)));
+			Assert.Equal ("Ann Lee\n1 Main Street\nAnytown, NY 12345", pane.ViewModel.LabelObject.FormattedText.Text);
+			var fix = Outlet<DYMOButton> (pane, "_fixButton");
+			Assert.True (fix.Enabled);
+			MainThread.Invoke (() => fix.PerformClick (null));
+			Assert.NotNull (WaitFor (() => fix.Text == DYMO.DCDesktop.Mac.Localization.EditPropertiesLoc.AddressUpdated ? fix : null));
+			Assert.Equal ("Ann Lee\n1 MAIN ST\nANYTOWN, NY 12345-4554", pane.ViewModel.LabelObject.FormattedText.Text.Replace ("\r", ""));
+
+			void Tick (int i) => MainThread.Invoke (() => Outlet<DYMOCheckBox> (entries.ItemAtIndex (i), "_checkBox").GestureRecognizers.OfType<NSClickGestureRecognizer> ().Single ().Click (1));
+			Tick (0);
+			Tick (1);
+			Assert.StartsWith ("Bob Stone", pane.ViewModel.LabelObject.FormattedText.Text);
+			MainThread.Invoke (() => fix.PerformClick (null));
+			Assert.NotNull (WaitFor (() => fix.Text == DYMO.DCDesktop.Mac.Localization.EditPropertiesLoc.UnableToFix ? fix : null));
+
+			manage = OpenManageContacts (pane);
+			DeleteLists (manage.ChildViewControllers.OfType<DYMOContactsViewController> ().Single ());
+			MainThread.Invoke (() => manage.View.Window.PerformClose (null));
+			Quit (thread, window);
+		}
+
 		/// <summary>The QR code's business card pane: a first name typed there goes into the card; inserting a Google
 		/// contact while not signed in opens no contact selection.</summary>
 		[Fact]
