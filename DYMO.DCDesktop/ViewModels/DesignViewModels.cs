@@ -164,7 +164,7 @@ namespace DYMO.DCDesktop.ViewModels
 	{
 		IPrinter _currentPrinter;
 		EnumerableCollection<IPrinter> _printers;
-		ICommand _printerStatusCommand, _buttonOpenCloseCommand;
+		ICommand _printerStatusCommand, _buttonOpenCloseCommand, _addNetworkPrinterCommand;
 
 		public PrinterRegionViewModel()
 		{
@@ -203,6 +203,15 @@ namespace DYMO.DCDesktop.ViewModels
 
 		/// <summary>Its parameter tells whether the printer list opened or closed.</summary>
 		public ICommand ButtonOpenCloseCommand => _buttonOpenCloseCommand ?? (_buttonOpenCloseCommand = new DelegateCommand<bool>(ButtonOpenClose));
+
+		public ICommand AddNetworkPrinterCommand => _addNetworkPrinterCommand ?? (_addNetworkPrinterCommand = new DelegateCommand(AddNetworkPrinter));
+
+		/// <summary>The add network printer dialog; a printer it installed joins the printers.</summary>
+		async void AddNetworkPrinter()
+		{
+			if (await UserInteractionService.ShowDialogWindow(new AddNetworkPrinterViewModel()))
+				Printers = new EnumerableCollection<IPrinter>(PrinterList.All);
+		}
 
 		void PrinterStatus()
 		{

@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using DYMO.CrossPlatform.Common.Attributes;
@@ -6,6 +7,7 @@ using DYMO.CrossPlatform.Common.Helpers;
 using DYMO.CrossPlatform.Common.MVVM;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.DCDesktop.Interfaces;
+using DYMO.LabelAPI.Printers;
 
 namespace DYMO.DCDesktop.ViewModels
 {
@@ -76,10 +78,13 @@ namespace DYMO.DCDesktop.ViewModels
 
 		public ICommand SearchForPrintersCommand => _searchForPrintersCommand ?? (_searchForPrintersCommand = new DelegateCommand(SearchForPrinters));
 
-		/// <summary>Finding printers on the network is the device layer's; this machine has none to find.</summary>
+		/// <summary>The printers that the device layer finds on the network and the host has no queue for yet.</summary>
 		void SearchForPrinters()
 		{
 			DiscoveredPrinters.Clear();
+			var installed = ServiceLocator.Instance.CreateTypeFromInterface<INetworkPrinterHelper>().GetInstalledPrinterNames().ToList();
+			foreach (var printer in PrinterList.Discover().Where(p => !installed.Contains(p.Name)))
+				DiscoveredPrinters.Add(new DiscoveredPrinter(printer.Name, printer.Model));
 			PrintersFound = DiscoveredPrinters.Count > 0;
 		}
 

@@ -15,6 +15,7 @@ using DYMO.DCDesktop.Mac.ViewControllers.Dialogs;
 using DYMO.DCDesktop.Mac.ViewControllers.Dialogs.PrinterStatus;
 using DYMO.DCDesktop.Mac.Storyboards.Dialogs;
 using DYMO.DCDesktop.ViewModels;
+using DYMO.LabelAPI.Printers;
 using DYMO.LabelAPI.Public.Interfaces;
 using Foundation;
 using Xunit;
@@ -52,19 +53,136 @@ namespace DCDesktop.Tests
 			Quit (thread, window);
 		}
 
+		/// <summary>The user chooses the printer in the design page's printer picker and then Printer status in its menu.</summary>
+		static PrinterStatusController OpenStatus (NSWindow window, string printer)
+		{
+			var picker = Outlet<BasePopUpButton> (Find<WorkspaceConfigurationController> (window.ContentViewController), "_printerSelectionButton");
+			MainThread.Invoke (() => Click (picker.PopUpMenu.Items.OfType<PrinterMenuItem> ().Single (i => i.Title == printer)));
+			MainThread.Invoke (() => Click (picker.PopUpMenu.Items.OfType<PrinterStatusMenuItem> ().Single ()));
+			var status = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as PrinterStatusController);
+			Assert.Equal (printer, status.ViewModel.Printer.Name);
+			return status;
+		}
+
+		static StandInPrinter Printer (string name) => (StandInPrinter)PrinterList.Find (name);
+
 		[Fact]
-		public void TheAddNetworkPrinterDialogSearchesTheNetworkAndCancelCloses ()
+		public void TheWirelessLabelWritersStatusSetsItsModesAndConfigureNetworkSendsTypedLANSettingsToIt ()
 		{
 			var thread = Start (out var window);
+			var status = OpenStatus (window, "DYMO LabelWriter Wireless");
+			var lww = WaitFor (() => Find<LWWStatusController> (status));
+			var client = Outlet<ToggleSwitch> (lww, "_clientToggleSwitch");
+			Assert.NotNull (WaitFor (() => client.Checked ? client : null));
+			DesktopApp.Click (Outlet<ToggleSwitch> (lww, "_apToggleSwitch"));
+			Assert.True (Printer ("DYMO LabelWriter Wireless").AccessPointMode);
 
-			MainThread.Invoke (() => ServiceLocator.Instance.CreateTypeFromInterface<IDesktopUserInteractionService> ().ShowDialogWindow (new AddNetworkPrinterViewModel ()));
+			var configure = Outlet<NSButton> (status, "_configureNetworkBtn");
+			Assert.False (configure.Hidden);
+			DesktopApp.Click (configure);
+			var lan = WaitFor (() => Find<LANConfigurationController> (status));
+			Assert.Equal ("192.168.1.40", Outlet<NSTextField> (lan, "_ipAddressTextField").StringValue);
+			MainThread.Invoke (() => Outlet<NSTextField> (lan, "_ipAddressTextField").TypeText ("192.168.1.77"));
+			DesktopApp.Click (Outlet<DYMOButton> (lan, "_saveButton"));
+			Assert.Equal ("192.168.1.77", Printer ("DYMO LabelWriter Wireless").Lan.IPv4Address.ToString ());
+			Assert.NotNull (WaitFor (() => Find<LANConfigurationController> (status) == null ? status : null));
+			MainThread.Invoke (() => Outlet<NSButton> (status, "_xButton").PerformClick (null));
+
+			Quit (thread, window);
+		}
+
+		[Fact]
+		public void TheTwinTurbosStatusPrintsOnBothRollsWhenSwitchedOn ()
+		{
+			var thread = Start (out var window);
+			var status = OpenStatus (window, "DYMO LabelWriter 450 Twin Turbo");
+			var twin = WaitFor (() => Find<TwinTurboStatusController> (status));
+			DesktopApp.Click (Outlet<ToggleSwitch> (twin, "_bothRollsToggleSwitch"));
+			Assert.Contains ("DYMO LabelWriter 450 Twin Turbo", status.ViewModel.DesktopPreferenceService.BothRollPrinters);
+			MainThread.Invoke (() => Outlet<NSButton> (status, "_xButton").PerformClick (null));
+
+			Quit (thread, window);
+		}
+
+		[Fact]
+		public void TheLabelMakersStatusShowsItsBatteryAndExposesItsCutter ()
+		{
+			var thread = Start (out var window);
+			var status = OpenStatus (window, "DYMO MobileLabeler");
+			Assert.Equal ("Battery: 80%", Outlet<NSTextField> (status, "_batteryLevelLabel").StringValue);
+			var ml = WaitFor (() => Find<MLStatusController> (status));
+			DesktopApp.Click (Outlet<NSButton> (ml, "_exposeCutterRadBtn"));
+			Assert.True (Printer ("DYMO MobileLabeler").CutterExposed);
+			Assert.Equal (NSCellStateValue.Off, Outlet<NSButton> (ml, "_hideCutterRadBtn").State);
+			DesktopApp.Click (Outlet<NSButton> (ml, "_hideCutterRadBtn"));
+			Assert.False (Printer ("DYMO MobileLabeler").CutterExposed);
+			MainThread.Invoke (() => Outlet<NSButton> (status, "_xButton").PerformClick (null));
+
+			Quit (thread, window);
+		}
+
+		[Fact]
+		public void TheStatusOfAPrinterInErrorShowsTheErrorAndUserGuideOpensItsGuide ()
+		{
+			Environment.SetEnvironmentVariable (PrinterStatusViewModel.UserGuideVariable, "http://127.0.0.1:1/guides/{0}.pdf");
+			var thread = Start (out var window);
+			var status = OpenStatus (window, "DYMO LabelWriter 450 Turbo");
+			Assert.Equal ("Paper jam: open the cover and clear the labels.", Outlet<NSTextField> (status, "_errorLabel").StringValue);
+			Assert.False (Outlet<NSView> (status, "_generalErrorView").Hidden);
+			var output = Console.Out;
+			var console = new StringWriter ();
+			Console.SetOut (console);
+			try {
+				DesktopApp.Click (Outlet<NSButton> (status, "_userGuideButton"));
+			} finally {
+				Console.SetOut (output);
+				Environment.SetEnvironmentVariable (PrinterStatusViewModel.UserGuideVariable, null);
+			}
+			Assert.Contains ("Opened URL: http://127.0.0.1:1/guides/DYMO%20LabelWriter%20450%20Turbo.pdf", console.ToString ());
+			MainThread.Invoke (() => Outlet<NSButton> (status, "_xButton").PerformClick (null));
+
+			Quit (thread, window);
+		}
+
+		/// <summary>The user chooses Add network printer in the design page's printer picker, picks the first printer
+		/// found and clicks Next; when the dialog tells the result, Finish closes it.</summary>
+		static string AddNetworkPrinter (BasePopUpButton picker, string expectedFirst)
+		{
+			MainThread.Invoke (() => Click (picker.PopUpMenu.Items.OfType<AddNetworkPrinterMenuItem> ().Single ()));
 			var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as AddNetworkPrinterController);
-			Assert.NotNull (dialog);
-			// This machine has no printer on the network: the dialog says so and Next has nothing to install.
-			Assert.False (Outlet<NSTextField> (dialog, "_scanningTextField").Hidden);
-			Assert.False (dialog.ViewModel.NextCommand.CanExecute (null));
-			MainThread.Invoke (() => Outlet<DYMOButton> (dialog, "_cancelButton").PerformClick (null));
-			Assert.NotNull (WaitFor (() => NSApplication.SharedApplication.KeyWindow == window ? window : null));
+			var noPrinters = Outlet<NSTextField> (dialog, "_scanningTextField");
+			Assert.NotNull (WaitFor (() => noPrinters.Hidden ? noPrinters : null));
+			var list = Outlet<NSCollectionView> (dialog, "_printersCollectionView");
+			string first = null;
+			MainThread.Invoke (() => first = ((NetworkPrinterCollectionViewItem)list.ItemAtIndex (0)).Printer.DisplayName);
+			Assert.Equal (expectedFirst, first);
+			MainThread.Invoke (() => list.UserSelect (NSIndexPath.Create (0, 0)));
+			DesktopApp.Click (Outlet<DYMOButton> (dialog, "_nextButton"));
+			var finish = Outlet<DYMOButton> (dialog, "_finishedButton");
+			for (var waited = 0; finish.Hidden && waited < 300; waited++)
+				Thread.Sleep (50);
+			var result = Outlet<NSTextField> (dialog, "_instructionsTextField").StringValue;
+			DesktopApp.Click (finish);
+			return result;
+		}
+
+		[Fact]
+		public void AddNetworkPrinterInstallsTheChosenPrinterFoundOnTheNetworkAndReportsAModelWithNoDriver ()
+		{
+			var root = AppContext.BaseDirectory;
+			while (!File.Exists (Path.Combine (root, "DYMO.sln")))
+				root = Path.GetDirectoryName (root);
+			Environment.SetEnvironmentVariable ("DYMO_MAKEQUEUES_PATH", Path.Combine (root, "stubs", "makequeues", "makequeues"));
+			var thread = Start (out var window);
+			var picker = Outlet<BasePopUpButton> (Find<WorkspaceConfigurationController> (window.ContentViewController), "_printerSelectionButton");
+
+			Assert.Equal ("DYMO LabelWriter 5XL was added.", AddNetworkPrinter (picker, "DYMO LabelWriter 5XL"));
+			Assert.NotNull (WaitFor (() => picker.PopUpMenu.Items.OfType<PrinterMenuItem> ().FirstOrDefault (i => i.Title == "DYMO LabelWriter 5XL")));
+			Assert.Contains ("DYMO LabelWriter 5XL", NSPrinter.PrinterNames);
+			// Installed, it is no longer offered; the model left has no driver file.
+			Assert.Equal ("The printer could not be added.", AddNetworkPrinter (picker, "DYMO LabelWriter 4XL"));
+			Assert.DoesNotContain ("DYMO LabelWriter 4XL", NSPrinter.PrinterNames);
+			Environment.SetEnvironmentVariable ("DYMO_MAKEQUEUES_PATH", null);
 
 			Quit (thread, window);
 		}

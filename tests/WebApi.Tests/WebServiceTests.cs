@@ -135,7 +135,7 @@ namespace WebApi.Tests
         public void PrintersAreListedAsXmlAndJsonWithThe550AndItsRoll()
         {
             var xml = XElement.Parse(_client.GetStringAsync(Dls + "GetPrinters").Result);
-            Assert.Equal(new[] { "LabelWriterPrinter", "LabelWriterPrinter", "TapePrinter" }, xml.Elements().Select(e => e.Name.LocalName));
+            Assert.Equal(new[] { "LabelWriterPrinter", "LabelWriterPrinter", "TapePrinter", "LabelWriterPrinter", "LabelWriterPrinter", "TapePrinter", "LabelWriterPrinter" }, xml.Elements().Select(e => e.Name.LocalName));
             Assert.Equal("DYMO LabelWriter 550", xml.Elements().ElementAt(1).Element("Name").Value);
             Assert.Equal("False", xml.Element("TapePrinter").Element("IsAutoCutSupported").Value);
 

@@ -20,8 +20,8 @@ namespace DYMO.DCDesktop.Mac.Helpers
 
 
         /// <summary>
-        /// Creates a system print queue by running the macOS makequeues tool. The result is true
-        /// only for exit code 0.
+        /// Creates a system print queue by running the macOS makequeues tool (or the one that
+        /// DYMO_MAKEQUEUES_PATH names). The result is true only for exit code 0.
         /// </summary>
         public async Task<bool> AddPrinterFromHost(DiscoveredPrinter printer, string optionalName = null)
         {
@@ -31,7 +31,8 @@ namespace DYMO.DCDesktop.Mac.Helpers
             {
                 printerName = printer.DisplayName;
             }
-            var startInfo = new ProcessStartInfo("/System/Library/SystemConfiguration/PrinterNotifications.bundle/Contents/MacOS/makequeues");
+            // The tool's path comes from DYMO_MAKEQUEUES_PATH where that is set (the stand-in tool of stubs/makequeues).
+            var startInfo = new ProcessStartInfo(Environment.GetEnvironmentVariable("DYMO_MAKEQUEUES_PATH") ?? "/System/Library/SystemConfiguration/PrinterNotifications.bundle/Contents/MacOS/makequeues");
             
             var sb = new StringBuilder();
             sb.Append($@"-d ""{GetPPDPathForPrinter(printer)}"" ");

@@ -168,6 +168,11 @@ namespace DYMO.DCDesktop.Mac.Views
 		}
 		
 		/// <summary>
+		/// A second row under the extra row (adding a network printer); its factory is also called on every rebuild.
+		/// </summary>
+		public Func<NSMenuItem> AddNetworkPrinterMenuItem { get; set; }
+
+		/// <summary>
 		/// When true, the labels-detected stack is hidden and the divider and second label are
 		/// shown; the null checks allow this to be set before the nib loads.
 		/// </summary>
@@ -224,6 +229,13 @@ namespace DYMO.DCDesktop.Mac.Views
 				var extra = ExtraMenuItem();
 				extra.View.Frame = new CGRect( new CGPoint(), new CGSize(458,46));
 				AddMenuItem(extra, null, null);
+			}
+
+			if (AddNetworkPrinterMenuItem != null)
+			{
+				var add = AddNetworkPrinterMenuItem();
+				add.View.Frame = new CGRect(new CGPoint(), new CGSize(458, 46));
+				AddMenuItem(add, null, null);
 			}
 			
 			// Check marks are recomputed because the rebuild creates new menu views.

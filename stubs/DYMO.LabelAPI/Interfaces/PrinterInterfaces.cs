@@ -69,8 +69,35 @@ namespace DYMO.LabelAPI.Public.Interfaces
         string Error { get; }
     }
 
-    /// <summary>A network printer whose LAN settings can be configured.</summary>
-    public interface ILANConfiguration { }
+    /// <summary>A network printer whose LAN settings can be configured: its addressing and its wireless modes.</summary>
+    public interface ILANConfiguration
+    {
+        /// <summary>A copy of the printer's LAN settings.</summary>
+        LANConfiguration GetLANConfiguration();
+        /// <summary>Sends the settings to the printer; false where it refuses them.</summary>
+        bool SetLANConfiguration(LANConfiguration configuration);
+        /// <summary>Joins a wireless network as a client.</summary>
+        bool IsClientModeOn { get; set; }
+        /// <summary>Offers its own wireless access point.</summary>
+        bool IsAPModeOn { get; set; }
+    }
+
+    /// <summary>The IPv4 settings of a network printer.</summary>
+    public class LANConfiguration
+    {
+        public bool IPv4DHCPEnabled { get; set; }
+        public System.Net.IPAddress IPv4Address { get; set; }
+        public System.Net.IPAddress IPv4SubnetMask { get; set; }
+        public System.Net.IPAddress IPv4DefaultGateway { get; set; }
+    }
+
+    /// <summary>A label maker whose cutter blade can be exposed for cleaning and hidden again.</summary>
+    public interface ICutter
+    {
+        bool IsCutterExposed { get; }
+        void ExposeCutter();
+        void HideCutter();
+    }
 }
 
 namespace DYMO.LabelAPI.Mac.Interfaces

@@ -2,7 +2,7 @@
 // state and first responder, modal sessions of NSApplication (a modal run works the main-thread queue until
 // StopModal), NSPopover, NSMenu and NSMenuItem, the open and save panels (they answer with the path that
 // DYMO_OPEN_PANEL_PATH / DYMO_SAVE_PANEL_PATH name, or cancel where it is unset), NSWorkspace (opening a URL prints one
-// line), the pasteboard in memory, NSPrinter (no printers of the system) and NSTextInputContext.
+// line), the pasteboard in memory, NSPrinter (the print queues that the stand-in makequeues tool made) and NSTextInputContext.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -269,8 +269,14 @@ namespace AppKit
 
 	public partial class NSPrinter : NSObject
 	{
-		/// <summary>The system's printers: the stand-in host has none.</summary>
-		public static string [] PrinterNames => new string [0];
+		/// <summary>The system's print queues: the files of ~/Library/Printers/Queues (the stand-in makequeues tool makes them).</summary>
+		public static string [] PrinterNames
+		{
+			get {
+				var folder = System.IO.Path.Combine (Environment.GetFolderPath (Environment.SpecialFolder.UserProfile), "Library", "Printers", "Queues");
+				return System.IO.Directory.Exists (folder) ? System.IO.Directory.GetFiles (folder).Select (System.IO.Path.GetFileName).OrderBy (n => n).ToArray () : new string [0];
+			}
+		}
 	}
 
 	public partial class NSTextInputContext : NSObject

@@ -32,13 +32,33 @@ namespace DYMO.DCDesktop.Mac.CustomControls.MenuItems
 		}
 	}
 
+	/// <summary>
+	/// A row of the printer menu under the printers: clicking it runs AddNetworkPrinterCommand (the add network printer
+	/// dialog) and closes the menu.
+	/// </summary>
+	public class AddNetworkPrinterMenuItem : NSMenuItem
+	{
+		public AddNetworkPrinterMenuItem() : base(MainWindowLoc.Window_Caption, "")
+		{
+			var view = new PrinterStatusMenuItemView(this);
+			view.Clicked += (sender, e) =>
+			{
+				Menu?.CancelTracking();
+				AddNetworkPrinterCommand?.Execute(null);
+			};
+			View = view;
+		}
+
+		public ICommand AddNetworkPrinterCommand { get; set; }
+	}
+
 	public class PrinterStatusMenuItemView : BaseSelectableMenuItemView
 	{
-		public PrinterStatusMenuItemView(PrinterStatusMenuItem menuItem) : base(menuItem)
+		public PrinterStatusMenuItemView(NSMenuItem menuItem) : base(menuItem)
 		{
 			var textField = new NSTextField(new CGRect(new CGPoint(15, 6), new CGSize(300, 18)));
 			textField.SetLabelStyle(NSTextFieldExtension.EStyles.Body, NotSelectedColor);
-			textField.StringValue = PrinterStatusLoc.PrinterStatus;
+			textField.StringValue = menuItem.Title;
 			AddSubview(textField);
 		}
 	}

@@ -112,6 +112,7 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers
 
             // A factory rather than an instance, so each menu opening gets a new status item tied
             // to the current command.
+            _printerSelectionButton.AddNetworkPrinterMenuItem = () => new CustomControls.MenuItems.AddNetworkPrinterMenuItem { AddNetworkPrinterCommand = ViewModel.PrinterRegionVM.AddNetworkPrinterCommand };
             _printerSelectionButton.ExtraMenuItem = () => new CustomControls.MenuItems.PrinterStatusMenuItem
                                                                   {
                                                                       PrinterStatusCommand = ViewModel.PrinterRegionVM.PrinterStatusCommand

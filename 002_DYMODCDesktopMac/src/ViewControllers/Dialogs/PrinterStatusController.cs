@@ -333,7 +333,6 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.Dialogs
                 if (this.ViewModel.PrinterVM != null) 
                 {
                     var vc = this.ViewModel.PrinterVM.GetViewController();
-                    StatusViewSwap.CurrentViewController = vc;
 
                     // The height must be set before its value is copied into Originalsize below,
                     // or MLStatusController would record a stale height.
@@ -345,6 +344,9 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.Dialogs
                         statusvc.HeightContainerConstraint = _statusVCHeightConstraint;
                         statusvc.Originalsize = (float)_statusVCHeightConstraint.Constant;
                     }
+                    // Showing the pane loads its view, and MLStatusController sizes itself with
+                    // the constraint given above as it loads.
+                    StatusViewSwap.CurrentViewController = vc;
                 }
             }
         }

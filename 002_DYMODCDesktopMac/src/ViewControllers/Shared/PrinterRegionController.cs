@@ -52,6 +52,7 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.Shared
 
             // A factory is given instead of an item so each menu build gets a new menu item, since
             // an NSMenuItem can belong to only one menu.
+            _printerSelectionButton.AddNetworkPrinterMenuItem = () => new CustomControls.MenuItems.AddNetworkPrinterMenuItem { AddNetworkPrinterCommand = ViewModel.AddNetworkPrinterCommand };
             _printerSelectionButton.ExtraMenuItem = new Func<AppKit.NSMenuItem>(() => new Views.CantFindPrinterMenuItem());
 
         }

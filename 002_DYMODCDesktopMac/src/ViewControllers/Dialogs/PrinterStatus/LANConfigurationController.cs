@@ -163,12 +163,14 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.Dialogs.PrinterStatus {
                             );
 
             // The three address fields bind two-way through IPAddressToStringConverter, so
-            // whatever the user types flows back into LANConfiguration through the converter.
+            // whatever the user types (each change of the field) flows back into LANConfiguration
+            // through the converter.
             Bindings.Add (
                             Binding<string>.Create()
                                                 .FromSource<string> (ViewModel, "LANConfiguration.IPv4Address")
                                                 .ToDestination<string> (_ipAddressTextField, "StringValue")
                                                 .WithConverter(new IPAddressToStringConverter())
+                                                .OnDestinationEvent (_ipAddressTextField, "Changed")
                                                 .TwoWay ()
                                                 .Bind ()
                         );
@@ -178,6 +180,7 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.Dialogs.PrinterStatus {
                                                 .FromSource<string> (ViewModel, "LANConfiguration.IPv4SubnetMask")
                                                 .ToDestination<string> (_subnetTextField, "StringValue")
                                                 .WithConverter (new IPAddressToStringConverter ())
+                                                .OnDestinationEvent (_subnetTextField, "Changed")
                                                 .TwoWay ()
                                                 .Bind ()
                         );
@@ -187,6 +190,7 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.Dialogs.PrinterStatus {
                                                 .FromSource<string> (ViewModel, "LANConfiguration.IPv4DefaultGateway")
                                                 .ToDestination<string> (_gatewayTextField, "StringValue")
                                                 .WithConverter (new IPAddressToStringConverter ())
+                                                .OnDestinationEvent (_gatewayTextField, "Changed")
                                                 .TwoWay ()
                                                 .Bind ()
                         );
