@@ -109,9 +109,29 @@ namespace DYMO.LabelAPI
             DrawFormattedText(canvas, ft, box, dpi);
         }
 
+        /// <summary>A line whose spans hold line breaks (a mapped field's value may) as the lines they make.</summary>
+        private static System.Collections.Generic.IEnumerable<System.Collections.Generic.List<TextSpan>> SplitAtBreaks(System.Collections.Generic.List<TextSpan> line)
+        {
+            var current = new System.Collections.Generic.List<TextSpan>();
+            foreach (TextSpan s in line)
+            {
+                string[] parts = (s.Text ?? "").Replace("\r\n", "\n").Split('\n');
+                for (int i = 0; i < parts.Length; i++)
+                {
+                    if (i > 0)
+                    {
+                        yield return current;
+                        current = new System.Collections.Generic.List<TextSpan>();
+                    }
+                    current.Add(parts.Length == 1 ? s : new TextSpan(parts[i], s.FontInfo, s.FitMode));
+                }
+            }
+            yield return current;
+        }
+
         internal static void DrawFormattedText(SKCanvas canvas, DYMOFormattedText ft, SKRect box, float dpi)
         {
-            var lines = ft.Lines.Select(l => l.Count == 0 ? new[] { new TextSpan("", new FontInfo(), ft.FitMode) }.ToList() : l).ToList();
+            var lines = ft.Lines.Select(l => l.Count == 0 ? new[] { new TextSpan("", new FontInfo(), ft.FitMode) }.ToList() : l).SelectMany(SplitAtBreaks).ToList();
             if (ft.IsVertical)
                 // Vertical text: every character on a line of its own, in its span's font.
                 lines = lines.SelectMany(l => l.SelectMany(s => (s.Text ?? "").Select(ch => new TextSpan(ch.ToString(), s.FontInfo, s.FitMode)))

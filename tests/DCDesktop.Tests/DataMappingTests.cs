@@ -34,7 +34,7 @@ namespace DCDesktop.Tests
 		/// <summary>A click on the object's icon of the type opens its popover; there the user checks the item with the ID.</summary>
 		static void CheckInPopover<T> (ILabelObject labelObject, string id) where T : DataMappingImageView
 		{
-			var icon = LabelEditControl.CurrentLabelEditControl.Subviews.OfType<T> ().Single (v => v.LabelObject == labelObject);
+			var icon = LabelEditControl.CurrentLabelEditControl.Subviews.OfType<T> ().Single (v => v.LabelObject == labelObject && v.GetType () == typeof (T));
 			MainThread.Invoke (() => icon.MouseDown (new NSEvent (NSEventType.LeftMouseDown, default, 1)));
 			Click (icon);
 			var list = Descendants (NSApplication.SharedApplication.KeyWindow.ContentViewController.View).OfType<DMControl> ().Single ();
