@@ -46,6 +46,7 @@ namespace DYMO.DCDesktop.ViewModels
 				OnPropertyChanged(nameof(CurrentUnits));
 				OnPropertyChanged(nameof(EditorScale));
 				OnPropertyChanged(nameof(ShowGuides));
+				OnPropertyChanged(nameof(NumLabelText));
 			};
 		}
 
@@ -89,8 +90,8 @@ namespace DYMO.DCDesktop.ViewModels
 		/// <summary>Whether a dragged object snaps to the guides and shows them (the rulers and guides setting).</summary>
 		public bool ShowGuides => DesktopPreferenceService.ShowGuides;
 
-		/// <summary>How many labels the print button prints: one, or one per imported row.</summary>
-		public string NumLabelText => new PrintRegionViewModel().LabelsToPrint.Count.ToString();
+		/// <summary>How many labels the print button prints: one, or one per imported row, each as often as the printer settings' copies.</summary>
+		public string NumLabelText => (new PrintRegionViewModel().LabelsToPrint.Count * DesktopPreferenceService.NumCopies).ToString();
 
 		public EMeasurementType CurrentUnits => DesktopPreferenceService.CurrentMeasurementType;
 
@@ -106,14 +107,14 @@ namespace DYMO.DCDesktop.ViewModels
 			UserInteractionService.ShowDialogWindow(new PrintRegionViewModel());
 		}
 
-		/// <summary>Prints all the labels once on the chosen printer, mirrored and at the quality of the printer settings.</summary>
+		/// <summary>Prints all the labels on the chosen printer with the printer settings' copies, collation, mirror and quality.</summary>
 		async void Print()
 		{
 			var settings = new PrintRegionViewModel();
 			if (settings.PrinterError != null)
 				await UserInteractionService.ShowOKBox(PrintSettingsLoc.PrintSettings, settings.PrinterError, DialogLoc.OK);
 			else
-				await SendToPrinterViewModel.Print(DesktopPreferenceService.CurrentPrinter, CurrentLabel, settings.LabelsToPrint, 1, false, settings.IsMirrored, settings.PrintQuality);
+				await SendToPrinterViewModel.Print(DesktopPreferenceService.CurrentPrinter, CurrentLabel, settings.LabelsToPrint, settings.NumCopies, settings.Collate, settings.IsMirrored, settings.PrintQuality);
 		}
 	}
 

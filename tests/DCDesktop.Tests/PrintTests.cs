@@ -133,6 +133,7 @@ namespace DCDesktop.Tests
 		[Fact]
 		public void ThePrinterSettingsSavedAreTheStartingValues ()
 		{
+			var output = NewOutput ();
 			var thread = Start (out var window);
 			var main = (MainViewController)window.ContentViewController;
 			Click (Outlet<NSView> (main, "_settingsButton"));
@@ -149,6 +150,11 @@ namespace DCDesktop.Tests
 			Assert.True (Outlet<ToggleSwitch> (settings, "_mirrorToggle").Checked);
 
 			MainThread.Invoke (() => Outlet<DYMOButton> (settings, "_cancelButton").PerformClick (null));
+			// The print button prints with them too.
+			var printButton = Outlet<PrintButton> (ShownPage (main), "_printButton");
+			Assert.Equal ("2", printButton.NumLabelText);
+			MainThread.Invoke (() => printButton.DirectPrintButton.PerformClick (null));
+			Assert.NotNull (WaitForPngs (output, 2));
 			Quit (thread, window);
 			// The preference service outlives the app in this test process.
 			ServiceLocator.Instance.CreateTypeFromInterface<IDesktopPreferenceService> ().RestoreFactorySettings ();
@@ -164,6 +170,7 @@ namespace DCDesktop.Tests
 
 			MainThread.Invoke (() => field.TypeText ("0"));
 			Assert.Equal (1, settings.ViewModel.NumCopies);
+			Assert.Equal ("1", field.StringValue);
 			MainThread.Invoke (() => field.TypeText ("250"));
 			Assert.Equal (99, settings.ViewModel.NumCopies);
 

@@ -15,7 +15,7 @@ namespace DYMO.DCDesktop.Mac.CustomControls
     {
         private DYMOButton _decrementButton;
         private DYMOButton _incrementButton;
-        private NSTextField _inputField;
+        protected NSTextField _inputField;
 
         private T _value;
         private T _minValue;
@@ -210,6 +210,9 @@ namespace DYMO.DCDesktop.Mac.CustomControls
             if (int.TryParse(text, out int newValue))
             {
                 Value = Math.Min(Math.Max(newValue, MinValue), MaxValue);
+                // A number outside the limits shows as the one held, also where that was the value already.
+                if (Value != newValue)
+                    _inputField.StringValue = Value.ToString();
             }
         }
 

@@ -1,7 +1,9 @@
 // Part of the stand-in for AppKit.NSTextField of the macOS SDK, its host input side: typing into the field sets its
-// text (keeping the attachments it holds) and raises Changed (and tells its delegate); ending the edit raises EditingEnded (and tells its delegate).
+// text (keeping the attachments it holds) and raises Changed (and tells its delegate, at an edit's first typing also
+// that the edit began); ending the edit raises EditingEnded (and tells its delegate).
 using System;
 using System.Linq;
+using System.Reflection;
 using Foundation;
 
 namespace AppKit
@@ -12,10 +14,16 @@ namespace AppKit
 
 		public event EventHandler EditingEnded;
 
+		bool _editing;
+
 		/// <summary>What the host does when the user types: the field's text becomes the given text. Where the field
 		/// holds attachments, each attachment character of the text keeps the next of them, in order.</summary>
 		public virtual void TypeText (string text)
 		{
+			if (!_editing) {
+				_editing = true;
+				Tell ("controlTextDidBeginEditing:", "NSControlTextDidBeginEditingNotification");
+			}
 			var old = AttributedStringValue;
 			var attachments = Enumerable.Range (0, (int)old.Length).Where (i => old.Value [i] == NSAttributedString.AttachmentCharacter)
 				.Select (i => old.GetAttribute (NSStringAttributeKey.Attachment, i, out _) as NSTextAttachment).Where (a => a != null).ToList ();
@@ -38,8 +46,17 @@ namespace AppKit
 		/// <summary>What the host does when the user leaves the field.</summary>
 		public virtual void EndEditing ()
 		{
+			_editing = false;
 			EditingEnded?.Invoke (this, EventArgs.Empty);
-			(Delegate as NSTextFieldDelegate)?.EditingEnded (new Foundation.NSNotification ("NSControlTextDidEndEditingNotification", this));
+			if (Delegate is NSTextFieldDelegate textFieldDelegate)
+				textFieldDelegate.EditingEnded (new Foundation.NSNotification ("NSControlTextDidEndEditingNotification", this));
+			else
+				Tell ("controlTextDidEndEditing:", "NSControlTextDidEndEditingNotification");
 		}
+
+		/// <summary>Calls the delegate's method exported under the selector, where it has one.</summary>
+		void Tell (string selector, string notification) =>
+			Delegate?.GetType ().GetMethods ().FirstOrDefault (m => m.GetCustomAttribute<ExportAttribute> ()?.Selector == selector)
+				?.Invoke (Delegate, new object [] { new Foundation.NSNotification (notification, this) });
 	}
 }
