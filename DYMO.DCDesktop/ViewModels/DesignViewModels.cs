@@ -4,7 +4,9 @@ using System.Linq;
 using System.Windows.Input;
 using DYMO.CrossPlatform.Common;
 using DYMO.CrossPlatform.Common.Enums;
+using DYMO.CrossPlatform.Common.Interfaces;
 using DYMO.CrossPlatform.Common.MVVM;
+using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.CrossPlatform.Services.Events;
 using DYMO.CrossPlatform.Services.Wrappers;
 using DYMO.DCDesktop.Commands;
@@ -123,6 +125,8 @@ namespace DYMO.DCDesktop.ViewModels
 	/// </summary>
 	public class WorkspaceConfigurationViewModel : BaseViewModelWithServices
 	{
+		IRollStatus _rollStatus;
+
 		public WorkspaceConfigurationViewModel()
 		{
 			// The paper button shows the current label's paper; a paper or orientation chosen there becomes the label's.
@@ -134,6 +138,35 @@ namespace DYMO.DCDesktop.ViewModels
 				else if (e.PropertyName == nameof(PaperRegionViewModel.Orientation))
 					LabelService.CurrentLabel.Orientation = PaperRegionVM.Orientation;
 			};
+			WatchRoll(PrinterRegionVM.CurrentPrinter);
+			EventService.GetEvent<PrinterChangedEvent>().Subscribe(change => WatchRoll(change.Printer));
+		}
+
+		/// <summary>The chosen printer's roll is watched (where it reports its roll).</summary>
+		void WatchRoll(IPrinter printer)
+		{
+			if (_rollStatus != null)
+				_rollStatus.RollStatusChanged -= RollStatusChanged;
+			_rollStatus = printer?.PrinterCommunication as IRollStatus;
+			if (_rollStatus != null)
+				_rollStatus.RollStatusChanged += RollStatusChanged;
+		}
+
+		/// <summary>Another roll in the chosen printer: its paper becomes the label's and the label detected dialog shows
+		/// it; a roll the catalog lacks gets the unknown label dialog.</summary>
+		void RollStatusChanged(object sender, EventArgs e)
+		{
+			var rollStatus = (IRollStatus)sender;
+			ServiceLocator.Instance.CreateTypeFromInterface<IThreadHelper>().InvokeOnMainThread(() =>
+			{
+				if (rollStatus.RollValidity == ERollValidity.Unknown)
+					UserInteractionService.ShowDialogWindow(new UnknownLabelDetectedViewModel());
+				else if (rollStatus.CurrentConsumable != null)
+				{
+					PaperRegionVM.SwitchToDetectedCommand.Execute(null);
+					UserInteractionService.ShowDialogWindow(new LabelDetectedViewModel(rollStatus.CurrentConsumable, (IPrinterCommunication)rollStatus));
+				}
+			});
 		}
 
 		public PrinterRegionViewModel PrinterRegionVM { get; } = new PrinterRegionViewModel();

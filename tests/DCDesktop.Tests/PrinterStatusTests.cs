@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Threading;
 using AppKit;
 using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.CrossPlatform.Services.Interfaces;
 using DYMO.DCDesktop.Interfaces;
 using DYMO.DCDesktop.Mac;
 using DYMO.DCDesktop.Mac.CustomControllers;
@@ -188,18 +189,30 @@ namespace DCDesktop.Tests
 		}
 	
 		[Fact]
-		public void TheLabelDetectedDialogShowsThePaperInThePrinter ()
+		public void ARollInsertedInTheChosenPrinterIsDetectedAndBecomesTheLabelsPaper ()
 		{
 			var thread = Start (out var window);
-			var rollStatus = (IRollStatus)DYMO.LabelAPI.Printers.PrinterList.Find ("DYMO LabelWriter 550").PrinterCommunication;
+			var picker = Outlet<BasePopUpButton> (Find<WorkspaceConfigurationController> (window.ContentViewController), "_printerSelectionButton");
+			MainThread.Invoke (() => Click (picker.PopUpMenu.Items.OfType<PrinterMenuItem> ().Single (i => i.Title == "DYMO LabelWriter 550")));
+			var printer = Printer ("DYMO LabelWriter 550");
+			var labels = ServiceLocator.Instance.CreateTypeFromInterface<ILabelService> ();
+			Func<LabelDetectedController> detected = () => WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as LabelDetectedController);
+			Action close = () => MainThread.Invoke (() => ServiceLocator.Instance.CreateTypeFromInterface<IDesktopUserInteractionService> ().CloseActiveWindow ());
 
-			MainThread.Invoke (() => ServiceLocator.Instance.CreateTypeFromInterface<IDesktopUserInteractionService> ().ShowDialogWindow (new LabelDetectedViewModel (rollStatus.CurrentConsumable, (IPrinterCommunication)rollStatus)));
-			var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as LabelDetectedController);
-			Assert.NotNull (dialog);
-			Assert.Equal ("Address", Outlet<NSTextField> (dialog, "_nameTextField").StringValue);
-			Assert.Equal ("30251", Outlet<NSTextField> (dialog, "_detailsTextField").StringValue);
-			Assert.Same (rollStatus, Outlet<RollStatusControl> (dialog, "_rollStatusControl").RollStatus);
-			MainThread.Invoke (() => dialog.ViewModel.UserInteractionService.CloseActiveWindow ());
+			printer.InsertRoll ("Address1982991", 300);
+			var dialog = detected ();
+			Assert.Equal ("1982991", Outlet<NSTextField> (dialog, "_detailsTextField").StringValue);
+			Assert.Same (printer.PrinterCommunication, Outlet<RollStatusControl> (dialog, "_rollStatusControl").RollStatus);
+			Assert.Equal ("Address1982991", labels.CurrentLabel.LabelInfo.Name);
+			close ();
+			// A roll the paper catalog lacks.
+			printer.InsertRoll ("Unknown99999", 10);
+			Assert.NotNull (WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as UnknownLabelDetectedController));
+			Assert.Equal ("Address1982991", labels.CurrentLabel.LabelInfo.Name);
+			close ();
+			printer.InsertRoll ("Address30251", 350);
+			Assert.NotNull (detected ());
+			close ();
 
 			Quit (thread, window);
 		}
