@@ -145,19 +145,21 @@ namespace DCDesktop.Tests
 			Quit (thread, window);
 		}
 
-		/// <summary>The user chooses Add network printer in the design page's printer picker, picks the first printer
-		/// found and clicks Next; when the dialog tells the result, Finish closes it.</summary>
-		static string AddNetworkPrinter (BasePopUpButton picker, string expectedFirst)
+		/// <summary>The user chooses Add network printer in the design page's printer picker, picks a printer found,
+		/// may type a name for it and clicks Next; when the dialog tells the result, Finish closes it.</summary>
+		static string AddNetworkPrinter (BasePopUpButton picker, int index, string expected, string name)
 		{
 			MainThread.Invoke (() => Click (picker.PopUpMenu.Items.OfType<AddNetworkPrinterMenuItem> ().Single ()));
 			var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as AddNetworkPrinterController);
 			var noPrinters = Outlet<NSTextField> (dialog, "_scanningTextField");
 			Assert.NotNull (WaitFor (() => noPrinters.Hidden ? noPrinters : null));
 			var list = Outlet<NSCollectionView> (dialog, "_printersCollectionView");
-			string first = null;
-			MainThread.Invoke (() => first = ((NetworkPrinterCollectionViewItem)list.ItemAtIndex (0)).Printer.DisplayName);
-			Assert.Equal (expectedFirst, first);
-			MainThread.Invoke (() => list.UserSelect (NSIndexPath.Create (0, 0)));
+			string found = null;
+			MainThread.Invoke (() => found = ((NetworkPrinterCollectionViewItem)list.ItemAtIndex (index)).Printer.DisplayName);
+			Assert.Equal (expected, found);
+			MainThread.Invoke (() => list.UserSelect (NSIndexPath.Create (0, index)));
+			if (name != null)
+				MainThread.Invoke (() => Outlet<NSTextField> (dialog, "_printerNameTextField").TypeText (name));
 			DesktopApp.Click (Outlet<DYMOButton> (dialog, "_nextButton"));
 			var finish = Outlet<DYMOButton> (dialog, "_finishedButton");
 			for (var waited = 0; finish.Hidden && waited < 300; waited++)
@@ -177,17 +179,16 @@ namespace DCDesktop.Tests
 			var thread = Start (out var window);
 			var picker = Outlet<BasePopUpButton> (Find<WorkspaceConfigurationController> (window.ContentViewController), "_printerSelectionButton");
 
-			Assert.Equal ("DYMO LabelWriter 5XL was added.", AddNetworkPrinter (picker, "DYMO LabelWriter 5XL"));
-			Assert.NotNull (WaitFor (() => picker.PopUpMenu.Items.OfType<PrinterMenuItem> ().FirstOrDefault (i => i.Title == "DYMO LabelWriter 5XL")));
-			Assert.Contains ("DYMO LabelWriter 5XL", NSPrinter.PrinterNames);
-			// Installed, it is no longer offered; the model left has no driver file.
-			Assert.Equal ("The printer could not be added.", AddNetworkPrinter (picker, "DYMO LabelWriter 4XL"));
-			Assert.DoesNotContain ("DYMO LabelWriter 4XL", NSPrinter.PrinterNames);
+			Assert.Equal ("The printer could not be added.", AddNetworkPrinter (picker, 1, "DYMO LabelWriter 4XL", null));
+			Assert.Empty (NSPrinter.PrinterNames);
+			Assert.Equal ("DYMO LabelWriter 5XL was added.", AddNetworkPrinter (picker, 0, "DYMO LabelWriter 5XL", "Office 5XL"));
+			Assert.Equal (new [] { "Office 5XL" }, NSPrinter.PrinterNames);
+			Assert.NotNull (WaitFor (() => picker.PopUpMenu.Items.OfType<PrinterMenuItem> ().FirstOrDefault (i => i.Title == "Office 5XL")));
 			Environment.SetEnvironmentVariable ("DYMO_MAKEQUEUES_PATH", null);
 
 			Quit (thread, window);
 		}
-	
+
 		[Fact]
 		public void ARollInsertedInTheChosenPrinterIsDetectedAndBecomesTheLabelsPaper ()
 		{

@@ -147,10 +147,10 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.Dialogs
 			// CancelCommand as Cancel, which closes the dialog.
 			Bindings.Add (Binding
 				.Create<bool> ().FromSource (((AddNetworkPrinterViewModel)ViewModel), vm => vm.IsComplete).ToDestination (_finishedButton, vw => vw.Hidden).WithConverter (new InverseBoolConverter ()).OneWay ().Bind ());
-			// This binding has no OneWay, unlike the others. Edits in the name field flow into
-			// DesiredPrinterName.
+			// This binding has no OneWay, unlike the others. Edits in the name field (each change
+			// of the field) flow into DesiredPrinterName.
 			Bindings.Add (Binding
-				.Create<string> ().FromSource (_printerNameTextField, c => c.StringValue).ToDestination (ViewModel, vm => vm.DesiredPrinterName).Bind ());
+				.Create<string> ().FromSource (_printerNameTextField, c => c.StringValue).OnSourceEvent (_printerNameTextField, "Changed").ToDestination (ViewModel, vm => vm.DesiredPrinterName).Bind ());
 			Bindings.Add (CommandBinding.Create ()
 				.WhenButtonPressed (_nextButton).Execute (ViewModel.NextCommand).Bind ());
 			Bindings.Add (CommandBinding.Create ()
