@@ -259,32 +259,50 @@ namespace DCDesktop.Tests
 			Quit (thread, window);
 		}
 
-		/// <summary>The QR code's business card pane: a first name typed there goes into the card; inserting a Google
-		/// contact while not signed in opens no contact selection.</summary>
+		/// <summary>The QR code's business card pane: a first name typed there goes into the card; its insert contact menu's
+		/// Google and Outlook items sign in and open the contact selection dialog with that service's contacts, and the
+		/// contact chosen and imported fills the card.</summary>
 		[Fact]
-		public void TheBusinessCardPaneTakesANameAndInsertsNoContactWhenNotSignedIn ()
+		public void TheBusinessCardPaneInsertsAGoogleOrOutlookContact ()
 		{
+			TestServers.Start ();
 			var thread = Start (out var window);
-			var main = Assert.IsType<MainViewController> (window.ContentViewController);
-			var page = (LabelDesignViewController)ShownPage (main);
+			var page = (LabelDesignViewController)ShownPage ((MainViewController)window.ContentViewController);
 			AddObject (page, EditPropertiesLoc.ObjectQRCode);
 			var pane = Assert.IsType<QRCodeObjectController> (PropertyPane (page));
 			var types = Outlet<QRTypeComboBox> (pane, "_qrTypeComboBox");
-			var vcard = types.PopUpMenu.Items [types.Items.IndexOf (EQRCodeType.VCard)];
-			Choose (vcard);
+			Choose (types.PopUpMenu.Items [types.Items.IndexOf (EQRCodeType.VCard)]);
 			var card = Assert.IsType<QRVCardEntryViewController> (ShownPage (pane));
-
 			MainThread.Invoke (() => Outlet<DYMOTextField> (card, "_firstNameTextField").TypeText ("Ann"));
 			Assert.Equal ("Ann", ((dynamic)card.ViewModel.DataHolder).FirstName);
-			var google = Outlet<NSMenuItem> (card, "_googleMenuItem");
-			Choose (google);
-			Thread.Sleep (200);
-			Assert.Same (window, NSApplication.SharedApplication.KeyWindow);
 
-			MainThread.Invoke (() => window.PerformClose (null));
-			var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as YesNoCancelMessageBoxViewController);
-			MainThread.Invoke (() => dialog.View.Subviews.OfType<DYMOButton> ().Single (b => b.Text == DialogLoc.DontSave).PerformClick (null));
-			Assert.True (thread.Join (5000));
+			void Insert (int item, int row)
+			{
+				MainThread.Invoke (() => Outlet<DYMOButton> (card, "_insertContactButton").PerformClick (null));
+				MainThread.Invoke (() => Outlet<NSMenu> (card, "_contactSelectionMenu").Items [item].PerformClick ());
+				var selection = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as ContactSelectionViewController);
+				Assert.NotNull (selection);
+				var table = Outlet<NSTableView> (selection, "_tableView");
+				var radio = WaitFor (() => table.Subviews.OfType<RadioButtonTableCellView> ().FirstOrDefault (c => c.Row == row));
+				MainThread.Invoke (() => radio.Subviews.OfType<DYMORadioButton> ().Single ().PerformClick (null));
+				MainThread.Invoke (() => Outlet<DYMOButton> (selection, "_importButton").PerformClick (null));
+				Assert.Same (window, WaitFor (() => NSApplication.SharedApplication.KeyWindow == window ? window : null));
+			}
+			string Field (string name) => WaitFor (() => Outlet<DYMOTextField> (card, name)).StringValue;
+
+			Assert.Equal (DYMO.DCDesktop.Mac.Localization.EditPropertiesLoc.Google, Outlet<NSMenu> (card, "_contactSelectionMenu").Items [0].Title);
+			Insert (0, 0);
+			Assert.NotNull (WaitFor (() => Field ("_lastNameTextField") == "Lee" ? card : null));
+			Assert.Equal ("Ann", Field ("_firstNameTextField"));
+			Assert.Equal ("Lee Design", Field ("_companyTextField"));
+			Assert.StartsWith ("1 Main Street", Field ("_addressTextField"));
+			Assert.Equal ("ann.lee@example.com", Field ("_emailTextField"));
+
+			Insert (1, 1);
+			Assert.NotNull (WaitFor (() => Field ("_lastNameTextField") == "Stone" ? card : null));
+			Assert.Equal ("Owner", Field ("_titleTextField"));
+			Assert.Equal ("555-0142", Field ("_phoneNumberTextField"));
+			Quit (thread, window);
 		}
 
 		/// <summary>Fix addresses sends each selected entry to the address server (the replacement, answering the

@@ -1,8 +1,8 @@
 // Part of the macOS stand-in: what loading a nib or a storyboard scene does to its owner. Every [Outlet] property
 // gets a new instance of its declared type, or of the class (customClass) that the scene's element names (views join
 // the owner's view); where a storyboard scene names an outlet's element, that element's hidden flag, action
-// connections, radio or check button cell, collection view layout class and table cell view classes are applied. AwakeFromNib
-// is the caller's.
+// connections, radio or check button cell, collection view layout class and table columns and cell view classes are
+// applied, and its menu items go into its menu. AwakeFromNib is the caller's.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -16,6 +16,7 @@ namespace AppKit
 	{
 		public static void Connect (NSObject owner, NSView rootView, XElement scene)
 		{
+			var made = new System.Collections.Generic.List<(XElement Element, object Value)> ();
 			for (var type = owner.GetType (); type != null && type != typeof (NSObject); type = type.BaseType) {
 				foreach (var property in type.GetProperties (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					if (property.GetCustomAttribute<OutletAttribute> () == null || !property.CanWrite || property.GetValue (owner) != null)
@@ -25,10 +26,24 @@ namespace AppKit
 					property.SetValue (owner, value);
 					if (value is NSView view && rootView != null && view != rootView)
 						rootView.AddSubview (view);
-					if (element != null)
+					if (element != null) {
 						ApplyScene (owner, element, value);
+						made.Add ((element, value));
+					}
 				}
 			}
+			// A scene's table has the columns its element holds, in their order (an outlet's column is that outlet's).
+			foreach (var table in made.Where (m => m.Value is NSTableView))
+				foreach (var columnElement in table.Element.Descendants ("tableColumn")) {
+					var column = made.FirstOrDefault (m => m.Element == columnElement).Value as NSTableColumn ?? new NSTableColumn ();
+					column.Identifier = (string)columnElement.Attribute ("identifier");
+					((NSTableView)table.Value).AddColumn (column);
+				}
+			// The scene's menu items go into the scene's menu that holds them, in their order.
+			foreach (var menu in made.Where (m => m.Value is NSMenu))
+				foreach (var itemElement in menu.Element.Descendants ("menuItem"))
+					if (made.FirstOrDefault (m => m.Element == itemElement).Value is NSMenuItem item)
+						((NSMenu)menu.Value).AddItem (item);
 		}
 
 		static XElement SceneElement (XElement scene, string outlet)
