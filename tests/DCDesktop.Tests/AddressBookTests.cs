@@ -180,7 +180,7 @@ namespace DCDesktop.Tests
 			Tab (1);
 			var google = manage.ChildViewControllers.OfType<GoogleContactsViewController> ().Single ();
 			var contacts = Outlet<NSCollectionView> (google, "_contactsCollectionview");
-			Assert.NotNull (WaitFor (() => contacts.GetNumberOfItems (0) == 3 ? contacts : null));
+			Assert.NotNull (WaitFor (() => contacts.GetNumberOfItems (0) == 3 ? contacts : null, 30));
 			Assert.Equal ("3 contacts", Outlet<NSTextField> (google, "_numContactsLabel").StringValue);
 			MainThread.Invoke (() => Outlet<NSTextField> (google, "_searchTextField").TypeText ("oak"));
 			Assert.Equal (1, contacts.GetNumberOfItems (0));
@@ -192,7 +192,7 @@ namespace DCDesktop.Tests
 			Tab (2);
 			var outlook = manage.ChildViewControllers.OfType<OutlookContactsViewController> ().Single ();
 			contacts = Outlet<NSCollectionView> (outlook, "_contactsCollectionView");
-			Assert.NotNull (WaitFor (() => contacts.GetNumberOfItems (0) == 3 ? contacts : null));
+			Assert.NotNull (WaitFor (() => contacts.GetNumberOfItems (0) == 3 ? contacts : null, 30));
 			MainThread.Invoke (() => Outlet<NSTextField> (outlook, "_searchTextField").TypeText ("cara"));
 			MainThread.Invoke (() => Outlet<DYMOCheckBox> (outlook, "_selectAllCheckBox").GestureRecognizers.OfType<NSClickGestureRecognizer> ().Single ().Click (1));
 			MainThread.Invoke (() => Outlet<DYMOButton> (outlook, "_fixAddressButton").PerformClick (null));
@@ -280,10 +280,11 @@ namespace DCDesktop.Tests
 			{
 				MainThread.Invoke (() => Outlet<DYMOButton> (card, "_insertContactButton").PerformClick (null));
 				MainThread.Invoke (() => Outlet<NSMenu> (card, "_contactSelectionMenu").Items [item].PerformClick ());
-				var selection = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as ContactSelectionViewController);
+				// The dialog opens once the service's contacts are asked for (signing in first), which takes a while.
+				var selection = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as ContactSelectionViewController, 30);
 				Assert.NotNull (selection);
 				var table = Outlet<NSTableView> (selection, "_tableView");
-				var radio = WaitFor (() => table.Subviews.OfType<RadioButtonTableCellView> ().FirstOrDefault (c => c.Row == row));
+				var radio = WaitFor (() => table.Subviews.OfType<RadioButtonTableCellView> ().FirstOrDefault (c => c.Row == row), 30);
 				MainThread.Invoke (() => radio.Subviews.OfType<DYMORadioButton> ().Single ().PerformClick (null));
 				MainThread.Invoke (() => Outlet<DYMOButton> (selection, "_importButton").PerformClick (null));
 				Assert.Same (window, WaitFor (() => NSApplication.SharedApplication.KeyWindow == window ? window : null));

@@ -51,11 +51,11 @@ namespace DCDesktop.Tests
 			return thread;
 		}
 
-		public static T WaitFor<T> (Func<T> find) where T : class
+		public static T WaitFor<T> (Func<T> find, int seconds = 5) where T : class
 		{
 			T found;
 			var waited = 0;
-			while ((found = find ()) == null && waited++ < 100)
+			while ((found = find ()) == null && waited++ < seconds * 20)
 				Thread.Sleep (50);
 			return found;
 		}
