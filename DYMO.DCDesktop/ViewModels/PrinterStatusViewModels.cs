@@ -228,6 +228,37 @@ namespace DYMO.DCDesktop.ViewModels
 
 		public bool IsCutterExposed => (Printer.PrinterCommunication as ICutter)?.IsCutterExposed == true;
 
+		/// <summary>The printer's Bluetooth discoverability, one radio button each: the one turned on is sent to it.</summary>
+		public bool IsBTGeneral
+		{
+			get { return IsDiscovery(EBluetoothDiscovery.General); }
+			set { SetDiscovery(EBluetoothDiscovery.General, value); }
+		}
+
+		public bool IsBTLimited
+		{
+			get { return IsDiscovery(EBluetoothDiscovery.Limited); }
+			set { SetDiscovery(EBluetoothDiscovery.Limited, value); }
+		}
+
+		public bool IsBTNotDiscoverable
+		{
+			get { return IsDiscovery(EBluetoothDiscovery.Off); }
+			set { SetDiscovery(EBluetoothDiscovery.Off, value); }
+		}
+
+		bool IsDiscovery(EBluetoothDiscovery discovery) => (Printer.PrinterCommunication as IBluetoothDiscovery)?.BluetoothDiscovery == discovery;
+
+		void SetDiscovery(EBluetoothDiscovery discovery, bool on)
+		{
+			if (!on || !(Printer.PrinterCommunication is IBluetoothDiscovery bluetooth))
+				return;
+			bluetooth.BluetoothDiscovery = discovery;
+			OnPropertyChanged(nameof(IsBTGeneral));
+			OnPropertyChanged(nameof(IsBTLimited));
+			OnPropertyChanged(nameof(IsBTNotDiscoverable));
+		}
+
 		public ICommand HideCutterCommand => _hideCutterCommand ?? (_hideCutterCommand = new DelegateCommand(HideCutter));
 
 		public ICommand ExposeCutterCommand => _exposeCutterCommand ?? (_exposeCutterCommand = new DelegateCommand(ExposeCutter));

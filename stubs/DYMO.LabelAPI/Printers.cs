@@ -44,6 +44,7 @@ namespace DYMO.LabelAPI.Printers
         public int? BatteryLevel { get; set; }
         public bool IsCharging { get; set; }
         public bool CutterExposed { get; set; }
+        public EBluetoothDiscovery BluetoothDiscovery { get; set; }
         /// <summary>The roll printed on, for a printer with two rolls.</summary>
         public RollSelection? RollSelection { get; set; }
         /// <summary>The LAN settings of a printer that has them, and its wireless modes.</summary>
@@ -221,9 +222,10 @@ namespace DYMO.LabelAPI.Public.Implementations
         public RollSelection RollSelection => _printer.RollSelection.Value;
     }
 
-    /// <summary>A label maker with a battery and a cutter.</summary>
-    public class StandInLabelMakerCommunication : StandInPrinterCommunication, IBattery, ICutter
+    /// <summary>A label maker with a battery, a cutter and Bluetooth.</summary>
+    public class StandInLabelMakerCommunication : StandInPrinterCommunication, IBattery, ICutter, IBluetoothDiscovery
     {
+        public EBluetoothDiscovery BluetoothDiscovery { get => _printer.BluetoothDiscovery; set => _printer.BluetoothDiscovery = value; }
         public StandInLabelMakerCommunication(StandInPrinter printer) : base(printer) { }
         public int BatteryLevel => _printer.BatteryLevel.Value;
         public bool IsCharging => _printer.IsCharging;

@@ -106,12 +106,16 @@ namespace DCDesktop.Tests
 		}
 
 		[Fact]
-		public void TheLabelMakersStatusShowsItsBatteryAndExposesItsCutter ()
+		public void TheLabelMakersStatusShowsItsBatteryAndSetsItsBluetoothDiscoveryAndCutter ()
 		{
 			var thread = Start (out var window);
 			var status = OpenStatus (window, "DYMO MobileLabeler");
 			Assert.Equal ("Battery: 80%", Outlet<NSTextField> (status, "_batteryLevelLabel").StringValue);
 			var ml = WaitFor (() => Find<MLStatusController> (status));
+			Assert.Equal (NSCellStateValue.On, Outlet<NSButton> (ml, "_limitedDiscRadBtn").State);
+			DesktopApp.Click (Outlet<NSButton> (ml, "_noDiscRadBtn"));
+			Assert.Equal (EBluetoothDiscovery.Off, Printer ("DYMO MobileLabeler").BluetoothDiscovery);
+			Assert.Equal (NSCellStateValue.Off, Outlet<NSButton> (ml, "_limitedDiscRadBtn").State);
 			DesktopApp.Click (Outlet<NSButton> (ml, "_exposeCutterRadBtn"));
 			Assert.True (Printer ("DYMO MobileLabeler").CutterExposed);
 			Assert.Equal (NSCellStateValue.Off, Outlet<NSButton> (ml, "_hideCutterRadBtn").State);

@@ -91,6 +91,15 @@ namespace DYMO.LabelAPI.Public.Interfaces
         public System.Net.IPAddress IPv4DefaultGateway { get; set; }
     }
 
+    /// <summary>How a Bluetooth printer lets others find it.</summary>
+    public enum EBluetoothDiscovery { General, Limited, Off }
+
+    /// <summary>A Bluetooth printer whose discoverability can be set.</summary>
+    public interface IBluetoothDiscovery
+    {
+        EBluetoothDiscovery BluetoothDiscovery { get; set; }
+    }
+
     /// <summary>A label maker whose cutter blade can be exposed for cleaning and hidden again.</summary>
     public interface ICutter
     {
