@@ -428,6 +428,12 @@ namespace DYMO.DCDesktop.ViewModels
 	{
 		ICommand _closeCommand;
 
+		public ManageContactViewModel()
+		{
+			foreach (var page in new BaseViewModelWithServices[] { DymoVM, GoogleVM, OutlookVM })
+				page.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(IsFixing)) OnPropertyChanged(nameof(IsFixing)); };
+		}
+
 		public DymoContactViewModel DymoVM { get; } = new DymoContactViewModel();
 
 		EContactMode _mode = EContactMode.Dymo;
@@ -450,7 +456,8 @@ namespace DYMO.DCDesktop.ViewModels
 			}
 		}
 
-		public bool IsFixing => DymoVM.IsFixing;
+		/// <summary>Whether a page is fixing addresses (the pages can't be switched meanwhile).</summary>
+		public bool IsFixing => DymoVM.IsFixing || GoogleVM.IsFixing || OutlookVM.IsFixing;
 
 		public ICommand CloseCommand => _closeCommand ?? (_closeCommand = new DelegateCommand(() => UserInteractionService.CloseActiveWindow()));
 	}

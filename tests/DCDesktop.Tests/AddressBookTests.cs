@@ -115,7 +115,7 @@ namespace DCDesktop.Tests
 			return WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as ManageContactsViewController);
 		}
 
-		/// <summary>New list adds a list; an entry's text edited in place is stored; after the Google tab the DYMO tab
+		/// <summary>New list adds a list and Rename list renames it; an entry's text edited in place is stored; after the Google tab the DYMO tab
 		/// shows the DYMO page again; select all checks the items; opened again, the dialog shows the list's entries.</summary>
 		[Fact]
 		public async Task TheDymoPageAddsAListEditsItsEntriesAndShowsThemWhenOpenedAgain ()
@@ -129,6 +129,12 @@ namespace DCDesktop.Tests
 			var list = ChooseNewList (dymo);
 			Assert.StartsWith ("List ", list.Name);
 			Assert.Contains (await AddressBookDB.Instance.GetLists (), l => l.ID == list.ID);
+			var lists = Outlet<DYMOListsComboBox> (dymo, "_listComboBox");
+			Choose (lists.PopUpMenu.Items [lists.Items.ToList ().FindIndex (l => l.Name == ManageContactsLoc.RenameList)]);
+			var name = Outlet<NSTextField> (dymo, "_editTextField");
+			Assert.False (name.Hidden);
+			MainThread.Invoke (() => { name.TypeText ("Customers"); name.EndEditing (); });
+			Assert.NotNull (WaitFor (() => AddressBookDB.Instance.GetLists ().Result.FirstOrDefault (l => l.ID == list.ID && l.Name == "Customers")));
 			MainThread.Invoke (() => Outlet<DYMOButton> (dymo, "_newEntryButton").PerformClick (null));
 			MainThread.Invoke (() => Outlet<NSTextField> (dymo, "_newEntryTextField").TypeText ("Ann Lee\n1 Main St"));
 			MainThread.Invoke (() => Outlet<DYMOButton> (dymo, "_addToListButton").PerformClick (null));
@@ -154,7 +160,7 @@ namespace DCDesktop.Tests
 			manage = OpenManageContacts (pane);
 			dymo = manage.ChildViewControllers.OfType<DYMOContactsViewController> ().Single ();
 			entries = Outlet<NSCollectionView> (dymo, "_addressesCollectionView");
-			var lists = Outlet<DYMOListsComboBox> (dymo, "_listComboBox");
+			lists = Outlet<DYMOListsComboBox> (dymo, "_listComboBox");
 			var index = WaitFor (() => lists.Items.FirstOrDefault (l => l.ID == list.ID) is AddressList l ? (object)lists.Items.IndexOf (l) : null);
 			Choose (lists.PopUpMenu.Items [(int)index]);
 			Assert.NotNull (WaitFor (() => entries.GetNumberOfItems (0) == 1 ? entries : null));
