@@ -1,9 +1,12 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using AppKit;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.CrossPlatform.Services.Interfaces;
 using DYMO.DCDesktop.Mac;
 using DYMO.DCDesktop.Mac.CustomControllers;
 using DYMO.DCDesktop.Mac.CustomControls;
@@ -29,9 +32,23 @@ namespace DCDesktop.Tests
 			return home;
 		}
 
-		/// <summary>Runs the app's Main on a new thread.</summary>
+		/// <summary>Runs the app's Main on a new thread. The views and controllers of the apps run before it in this
+		/// test process first stop listening to the app's events, as they would with their process ended (else each
+		/// of them would open its own copy of every dialog).</summary>
 		public static Thread Launch ()
 		{
+			var events = ServiceLocator.Instance.CreateTypeFromInterface<IDYMOEventService> ();
+			var all = (IDictionary)events.GetType ().GetField ("_events", BindingFlags.Instance | BindingFlags.NonPublic).GetValue (events);
+			foreach (var e in all.Values) {
+				var type = e.GetType ();
+				while (type.GetField ("_subscriptions", BindingFlags.Instance | BindingFlags.NonPublic) == null)
+					type = type.BaseType;
+				var subscriptions = (IList)type.GetField ("_subscriptions", BindingFlags.Instance | BindingFlags.NonPublic).GetValue (e);
+				lock (subscriptions)
+					foreach (var subscription in subscriptions.Cast<object> ().ToList ())
+						if (((Delegate)subscription.GetType ().GetField ("Action").GetValue (subscription)).Target is NSResponder)
+							subscriptions.Remove (subscription);
+			}
 			var thread = new Thread (() => typeof (AppDelegate).Assembly.EntryPoint.Invoke (null, new object [] { new string [0] }));
 			thread.Start ();
 			return thread;
