@@ -475,11 +475,11 @@ namespace DYMO.DCDesktop.ViewModels
 		}
 
 		/// <summary>Aligning needs a label whose objects can be placed freely (not tape); to the label, one selected
-		/// object; to each other, two; arranging, one selected of two or more on the label.</summary>
+		/// object; to each other, two; arranging, one selected of two or more on the label; neither while the layout is locked.</summary>
 		void UpdateCanAlignAndArrange()
 		{
 			var label = LabelService.CurrentLabel;
-			int selected = label == null ? 0 : LabelService.SelectedObjects.Count(o => label.LayoutManager.LabelObjects.Contains(o));
+			int selected = label == null || LayoutLocked ? 0 : LabelService.SelectedObjects.Count(o => label.LayoutManager.LabelObjects.Contains(o));
 			bool placeable = label?.LayoutManager is IDynamicLayoutManager;
 			CanAlignToLabel = placeable && selected >= 1;
 			CanAlignObjects = placeable && selected >= 2;
@@ -568,7 +568,7 @@ namespace DYMO.DCDesktop.ViewModels
 				_layoutLocked = value;
 				DesktopPreferenceService.LayoutLocked = value;
 				OnPropertyChanged();
-				DYMO.CrossPlatform.Common.Helpers.DYMOCommandManager.Instance.InvalidateRequerySuggested();
+				UpdateCanAlignAndArrange();
 			}
 		}
 

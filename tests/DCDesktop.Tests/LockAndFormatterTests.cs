@@ -1,0 +1,63 @@
+using System.Linq;
+using AppKit;
+using CoreGraphics;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.DCDesktop.Interfaces;
+using DYMO.DCDesktop.Mac.CustomControls;
+using DYMO.DCDesktop.Mac.CustomControls.LabelEditControl;
+using DYMO.DCDesktop.Mac.ViewControllers;
+using DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers;
+using DYMO.DCDesktop.Mac.ViewControllers.SettingsViewControllers;
+using DYMO.DCDesktop.Resources.Localization;
+using Foundation;
+using Xunit;
+using static DCDesktop.Tests.DesktopApp;
+
+namespace DCDesktop.Tests
+{
+	/// <summary>The design page's controls that a locked layout disables, and number fields that refuse other text.</summary>
+	public class LockAndFormatterTests
+	{
+		[Fact]
+		public void AlignAndArrangeStayDisabledWhileTheLayoutIsLockedWhateverIsSelected ()
+		{
+			var prefs = ServiceLocator.Instance.CreateTypeFromInterface<IDesktopPreferenceService> ();
+			var thread = Start (out var window);
+			try {
+				var main = (MainViewController)window.ContentViewController;
+				var page = (LabelDesignViewController)ShownPage (main);
+				var actionBar = page.ChildViewControllers.OfType<ActionBarViewController> ().Single ();
+				var alignToLabel = (ISupportsEnabled)Outlet<AlignToLabelButton> (actionBar, "_alignToLabelButton").ButtonView;
+				var alignObjects = (ISupportsEnabled)Outlet<AlignToObjectButton> (actionBar, "_alignToObjectButton").ButtonView;
+				var arrange = (ISupportsEnabled)Outlet<ArrangeObjectButton> (actionBar, "_arrangeObjectsButton").ButtonView;
+				AddObject (page, EditPropertiesLoc.ObjectText);
+				AddObject (page, EditPropertiesLoc.ObjectShape);
+
+				// The lock label layout setting, saved.
+				Click (Outlet<NSView> (main, "_settingsButton"));
+				var settings = Assert.IsType<SettingsViewController> (ShownPage (main));
+				Click (Outlet<NSView> (settings, "LockLabelButton"));
+				Click (Outlet<ToggleSwitch> (Assert.IsType<LockLabelSettingsViewController> (ShownPage (settings)), "_lockLabelToggleSwitch"));
+				Click (Outlet<NSView> (settings, "SaveButton"));
+				page = Assert.IsType<LabelDesignViewController> (ShownPage (main));
+				// A click on the text selects it.
+				var editor = Outlet<LabelEditControl> (page, "_labelEditControl");
+				var frame = editor.Subviews.OfType<SkiaLabelObject> ().Single (v => v.LabelObject == page.ViewModel.CurrentLabel.LayoutManager.LabelObjects [0]).Frame;
+				var at = editor.ConvertPointToView (new CGPoint (frame.GetMidX (), frame.GetMidY ()), null);
+				MainThread.Invoke (() => {
+					editor.MouseDown (new NSEvent (NSEventType.LeftMouseDown, at, 1));
+					editor.MouseUp (new NSEvent (NSEventType.LeftMouseUp, at, 1));
+				});
+				Assert.False (alignToLabel.Enabled || alignObjects.Enabled || arrange.Enabled);
+
+				// The lock button unlocks it: the text can be aligned to the label and arranged.
+				Click (Outlet<LockedButton> (actionBar, "_lockedButton"));
+				Assert.True (alignToLabel.Enabled && arrange.Enabled);
+				Assert.False (alignObjects.Enabled);
+			} finally {
+				prefs.LayoutLocked = false;
+			}
+			Quit (thread, window);
+		}
+	}
+}
