@@ -240,8 +240,8 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.AdressBookViewControllers
 			if (selected.Count > 0)
 			{
 				var path = selected.First() as NSIndexPath;
-				// The item index is looked up in Contacts.
-				var selectedItem = ViewModel.Contacts.ElementAt((int)path.Item);
+				// The item index is looked up in FilteredContacts, the list the collection shows.
+				var selectedItem = ViewModel.FilteredContacts.ElementAt((int)path.Item);
 				if (selectedItem != null)
 				{
 					// Toggle: adds the item when it is absent and removes it when present, so a
@@ -260,12 +260,12 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.AdressBookViewControllers
 
 		/// <summary>
 		/// Raised by an item view's own selection control. The sender's Index is looked up in
-		/// Contacts and toggled the same way.
+		/// FilteredContacts and toggled the same way.
 		/// </summary>
 		void Source_SelectedItemChanged(object sender, EventArgs e)
 		{
 			var item = sender as AddressBookEntryViewItem;
-			var itemModel = ViewModel.Contacts.ElementAt (item.Index);
+			var itemModel = ViewModel.FilteredContacts.ElementAt (item.Index);
 			if (itemModel != null)
 			{
 				if (ViewModel.SelectedContacts.Contains(itemModel) == false)

@@ -280,10 +280,7 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.AdressBookViewControllers
 			if (selectedItems.Count > 0)
 			{
 				var indexPath = (selectedItems.First() as NSIndexPath);
-				// The collection view's index is applied to ViewModel.Contacts, not to the
-				// filtered list the source was loaded from, so once a search narrows the list the
-				// index can point at a different contact.
-				var selectedItem = ViewModel.Contacts.ElementAt((int)indexPath.Item);
+				var selectedItem = ViewModel.FilteredContacts.ElementAt((int)indexPath.Item);
 				if (selectedItem != null)
 				{
 					// A click toggles membership: an unselected contact is added and a selected
@@ -303,9 +300,7 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.AdressBookViewControllers
 		void Source_SelectCheckboxItemChanged(object sender, EventArgs e)
 		{
 			var item = (sender as AddressBookEntryViewItem);
-			// item.Index is likewise looked up in ViewModel.Contacts rather than FilteredContacts,
-			// so the same mismatch applies when a search is active.
-			var selectedItem = ViewModel.Contacts.ElementAt((int)item.Index);
+			var selectedItem = ViewModel.FilteredContacts.ElementAt((int)item.Index);
 			if (selectedItem != null)
 			{
 				if (!ViewModel.SelectedContacts.Contains(selectedItem))
