@@ -1,6 +1,9 @@
+using System;
 using System.Windows.Input;
+using DYMO.Application.AllPlatforms.Interfaces;
 using DYMO.CrossPlatform.Common.Attributes;
 using DYMO.CrossPlatform.Common.MVVM;
+using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.LabelAPI.Interfaces;
 using DYMO.LabelAPI.Public.Interfaces;
 
@@ -47,12 +50,19 @@ namespace DYMO.DCDesktop.ViewModels
 	[Storyboard("UnknownLabelDetected", "UnknownLabelDetected")]
 	public class UnknownLabelDetectedViewModel : BaseViewModelWithServices
 	{
+		/// <summary>The setting giving the address of the support page (the code names none, so nothing opens
+		/// without it).</summary>
+		public const string SupportUrlVariable = "DYMO_SUPPORT_URL";
+
 		ICommand _openSupportCommand;
 
 		public ICommand OpenSupportCommand => _openSupportCommand ?? (_openSupportCommand = new DelegateCommand(OpenSupport));
 
 		void OpenSupport()
 		{
+			var url = Environment.GetEnvironmentVariable(SupportUrlVariable);
+			if (!string.IsNullOrEmpty(url))
+				ServiceLocator.Instance.CreateTypeFromInterface<IProcessHelper>().StartProcess(url);
 		}
 	}
 }

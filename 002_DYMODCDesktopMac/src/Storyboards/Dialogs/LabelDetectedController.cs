@@ -51,6 +51,9 @@ namespace DYMO.DCDesktop.Mac.Storyboards.Dialogs
 			_detailsTextField.SetLabelStyle(NSTextFieldExtension.EStyles.Body, UIColors.Transparent, UIColors.TextColor);
 			// Long names are cut at the end rather than wrapped, so the header stays one line.
 			_nameTextField.LineBreakMode = NSLineBreakMode.TruncatingTail;
+			// The window's close button ends the dialog (the lightbox hidden, the next dialog allowed).
+			View.Window.StyleMask |= NSWindowStyle.Closable;
+			View.Window.WindowShouldClose = sender => { ViewModel.UserInteractionService.CloseActiveWindow(); return false; };
 		}
 
 		protected override void InitializeBindings()

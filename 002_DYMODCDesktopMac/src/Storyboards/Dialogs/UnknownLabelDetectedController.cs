@@ -49,6 +49,9 @@ namespace DYMO.DCDesktop.Mac.Storyboards.Dialogs
 			{
 				ViewModel.OpenSupportCommand.Execute(null);
 			}));
+			// The window's close button ends the dialog (the lightbox hidden, the next dialog allowed).
+			View.Window.StyleMask |= NSWindowStyle.Closable;
+			View.Window.WindowShouldClose = sender => { ViewModel.UserInteractionService.CloseActiveWindow(); return false; };
 		}
 
 		protected override void InitializeBindings()
