@@ -74,11 +74,15 @@ namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
 			{
 				if (_label?.LayoutManager.LabelObjects is INotifyCollectionChanged old)
 					old.CollectionChanged -= OnObjectsChanged;
+				if (_label != null)
+					_label.LabelChanged -= OnLabelChanged;
 				_label = value;
 				_behavior = value == null ? null : LayoutBehaviorFactory.Instance.Create(value);
 				_behavior?.Initialize();
 				if (_label?.LayoutManager.LabelObjects is INotifyCollectionChanged objects)
 					objects.CollectionChanged += OnObjectsChanged;
+				if (_label != null)
+					_label.LabelChanged += OnLabelChanged;
 				Rebuild();
 			}
 		}
@@ -130,6 +134,13 @@ namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
 		}
 
 		void OnObjectsChanged(object sender, NotifyCollectionChangedEventArgs e) => Rebuild();
+
+		/// <summary>An object moved or resized elsewhere (align, a pane) is placed where its layout now is.</summary>
+		void OnLabelChanged(object sender, EventArgs e)
+		{
+			foreach (ILabelObject labelObject in _objectViews.Keys.Where(o => _objectViews[o].Frame != ToView(o.Layout.Rect)).ToList())
+				PlaceObject(labelObject);
+		}
 
 		/// <summary>By how much the scale must be multiplied for the label, with the margin of its offset around it,
 		/// to fill the scroll view that shows the editor; 1 while nothing is shown.</summary>

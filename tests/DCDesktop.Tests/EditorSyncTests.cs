@@ -1,0 +1,64 @@
+using System.Linq;
+using AppKit;
+using CoreGraphics;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.CrossPlatform.Services.Interfaces;
+using DYMO.DCDesktop.Mac.CustomControls;
+using DYMO.DCDesktop.Mac.CustomControls.LabelEditControl;
+using DYMO.DCDesktop.Mac.ViewControllers;
+using DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers;
+using DYMO.DCDesktop.Mac.ViewModels;
+using DYMO.DCDesktop.Resources.Localization;
+using DYMO.LabelAPI;
+using DYMO.LabelAPI.Interfaces;
+using Foundation;
+using Xunit;
+using static DCDesktop.Tests.DesktopApp;
+
+namespace DCDesktop.Tests
+{
+	/// <summary>The label editor and the undo steps follow what the design page's other controls do to an object.</summary>
+	public class EditorSyncTests
+	{
+		/// <summary>The mouse pressed and let go at that point of the editor.</summary>
+		static void ClickAt (LabelEditControl editor, CGPoint point)
+		{
+			var at = editor.ConvertPointToView (point, null);
+			MainThread.Invoke (() => {
+				editor.MouseDown (new NSEvent (NSEventType.LeftMouseDown, at, 1));
+				editor.MouseUp (new NSEvent (NSEventType.LeftMouseUp, at, 1));
+			});
+		}
+
+		static CGRect Shown (LabelEditControl editor, ILabelObject labelObject) =>
+			editor.Subviews.OfType<SkiaLabelObject> ().Single (v => v.LabelObject == labelObject).Frame;
+
+		[Fact]
+		public void AnObjectAlignedOrPutBackByUndoIsShownAndClickedWhereItsLayoutIs ()
+		{
+			var thread = Start (out var window);
+			var main = (MainViewController)window.ContentViewController;
+			var page = (LabelDesignViewController)ShownPage (main);
+			var editor = Outlet<LabelEditControl> (page, "_labelEditControl");
+			var alignToLabel = Outlet<AlignToLabelButton> (page.ChildViewControllers.OfType<ActionBarViewController> ().Single (), "_alignToLabelButton");
+			AddObject (page, EditPropertiesLoc.ObjectText);
+			AddObject (page, EditPropertiesLoc.ObjectBarcode);
+			var barcode = page.ViewModel.CurrentLabel.LayoutManager.LabelObjects [1];
+			var before = Shown (editor, barcode);
+
+			Choose (alignToLabel.PayloadDictionary.Single (p => Equals (p.Value.MenuItemData, EAlignToLabel.Bottom)).Key);
+			var after = Shown (editor, barcode);
+			Assert.Equal (editor.Subviews.OfType<SkiaLabelFrame> ().Single ().Frame.Bottom, after.Bottom, 3);
+			Assert.True (after.Bottom - 1 > before.Bottom);
+			ClickAt (editor, new CGPoint (after.GetMidX (), after.Bottom - 1));
+			Assert.Same (barcode, Assert.Single (ServiceLocator.Instance.CreateTypeFromInterface<ILabelService> ().SelectedObjects));
+
+			Click (Outlet<NSView> (main, "_undoButton"));
+			Assert.Equal (before, Shown (editor, editor.Label.LayoutManager.LabelObjects [1]));
+			Click (Outlet<NSView> (main, "_redoButton"));
+			Assert.Equal (after, Shown (editor, editor.Label.LayoutManager.LabelObjects [1]));
+
+			Quit (thread, window);
+		}
+	}
+}
