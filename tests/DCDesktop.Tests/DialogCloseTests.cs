@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using AppKit;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.CrossPlatform.Services.Interfaces;
 using DYMO.DCDesktop.Mac;
 using DYMO.DCDesktop.Mac.CustomControllers;
 using DYMO.DCDesktop.Mac.CustomControls;
@@ -10,6 +12,8 @@ using DYMO.DCDesktop.Mac.Storyboards.Dialogs;
 using DYMO.DCDesktop.Mac.ViewControllers;
 using DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers;
 using DYMO.DCDesktop.Mac.ViewControllers.Dialogs;
+using DYMO.DCDesktop.Mac.ViewControllers.ImportDataViewControllers;
+using DYMO.DCDesktop.Mac.Views;
 using DYMO.DCDesktop.ViewModels;
 using DYMO.LabelAPI.Printers;
 using Foundation;
@@ -62,6 +66,32 @@ namespace DCDesktop.Tests
 			MainThread.Invoke (() => Outlet<NSButton> (status, "_xButton").PerformClick (null));
 
 			Quit (thread, window);
+		}
+
+		/// <summary>A single click on a recent data file chooses it; Import then shows that file's rows.</summary>
+		[Fact]
+		public void ARecentDataFileClickedOnceImportsWithImport ()
+		{
+			var thread = Start (out var window);
+			var main = Assert.IsType<MainViewController> (window.ContentViewController);
+			ImportDataTests.ImportAllRows (main, "old.csv", "Name\nAnn\n");
+			ImportDataTests.ImportAllRows (main, "cities.csv", "City\nRome\nOslo\n");
+
+			DesktopApp.Click (TopBarButton (main, "Import data"));
+			var import = Assert.IsType<ImportDataViewController> (ShownPage (main));
+			var recent = Outlet<NSCollectionView> (import, "_recentFilesCollectionView");
+			var old = (RecentDataFileCollectionViewItem)recent.ItemAtIndex (1);
+			MainThread.Invoke (() => {
+				recent.UserSelect (NSIndexPath.Create (0, 1));
+				Outlet<NSBox> (old, "_Contentbox").GestureRecognizers.OfType<NSClickGestureRecognizer> ().Single (g => g.NumberOfClicksRequired == 1).Click (1);
+			});
+			MainThread.Invoke (() => Outlet<DYMOButton> (import, "_importButton").PerformClick (null));
+			var selection = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as DataSelectionViewController);
+			Assert.Equal (new [] { "Name" }, selection.ViewModel.DataTable.Columns);
+			MainThread.Invoke (() => Outlet<DYMOButton> (selection, "_cancelButton").PerformClick (null));
+
+			Quit (thread, window);
+			ServiceLocator.Instance.CreateServiceFromInterface<IDataService> ().Value.CurrentDataTable = null;
 		}
 	}
 }

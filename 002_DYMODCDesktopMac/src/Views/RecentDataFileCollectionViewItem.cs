@@ -39,8 +39,7 @@ namespace DYMO.DCDesktop.Mac.Views
 			set
 			{
 				base.Selected = value;
-				// This uses the content view's layer, which exists only once WantsLayer has been
-				// set, as a single click does.
+				// The content view is in the collection view's window, so it has a layer.
 				_contentView.Layer.BackgroundColor = value ? UIColors.UIDetailColor.CGColor : UIColors.UIMain.CGColor;
 			}
 		}

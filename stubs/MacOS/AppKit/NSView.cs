@@ -23,6 +23,7 @@ namespace AppKit
 		readonly List<NSView> _subviews = new List<NSView> ();
 		NSWindow _window;
 		bool _wantsLayer;
+		CALayer _layer;
 
 		public NSView () { }
 		public NSView (IntPtr handle) : base (handle) { }
@@ -36,7 +37,11 @@ namespace AppKit
 			}
 		}
 
-		public virtual CALayer Layer { get; set; }
+		/// <summary>As on the host, a view in a window is layer-backed: it has a layer whether or not it wants one.</summary>
+		public virtual CALayer Layer {
+			get => _layer ?? (Window != null ? _layer = new CALayer () : null);
+			set => _layer = value;
+		}
 
 		public virtual bool Hidden { get; set; }
 
