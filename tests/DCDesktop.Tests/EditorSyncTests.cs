@@ -60,5 +60,27 @@ namespace DCDesktop.Tests
 
 			Quit (thread, window);
 		}
+
+		[Fact]
+		public void APaneEditAfterAClickOnTheObjectIsItsOwnUndoStep ()
+		{
+			var thread = Start (out var window);
+			var main = (MainViewController)window.ContentViewController;
+			var page = (LabelDesignViewController)ShownPage (main);
+			var editor = Outlet<LabelEditControl> (page, "_labelEditControl");
+			AddObject (page, EditPropertiesLoc.ObjectBarcode);
+			var barcode = (IBarcodeObject)Assert.Single (page.ViewModel.CurrentLabel.LayoutManager.LabelObjects);
+			var shown = Shown (editor, barcode);
+			ClickAt (editor, new CGPoint (shown.GetMidX (), shown.GetMidY ()));
+
+			var list = Outlet<BarcodeComboBox> (PropertyPane (page), "_barcodeComboBox");
+			Choose (list.PopUpMenu.Items [list.Items.IndexOf (EBarcodeType.Code39)]);
+			Assert.Equal (EBarcodeType.Code39, barcode.BarcodeType);
+			Click (Outlet<NSView> (main, "_undoButton"));
+			var undone = Assert.IsAssignableFrom<IBarcodeObject> (Assert.Single (editor.Label.LayoutManager.LabelObjects));
+			Assert.Equal (EBarcodeType.Code128Auto, undone.BarcodeType);
+
+			Quit (thread, window);
+		}
 	}
 }

@@ -238,13 +238,14 @@ namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
 			if (_dragged == null)
 				return;
 			_dragStart = _dragged.Layout.Rect;
-			_transaction = ServiceLocator.Instance.CreateTypeFromInterface<IUndoService>()?.CreateTransaction(true);
 		}
 
 		public override void MouseDragged(NSEvent theEvent)
 		{
 			if (_dragged == null)
 				return;
+			// The drag's undo step starts as it moves, so a click alone keeps the pane's step open.
+			_transaction = _transaction ?? ServiceLocator.Instance.CreateTypeFromInterface<IUndoService>()?.CreateTransaction(true);
 			DYMOPoint delta = ToInches(theEvent) - _mouseStart;
 			if (_thumb == null)
 			{
