@@ -7,8 +7,11 @@ using DYMO.DCDesktop.Mac.CustomControls;
 using DYMO.DCDesktop.Mac.CustomControls.LabelEditControl;
 using DYMO.DCDesktop.Mac.ViewControllers;
 using DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers;
+using DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers.LabelObjectControllers;
+using DYMO.DCDesktop.Mac.ViewControllers.Shared;
 using DYMO.DCDesktop.Mac.ViewControllers.SettingsViewControllers;
 using DYMO.DCDesktop.Resources.Localization;
+using DYMO.LabelAPI.Interfaces;
 using Foundation;
 using Xunit;
 using static DCDesktop.Tests.DesktopApp;
@@ -57,6 +60,28 @@ namespace DCDesktop.Tests
 			} finally {
 				prefs.LayoutLocked = false;
 			}
+			Quit (thread, window);
+		}
+
+		[Fact]
+		public void LettersTypedInTheCountersStartAndAMarginFieldAreRefused ()
+		{
+			var thread = Start (out var window);
+			var page = (LabelDesignViewController)ShownPage ((MainViewController)window.ContentViewController);
+			AddObject (page, EditPropertiesLoc.ObjectCounter);
+			var counter = (ICounterObject)page.ViewModel.CurrentLabel.LayoutManager.LabelObjects.Last ();
+			var start = Outlet<NSTextField> (Assert.IsType<CounterObjectController> (PropertyPane (page)), "_startNumberTextField");
+			var was = (counter.StartAt, start.StringValue);
+			MainThread.Invoke (() => start.TypeText ("abc"));
+			Assert.Equal (was, (counter.StartAt, start.StringValue));
+
+			AddObject (page, EditPropertiesLoc.ObjectLine);
+			var line = page.ViewModel.CurrentLabel.LayoutManager.LabelObjects.Last ();
+			var left = Outlet<NSTextField> (PropertyPane (page).ChildViewControllers.OfType<MarginEditingViewController> ().Single (), "_leftMarginTextField");
+			MainThread.Invoke (() => left.TypeText ("0.1"));
+			MainThread.Invoke (() => left.TypeText ("abc"));
+			Assert.Equal (0.1f, (float)line.Margin.Left, 4);
+
 			Quit (thread, window);
 		}
 	}

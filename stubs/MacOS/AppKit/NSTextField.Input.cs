@@ -1,6 +1,7 @@
 // Part of the stand-in for AppKit.NSTextField of the macOS SDK, its host input side: typing into the field sets its
-// text (keeping the attachments it holds) and raises Changed (and tells its delegate, at an edit's first typing also
-// that the edit began); ending the edit raises EditingEnded (and tells its delegate).
+// text (keeping the attachments it holds; text its formatter rejects is refused) and raises Changed (and tells its
+// delegate, at an edit's first typing also that the edit began); ending the edit raises EditingEnded (and tells its
+// delegate).
 using System;
 using System.Linq;
 using System.Reflection;
@@ -17,9 +18,12 @@ namespace AppKit
 		bool _editing;
 
 		/// <summary>What the host does when the user types: the field's text becomes the given text. Where the field
-		/// holds attachments, each attachment character of the text keeps the next of them, in order.</summary>
+		/// holds attachments, each attachment character of the text keeps the next of them, in order. Text the field's
+		/// formatter rejects (IsPartialStringValid) is refused: the field keeps its value.</summary>
 		public virtual void TypeText (string text)
 		{
+			if (Formatter != null && !Formatter.IsPartialStringValid (text, out _, out _))
+				return;
 			if (!_editing) {
 				_editing = true;
 				Tell ("controlTextDidBeginEditing:", "NSControlTextDidBeginEditingNotification");

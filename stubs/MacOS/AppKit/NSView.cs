@@ -1,6 +1,7 @@
 // Stand-in for AppKit.NSResponder, NSView and NSViewController of the macOS SDK. A controller's View loads on first
 // access: its outlets are filled (from its storyboard scene, or as a nib does), AwakeFromNib runs, its scene's embed
-// segues are performed, then ViewDidLoad; showing its window calls ViewWillAppear and ViewDidAppear.
+// segues are performed, then ViewDidLoad; showing its window calls ViewWillAppear and ViewDidAppear, as does adding
+// its view (or a view holding it) to a view of a shown window.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -62,12 +63,25 @@ namespace AppKit
 			internal set => _window = value;
 		}
 
+		/// <summary>The controller whose view this is.</summary>
+		internal NSViewController ViewController { get; set; }
+
 		public virtual void AddSubview (NSView view)
 		{
+			bool shown = view.Window?.IsVisible == true;
 			view.Superview?._subviews.Remove (view);
 			view.Superview = this;
 			_subviews.Add (view);
+			if (shown || Window?.IsVisible != true)
+				return;
+			var controllers = view.Controllers ().ToList ();
+			controllers.ForEach (c => c.ViewWillAppear ());
+			controllers.ForEach (c => c.ViewDidAppear ());
 		}
+
+		/// <summary>The controllers of this view and of the views in it.</summary>
+		IEnumerable<NSViewController> Controllers () =>
+			(ViewController == null ? new NSViewController [0] : new [] { ViewController }).Concat (_subviews.SelectMany (v => v.Controllers ()));
 
 		public virtual void RemoveFromSuperview ()
 		{
@@ -101,12 +115,16 @@ namespace AppKit
 				}
 				return _view;
 			}
-			set => _view = value;
+			set {
+				_view = value;
+				if (value != null)
+					value.ViewController = this;
+			}
 		}
 
 		public virtual void LoadView ()
 		{
-			_view = new NSView ();
+			_view = new NSView { ViewController = this };
 			if ((string)Scene?.Descendants ("view").FirstOrDefault ()?.Attribute ("wantsLayer") == "YES")
 				_view.WantsLayer = true;
 			NibLoader.Connect (this, _view, Scene);
