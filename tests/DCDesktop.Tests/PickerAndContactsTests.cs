@@ -1,11 +1,17 @@
+using System;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using AppKit;
 using DYMO.DCDesktop.Mac;
+using DYMO.DCDesktop.Mac.CustomControllers;
 using DYMO.DCDesktop.Mac.CustomControls;
+using DYMO.DCDesktop.Mac.CustomControls.MenuItems;
 using DYMO.DCDesktop.Mac.ViewControllers;
 using DYMO.DCDesktop.Mac.ViewControllers.AdressBookViewControllers;
 using DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers;
 using DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers.LabelObjectControllers;
+using DYMO.DCDesktop.Mac.ViewControllers.Dialogs;
 using DYMO.DCDesktop.Mac.Views;
 using DYMO.DCDesktop.Resources.Localization;
 using DYMO.LabelAPI;
@@ -18,6 +24,45 @@ namespace DCDesktop.Tests
 	/// <summary>The printer picker's Add network printer and the Google and Outlook contact pages, in the app started through its Main.</summary>
 	public class PickerAndContactsTests
 	{
+		/// <summary>A network printer added under a name of the user's own is not offered again by Add network printer.</summary>
+		[Fact]
+		public void ANetworkPrinterAddedIsNotOfferedAgain ()
+		{
+			var root = AppContext.BaseDirectory;
+			while (!File.Exists (Path.Combine (root, "DYMO.sln")))
+				root = Path.GetDirectoryName (root);
+			Environment.SetEnvironmentVariable ("DYMO_MAKEQUEUES_PATH", Path.Combine (root, "stubs", "makequeues", "makequeues"));
+			var thread = Start (out var window);
+			var page = (LabelDesignViewController)ShownPage (window.ContentViewController);
+			var picker = Outlet<BasePopUpButton> (page.ChildViewControllers.OfType<WorkspaceConfigurationController> ().Single (), "_printerSelectionButton");
+			Func<AddNetworkPrinterController> open = () => {
+				MainThread.Invoke (() => ((BaseSelectableMenuItemView)picker.PopUpMenu.Items.OfType<AddNetworkPrinterMenuItem> ().Single ().View).MouseUp (new NSEvent (NSEventType.LeftMouseUp, default, 1)));
+				var dialog = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as AddNetworkPrinterController);
+				var scanning = Outlet<NSTextField> (dialog, "_scanningTextField");
+				Assert.NotNull (WaitFor (() => scanning.Hidden ? scanning : null));
+				return dialog;
+			};
+			Func<NSCollectionView, string []> offered = list => Enumerable.Range (0, (int)list.GetNumberOfItems (0)).Select (i => ((NetworkPrinterCollectionViewItem)list.ItemAtIndex (i)).Printer.DisplayName).ToArray ();
+
+			var dialog = open ();
+			var list = Outlet<NSCollectionView> (dialog, "_printersCollectionView");
+			Assert.Equal (new [] { "DYMO LabelWriter 5XL", "DYMO LabelWriter 4XL" }, offered (list));
+			MainThread.Invoke (() => list.UserSelect (NSIndexPath.Create (0, 0)));
+			MainThread.Invoke (() => Outlet<NSTextField> (dialog, "_printerNameTextField").TypeText ("Office 5XL"));
+			DesktopApp.Click (Outlet<DYMOButton> (dialog, "_nextButton"));
+			var finish = Outlet<DYMOButton> (dialog, "_finishedButton");
+			for (var waited = 0; finish.Hidden && waited < 300; waited++)
+				Thread.Sleep (50);
+			Assert.Equal ("DYMO LabelWriter 5XL was added.", Outlet<NSTextField> (dialog, "_instructionsTextField").StringValue);
+			DesktopApp.Click (finish);
+			dialog = open ();
+			Assert.Equal (new [] { "DYMO LabelWriter 4XL" }, offered (Outlet<NSCollectionView> (dialog, "_printersCollectionView")));
+			DesktopApp.Click (Outlet<DYMOButton> (dialog, "_cancelButton"));
+			Environment.SetEnvironmentVariable ("DYMO_MAKEQUEUES_PATH", null);
+
+			Quit (thread, window);
+		}
+
 		/// <summary>On the Google and the Outlook page, a search then a click on the one contact it shows selects that
 		/// contact; Fix addresses corrects it.</summary>
 		[Fact]
