@@ -64,6 +64,9 @@ namespace DCDesktop.Tests
 			var status = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as PrinterStatusController);
 			Assert.NotNull (status);
 			MainThread.Invoke (() => Outlet<NSButton> (status, "_xButton").PerformClick (null));
+			// The 550 holds its first roll again for the tests after this one.
+			printer.Roll = "Address30251";
+			printer.LabelsRemaining = 350;
 
 			Quit (thread, window);
 		}
