@@ -79,12 +79,12 @@ namespace DYMO.DCDesktop.ViewModels
 		public ICommand SearchForPrintersCommand => _searchForPrintersCommand ?? (_searchForPrintersCommand = new DelegateCommand(SearchForPrinters));
 
 		/// <summary>The printers that the device layer finds on the network and the host has no queue for yet (a queue,
-		/// whatever its name, is the printer of its device address, listed by the device layer under the queue's name).</summary>
+		/// whatever its name, holds the device address of the printer's network name).</summary>
 		void SearchForPrinters()
 		{
 			DiscoveredPrinters.Clear();
 			var installed = ServiceLocator.Instance.CreateTypeFromInterface<INetworkPrinterHelper>().GetInstalledPrinterNames().Select(PrinterList.Find).OfType<StandInPrinter>().ToList();
-			foreach (var printer in PrinterList.Discover().Where(p => !installed.Any(i => i.Model == p.Model)))
+			foreach (var printer in PrinterList.Discover().Where(p => !installed.Any(i => i.NetworkName == p.Name)))
 				DiscoveredPrinters.Add(new DiscoveredPrinter(printer.Name, printer.Model));
 			PrintersFound = DiscoveredPrinters.Count > 0;
 		}

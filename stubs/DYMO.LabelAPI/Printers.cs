@@ -54,6 +54,8 @@ namespace DYMO.LabelAPI.Printers
         /// <summary>A printer on the network, listed once the host has a queue for it; Model is what it advertises.</summary>
         public bool Network { get; set; }
         public string Model { get; set; }
+        /// <summary>The name a network printer advertises, which its queue's device address holds whatever the queue's name.</summary>
+        public string NetworkName { get; set; }
 
         private IPrinterCommunication _communication;
         public IPrinterCommunication PrinterCommunication => _communication ??=
@@ -75,6 +77,7 @@ namespace DYMO.LabelAPI.Printers
         internal StandInPrinter InstalledAs(string queue)
         {
             var printer = (StandInPrinter)MemberwiseClone();
+            printer.NetworkName = Name;
             printer.Name = queue;
             printer._communication = null;
             return printer;
