@@ -20,13 +20,16 @@ namespace DCDesktop.Tests
 	/// <summary>The label editor and the undo steps follow what the design page's other controls do to an object.</summary>
 	public class EditorSyncTests
 	{
-		/// <summary>The mouse pressed and let go at that point of the editor.</summary>
-		static void ClickAt (LabelEditControl editor, CGPoint point)
+		/// <summary>The mouse pressed at that point of the editor, dragged by so many points and let go.</summary>
+		static void ClickAt (LabelEditControl editor, CGPoint point, double dragBy = 0)
 		{
 			var at = editor.ConvertPointToView (point, null);
+			var to = new CGPoint (at.X + dragBy, at.Y);
 			MainThread.Invoke (() => {
 				editor.MouseDown (new NSEvent (NSEventType.LeftMouseDown, at, 1));
-				editor.MouseUp (new NSEvent (NSEventType.LeftMouseUp, at, 1));
+				if (dragBy != 0)
+					editor.MouseDragged (new NSEvent (NSEventType.LeftMouseDown, to, 1));
+				editor.MouseUp (new NSEvent (NSEventType.LeftMouseUp, to, 1));
 			});
 		}
 
@@ -79,6 +82,15 @@ namespace DCDesktop.Tests
 			Click (Outlet<NSView> (main, "_undoButton"));
 			var undone = Assert.IsAssignableFrom<IBarcodeObject> (Assert.Single (editor.Label.LayoutManager.LabelObjects));
 			Assert.Equal (EBarcodeType.Code128Auto, undone.BarcodeType);
+
+			// After a drag of the object, a pane edit is its own step too: Undo leaves the object where it was dragged.
+			shown = Shown (editor, undone);
+			ClickAt (editor, new CGPoint (shown.GetMidX (), shown.GetMidY ()), 20);
+			var dragged = undone.Layout.Rect.Left;
+			Choose (list.PopUpMenu.Items [list.Items.IndexOf (EBarcodeType.Code39)]);
+			Click (Outlet<NSView> (main, "_undoButton"));
+			undone = Assert.IsAssignableFrom<IBarcodeObject> (Assert.Single (editor.Label.LayoutManager.LabelObjects));
+			Assert.Equal ((EBarcodeType.Code128Auto, dragged), (undone.BarcodeType, undone.Layout.Rect.Left));
 
 			Quit (thread, window);
 		}

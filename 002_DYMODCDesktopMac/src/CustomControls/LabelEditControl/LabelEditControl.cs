@@ -399,7 +399,9 @@ namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
 		{
 			ClearAllSnapLines();
 			_dragged = null;
-			_transaction?.Commit();
+			// The drag's step ends and the pane's editing step opens again, as when the object is chosen.
+			if (_transaction != null)
+				ServiceLocator.Instance.CreateTypeFromInterface<IUndoService>()?.CreateTransaction(true);
 			_transaction = null;
 		}
 	}
