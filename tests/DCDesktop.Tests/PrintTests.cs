@@ -171,9 +171,9 @@ namespace DCDesktop.Tests
 			MainThread.Invoke (() => field.TypeText ("0"));
 			Assert.Equal (1, settings.ViewModel.NumCopies);
 			Assert.Equal ("1", field.StringValue);
-			// The field's formatter refuses a number over the limit, as the host does.
+			// The field's formatter refuses the key that would take the number over the limit, as the host does.
 			MainThread.Invoke (() => field.TypeText ("250"));
-			Assert.Equal ((1, "1"), (settings.ViewModel.NumCopies, field.StringValue));
+			Assert.Equal ((25, "25"), (settings.ViewModel.NumCopies, field.StringValue));
 
 			MainThread.Invoke (() => Outlet<DYMOButton> (settings, "_cancelButton").PerformClick (null));
 			Quit (thread, window);

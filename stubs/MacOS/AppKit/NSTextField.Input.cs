@@ -1,5 +1,5 @@
 // Part of the stand-in for AppKit.NSTextField of the macOS SDK, its host input side: typing into the field sets its
-// text (keeping the attachments it holds; text its formatter rejects is refused) and raises Changed (and tells its
+// text (keeping the attachments it holds; a character its formatter rejects is refused) and raises Changed (and tells its
 // delegate, at an edit's first typing also that the edit began); ending the edit raises EditingEnded (and tells its
 // delegate).
 using System;
@@ -18,12 +18,20 @@ namespace AppKit
 		bool _editing;
 
 		/// <summary>What the host does when the user types: the field's text becomes the given text. Where the field
-		/// holds attachments, each attachment character of the text keeps the next of them, in order. Text the field's
-		/// formatter rejects (IsPartialStringValid) is refused: the field keeps its value.</summary>
+		/// holds attachments, each attachment character of the text keeps the next of them, in order. The field's formatter
+		/// is asked at each character typed (IsPartialStringValid), and a character it rejects is refused; where it
+		/// rejects them all, the field keeps its value.</summary>
 		public virtual void TypeText (string text)
 		{
-			if (Formatter != null && !Formatter.IsPartialStringValid (text, out _, out _))
-				return;
+			if (Formatter != null) {
+				var kept = "";
+				foreach (var c in text)
+					if (Formatter.IsPartialStringValid (kept + c, out _, out _))
+						kept += c;
+				if (kept.Length == 0 && text.Length > 0)
+					return;
+				text = kept;
+			}
 			if (!_editing) {
 				_editing = true;
 				Tell ("controlTextDidBeginEditing:", "NSControlTextDidBeginEditingNotification");
