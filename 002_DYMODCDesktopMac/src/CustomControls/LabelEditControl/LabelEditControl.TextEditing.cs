@@ -32,7 +32,7 @@ namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
 			EndTextEditing();
 			if (theEvent.ClickCount != 2)
 				return false;
-			var text = _label.LayoutManager.LabelObjects.LastOrDefault(o => _objectViews.TryGetValue(o, out SkiaLabelObject v) && v.Frame.Contains(p)) as ITextObject;
+			var text = ObjectAt(p) as ITextObject;
 			if (text == null)
 				return false;
 			BeginTextEditing(text);

@@ -133,9 +133,12 @@ namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
 			return new DYMOPoint((float)p.X / PointsPerInch, (float)p.Y / PointsPerInch);
 		}
 
+		/// <summary>The topmost object whose view holds the point, or null.</summary>
+		ILabelObject ObjectAt(CGPoint p) => _label.LayoutManager.LabelObjects.LastOrDefault(o => _objectViews.TryGetValue(o, out SkiaLabelObject v) && v.Frame.Contains(p));
+
 		void OnObjectsChanged(object sender, NotifyCollectionChangedEventArgs e) => Rebuild();
 
-		/// <summary>An object moved or resized elsewhere (align, a pane) is placed where its layout now is.</summary>
+		/// <summary>An object moved or resized (by a drag, align, a pane) is placed where its layout now is.</summary>
 		void OnLabelChanged(object sender, EventArgs e)
 		{
 			foreach (ILabelObject labelObject in _objectViews.Keys.Where(o => _objectViews[o].Frame != ToView(o.Layout.Rect)).ToList())
@@ -228,7 +231,7 @@ namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
 			}
 			else
 			{
-				_dragged = _label.LayoutManager.LabelObjects.LastOrDefault(o => _objectViews.TryGetValue(o, out SkiaLabelObject v) && v.Frame.Contains(p));
+				_dragged = ObjectAt(p);
 				LabelService.SelectedObjects = _dragged == null ? new List<ILabelObject>() : new List<ILabelObject> { _dragged };
 				if (_dragged != null && !_behavior.CanObjectBeMoved(_dragged))
 					_dragged = null;
@@ -259,7 +262,6 @@ namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
 				_thumb.OffsetInches = _behavior.ResizeRequest(_thumb.ApplyOffset(_dragStart, MinSize), _thumb);
 				_behavior.ResizeOnLabel(_dragged, _thumb.ApplyOffset(_dragStart, MinSize));
 			}
-			PlaceObject(_dragged);
 		}
 
 		/// <summary>The label menu shown last by a right click.</summary>
@@ -272,7 +274,7 @@ namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
 			if (_label == null)
 				return;
 			CGPoint p = ConvertPointFromView(theEvent.LocationInWindow, null);
-			ILabelObject clicked = _label.LayoutManager.LabelObjects.LastOrDefault(o => _objectViews.TryGetValue(o, out SkiaLabelObject v) && v.Frame.Contains(p));
+			ILabelObject clicked = ObjectAt(p);
 			if (clicked == null || !LabelService.SelectedObjects.Contains(clicked))
 				LabelService.SelectedObjects = clicked == null ? new List<ILabelObject>() : new List<ILabelObject> { clicked };
 			var menu = (LabelMenuController)NSStoryboard.FromName("LabelMenu", null).InstantiateControllerWithIdentifier("LabelMenu");
