@@ -448,18 +448,25 @@ namespace DYMO.DCDesktop.ViewModels
 		public ActionBarViewModel()
 		{
 			var commands = ApplicationCommands.Instance;
-			commands.AlignLabelLeftCommand.Handler = AlignToLabel((bounds, rect) => new DYMOPoint(bounds.Left, rect.Top));
-			commands.AlignLabelCenterCommand.Handler = AlignToLabel((bounds, rect) => new DYMOPoint(bounds.Left + (bounds.Size.Width - rect.Size.Width) / 2, rect.Top));
-			commands.AlignLabelRightCommand.Handler = AlignToLabel((bounds, rect) => new DYMOPoint(bounds.Right - rect.Size.Width, rect.Top));
-			commands.AlignLabelTopCommand.Handler = AlignToLabel((bounds, rect) => new DYMOPoint(rect.Left, bounds.Top));
-			commands.AlignLabelMiddleCommand.Handler = AlignToLabel((bounds, rect) => new DYMOPoint(rect.Left, bounds.Top + (bounds.Size.Height - rect.Size.Height) / 2));
-			commands.AlignLabelBottomCommand.Handler = AlignToLabel((bounds, rect) => new DYMOPoint(rect.Left, bounds.Bottom - rect.Size.Height));
-			commands.AlignObjectsLeftCommand.Handler = AlignObjects((bounds, rect) => new DYMOPoint(bounds.Left, rect.Top));
-			commands.AlignObjectsCenterCommand.Handler = AlignObjects((bounds, rect) => new DYMOPoint(bounds.Left + (bounds.Size.Width - rect.Size.Width) / 2, rect.Top));
-			commands.AlignObjectsRightCommand.Handler = AlignObjects((bounds, rect) => new DYMOPoint(bounds.Right - rect.Size.Width, rect.Top));
-			commands.AlignObjectsTopCommand.Handler = AlignObjects((bounds, rect) => new DYMOPoint(rect.Left, bounds.Top));
-			commands.AlignObjectsMiddleCommand.Handler = AlignObjects((bounds, rect) => new DYMOPoint(rect.Left, bounds.Top + (bounds.Size.Height - rect.Size.Height) / 2));
-			commands.AlignObjectsBottomCommand.Handler = AlignObjects((bounds, rect) => new DYMOPoint(rect.Left, bounds.Bottom - rect.Size.Height));
+			// Where each alignment puts an object's rectangle within the bounds (the label's, or those around the objects).
+			DYMOPoint Left(DYMORect bounds, DYMORect rect) => new DYMOPoint(bounds.Left, rect.Top);
+			DYMOPoint Center(DYMORect bounds, DYMORect rect) => new DYMOPoint(bounds.Left + (bounds.Size.Width - rect.Size.Width) / 2, rect.Top);
+			DYMOPoint Right(DYMORect bounds, DYMORect rect) => new DYMOPoint(bounds.Right - rect.Size.Width, rect.Top);
+			DYMOPoint Top(DYMORect bounds, DYMORect rect) => new DYMOPoint(rect.Left, bounds.Top);
+			DYMOPoint Middle(DYMORect bounds, DYMORect rect) => new DYMOPoint(rect.Left, bounds.Top + (bounds.Size.Height - rect.Size.Height) / 2);
+			DYMOPoint Bottom(DYMORect bounds, DYMORect rect) => new DYMOPoint(rect.Left, bounds.Bottom - rect.Size.Height);
+			commands.AlignLabelLeftCommand.Handler = AlignToLabel(Left);
+			commands.AlignLabelCenterCommand.Handler = AlignToLabel(Center);
+			commands.AlignLabelRightCommand.Handler = AlignToLabel(Right);
+			commands.AlignLabelTopCommand.Handler = AlignToLabel(Top);
+			commands.AlignLabelMiddleCommand.Handler = AlignToLabel(Middle);
+			commands.AlignLabelBottomCommand.Handler = AlignToLabel(Bottom);
+			commands.AlignObjectsLeftCommand.Handler = AlignObjects(Left);
+			commands.AlignObjectsCenterCommand.Handler = AlignObjects(Center);
+			commands.AlignObjectsRightCommand.Handler = AlignObjects(Right);
+			commands.AlignObjectsTopCommand.Handler = AlignObjects(Top);
+			commands.AlignObjectsMiddleCommand.Handler = AlignObjects(Middle);
+			commands.AlignObjectsBottomCommand.Handler = AlignObjects(Bottom);
 			commands.BringForwardCommand.Handler = Arrange(BringForward);
 			commands.BringToFrontCommand.Handler = Arrange(objects => objects.OrderBy(o => LabelService.SelectedObjects.Contains(o)).ToList());
 			commands.SendBackwardCommand.Handler = Arrange(objects => Enumerable.Reverse(BringForward(Enumerable.Reverse(objects).ToList())).ToList());
@@ -489,7 +496,7 @@ namespace DYMO.DCDesktop.ViewModels
 
 		/// <summary>Moves each selected object to where place puts it within the label's printable area; one undo step.</summary>
 		ICommand AlignToLabel(Func<DYMORect, DYMORect, DYMOPoint> place) => new DelegateCommand(
-			() => MoveSelected(rect => place(LabelService.CurrentLabel.LayoutBounds, rect)), () => CanAlignToLabel && !LayoutLocked);
+			() => MoveSelected(rect => place(LabelService.CurrentLabel.LayoutBounds, rect)), () => CanAlignToLabel);
 
 		/// <summary>Moves each selected object to where place puts it within the rectangle around them all; one undo step.</summary>
 		ICommand AlignObjects(Func<DYMORect, DYMORect, DYMOPoint> place) => new DelegateCommand(() =>
@@ -498,7 +505,7 @@ namespace DYMO.DCDesktop.ViewModels
 			float left = rects.Min(r => r.Left), top = rects.Min(r => r.Top);
 			var around = new DYMORect(left, top, rects.Max(r => r.Right) - left, rects.Max(r => r.Bottom) - top);
 			MoveSelected(rect => place(around, rect));
-		}, () => CanAlignObjects && !LayoutLocked);
+		}, () => CanAlignObjects);
 
 		void MoveSelected(Func<DYMORect, DYMOPoint> newLocation)
 		{
@@ -525,7 +532,7 @@ namespace DYMO.DCDesktop.ViewModels
 				}
 			transaction.Commit();
 			LabelService.SelectedObjects = selection;
-		}, () => CanArrange && !LayoutLocked);
+		}, () => CanArrange);
 
 		/// <summary>Each selected object one step up, over the unselected object above it.</summary>
 		List<ILabelObject> BringForward(List<ILabelObject> objects)
