@@ -30,12 +30,7 @@ namespace DCDesktop.Tests
 		{
 			var view = editor.Subviews.OfType<SkiaLabelObject> ().Single (v => v.LabelObject == labelObject);
 			var at = editor.ConvertPointToView (new CGPoint (view.Frame.GetMidX (), view.Frame.GetMidY ()), null);
-			var to = new CGPoint (at.X + dx, at.Y + dy);
-			MainThread.Invoke (() => {
-				editor.MouseDown (new NSEvent (NSEventType.LeftMouseDown, at, 1));
-				editor.MouseDragged (new NSEvent (NSEventType.LeftMouseDown, to, 1));
-				editor.MouseUp (new NSEvent (NSEventType.LeftMouseUp, to, 1));
-			});
+			MouseDrag (editor, at, new CGPoint (at.X + dx, at.Y + dy));
 		}
 		/// <summary>A right click on the object (on the label's corner where there is none) and the label menu it opens.</summary>
 		static LabelMenuController RightClick (LabelEditControl editor, ILabelObject labelObject)

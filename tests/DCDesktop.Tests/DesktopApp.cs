@@ -100,6 +100,15 @@ namespace DCDesktop.Tests
 				view.MouseUp (new NSEvent (NSEventType.LeftMouseUp, default, 1));
 		});
 
+		/// <summary>The mouse pressed on the view at a point of the window, dragged to another (where it differs) and let
+		/// go there.</summary>
+		public static void MouseDrag (NSView view, CoreGraphics.CGPoint at, CoreGraphics.CGPoint to) => MainThread.Invoke (() => {
+			view.MouseDown (new NSEvent (NSEventType.LeftMouseDown, at, 1));
+			if (to != at)
+				view.MouseDragged (new NSEvent (NSEventType.LeftMouseDown, to, 1));
+			view.MouseUp (new NSEvent (NSEventType.LeftMouseUp, to, 1));
+		});
+
 		/// <summary>The top bar button showing the text.</summary>
 		public static TopPanelButtonControl TopBarButton (MainViewController main, string text) =>
 			main.View.Subviews.OfType<TopPanelButtonControl> ().Single (b => b.StringValue == text);

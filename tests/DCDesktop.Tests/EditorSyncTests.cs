@@ -24,13 +24,7 @@ namespace DCDesktop.Tests
 		static void ClickAt (LabelEditControl editor, CGPoint point, double dragBy = 0)
 		{
 			var at = editor.ConvertPointToView (point, null);
-			var to = new CGPoint (at.X + dragBy, at.Y);
-			MainThread.Invoke (() => {
-				editor.MouseDown (new NSEvent (NSEventType.LeftMouseDown, at, 1));
-				if (dragBy != 0)
-					editor.MouseDragged (new NSEvent (NSEventType.LeftMouseDown, to, 1));
-				editor.MouseUp (new NSEvent (NSEventType.LeftMouseUp, to, 1));
-			});
+			MouseDrag (editor, at, new CGPoint (at.X + dragBy, at.Y));
 		}
 
 		static CGRect Shown (LabelEditControl editor, ILabelObject labelObject) =>

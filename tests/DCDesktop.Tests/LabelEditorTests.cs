@@ -37,12 +37,7 @@ namespace DCDesktop.Tests
 			var view = editor.Subviews.OfType<SkiaLabelObject> ().Single (v => v.LabelObject == text);
 			var at = editor.ConvertPointToView (new CGPoint (view.Frame.X + 2, view.Frame.Y + 2), null);
 			// Far enough (over 5 points) from the label's and its own guides that nothing snaps.
-			var to = new CGPoint (at.X + 9.6 * editor.ScaleFactor, at.Y + 9.6 * editor.ScaleFactor);
-			MainThread.Invoke (() => {
-				editor.MouseDown (new NSEvent (NSEventType.LeftMouseDown, at, 1));
-				editor.MouseDragged (new NSEvent (NSEventType.LeftMouseDown, to, 1));
-				editor.MouseUp (new NSEvent (NSEventType.LeftMouseUp, to, 1));
-			});
+			MouseDrag (editor, at, new CGPoint (at.X + 9.6 * editor.ScaleFactor, at.Y + 9.6 * editor.ScaleFactor));
 			Assert.Same (text, Assert.Single (labelService.SelectedObjects));
 			Assert.Equal (start.X + 0.1f, text.Layout.Location.X, 3);
 			Assert.Equal (start.Y + 0.1f, text.Layout.Location.Y, 3);

@@ -47,10 +47,7 @@ namespace DCDesktop.Tests
 				var editor = Outlet<LabelEditControl> (page, "_labelEditControl");
 				var frame = editor.Subviews.OfType<SkiaLabelObject> ().Single (v => v.LabelObject == page.ViewModel.CurrentLabel.LayoutManager.LabelObjects [0]).Frame;
 				var at = editor.ConvertPointToView (new CGPoint (frame.GetMidX (), frame.GetMidY ()), null);
-				MainThread.Invoke (() => {
-					editor.MouseDown (new NSEvent (NSEventType.LeftMouseDown, at, 1));
-					editor.MouseUp (new NSEvent (NSEventType.LeftMouseUp, at, 1));
-				});
+				MouseDrag (editor, at, at);
 				Assert.False (alignToLabel.Enabled || alignObjects.Enabled || arrange.Enabled);
 
 				// The lock button unlocks it: the text can be aligned to the label and arranged.
