@@ -7,7 +7,8 @@ namespace DYMO.DCDesktop.Services
 {
 	/// <summary>
 	/// Undo by snapshots: a transaction keeps the current label's XML from its start, and its commit makes that one
-	/// undo step if the label changed. Undo and redo put the label of a step in place of the current one.
+	/// undo step if the label changed. Undo and redo put the label of a step in place of the current one. While no
+	/// transaction is open, one is: changes made after a step ends (a pane edit after align) are a step of their own.
 	/// </summary>
 	[DYMOServiceExport(typeof(IUndoService))]
 	public class UndoService : IUndoService
@@ -19,8 +20,10 @@ namespace DYMO.DCDesktop.Services
 
 		public UndoService()
 		{
+			_open = new Transaction(this, CurrentXml);
 			LabelService.CurrentLabelChanged += (s, e) =>
 			{
+				_open = new Transaction(this, CurrentXml);
 				// Another label (new, opened) starts a new history.
 				if (_restoring)
 					return;
@@ -101,6 +104,8 @@ namespace DYMO.DCDesktop.Services
 					_owner._undo.Push(_before);
 					_owner._redo.Clear();
 				}
+				if (_owner._open == this)
+					_owner._open = new Transaction(_owner, _owner.CurrentXml);
 			}
 
 			public void Rollback()
@@ -110,6 +115,8 @@ namespace DYMO.DCDesktop.Services
 				State = ETransactionState.RolledBack;
 				if (_before != null && _before != _owner.CurrentXml)
 					_owner.Restore(_before);
+				if (_owner._open == this)
+					_owner._open = new Transaction(_owner, _owner.CurrentXml);
 			}
 
 			public void Dispose() => Rollback();

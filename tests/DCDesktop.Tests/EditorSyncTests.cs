@@ -88,5 +88,46 @@ namespace DCDesktop.Tests
 
 			Quit (thread, window);
 		}
+
+		[Fact]
+		public void APaneEditAfterAlignOrArrangeIsItsOwnUndoStep ()
+		{
+			var thread = Start (out var window);
+			var main = (MainViewController)window.ContentViewController;
+			var page = (LabelDesignViewController)ShownPage (main);
+			var actionBar = page.ChildViewControllers.OfType<ActionBarViewController> ().Single ();
+			var alignToLabel = Outlet<AlignToLabelButton> (actionBar, "_alignToLabelButton");
+			var arrange = Outlet<ArrangeObjectButton> (actionBar, "_arrangeObjectsButton");
+			IBarcodeObject Barcode () => page.ViewModel.CurrentLabel.LayoutManager.LabelObjects.OfType<IBarcodeObject> ().SingleOrDefault ();
+			void Code39 ()
+			{
+				var list = Outlet<BarcodeComboBox> (PropertyPane (page), "_barcodeComboBox");
+				Choose (list.PopUpMenu.Items [list.Items.IndexOf (EBarcodeType.Code39)]);
+			}
+			void Undo () => Click (Outlet<NSView> (main, "_undoButton"));
+			AddObject (page, EditPropertiesLoc.ObjectText);
+			AddObject (page, EditPropertiesLoc.ObjectBarcode);
+			var left = Barcode ().Layout.Rect.Left;
+
+			Choose (alignToLabel.PayloadDictionary.Single (p => Equals (p.Value.MenuItemData, EAlignToLabel.Right)).Key);
+			var right = Barcode ().Layout.Rect.Left;
+			Code39 ();
+			Undo ();
+			Assert.Equal ((EBarcodeType.Code128Auto, right), (Barcode ().BarcodeType, Barcode ().Layout.Rect.Left));
+			Undo ();
+			Assert.Equal (left, Barcode ().Layout.Rect.Left);
+			Undo ();
+			Assert.Null (Barcode ());
+
+			AddObject (page, EditPropertiesLoc.ObjectBarcode);
+			Choose (arrange.PayloadDictionary.Single (p => Equals (p.Value.MenuItemData, EObjectArrange.SendToBack)).Key);
+			Code39 ();
+			Undo ();
+			Assert.Equal ((EBarcodeType.Code128Auto, 0), (Barcode ().BarcodeType, page.ViewModel.CurrentLabel.LayoutManager.LabelObjects.IndexOf (Barcode ())));
+			Undo ();
+			Assert.Equal (1, page.ViewModel.CurrentLabel.LayoutManager.LabelObjects.IndexOf (Barcode ()));
+
+			Quit (thread, window);
+		}
 	}
 }
