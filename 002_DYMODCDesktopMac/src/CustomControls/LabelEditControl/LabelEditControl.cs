@@ -401,9 +401,8 @@ namespace DYMO.DCDesktop.Mac.CustomControls.LabelEditControl
 		{
 			ClearAllSnapLines();
 			_dragged = null;
-			// The drag's step ends and the pane's editing step opens again, as when the object is chosen.
-			if (_transaction != null)
-				ServiceLocator.Instance.CreateTypeFromInterface<IUndoService>()?.CreateTransaction(true);
+			// The drag's step ends; the undo service opens the next step itself.
+			_transaction?.Commit();
 			_transaction = null;
 		}
 	}
