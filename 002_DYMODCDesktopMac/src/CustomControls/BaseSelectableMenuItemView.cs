@@ -13,11 +13,13 @@ namespace DYMO.DCDesktop.Mac.CustomControls
 
 		public BaseSelectableMenuItemView(IntPtr handle) : base(handle)
 		{
+			FrameRect = Frame;
 			Initialize();
 		}
 
 		public BaseSelectableMenuItemView(CGRect frameRect) : base(frameRect)
 		{
+			FrameRect = frameRect;
 			Initialize();
 		}
 
