@@ -14,7 +14,7 @@ namespace DYMO.DCDesktop.Mac.CustomControls
 			BorderType = NSBorderType.NoBorder;
 			TitlePosition = NSTitlePosition.NoTitle;
 
-			buttonView.Frame = frame;
+			buttonView.Frame = new CGRect(0, 0, frame.Width, frame.Height);
 			AddSubview(buttonView);
 		}
 
