@@ -81,6 +81,7 @@ namespace DYMO.DCDesktop.Mac.CustomControls
                     // The swatch list is rebuilt on every selection, so colours just applied to
                     // the label appear without reopening the popover.
                     this.UpdateCollectionColors();
+                    this.colorsCollectionCtrl.SetColorViewSelected(CurrentSelectedColor);
                 }
             }
         }
