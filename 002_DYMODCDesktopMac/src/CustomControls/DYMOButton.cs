@@ -133,9 +133,9 @@ namespace DYMO.DCDesktop.Mac.CustomControls
 
             Bordered = false;
             ImagePosition = NSCellImagePosition.ImageLeading;
-            // The action is requested on left mouse-down as well as mouse-up, so the Activated
-            // handler can run on both.
-            SendActionOn(NSEventType.LeftMouseDown | NSEventType.LeftMouseUp);
+            // The action is requested on left mouse-up only, so the Activated handler runs once
+            // per click.
+            SendActionOn(NSEventType.LeftMouseUp);
 
             // Hover colours come from these enter and exit events. ActiveAlways keeps them working
             // when the window is not key.

@@ -197,9 +197,8 @@ namespace DYMO.DCDesktop.Mac.CustomControls
 			WantsLayer = true;
 			Cell = new NSButtonCell();
 			Bordered = false;
-			// Sending the action on both mouse down and mouse up means one click can fire the
-			// action twice.
-			SendActionOn(NSEventType.LeftMouseDown | NSEventType.LeftMouseUp);
+			// The action is sent on mouse-up only, so one click fires it once.
+			SendActionOn(NSEventType.LeftMouseUp);
 
 			// The tracking area is built from Bounds at construction time and never updated, so
 			// hover only covers the initial size.
