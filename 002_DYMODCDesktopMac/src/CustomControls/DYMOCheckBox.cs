@@ -133,6 +133,7 @@ namespace DYMO.DCDesktop.Mac.CustomControls
 			_checkBox = new NSButton();
 			_checkBox.SetButtonType(NSButtonType.Switch);
 			_checkBox.Title = string.Empty;
+			_checkBox.Activated += (sender, e) => { IsChecked = _checkBox.State == NSCellStateValue.On; };
 			AddSubview(_checkBox);
 
 			_imageView = new NSImageView();
