@@ -171,11 +171,11 @@ namespace DYMO.DCDesktop.Mac.CustomControls
                     windowPoint.Y += nswindow.Frame.Y - window.Frame.Height; 
                     break;
                 case EPopOverPlacement.BottomCentered:
-                    windowPoint.X += nswindow.Frame.X / 2 + padding / 2;
+                    windowPoint.X += nswindow.Frame.X + control.Frame.Width / 2 - window.Frame.Width / 2;
                     windowPoint.Y += nswindow.Frame.Y - window.Frame.Height;
                     break;
                 case EPopOverPlacement.AboveCentered:
-                    windowPoint.X += nswindow.Frame.X / 2 + padding / 2;
+                    windowPoint.X += nswindow.Frame.X + control.Frame.Width / 2 - window.Frame.Width / 2;
                     windowPoint.Y += nswindow.Frame.Y + control.Frame.Height;
                     break;
                 case EPopOverPlacement.RightCentered:
