@@ -59,13 +59,13 @@ namespace DYMO.DCDesktop.Mac.CustomControls
         #endregion
 
         /// <summary>
-        /// The base implementation is not called; this only restyles the border and always accepts
+        /// Restyles the border and then defers to the base implementation to accept
         /// focus.
         /// </summary>
         public override bool BecomeFirstResponder()
         {
             Layer.BorderColor = UIColors.Disabled.CGColor;
-            return true;  
+            return base.BecomeFirstResponder();  
         }
 
 
