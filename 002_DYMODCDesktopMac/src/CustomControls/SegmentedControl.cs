@@ -92,11 +92,20 @@ namespace DYMO.DCDesktop.Mac.CustomControls
 		}
 
         /// <summary>
-        /// Creates a fresh view for every item on each call and adds it on top; views from earlier
-        /// calls are not removed here.
+        /// Creates a fresh view for every item on each call; views from earlier calls are removed
+        /// first.
         /// </summary>
         void RefreshSegments()
         {
+            foreach (var old in Subviews)
+            {
+                if (old is SegmentItemView<T> oldView)
+                {
+                    oldView.Clicked -= SegmentItemClicked;
+                    oldView.RemoveFromSuperview();
+                }
+            }
+
             //calculate with
             double width = Convert.ToDouble(Frame.Width / Items.Count);
 
@@ -167,7 +176,8 @@ namespace DYMO.DCDesktop.Mac.CustomControls
 		{
 			base.SetFrameSize(newSize);
 			// A resize rebuilds the segments so their widths follow the new frame.
-			RefreshSegments();
+			if (Items != null)
+				RefreshSegments();
 		}
 
 	}
@@ -319,12 +329,14 @@ namespace DYMO.DCDesktop.Mac.CustomControls
             {
                 // Toggles before notifying, so the control sees the new state. The control then
                 // re-selects the item in single-selection mode.
+                var control = Superview;
                 item.IsSelected = !item.IsSelected;
 				UpdateSelectedView();
 				Clicked?.Invoke(item, EventArgs.Empty);
 
-                // Window must be set, which holds once the view is on screen.
-                Window.MakeFirstResponder(this);
+                // The click rebuilds the segments and removes this view, so focus goes to the
+                // control, which stays.
+                control?.Window?.MakeFirstResponder(control);
             }
 		}
 
