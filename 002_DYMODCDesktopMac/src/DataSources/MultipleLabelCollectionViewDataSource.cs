@@ -199,9 +199,8 @@ namespace DYMO.DCDesktop.Mac.DataSources
                         }
                         break;
                     default:
-                        // One section shows only AllLabels items here, while the count above also
-                        // includes Detected items, so indexes past the AllLabels items throw.
-                        item.Wrapper = Items.Where(p => p.GroupType == ELabelGroupType.AllLabels).ElementAt((int)indexPath.Item);
+                        // One section shows every item except Recently used, matching the count above.
+                        item.Wrapper = Items.Where(p => p.GroupType != ELabelGroupType.RecentlyUsed).ElementAt((int)indexPath.Item);
                         item.RollStatus = null;
                         break;
                 }
