@@ -51,9 +51,27 @@ namespace DYMO.DCDesktop.Mac.Delegates
                     break;
 
                 case "deleteBackward:":
-                    // The count drops back to one after any backspace, whether or not a line break
-                    // was removed.
-                    _currentLine = 1;
+                    // The count drops by the number of line breaks the backspace removes.
+                    var selected = textView.SelectedRange;
+                    var text = textView.Value ?? string.Empty;
+                    var start = (int)selected.Location;
+                    var length = (int)selected.Length;
+                    if (length == 0)
+                    {
+                        start--;
+                        length = 1;
+                    }
+                    if (start >= 0 && start + length <= text.Length)
+                    {
+                        for (var i = start; i < start + length; i++)
+                        {
+                            if (text[i] == '\n')
+                            {
+                                _currentLine--;
+                            }
+                        }
+                        _currentLine = Math.Max(1, _currentLine);
+                    }
                     result = false;
                     break;
             }

@@ -215,6 +215,13 @@ namespace AppKit
 		public NSText (IntPtr handle) : base (handle) { }
 
 		public virtual NSRange SelectedRange { get; set; }
+
+		/// <summary>The text being edited: the stand-in's field editor edits its field's text.</summary>
+		public virtual string Value
+		{
+			get => (Superview as NSTextField)?.StringValue ?? "";
+			set { if (Superview is NSTextField textField) textField.StringValue = value; }
+		}
 	}
 
 	public partial class NSTextView : NSText
