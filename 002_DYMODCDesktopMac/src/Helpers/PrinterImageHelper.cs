@@ -165,9 +165,9 @@ namespace DYMO.DCDesktop.Mac.Helpers
             }
             else if (battery.BatteryLevel >= 10)
             {
-                // Uses the first digit of the level, so 57 becomes "battery-5-14". 100 becomes
-                // "battery-1-14", the same as levels under 10.
-                imageName = string.Format("battery-{0}-14", battery.BatteryLevel.ToString()[0]);
+                // Uses the first digit of the level, so 57 becomes "battery-5-14". 100 is capped
+                // at 99, so it becomes "battery-9-14".
+                imageName = string.Format("battery-{0}-14", Math.Min(battery.BatteryLevel, 99).ToString()[0]);
             }
             else
             {
