@@ -42,6 +42,7 @@ namespace DYMO.DCDesktop.Mac.Helpers
             }
             catch (Exception)
             {
+                completionSource.TrySetResult(String.Empty);
             }
             return completionSource.Task;
 		}
