@@ -44,9 +44,9 @@ namespace DYMO.DCDesktop.Mac.Services
 			NSObject[] objectsToPaste = NSPasteboard.GeneralPasteboard.ReadObjectsForClasses (validClasses, null);
 			NSImage image = objectsToPaste [0] as NSImage;
 
-			// Only the first representation is used, and it has to be a bitmap; for any other kind
-			// of image, imageRep is null.
-			using (NSBitmapImageRep imageRep = image.Representations () [0] as NSBitmapImageRep) {
+			// Only the first representation is used if it is a bitmap; for any other kind
+			// of image, a bitmap is built from the image's TIFF data.
+			using (NSBitmapImageRep imageRep = image.Representations () [0] as NSBitmapImageRep ?? new NSBitmapImageRep (image.AsTiff ())) {
 				using (NSData imageData = imageRep.RepresentationUsingTypeProperties (NSBitmapImageFileType.Png)) {
 					return imageData.GetBase64EncodedString (NSDataBase64EncodingOptions.None);
 				}

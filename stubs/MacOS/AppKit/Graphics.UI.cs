@@ -41,6 +41,9 @@ namespace AppKit
 		public virtual CGSize Size { get; set; }
 
 		public NSImageRep [] Representations () => new NSImageRep [] { new NSBitmapImageRep (_data) };
+
+		/// <summary>The image's bytes as they were read (the stand-in does not convert between file types).</summary>
+		public NSData AsTiff () => new NSData (_data);
 	}
 
 	public partial class NSImageRep : NSObject
@@ -52,6 +55,8 @@ namespace AppKit
 		readonly byte [] _data;
 
 		internal NSBitmapImageRep (byte [] data) { _data = data; }
+
+		public NSBitmapImageRep (NSData data) : this (data.Bytes) { }
 
 		/// <summary>The image's bytes as they were read (the stand-in does not convert between file types).</summary>
 		public NSData RepresentationUsingTypeProperties (NSBitmapImageFileType storageType) => new NSData (_data);
