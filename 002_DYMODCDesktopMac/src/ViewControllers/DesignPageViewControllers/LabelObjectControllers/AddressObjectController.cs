@@ -227,9 +227,9 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers.LabelObje
                 .OneWay()
                 .Bind());
 
-            // Defaults to the first list only when none is selected and there are more than two
-            // lists; with two or fewer lists the selection stays null.
-            if (ViewModel.SelectedAddressList == null && ViewModel.AddressLists.Count > 2)
+            // Defaults to the first list only when none is selected and at least one list
+            // exists; with no lists the selection stays null.
+            if (ViewModel.SelectedAddressList == null && ViewModel.AddressLists.Count > 0)
             {
                 ViewModel.SelectedAddressList = ViewModel.AddressLists.FirstOrDefault();
             }
@@ -291,6 +291,10 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers.LabelObje
         void ViewModel_ListsHaveChanged(object sender, EventArgs e)
         {
             _addressListComboBox.SetDataSource("Name", ViewModel.AddressLists);
+            if (ViewModel.SelectedAddressList == null && ViewModel.AddressLists.Count > 0)
+            {
+                ViewModel.SelectedAddressList = ViewModel.AddressLists.FirstOrDefault();
+            }
         }
 
         void AddressCollectionDelegate_SelectionChanged(object sender, EventArgs e)
