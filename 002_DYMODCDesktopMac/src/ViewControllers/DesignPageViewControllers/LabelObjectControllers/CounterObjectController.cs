@@ -200,10 +200,10 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers.LabelObje
             // A null or empty Prefix means the prefix is off. A non-empty stored value switches
             // the toggle on and shows the field.
             _prefixToggleSwitch.Checked = !String.IsNullOrEmpty(ViewModel.LabelObject.Prefix);
-            _prefixTextField.StringValue = ViewModel.LabelObject.Prefix;
+            _prefixTextField.StringValue = ViewModel.LabelObject.Prefix ?? String.Empty;
             _prefixTextField.Hidden = !_prefixToggleSwitch.Checked;
             _suffixToggleSwitch.Checked = !String.IsNullOrEmpty(ViewModel.LabelObject.Postfix);
-            _suffixTextField.StringValue = ViewModel.LabelObject.Postfix;
+            _suffixTextField.StringValue = ViewModel.LabelObject.Postfix ?? String.Empty;
             _suffixTextField.Hidden = !_suffixToggleSwitch.Checked;
             UpdateHeightConstraints();
         }
