@@ -6,6 +6,7 @@
 // stubs/makequeues makes it).
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -207,15 +208,20 @@ namespace DYMO.LabelAPI.Public.Implementations
         }
     }
 
-    /// <summary>A printer that reports its inserted roll (a 550).</summary>
-    public class StandInRollPrinterCommunication : StandInPrinterCommunication, IRollStatus
+    /// <summary>A printer that reports its inserted roll (a 550); a roll change is also told as a change of all its properties.</summary>
+    public class StandInRollPrinterCommunication : StandInPrinterCommunication, IRollStatus, INotifyPropertyChanged
     {
         public StandInRollPrinterCommunication(StandInPrinter printer) : base(printer) { }
         public ILabelInfo<IPaperInfo> CurrentConsumable => PaperCatalog.Find(_printer.Roll);
         public int LabelsRemaining => _printer.LabelsRemaining;
         public ERollValidity RollValidity => string.IsNullOrEmpty(_printer.Roll) ? ERollValidity.Invalid : CurrentConsumable == null ? ERollValidity.Unknown : ERollValidity.Valid;
         public event EventHandler RollStatusChanged;
-        internal void RaiseRollStatusChanged() => RollStatusChanged?.Invoke(this, EventArgs.Empty);
+        public event PropertyChangedEventHandler PropertyChanged;
+        internal void RaiseRollStatusChanged()
+        {
+            RollStatusChanged?.Invoke(this, EventArgs.Empty);
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(string.Empty));
+        }
     }
 
     /// <summary>A LabelWriter with two rolls (twin turbo).</summary>

@@ -59,7 +59,7 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.Dialogs.PrinterStatus
 	    {
 		    ClearBindings();
 
-		    if (ViewModel.RollStatus.CurrentConsumable != null)
+		    if (ViewModel.RollStatus != null)
 		    {
 			    Bindings.Add(Binding<string>.Create()
 				    .FromSource(ViewModel, "RollStatus.CurrentConsumable")
