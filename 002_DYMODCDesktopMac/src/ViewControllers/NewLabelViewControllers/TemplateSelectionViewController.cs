@@ -201,6 +201,9 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.NewLabelViewControllers
 			// Only the first selected index is used; the item is cast straight to its view item
 			// type.
 			var item = _labelApplicationsCollectionView.ItemAtIndex (firstIndex.Item) as LabelApplicationCollectionViewItem;
+			if (item == null) {
+				return;
+			}
 
 			ViewModel.SelectedLabelApplication = item.LabelApplicationItem;
 
@@ -232,7 +235,7 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.NewLabelViewControllers
 			if (selection.Count > 0) {
 				var firstIndex = selection.First () as NSIndexPath;
 				var item = _templatesCollectionView.ItemAtIndex (firstIndex.Item) as LabelCollectionViewItem;
-				label = item.Label;
+				label = item?.Label;
 			}
 
 			ViewModel.CurrentTemplate = label;
