@@ -274,7 +274,7 @@ namespace DYMO.DCDesktop.Mac.Views
 					}
 				}
 
-				if (CurrentPrinter.PrinterCommunication == printerCommunication)
+				if (CurrentPrinter != null && CurrentPrinter.PrinterCommunication == printerCommunication)
 				{
 					_printerStatusImageView.Image = NSImage.ImageNamed(PrinterImageHelper.ConnectionImageName(CurrentPrinter));
 					_printerStatusTextField.StringValue = PrinterImageHelper.ConnectionStatusString(CurrentPrinter);
@@ -359,8 +359,8 @@ namespace DYMO.DCDesktop.Mac.Views
 		}
 		
 		/// <summary>
-		/// hideInfo is set inside the main-thread block, but it is read right after the call. When
-		/// this runs off the main thread, the read can happen before the block has run.
+		/// hideInfo is set and read inside the main-thread block, so the views only change on the
+		/// main thread.
 		/// </summary>
 		private void UpdateBatteryInfo()
 		{
@@ -376,12 +376,12 @@ namespace DYMO.DCDesktop.Mac.Views
 					_batteryImageview.Image = NSImage.ImageNamed(PrinterImageHelper.BatteryImageName(battery));
 					hideInfo = false;
 				}
-			});
 
-			_batteryImageview.Hidden = _batteryLevelLabel.Hidden = hideInfo;
-			// When the labels-detected view is disabled, the divider stays hidden regardless of
-			// battery state.
-			_verticalLineBox.Hidden = hideInfo && !DisableLabelsDetectedview;
+				_batteryImageview.Hidden = _batteryLevelLabel.Hidden = hideInfo;
+				// When the labels-detected view is disabled, the divider stays hidden regardless of
+				// battery state.
+				_verticalLineBox.Hidden = hideInfo && !DisableLabelsDetectedview;
+			});
 		}
 		
 		private void UpdateCheckMarks()
