@@ -71,13 +71,13 @@ namespace DYMO.AddressBook
             if (needSort)
             {
                 // Sorting happens in memory after the list's rows are loaded, comparing RawData
-                // upper-cased so case does not affect order. An entry with null RawData would
-                // throw here.
+                // upper-cased so case does not affect order. An entry with null RawData sorts
+                // before all others in ascending order.
                 IEnumerable<AddressListEntry> elementList = await _db.Table<AddressListEntry>().Where(e => e.ListID == list.ID).ToListAsync();
                 if (orderByAsc)
-                    return elementList.OrderBy(o => o.RawData.ToUpper()).ToList();
+                    return elementList.OrderBy(o => o.RawData?.ToUpper()).ToList();
                 else
-                    return elementList.OrderByDescending(o => o.RawData.ToUpper()).ToList();
+                    return elementList.OrderByDescending(o => o.RawData?.ToUpper()).ToList();
             }
             else
                 return await _db.Table<AddressListEntry>().Where(e => e.ListID == list.ID).ToListAsync();

@@ -63,16 +63,16 @@ namespace DYMO.DCDesktop.Mac.DataSources
 		/// <summary>
 		/// Shows a letter header only on the first entry of a run sharing one upper-cased first
 		/// character, so Items must be sorted to get one header per letter. For example, "anna",
-		/// "Ben", "bob" gives A at index 0 and B at index 1. RawData must not be empty.
+		/// "Ben", "bob" gives A at index 0 and B at index 1. A null or empty RawData gets no header.
 		/// </summary>
 		void ValidateGroupingHeader(AddressBookEntryViewItem addressViewItem, int itemIndex)
 		{
-			var currentChar = addressViewItem.AddressEntry.RawData.ToUpper()[0];
+			var currentChar = (addressViewItem.AddressEntry.RawData ?? "").ToUpper().FirstOrDefault();
 			var clearChar = ' ';
 			if(itemIndex - 1 >= 0)
 			{
 				var prevItem = Items.ElementAt(itemIndex -1);
-				if(currentChar == prevItem.RawData.ToUpper()[0])
+				if(currentChar == (prevItem.RawData ?? "").ToUpper().FirstOrDefault())
 				{
 					return;
 				}
