@@ -95,7 +95,8 @@ namespace DYMO.Application.AllPlatforms.Helpers
 
                     // Success needs HTTP 200 and a non-null, empty Error list on the first
                     // returned address.
-                    if (result.StatusCode == HttpStatusCode.OK && result.Data.Addresses[0].Error != null &&
+                    if (result.StatusCode == HttpStatusCode.OK && result.Data?.Addresses != null &&
+                       result.Data.Addresses.Count > 0 && result.Data.Addresses[0]?.Error != null &&
                        result.Data.Addresses[0].Error.Count == 0)
                     {
                         // Text the parser found before and after the address is kept around the
