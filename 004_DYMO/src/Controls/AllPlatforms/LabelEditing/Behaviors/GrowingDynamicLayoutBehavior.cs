@@ -169,7 +169,7 @@ namespace DYMO.Controls.AllPlatforms.LabelEditing.Behaviors
                 // and the method returns early.
                 if (Math.Abs(rightDeltaX) > 0 && Math.Abs(leftDeltaX) > 0 )
                 {
-                    return new DYMOPoint(0, proposedDeltaY);
+                    return new DYMOPoint(0, thumbData.OffsetInches.Y - proposedDeltaY);
                 }
             }
 
