@@ -6,6 +6,7 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using DYMO.Application.AllPlatforms.Interfaces;
+using DYMO.CrossPlatform.Common;
 using DYMO.CrossPlatform.Common.Attributes;
 using DYMO.CrossPlatform.Common.Interfaces;
 using DYMO.CrossPlatform.Common.MVVM;
@@ -118,15 +119,26 @@ namespace DYMO.DCDesktop.ViewModels
 
 		async void Download(List<UpdateItem> updates)
 		{
+			// The dialog is shown first, so that the dialog that the download's end closes is this one.
+			await Task.Yield();
 			var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Downloads");
 			Directory.CreateDirectory(folder);
 			var downloader = ServiceLocator.Instance.CreateTypeFromInterface<IFileDownloader>();
 			var files = new List<string>();
-			foreach (var update in updates)
+			try
 			{
-				var file = Path.Combine(folder, Path.GetFileName(new Uri(update.DownloadUrl).LocalPath));
-				await downloader.DownloadFile(update.DownloadUrl, file, p => DownloadProgress = p);
-				files.Add(file);
+				foreach (var update in updates)
+				{
+					var file = Path.Combine(folder, Path.GetFileName(new Uri(update.DownloadUrl).LocalPath));
+					await downloader.DownloadFile(update.DownloadUrl, file, p => DownloadProgress = p);
+					files.Add(file);
+				}
+			}
+			catch (Exception e)
+			{
+				DYMOLog.Error(e);
+				UpdateChecker.OnMainThread(() => UserInteractionService.CloseActiveWindow(false));
+				return;
 			}
 			UpdateChecker.OnMainThread(() =>
 			{

@@ -38,7 +38,10 @@ namespace DYMO.Application.AllPlatforms
 
             Client.DownloadFileCompleted += (s, a) =>
             {
-                myTcs.SetResult(a.Error);
+                if (a.Error != null)
+                    myTcs.SetException(a.Error);
+                else
+                    myTcs.SetResult(null);
             };
 
             Client.DownloadFileAsync(new Uri(sourceUri), destPath);
