@@ -21,6 +21,8 @@ namespace AppKit
 		public virtual NSObject WeakDelegate { get; set; }
 
 		public virtual nint SelectedIndex { get; set; } = -1;
+
+		public virtual void SelectItem (nint itemIndex) => SelectedIndex = itemIndex;
 	}
 
 	public partial class NSComboBoxDataSource : NSObject

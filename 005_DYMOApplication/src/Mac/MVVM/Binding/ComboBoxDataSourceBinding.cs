@@ -43,9 +43,10 @@ namespace DYMO.Application.Mac.MVVM.Binding
             set
             {
                 string tmp = value.ToString();
-                // The returned index is discarded; only the displayed text is set, so the
-                // selection index is not updated.
-                Control.DataSource.IndexOfItem(Control, tmp);
+                // Select the matching item so the selection index follows the displayed text.
+                var index = Control.DataSource.IndexOfItem(Control, tmp);
+                if (index >= 0)
+                    Control.SelectItem(index);
 
                 Control.StringValue = tmp;
             }
