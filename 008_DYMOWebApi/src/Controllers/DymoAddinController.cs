@@ -268,6 +268,16 @@ namespace DYMO.WebApi.Controllers
                         filePath = Path.ChangeExtension(filePath, "dymo");
                     }
 
+                    string fullRoot = Path.GetFullPath(myDocuments).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+                    string fullPath = Path.GetFullPath(filePath);
+                    if (!fullPath.StartsWith(fullRoot + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
+                    {
+                        result.Status = false;
+                        result.ResponseValue = label;
+                        result.Error = "Invalid file path";
+                        return Ok(result);
+                    }
+
                     _dymoLabel.LoadLabelFromXML(label.Label.XML);
 
                     if (_dymoLabel.Save(filePath))
@@ -278,8 +288,9 @@ namespace DYMO.WebApi.Controllers
                     }
                     else
                     {
-                        result.Status = true;
+                        result.Status = false;
                         result.ResponseValue = label;
+                        result.Error = "Cannot save the label";
                     }
                 }
                 catch(Exception ex)
