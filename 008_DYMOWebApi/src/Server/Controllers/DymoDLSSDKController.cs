@@ -105,6 +105,9 @@ namespace DYMO.WebApi.Server.Controllers
 
             try
             {
+                string labelExtension = Path.GetExtension(fileName ?? string.Empty).ToLowerInvariant();
+                if (labelExtension != ".label" && labelExtension != ".dymo") return BadRequest("Unsupported label file.");
+
                 _labelInstance.LoadLabelFromFilePath(fileName);
 
                 response = _labelInstance.XMLContent;
@@ -383,6 +386,8 @@ namespace DYMO.WebApi.Server.Controllers
                 if (!imageUri.StartsWith("http"))
                 {
                     string localImagePath = imageUri.StartsWith("file") ? new Uri(imageUri).LocalPath : imageUri;
+                    string[] imageExtensions = { ".png", ".jpg", ".jpeg", ".bmp", ".gif", ".tif", ".tiff" };
+                    if (!imageExtensions.Contains(Path.GetExtension(localImagePath).ToLowerInvariant())) return BadRequest("Unsupported image file.");
                     imageBitmap = System.IO.File.ReadAllBytes(localImagePath);
                 }
                 else
