@@ -30,10 +30,6 @@ namespace DYMO.WebApi.Server
         // This method gets called by the runtime. Use this method to configure the HTTP request pipeline.
         public void Configure(IApplicationBuilder app, IWebHostEnvironment env)
         {
-            app.UseRouting();
-
-            app.UseCors();
-
             app.Use(async (context, next) =>
             {
                 context.Response.Headers.Add("Access-Control-Allow-Origin", "*");
@@ -42,6 +38,10 @@ namespace DYMO.WebApi.Server
 
                 await next.Invoke();
             });
+
+            app.UseRouting();
+
+            app.UseCors();
 
             app.UseEndpoints(endpoints =>
             {
