@@ -218,6 +218,20 @@ namespace WebApi.Tests
         }
 
         [Fact]
+        public void BrowserPreflightToPrintLabelIsAllowedFromThePrivateNetwork()
+        {
+            var preflight = new HttpRequestMessage(HttpMethod.Options, Dls + "PrintLabel");
+            preflight.Headers.Add("Origin", "https://labels.example.com");
+            preflight.Headers.Add("Access-Control-Request-Method", "POST");
+            preflight.Headers.Add("Access-Control-Request-Private-Network", "true");
+
+            var response = _client.SendAsync(preflight).Result;
+
+            Assert.True(response.Headers.TryGetValues("Access-Control-Allow-Private-Network", out var allowed));
+            Assert.Equal("true", allowed.Single());
+        }
+
+        [Fact]
         public void AddinPrintLabelPrintsTheCopiesAndSetsTheCounters()
         {
             string counter = "<CounterObject><Name>Counter1</Name><StartAt>1</StartAt><Increment>1</Increment>"
