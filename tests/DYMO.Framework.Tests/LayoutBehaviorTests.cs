@@ -54,6 +54,17 @@ namespace DYMO.Framework.Tests
 		}
 
 		[Fact]
+		public void GrowingPortraitLabelKeepsTheHeightOfAResizeOfAFrameWiderThanTheBounds ()
+		{
+			var behavior = LayoutBehaviorFactory.Instance.Create (Label (new GrowingDynamicLayoutManager (), ELabelOrientation.Portrait));
+			var thumb = new ThumbData (EThumbLocation.BottomCenter) { OffsetInches = new DYMOPoint (0, 0.5f) };
+
+			var offset = behavior.ResizeRequest (new DYMORect (-0.1f, 0.5f, 3.4f, 0.4f), thumb);
+			Assert.Equal (0f, offset.X, 4);
+			Assert.Equal (0.5f, offset.Y, 4);
+		}
+
+		[Fact]
 		public void ContinuousLabelObjectsStayWhereTheLayoutPutsThem ()
 		{
 			var label = Label (new ContinuousLayoutManager ());
