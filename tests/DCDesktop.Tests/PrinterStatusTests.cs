@@ -109,6 +109,15 @@ namespace DCDesktop.Tests
 		public void TheLabelMakersStatusShowsItsBatteryAndSetsItsBluetoothDiscoveryAndCutter ()
 		{
 			var thread = Start (out var window);
+			// A full battery shows the full battery image in the picker.
+			var picker = Outlet<BasePopUpButton> (Find<WorkspaceConfigurationController> (window.ContentViewController), "_printerSelectionButton");
+			try {
+				Printer ("DYMO MobileLabeler").BatteryLevel = 100;
+				MainThread.Invoke (() => Click (picker.PopUpMenu.Items.OfType<PrinterMenuItem> ().Single (i => i.Title == "DYMO MobileLabeler")));
+				Assert.Equal ("battery-9-14", Outlet<NSImageView> (picker, "_batteryImageview").Image.Name);
+			} finally {
+				Printer ("DYMO MobileLabeler").BatteryLevel = 80;
+			}
 			var status = OpenStatus (window, "DYMO MobileLabeler");
 			Assert.Equal ("Battery: 80%", Outlet<NSTextField> (status, "_batteryLevelLabel").StringValue);
 			var ml = WaitFor (() => Find<MLStatusController> (status));
