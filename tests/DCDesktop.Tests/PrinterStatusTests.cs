@@ -51,6 +51,18 @@ namespace DCDesktop.Tests
 			Assert.Equal ("Address", Outlet<NSTextField> (roll, "_longNameTextField").StringValue);
 			MainThread.Invoke (() => Outlet<NSButton> (status, "_xButton").PerformClick (null));
 
+			// Opened with no roll in, the status shows the roll inserted afterwards.
+			var printer = Printer ("DYMO LabelWriter 550");
+			try {
+				printer.InsertRoll (null, 0);
+				status = OpenStatus (window, "DYMO LabelWriter 550");
+				var sku = Outlet<NSTextField> (WaitFor (() => Find<RollDetectionStatusController> (status)), "_skuTextField");
+				printer.InsertRoll ("Address30251", 350);
+				Assert.Equal ("#30251 | 1-1/8 in x 3-1/2 in (28 mm x 89 mm)", WaitFor (() => sku.StringValue is { Length: > 0 } v ? v : null));
+			} finally {
+				printer.InsertRoll ("Address30251", 350);
+			}
+
 			Quit (thread, window);
 		}
 
