@@ -229,6 +229,12 @@ namespace DCDesktop.Tests
 				MainThread.Invoke (() => Outlet<DYMOButton> (dymo, "_addToListButton").PerformClick (null));
 				Assert.NotNull (WaitFor (() => dymo.ViewModel.Entries.Any (e => e.RawData == address) ? dymo : null));
 			}
+			if (dymo.ViewModel.Lists.Count > 3) { // the list the dialog may have made as it appeared is deleted: one list is left
+				Choose (Outlet<DYMOListsComboBox> (dymo, "_listComboBox").PopUpMenu.Items [2]);
+				MainThread.Invoke (() => Outlet<NSButton> (dymo, "_deleteButton").PerformClick (null));
+				MainThread.Invoke (() => Outlet<DYMOButton> (dymo, "_deleteListButton").PerformClick (null));
+				Assert.Same (list, WaitFor (() => dymo.ViewModel.Lists.Count == 3 ? dymo.ViewModel.SelectedAddressList : null));
+			}
 			MainThread.Invoke (() => manage.View.Window.PerformClose (null));
 
 			// The lists box is filled again as the dialog's changes come in; the user chooses the list once it is there.
@@ -258,6 +264,18 @@ namespace DCDesktop.Tests
 			Assert.StartsWith ("Bob Stone", pane.ViewModel.LabelObject.FormattedText.Text);
 			MainThread.Invoke (() => fix.PerformClick (null));
 			Assert.NotNull (WaitFor (() => fix.Text == DYMO.DCDesktop.Mac.Localization.EditPropertiesLoc.UnableToFix ? fix : null));
+
+			// With the one list there, an address object added after a new start shows that list and its entries unchosen.
+			Quit (thread, window);
+			thread = Start (out window, false);
+			page = (LabelDesignViewController)ShownPage ((MainViewController)window.ContentViewController);
+			AddObject (page, EditPropertiesLoc.ObjectAddress);
+			pane = Assert.IsType<AddressObjectController> (PropertyPane (page));
+			lists = Outlet<AddressListComboBox> (pane, "_addressListComboBox");
+			Assert.NotNull (WaitFor (() => lists.SelectedItem?.ID == list.ID ? lists : null));
+			Assert.Equal (list.ID, pane.ViewModel.SelectedAddressList?.ID);
+			entries = Outlet<NSCollectionView> (pane, "_addressesCollectionView");
+			Assert.NotNull (WaitFor (() => entries.GetNumberOfItems (0) == 2 ? entries : null));
 
 			manage = OpenManageContacts (pane);
 			DeleteLists (manage.ChildViewControllers.OfType<DYMOContactsViewController> ().Single ());
