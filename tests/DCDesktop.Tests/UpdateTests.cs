@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using AppKit;
+using DYMO.CrossPlatform.Common;
 using DYMO.DCDesktop.Mac;
 using DYMO.DCDesktop.Mac.CustomControls;
 using DYMO.DCDesktop.Mac.ViewControllers;
@@ -55,6 +56,36 @@ namespace DCDesktop.Tests
 				MainThread.Invoke (() => window.PerformClose (null));
 				Assert.True (thread.Join (5000));
 			} finally {
+				Environment.SetEnvironmentVariable (UpdateChecker.UrlVariable, null);
+				File.Delete (Path.Combine (TestServers.UpdatesFolder, "updates.json"));
+			}
+		}
+
+		/// <summary>An update whose file the service doesn't have (404): after Update the failed download closes the
+		/// dialog, opens nothing as the installer and the app goes on.</summary>
+		[Fact]
+		public void AFailedDownloadStartsNothing ()
+		{
+			var servers = TestServers.Start ();
+			File.WriteAllText (Path.Combine (TestServers.UpdatesFolder, "updates.json"), "[{\"UpdateName\":\"Update 9.8\",\"ProductName\":\"the app\",\"Message\":\"Fixes.\",\"File\":\"missing-9.8.pkg\"}]");
+			NewHome ();
+			Environment.SetEnvironmentVariable (UpdateChecker.UrlVariable, servers.Settings [UpdateChecker.UrlVariable]);
+			var console = Console.Out;
+			var output = new StringWriter ();
+			try {
+				Console.SetOut (output);
+				var thread = Launch ();
+				var available = WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as AvailableUpdatesViewController);
+				var window = NSApplication.SharedApplication.Windows.Last (w => w.ContentViewController is MainViewController);
+				MainThread.Invoke (() => Outlet<DYMOButton> (available, "_updateButton").PerformClick (null));
+				// The download fails (logged) or its file is opened; a failed one must open nothing.
+				Assert.NotNull (WaitFor (() => output.ToString ().Contains ("missing-9.8.pkg") || File.Exists (DYMOLog.LogFile) && File.ReadAllText (DYMOLog.LogFile).Contains ("(404) Not Found") ? "done" : null));
+				Assert.NotNull (WaitFor (() => NSApplication.SharedApplication.KeyWindow?.ContentViewController as MainViewController));
+				Assert.DoesNotContain ("missing-9.8.pkg", output.ToString ());
+				Assert.True (thread.IsAlive);
+				Quit (thread, window);
+			} finally {
+				Console.SetOut (console);
 				Environment.SetEnvironmentVariable (UpdateChecker.UrlVariable, null);
 				File.Delete (Path.Combine (TestServers.UpdatesFolder, "updates.json"));
 			}
