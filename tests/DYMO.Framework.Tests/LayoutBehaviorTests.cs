@@ -6,7 +6,7 @@ using Xunit;
 
 namespace DYMO.Framework.Tests
 {
-	/// <summary>004's layout behaviors on labels whose printable area runs from (0.1, 0.1) to (3.1, 1.1) inches.</summary>
+	/// <summary>DYMO's layout behaviors on labels whose printable area runs from (0.1, 0.1) to (3.1, 1.1) inches.</summary>
 	public class LayoutBehaviorTests
 	{
 		static DYMOLabel Label (LayoutManager manager, ELabelOrientation orientation = ELabelOrientation.Landscape)
