@@ -69,12 +69,12 @@ namespace DCDesktop.Tests
 				Outlet<NSTextField> (margins, "_leftMarginTextField").TypeText ("0.1");
 				Outlet<NSTextField> (margins, "_topMarginTextField").TypeText ("0.2");
 			});
-			Assert.Equal (0.1f, (float)line.Margin.Left, 4);
-			Assert.Equal (0.2f, (float)line.Margin.Top, 4);
+			Assert.Equal (0.1f, line.Margin.Left, 4);
+			Assert.Equal (0.2f, line.Margin.Top, 4);
 			// Each field's edit is one undo step.
 			MainThread.Invoke (() => DYMO.CrossPlatform.Common.ServiceLocator.ServiceLocator.Instance.CreateTypeFromInterface<DYMO.CrossPlatform.Services.Interfaces.IUndoService> ().Undo ());
-			Assert.Equal (0.1f, (float)page.ViewModel.CurrentLabel.LayoutManager.LabelObjects.Last ().Margin.Left, 4);
-			Assert.Equal (0f, (float)page.ViewModel.CurrentLabel.LayoutManager.LabelObjects.Last ().Margin.Top, 4);
+			Assert.Equal (0.1f, page.ViewModel.CurrentLabel.LayoutManager.LabelObjects.Last ().Margin.Left, 4);
+			Assert.Equal (0f, page.ViewModel.CurrentLabel.LayoutManager.LabelObjects.Last ().Margin.Top, 4);
 
 			Quit (thread, window);
 		}

@@ -77,7 +77,7 @@ namespace DCDesktop.Tests
 			var left = Outlet<NSTextField> (PropertyPane (page).ChildViewControllers.OfType<MarginEditingViewController> ().Single (), "_leftMarginTextField");
 			MainThread.Invoke (() => left.TypeText ("0.1"));
 			MainThread.Invoke (() => left.TypeText ("abc"));
-			Assert.Equal (0.1f, (float)line.Margin.Left, 4);
+			Assert.Equal (0.1f, line.Margin.Left, 4);
 
 			Quit (thread, window);
 		}
