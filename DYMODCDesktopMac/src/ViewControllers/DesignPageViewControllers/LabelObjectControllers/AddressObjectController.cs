@@ -227,8 +227,15 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers.LabelObje
                 .OneWay()
                 .Bind());
 
-            // Defaults to the first list only when none is selected and at least one list
-            // exists; with no lists the selection stays null.
+            SelectFirstAddressListIfNone();
+        }
+
+        /// <summary>
+        /// Defaults to the first list only when none is selected and at least one list exists;
+        /// with no lists the selection stays null.
+        /// </summary>
+        void SelectFirstAddressListIfNone()
+        {
             if (ViewModel.SelectedAddressList == null && ViewModel.AddressLists.Count > 0)
             {
                 ViewModel.SelectedAddressList = ViewModel.AddressLists.FirstOrDefault();
@@ -291,10 +298,8 @@ namespace DYMO.DCDesktop.Mac.ViewControllers.DesignPageViewControllers.LabelObje
         void ViewModel_ListsHaveChanged(object sender, EventArgs e)
         {
             _addressListComboBox.SetDataSource("Name", ViewModel.AddressLists);
-            if (ViewModel.SelectedAddressList == null && ViewModel.AddressLists.Count > 0)
-            {
-                ViewModel.SelectedAddressList = ViewModel.AddressLists.FirstOrDefault();
-            }
+            // The lists load after the bindings, so the default applies again once they are in.
+            SelectFirstAddressListIfNone();
         }
 
         void AddressCollectionDelegate_SelectionChanged(object sender, EventArgs e)
