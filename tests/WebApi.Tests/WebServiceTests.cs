@@ -182,6 +182,9 @@ namespace WebApi.Tests
             Assert.Equal("Address30251", (string)model["label"]["name"]);
             Assert.StartsWith("<?xml", (string)model["label"]["xml"]);
             Assert.True(DarkPixels(Png((string)model["label"]["preview"])) > 0);
+            var tape = Get(Addin + "get-default-label/TapePrinter")["responseValue"]["label"];
+            Assert.Equal("12MMX7M BLK/WHI BL1", (string)tape["name"]);
+            Assert.Contains("<ContinuousLayoutManager>", (string)tape["xml"]);
 
             var preview = PostJson(Addin + "preview-label", new { label = new { xml = LabelXml }, newData = new { textSpans = new[] { new { text = "Hello " }, new { text = "world" } } } });
             Assert.True((bool)preview["status"]);

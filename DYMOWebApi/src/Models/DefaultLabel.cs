@@ -90,9 +90,10 @@ namespace DYMO.WebApi.Models
         
 
         /// <summary>
-        /// Always returns the standard address label (DefaultLabelXml, DefaultName,
-        /// DefaultLabelPreview), whatever printerType holds, including null or empty. The tape and
-        /// _NonNA constants are never chosen here. A caller that needs one of them has to read it
+        /// Returns the tape label (DefaultTapeLabelXml, DefaultTapeName, DefaultTapePreview) for a
+        /// "TapePrinter", and the standard address label (DefaultLabelXml, DefaultName,
+        /// DefaultLabelPreview) for any other printerType, including null or empty. The _NonNA
+        /// constants are never chosen here. A caller that needs one of them has to read it
         /// directly. Because the out values come straight from the constants, labelName always
         /// matches the LabelName element inside the returned XML.
         /// </summary>
@@ -110,6 +111,12 @@ namespace DYMO.WebApi.Models
             // Assigned unconditionally, so the out parameter is never null when the method
             // returns.
             defaultPreview = DefaultLabelPreview;
+            if (printerType == "TapePrinter")
+            {
+                defaultLabelXml = DefaultTapeLabelXml;
+                labelName = DefaultTapeName;
+                defaultPreview = DefaultTapePreview;
+            }
 
             return defaultLabelXml;
         }
