@@ -258,17 +258,40 @@ namespace WebApi.Tests
             Assert.Equal("Address30251", DYMOLabel.Load(expected).LabelName);
         }
 
+        /// <summary>A local image, by path or file URI, and a remote one (here from a server of the test's own) come back
+        /// as their bytes; a remote answer that is no image is refused.</summary>
         [Fact]
-        public void LoadImageAsPngBase64ReturnsALocalImagesBytes()
+        public void LoadImageAsPngBase64ReturnsALocalOrRemoteImagesBytes()
         {
             string file = Path.Combine(_factory.Home, "image.png");
             File.WriteAllBytes(file, Printed("Image", 96));
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            string url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
+            probe.Stop();
+            using var server = new HttpListener();
+            server.Prefixes.Add(url);
+            server.Start();
+            new Thread(() =>
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    var context = server.GetContext();
+                    bool image = context.Request.Url.AbsolutePath == "/image.png";
+                    context.Response.ContentType = image ? "image/png" : "text/plain";
+                    context.Response.OutputStream.Write(image ? File.ReadAllBytes(file) : System.Text.Encoding.UTF8.GetBytes("Some notes"));
+                    context.Response.Close();
+                }
+            }) { IsBackground = true }.Start();
 
-            foreach (string uri in new[] { file, new Uri(file).AbsoluteUri })
+            foreach (string uri in new[] { file, new Uri(file).AbsoluteUri, url + "image.png" })
             {
                 var base64 = JsonSerializer.Deserialize<string>(_client.GetStringAsync(Dls + "LoadImageAsPngBase64?imageUri=" + Uri.EscapeDataString(uri)).Result);
                 Assert.Equal(File.ReadAllBytes(file), Convert.FromBase64String(base64));
             }
+            var notes = _client.GetAsync(Dls + "LoadImageAsPngBase64?imageUri=" + Uri.EscapeDataString(url + "notes.txt")).Result;
+            Assert.Equal(HttpStatusCode.BadRequest, notes.StatusCode);
+            Assert.Equal("Unsupported image file.", notes.Content.ReadAsStringAsync().Result);
         }
 
         [Theory]

@@ -372,7 +372,7 @@ namespace DYMO.WebApi.Server.Controllers
 
         /// <summary>
         /// Gets the label content of an URI as base64 string.
-        /// The URI can be a local files path or an absolute remote location.
+        /// The URI can be a local image file's path or an absolute remote location that answers with an image.
         /// </summary>
         /// <param name="imageUri"></param>
         /// <returns>The image as base64 if any, otherwise empty</returns>
@@ -394,6 +394,7 @@ namespace DYMO.WebApi.Server.Controllers
                 {
                     HttpWebRequest httpRequest = (HttpWebRequest)WebRequest.Create(imageUri);
                     HttpWebResponse httpResponse = (HttpWebResponse)httpRequest.GetResponse();
+                    if (!httpResponse.ContentType.StartsWith("image/", StringComparison.OrdinalIgnoreCase)) return BadRequest("Unsupported image file.");
                     Stream dataStream = httpResponse.GetResponseStream();
 
                     using (MemoryStream ms = new MemoryStream()) {
