@@ -51,12 +51,12 @@ namespace DYMO.DCDesktop.Mac.CustomControls
 		public NSCollectionView CollectionView { get; set; }
 
 		/// <summary>
-		/// HeaderText is set before LocalInitialize creates headerTF.
+		/// HeaderText is set after LocalInitialize creates headerTF.
 		/// </summary>
 		public ClipartCategoryHeader(string Header)
 		{
-			HeaderText = Header;
 			LocalInitialize();
+			HeaderText = Header;
 		}
 
 		public ClipartCategoryHeader(IntPtr handle) : base(handle)

@@ -65,9 +65,9 @@ namespace DYMO.DCDesktop.Mac.CustomControls
 
         public ExpanderControl(string Header)
         {
-            HeaderText = Header;
-
             LocalInitialize();
+
+            HeaderText = Header;
         }
 
         public ExpanderControl(IntPtr handle) : base(handle)
